@@ -1,0 +1,21 @@
+using System.CodeDom.Compiler;
+using Lantedor.Mobile.AutoVu.Cells.Views;
+using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.UI.Core.Styles;
+using Prism.Commands;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Lantedor.Mobile.AutoVu.Pages.Views;
+
+[XamlFilePath("Pages/HitDetailsPage.xaml")]
+public partial class HitDetailsPage : ExtendedContentPage
+{
+    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
+    private TableSection _sectionGeneral;
+
+    public HitDetailsPage()
+    {
+        InitializeComponent();
+    }
+}

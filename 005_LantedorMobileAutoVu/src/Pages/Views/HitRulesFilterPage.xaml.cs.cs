@@ -1,0 +1,60 @@
+namespace Lantedor.Mobile.AutoVu.Pages.Views
+{
+    using Lantedor.Mobile.AutoVu.Pages.ViewModels;
+    using Lantedor.Mobile.UI.Core.Components;
+
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+
+    [XamlFilePath("Pages/HitRulesFilterPage.xaml")]
+
+    public partial class HitRulesFilterPage : ExtendedContentPage
+    {
+        /// <summary>
+        /// Builds the row shown for each selectable hit rule.
+        /// </summary>
+        private static DataTemplate CreateSelectableViewTemplate()
+        {
+            // The factory runs once per realized cell, so each row gets its own gesture recognizer
+            // and views; sharing one instance across rows would attach it to several parents.
+            return new DataTemplate(() =>
+            {
+                var tapGesture = new TapGestureRecognizer();
+                // Bindings resolve against the row's item, so a tap runs that rule's own command
+                // rather than one on the page.
+                tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SelectableView.SelectItemCommand));
+                // "." passes the bound item itself as the command parameter.
+                tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+
+                var nameLabel = new Label { VerticalOptions = LayoutOptions.Center };
+                nameLabel.SetBinding(Label.TextProperty, nameof(SelectableView.Name));
+
+                var iconImage = new Image { VerticalOptions = LayoutOptions.Center };
+                iconImage.SetBinding(Image.SourceProperty, nameof(SelectableView.Icon));
+
+                var selectedCheckBox = new CheckBox { VerticalOptions = LayoutOptions.Center };
+                selectedCheckBox.SetBinding(CheckBox.IsCheckedProperty, nameof(SelectableView.IsSelected));
+                // Gives the check box the rule's name for screen readers, since it has no text of
+                // its own.
+                selectedCheckBox.SetBinding(AutomationProperties.NameProperty, nameof(SelectableView.Name));
+
+                // Icon and check box size to content; the name takes the remaining width.
+                var row = new Grid
+                {
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = GridLength.Auto },
+                        new ColumnDefinition { Width = GridLength.Star },
+                        new ColumnDefinition { Width = GridLength.Auto }
+                    }
+                };
+                row.GestureRecognizers.Add(tapGesture);
+                row.Children.Add(iconImage, 0, 0);
+                row.Children.Add(nameLabel, 1, 0);
+                row.Children.Add(selectedCheckBox, 2, 0);
+
+                return new ViewCell { View = row };
+            });
+        }
+    }
+}

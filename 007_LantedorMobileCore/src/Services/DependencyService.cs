@@ -1,0 +1,6 @@
+namespace Lantedor.Mobile.Core.Services
+{
+    public class DependencyService : Prism.Services.DependencyService, IDependencyService
+    {
+    }
+}

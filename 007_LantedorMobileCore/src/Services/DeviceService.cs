@@ -1,0 +1,6 @@
+namespace Lantedor.Mobile.Core.Services
+{
+    public class DeviceService : Prism.Services.DeviceService, IDeviceService
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+using Lantedor.Mobile.Core.Attributes;
+
+namespace Lantedor.Mobile.Interfaces.Services
+{
+    /// <summary>
+    /// Aspect ratios a camera or picture can use; the Text attribute carries the label shown for
+    /// each.
+    /// </summary>
+    public enum AspectRatio
+    {
+        [Description("4:3"), Text("4:3")] FourByThree,
+        [Description("16:9"), Text("16:9")] SixteenByNine,
+        [Description("1:1"), Text("1:1")] OneByOne
+    }
+}

@@ -1,0 +1,18 @@
+  using Lantedor.Mobile.UI.Core.Components;
+  using Xamarin.Forms;
+  using Xamarin.Forms.Xaml;
+
+  namespace Lantedor.Mobile.Maps.Views
+  {
+    [XamlFilePath("Pages/StreetViewPage.xaml")]
+    public partial class StreetViewPage : ExtendedContentPage
+    {
+        /// <summary>
+        /// The view model is attached through AutowireViewModel in the XAML, not here.
+        /// </summary>
+        public StreetViewPage()
+        {
+            InitializeComponent();
+        }
+    }
+  }

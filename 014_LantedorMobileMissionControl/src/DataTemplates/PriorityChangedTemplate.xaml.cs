@@ -1,0 +1,16 @@
+namespace Lantedor.Mobile.MissionControl.DataTemplates {
+    
+    
+    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("DataTemplates/PriorityChangedTemplate.xaml")]
+    public partial class PriorityChangedTemplate : global::Xamarin.Forms.ResourceDictionary {
+        
+        /// <summary>
+        /// Code-behind for the XAML resource dictionary that holds the priority-changed activity
+        /// template.
+        /// </summary>
+        public PriorityChangedTemplate() {
+            // Loads the XAML, so its converters and the keyed DataTemplate become available.
+            this.InitializeComponent();
+        }
+    }
+}

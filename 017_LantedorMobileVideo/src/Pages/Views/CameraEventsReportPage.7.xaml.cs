@@ -1,0 +1,20 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Lantedor.Mobile.Core.Commands;
+using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.Video.Pages.ViewModels;
+using Lantedor.Mobile.Workspace.Core.Controllers;
+
+namespace Lantedor.Mobile.Video.Pages.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CameraEventsReportPage : ExtendedContentPage
+    {
+        public CameraEventsReportPage()
+        {
+            // Loads the compiled XAML, including the event tile template; run it before touching
+            // page resources.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Lantedor.Mobile.Core.Mvvm;
+using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
+using Lantedor.Sdk.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
+{
+    using Lantedor.Mobile.Windows.Controls.Controls;
+
+    [AttachedViewModel(typeof(EntityBrowserCtlViewModel))]
+    [XamlFilePath("EntityBrowser/EntityBrowserCtl.xaml")]
+    public partial class EntityBrowserCtl : ExtendedContentView
+    {
+        /// <summary>
+        /// Holds no logic itself; behaviour comes from the view model named in AttachedViewModel.
+        /// </summary>
+        public EntityBrowserCtl()
+        {
+            // Builds the XAML layout; named elements stay null until this returns.
+            InitializeComponent();
+        }
+    }
+}

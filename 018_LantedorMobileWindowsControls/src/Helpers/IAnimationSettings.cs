@@ -1,0 +1,10 @@
+namespace Lantedor.Mobile.Windows.Controls.Helpers
+{
+    /// <summary>
+    /// Lets animations be switched off globally.
+    /// </summary>
+    public interface IAnimationSettings
+    {
+        bool AnimationsEnabled { get; }
+    }
+}
