@@ -7,11 +7,9 @@ using Lantedor.Media.Gateway.Client.Interfaces;
 
 namespace Lantedor.Media.Gateway.Client.Common
 {
-    /// <summary>
-    /// Payload types exchanged with the hub; nested wrappers carry a Value and a parameterless
-    /// constructor so they can be built by deserialization.
-    /// </summary>
-    public class SignalREvent
+    // Payload types exchanged with the hub; the wrappers carry a Value and a parameterless
+    // constructor so they can be built by deserialization.
+    namespace SignalREvent
     {
         public class SegmentInfo
         {

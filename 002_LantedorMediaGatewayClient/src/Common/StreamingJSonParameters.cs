@@ -37,7 +37,11 @@ namespace Lantedor.Media.Gateway.Client.Common
         AwaitingSynchronizedTime = 11,
         Error = 12,
         DelayedSeek = 13,
-        InsufficientSecurityInformation = 14
+        InsufficientSecurityInformation = 14,
+        Requesting = 15,
+        WaitingForSyncTime = 16,
+        WaitingForData = 17,
+        Invalid = -1
     }
 
     public enum PtzCommandType
@@ -131,7 +135,14 @@ namespace Lantedor.Media.Gateway.Client.Common
         GoToNormalizedPosition,
         [PtzActivity]
         GoToImagePosition,
-        LastCommand = 0xFFFF
+        LastCommand = 0xFFFF,
+        // Names of the capabilities, each read from the bit of the command that starts it.
+        Zoom = StartZoom,
+        ContinuousZoom = StartZoom,
+        ContinuousPan = StartPanTilt,
+        Preset = GoToPreset,
+        Iris = StartIris,
+        Focus = StartFocus
     }
 
     public enum StreamUsage
@@ -140,6 +151,7 @@ namespace Lantedor.Media.Gateway.Client.Common
         Recording,
         Remote,
         LowResolution,
-        HighResolution
+        HighResolution,
+        LiveLowestResolution
     }
 }

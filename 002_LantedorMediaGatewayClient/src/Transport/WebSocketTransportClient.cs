@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client.Helpers;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Common.SignalREvent;
+using PlayerState = Lantedor.Media.Gateway.Client.Common.SignalREvent.PlayerState;
 using Newtonsoft.Json;
 
 namespace Lantedor.Media.Gateway.Client.Transport
