@@ -350,6 +350,15 @@ namespace Lantedor.Mobile.Core
                 : (navigation)?.NavigationStack?.LastOrDefault();
         }
 
+        /// <summary>
+        /// The current page when it is a T, else its view model when that is one.
+        /// </summary>
+        protected T GetCurrentPage<T>() where T : class
+        {
+            var currentPage = GetCurrentPage();
+            return currentPage as T ?? currentPage?.BindingContext as T;
+        }
+
         #endregion
 
         /// <summary>

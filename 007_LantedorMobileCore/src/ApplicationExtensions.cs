@@ -16,7 +16,7 @@ namespace Lantedor.Mobile.Core
         /// <summary>
         /// methodName is filled in by the compiler but is not passed on to the tracer.
         /// </summary>
-        public static void Trace(this Application application, string level, string message, string details, object caller = null, [CallerMemberName] string methodName = "")
+        public static void Trace(this Application application, string level, string message, string details = null, object caller = null, [CallerMemberName] string methodName = "")
         {
             // A null tracer or a non-host application both end the call silently, so callers never
             // need to check either.

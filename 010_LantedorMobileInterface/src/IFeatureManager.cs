@@ -1,6 +1,5 @@
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Role.Config;
-using Lantedor.Sdk.Rest.Client.Role.RestSessions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

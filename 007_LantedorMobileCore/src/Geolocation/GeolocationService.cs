@@ -73,7 +73,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 OnPositionChangedListenerAdded(listener)
                     .OnException(exc => Xamarin.Forms.Application.Current.Trace(
                         "Error while trying to give current position to new geolocation listener", exc,
-                        context: nameof(AddListener)))
+                        methodName: nameof(AddListener)))
                     .FireAndForget();
             }
             try
@@ -83,7 +83,7 @@ namespace Lantedor.Mobile.Core.Geolocation
             catch (Exception e)
             {
                 Xamarin.Forms.Application.Current.Trace("Unable to restart Geolocation services with values given", e,
-                    context: nameof(AddListener));
+                    methodName: nameof(AddListener));
             }
         }
 
@@ -111,7 +111,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 CrossGeolocator.Current.StopListeningAsync()
                     .OnException(exc => Xamarin.Forms.Application.Current.Trace(
                         "Unable to stop Geolocation services", exc,
-                        context: nameof(RemoveListener)))
+                        methodName: nameof(RemoveListener)))
                     .FireAndForget();
             }
             else
@@ -123,7 +123,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 catch (Exception e)
                 {
                     Xamarin.Forms.Application.Current.Trace("Unable to restart Geolocation services with values given",
-                        e, context: nameof(RemoveListener));
+                        e, methodName: nameof(RemoveListener));
                 }
             }
         }
@@ -155,12 +155,12 @@ namespace Lantedor.Mobile.Core.Geolocation
                     "Mobile tracking not enabled, Geolocation seems to be disabled on this device",
                     new Plugin.Geolocator.Abstractions.GeolocationException(
                         Plugin.Geolocator.Abstractions.GeolocationError.Unauthorized),
-                    context: nameof(GetPositionAsync));
+                    methodName: nameof(GetPositionAsync));
             }
             catch (Exception exc)
             {
                 Xamarin.Forms.Application.Current.Trace("Unable to get Geolocation position", exc,
-                    context: nameof(GetPositionAsync));
+                    methodName: nameof(GetPositionAsync));
             }
 
             return null;
@@ -252,7 +252,7 @@ namespace Lantedor.Mobile.Core.Geolocation
             {
                 PositionError?.Invoke(this, GeolocationError.UnableToStartService);
                 Xamarin.Forms.Application.Current.Trace("Unable to start Geolocation services", exc,
-                    context: nameof(StartListeningAsync));
+                    methodName: nameof(StartListeningAsync));
             }
         }
 
@@ -279,7 +279,7 @@ namespace Lantedor.Mobile.Core.Geolocation
         {
             PositionError?.Invoke(this, e.Error.ToGenGeolocationError());
             RestartService().OnException(exc => Xamarin.Forms.Application.Current.Trace(
-                    "Unable to Restart Geolocation Service", exc, context: nameof(OnPositionError))
+                    "Unable to Restart Geolocation Service", exc, methodName: nameof(OnPositionError))
                 )
                 .FireAndForget();
         }
@@ -302,7 +302,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 catch (Exception exc)
                 {
                     Xamarin.Forms.Application.Current.Trace(
-                        "Unable to Restart Geolocation Service", exc, context: nameof(StartListeningIfNeeded));
+                        "Unable to Restart Geolocation Service", exc, methodName: nameof(StartListeningIfNeeded));
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 catch (Exception exc)
                 {
                     Xamarin.Forms.Application.Current.Trace("Unable to stop Geolocation Service", exc,
-                        context: nameof(RestartService));
+                        methodName: nameof(RestartService));
                 }
             }
 
@@ -333,7 +333,7 @@ namespace Lantedor.Mobile.Core.Geolocation
                 {
                     PositionError?.Invoke(this, GeolocationError.UnableToStartService);
                     Xamarin.Forms.Application.Current.Trace("Unable to start Geolocation Service", exc,
-                        context: nameof(RestartService));
+                        methodName: nameof(RestartService));
                 })
                 .FireAndForget();
         }

@@ -6,7 +6,6 @@ using System.Linq;
 using Application = Xamarin.Forms.Application;
 using Lantedor.Mobile.Core.Services;
 using Xamarin.Forms;
-using Lantedor.Themes.Fonts;
 using System.Collections;
 using System.Reflection;
 using System.Text;

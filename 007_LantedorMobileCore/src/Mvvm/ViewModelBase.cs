@@ -12,6 +12,7 @@ using Lantedor.Mobile.Core.Services;
 using Plugin.DeviceInfo;
 using Xamarin.Forms;
 using Xamarin.Essentials;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace Lantedor.Mobile.Core.Mvvm
 {

@@ -178,7 +178,7 @@ namespace Lantedor.Mobile.Core.Mvvm
         /// </summary>
         /// <param name="viewModel"></param>
         /// <returns></returns>
-        public static Page GetPage(PageViewModelBase viewModel)
+        public static Page GetPage(this PageViewModelBase viewModel)
         {
             return GetView(viewModel) as Page;
         }
@@ -196,7 +196,7 @@ namespace Lantedor.Mobile.Core.Mvvm
         /// <summary>
         /// Gets the <see cref="PageViewModelBase"/> instance from any given instance of <see cref="Element"/>.
         /// </summary>
-        public static PageViewModelBase GetParentPageViewModel(Element view)
+        public static PageViewModelBase GetParentPageViewModel(this Element view)
         {
             // Climbs Parent links until it reaches a Page, then looks that page up in the
             // registry. It returns null if there is no parent or the page is not registered.

@@ -38,4 +38,13 @@ namespace Lantedor.Mobile.Core.Notifications
         /// </summary>
         NotApplicable = 1 << 5
     }
+
+    internal static class NotificationActionExtension
+    {
+        internal static NotificationAction ToInternal(this Plugin.Toasts.NotificationAction action)
+        {
+            // Both enums hold the same flags.
+            return (NotificationAction)action;
+        }
+    }
 }

@@ -169,7 +169,7 @@ namespace Lantedor.Mobile.Core.Services
         {
             if (_pageNavigationService?.IsActive != true || ActivePageNavigationService != _pageNavigationService)
             {
-                Application.Current.Trace("Debug", "Active page: " + viewModel.GetType().Name, source: "SetActivePage");
+                Application.Current.Trace("Debug", "Active page: " + viewModel.GetType().Name, methodName: "SetActivePage");
                 ActivePageNavigationService = ((NavigationService)viewModel.NavigationService).PageNavigationService;
                 Activate();
             }

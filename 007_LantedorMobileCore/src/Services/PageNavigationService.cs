@@ -12,6 +12,7 @@ using Prism.Plugin.Popups;
 using Prism.Plugin.Popups.Extensions;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
+using NavigationParameters = Lantedor.Mobile.Core.Navigation.NavigationParameters;
 
 namespace Lantedor.Mobile.Core.Services
 {

@@ -1,4 +1,3 @@
-using Lantedor.Sdk.Rest.Client.Client.Model.PluginRoleEntity;
 using Lantedor.Sdk.Rest.Client.Role.CodeGeneration;
 using Lantedor.Sdk.Rest.Client.Role.Config;
 using Newtonsoft.Json;

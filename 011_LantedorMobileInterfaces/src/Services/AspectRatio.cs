@@ -9,8 +9,8 @@ namespace Lantedor.Mobile.Interfaces.Services
     /// </summary>
     public enum AspectRatio
     {
-        [Description("4:3"), Text("4:3")] FourByThree,
-        [Description("16:9"), Text("16:9")] SixteenByNine,
-        [Description("1:1"), Text("1:1")] OneByOne
+        [Description("4:3"), Text("4:3")] Ratio_4_3,
+        [Description("16:9"), Text("16:9")] Ratio_16_9,
+        [Description("1:1"), Text("1:1")] Ratio_1_1
     }
 }

@@ -40,8 +40,8 @@ namespace Lantedor.Mobile.Interfaces.Services
         /// Uses CorrelationRadius and CorrelationTimeRange as defaults; a null maxResults leaves
         /// the count unbounded.
         /// </summary>
-        Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, string textSearch, int? maxResults = null);
-        Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, Distance radius, TimeSpan timeRange, string textSearch, int? maxResults = null);
+        Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, string textSearch = null, int? maxResults = null);
+        Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, Distance radius, TimeSpan timeRange, string textSearch = null, int? maxResults = null);
         /// <summary>
         /// Fetches specific datums by key, with no place or time filter.
         /// </summary>

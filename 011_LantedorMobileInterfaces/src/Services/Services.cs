@@ -1,4 +1,3 @@
-using FingerprintPlugin.Abstractions;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Interfaces.Envelopes;
@@ -7,7 +6,6 @@ using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Client.Action;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Event;
-using Lantedor.Sdk.Rest.Client.Client.Events.Activities;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Prism.Mvvm;
 using System;

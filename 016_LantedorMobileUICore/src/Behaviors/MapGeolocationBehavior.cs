@@ -15,7 +15,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
     /// <summary>
     /// Keeps the map camera on the user's filtered position and, in compass mode, turns it with
     /// travel heading when moving or compass heading when slow, until user interaction switches the
-    /// mode to None.
+    /// mode to Disabled.
     /// </summary>
     public class MapGeolocationBehavior : BehaviorBase<Map>, IGeolocationListener
     {
@@ -79,11 +79,11 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
         /// <summary>
         /// True for both tracking modes; the compass-only branches additionally check for
-        /// UserPositionAndCompassHeadingTracking.
+        /// PositionAndHeading.
         /// </summary>
-        private bool _isTrackingUser => _currentTrackingState == GeolocationMode.UserTracking ||
+        private bool _isTrackingUser => _currentTrackingState == GeolocationMode.Position ||
                                         _currentTrackingState ==
-                                        GeolocationMode.UserPositionAndCompassHeadingTracking;
+                                        GeolocationMode.PositionAndHeading;
 
         /// <summary>
         /// True to animate the next camera refresh, false otherwise
@@ -103,7 +103,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
                     // triggered here already sees the new mode.
                     ChangeState(value);
 
-                    if (value == GeolocationMode.None)
+                    if (value == GeolocationMode.Disabled)
                     {
                         // Leaving tracking flattens the camera to north-up with no tilt at a 300 m
                         // radius around the last tracked point.
@@ -130,13 +130,13 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
         #endregion
 
         /// <summary>
-        /// Same effect as binding GeolocationMode to None, but without restoring the camera, so the
+        /// Same effect as binding GeolocationMode to Disabled, but without restoring the camera, so the
         /// view stays where the user left it.
         /// </summary>
         public void UserInteractionDisableGeolocation()
         {
-            ChangeState(GeolocationMode.None);
-            SetValue(GeolocationModeProperty, GeolocationMode.None);
+            ChangeState(GeolocationMode.Disabled);
+            SetValue(GeolocationModeProperty, GeolocationMode.Disabled);
         }
 
         #region Overrides
@@ -164,9 +164,9 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
         protected override void OnDetachingFrom(Map bindable)
         {
-            // Switching to None first resets speed and heading state so a later reattach starts
+            // Switching to Disabled first resets speed and heading state so a later reattach starts
             // clean.
-            ChangeState(GeolocationMode.None);
+            ChangeState(GeolocationMode.Disabled);
             _geolocationService.RemoveListener(this);
             _compassService.HeadingChanged -= OnHeadingChanged;
             _compassService.NotSupportedExceptionHandler -= CompassServiceOnNotSupportedExceptionHandler;
@@ -203,8 +203,8 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
         }
 
         /// <summary>
-        /// Moves the camera when the user moves, only if in <see cref="GeolocationMode.UserTracking"/>
-        /// or <see cref="GeolocationMode.UserPositionAndCompassHeadingTracking"/> mode
+        /// Moves the camera when the user moves, only if in <see cref="GeolocationMode.Position"/>
+        /// or <see cref="GeolocationMode.PositionAndHeading"/> mode
         /// </summary>
         private void UpdateUserLocation(GeolocationPosition position)
         {
@@ -231,7 +231,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
                 // Without a previous camera, heading and tilt start at 0.
                 var heading = _lastMapCamera?.Heading ?? 0.0;
                 var tilt = _lastMapCamera?.Tilt ?? 0;
-                if (_currentTrackingState == GeolocationMode.UserPositionAndCompassHeadingTracking &&
+                if (_currentTrackingState == GeolocationMode.PositionAndHeading &&
                     isMoving)
                 {
                     if (ShouldChangeHeading(position.Heading))
@@ -254,7 +254,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
                     MaxZoomRadiusInMeters = MaximalDistanceRadiusInMetersWhenTrackingUser,
                     Animated = _shouldAnimatePosition ||
                                (_lastMapCamera?.Tilt == 0 && _currentTrackingState ==
-                                GeolocationMode.UserPositionAndCompassHeadingTracking)
+                                GeolocationMode.PositionAndHeading)
                 };
                 _shouldAnimatePosition = false;
                 _lastMapCamera = mapCamera;
@@ -265,7 +265,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
         /// <summary>
         /// Moves the camera when the user points in a new direction, only if in
-        /// <see cref="GeolocationMode.UserPositionAndCompassHeadingTracking"/> mode.
+        /// <see cref="GeolocationMode.PositionAndHeading"/> mode.
         /// Note that the compass is giving relative direction, so this only affects the camera heading
         /// </summary>
         private void OnHeadingChanged(object sender, double heading)
@@ -274,7 +274,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
             MapUserLocationEffect.SetHeading(AssociatedObject, heading);
 
-            if (_currentTrackingState == GeolocationMode.UserPositionAndCompassHeadingTracking)
+            if (_currentTrackingState == GeolocationMode.PositionAndHeading)
             {
                 // If we haven't received a geolocation position, no need to move the camera
                 if (_lastMapCamera == null)
@@ -338,19 +338,19 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
             _currentTrackingState = userTrackingMode;
             switch (userTrackingMode)
             {
-                case GeolocationMode.None:
+                case GeolocationMode.Disabled:
                     _shouldAnimatePosition = true;
                     _lastMapCameraHeading = 0;
                     _lastSpeed = 0;
                     _firstCompassHeadingAfterSlowingDown = 0;
                     _isCurrentlyMoving = false;
                     break;
-                case GeolocationMode.UserTracking:
+                case GeolocationMode.Position:
                     // Replays the last raw position so the camera re-centres at once instead of
                     // waiting for the next fix.
                     UpdateUserLocation(_lastPositionReading);
                     break;
-                case GeolocationMode.UserPositionAndCompassHeadingTracking:
+                case GeolocationMode.PositionAndHeading:
                     // Replays the last compass reading; this does nothing until a position has
                     // produced a camera.
                     OnHeadingChanged(this, _lastHeadingReading);

@@ -7,6 +7,7 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.UI.Core.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace Lantedor.Mobile.UI.Core.Behaviors
 {

@@ -12,7 +12,7 @@ namespace Lantedor.Mobile.UI.Core.Components
         /// </summary>
         public static readonly BindableProperty ScrollEnabledProperty = BindableProperty.Create(nameof(ScrollEnabled), typeof(bool),
             typeof(ExtendedScrollView), true,
-            mode: BindingMode.OneWay);
+            defaultBindingMode: BindingMode.OneWay);
 
         public bool ScrollEnabled
         {

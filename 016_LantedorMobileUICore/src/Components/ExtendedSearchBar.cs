@@ -12,7 +12,7 @@ namespace Lantedor.Mobile.UI.Core.Components
         /// </summary>
         public static readonly BindableProperty ShowMagnifyingGlassProperty =
             BindableProperty.Create(nameof(ShowMagnifyingGlass), typeof(bool), typeof(ExtendedSearchBar), false,
-                mode: BindingMode.OneWay);
+                defaultBindingMode: BindingMode.OneWay);
 
         public bool ShowMagnifyingGlass
         {

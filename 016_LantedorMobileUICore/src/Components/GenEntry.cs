@@ -1,6 +1,7 @@
 using Lantedor.Mobile.Core.Services;
 using System;
 using Xamarin.Forms;
+using DependencyService = Xamarin.Forms.DependencyService;
 using Xamarin.Essentials;
 
 namespace Lantedor.Mobile.UI.Core.Components

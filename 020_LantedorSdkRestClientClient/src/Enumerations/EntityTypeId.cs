@@ -1,5 +1,5 @@
-using Lantedor.Sdk.Rest.Client.Client.Entities;
 using System;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Enumerations
 {

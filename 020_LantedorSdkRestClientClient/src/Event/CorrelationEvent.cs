@@ -1,6 +1,6 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Client.Model.MapEntity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.MapEntity;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using System;
 using System.Collections.Generic;

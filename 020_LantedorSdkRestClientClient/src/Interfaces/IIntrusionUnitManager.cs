@@ -1,7 +1,7 @@
+using Lantedor.Sdk.Rest.Client.Client.Manager;
 using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Attributes;
-using Lantedor.Sdk.Rest.Client.Standard.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {

@@ -1,6 +1,5 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Standard.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Client.Args;
-using Lantedor.Sdk.Rest.Client.Exceptions;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
-using Lantedor.Sdk.Rest.Client.Standard.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {

@@ -1,6 +1,7 @@
+using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using System;
 using Lantedor.Sdk.Rest.Client.Attributes;
-using Lantedor.Sdk.Rest.Client.Standard.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {

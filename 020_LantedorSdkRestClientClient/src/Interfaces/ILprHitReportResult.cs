@@ -1,6 +1,6 @@
+using Lantedor.Sdk.Rest.Client.Client.Reports;
 using System.Collections.Generic;
 using Lantedor.Sdk.Rest.Client.Attributes;
-using Lantedor.Sdk.Rest.Client.Standard.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {

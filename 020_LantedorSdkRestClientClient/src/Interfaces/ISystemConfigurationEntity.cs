@@ -1,7 +1,7 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json;
-using SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,6 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
-using Lantedor.Sdk.Rest.Client.Entities;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;

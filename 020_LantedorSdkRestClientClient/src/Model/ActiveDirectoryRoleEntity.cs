@@ -1,6 +1,5 @@
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Client.Model.MemberOf;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
 using System;
@@ -101,7 +100,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         {
             // The validator passes the response through unchanged, so callers get the raw response
             // and must inspect it themselves rather than relying on a check here.
-            return ExecuteRequestTransactionAsync<IRestResponse>(action: "TriggerSynchronization", verb: "POST", validator: response => Task.FromResult(response), token: token);
+            return ExecuteRequestTransactionAsync<IRestResponse>("TriggerSynchronization", "POST", null, response => Task.FromResult(response), token);
         }
 
         /// <summary>

@@ -2,10 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Client.Transactions;
-using Lantedor.Sdk.Rest.Client.Events;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Extensions;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

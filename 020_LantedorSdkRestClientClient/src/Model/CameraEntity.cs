@@ -508,7 +508,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                 data.SetField("Playback", playback);
             }
 
-            return ExecuteRequestTransactionAsync("AddBookmark", RequestType.Post, data.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("AddBookmark", RestRequestHelper.HttpPostMethod, data.ToJson(), transaction, token);
         }
 
         public Task<ObservableCollection<IEntity>> GetArchivedStreamsAsync(IQueryFilter query = null)
@@ -550,7 +550,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 
             // Start and End are sent as given, with no check that End follows Start. BlockingLevel
             // is passed through unchanged.
-            return ExecuteRequestTransactionAsync("Block", RequestType.Post, data.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("Block", RestRequestHelper.HttpPostMethod, data.ToJson(), transaction, token);
         }
 
         [FieldValidFlags(2)]
@@ -569,7 +569,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         public Task<IRestResponse> BoostQualityAsScheduledAsync(CancellationToken? token = null)
         {
             Func<IRestResponse, Task<IRestResponse>> transaction = response => Task.FromResult(response);
-            return ExecuteRequestTransactionAsync("BoostQualityAsScheduled", RequestType.Post, null, transaction, token);
+            return ExecuteRequestTransactionAsync("BoostQualityAsScheduled", RestRequestHelper.HttpPostMethod, null, transaction, token);
         }
 
         /// <summary>
@@ -584,7 +584,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             // value is dereferenced with no check, so a null command throws here before any
             // request is sent. Per the parameter notes, an Arg1 or Arg2 of 0 leaves that PTZ value
             // unchanged.
-            return ExecuteRequestTransactionAsync("ControlPtz", RequestType.Post, value.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("ControlPtz", RestRequestHelper.HttpPostMethod, value.ToJson(), transaction, token);
         }
 
         /// <summary>
@@ -600,7 +600,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             data.SetField("Id", id);
             // The body holds only the target camera id. The camera the archives come from is this
             // entity's own id, which is taken from the request path.
-            return ExecuteRequestTransactionAsync("DonateArchives", RequestType.Post, data.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("DonateArchives", RestRequestHelper.HttpPostMethod, data.ToJson(), transaction, token);
         }
 
         public Task<ObservableCollection<IEncryptionCertificate>> GetEncryptionCertificatesAsync()
@@ -650,7 +650,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                     throw new RestResponseException(new RestResponse(response.StatusCode, false), null);
             };
 
-            return ExecuteRequestTransactionAsync("GenerateThumbnails", RequestType.Post, value.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("GenerateThumbnails", RestRequestHelper.HttpPostMethod, value.ToJson(), transaction, token);
         }
         /// <summary>
         /// Commands the PTZ camera or encoder to go at its home preset
@@ -660,7 +660,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         public Task<IRestResponse> GotoHomeAsync(CancellationToken? token = null)
         {
             Func<IRestResponse, Task<IRestResponse>> transaction = response => Task.FromResult(response);
-            return ExecuteRequestTransactionAsync("GotoHome", RequestType.Post, null, transaction, token);
+            return ExecuteRequestTransactionAsync("GotoHome", RestRequestHelper.HttpPostMethod, null, transaction, token);
         }
 
         public Task<IFieldObject> GetHardwareConfigDataAsync()
@@ -701,7 +701,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             Func<IRestResponse, Task<IRestResponse>> transaction = response => Task.FromResult(response);
             // value is serialised as given. Start, Stop, Duration and Protect all come from the
             // caller's IProtectVideo.
-            return ExecuteRequestTransactionAsync("ProtectVideoPlayback", RequestType.Post, value.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("ProtectVideoPlayback", RestRequestHelper.HttpPostMethod, value.ToJson(), transaction, token);
         }
 
         public Task<IPtzCapabilitiesInfo> GetPtzCapabilitiesAsync()
@@ -722,7 +722,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         public Task<IRestResponse> StartRecordingAsync(CancellationToken? token = null)
         {
             Func<IRestResponse, Task<IRestResponse>> transaction = response => Task.FromResult(response);
-            return ExecuteRequestTransactionAsync("StartRecording", RequestType.Post, null, transaction, token);
+            return ExecuteRequestTransactionAsync("StartRecording", RestRequestHelper.HttpPostMethod, null, transaction, token);
         }
 
         /// <summary>
@@ -733,7 +733,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         public Task<IRestResponse> StopRecordingAsync(CancellationToken? token = null)
         {
             Func<IRestResponse, Task<IRestResponse>> transaction = response => Task.FromResult(response);
-            return ExecuteRequestTransactionAsync("StopRecording", RequestType.Post, null, transaction, token);
+            return ExecuteRequestTransactionAsync("StopRecording", RestRequestHelper.HttpPostMethod, null, transaction, token);
         }
 
         /// <summary>
@@ -767,7 +767,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             data.SetField("End", end);
 
             // Unblock takes no level. Only the Start and End time range is sent.
-            return ExecuteRequestTransactionAsync("Unblock", RequestType.Post, data.ToJson(), transaction, token);
+            return ExecuteRequestTransactionAsync("Unblock", RestRequestHelper.HttpPostMethod, data.ToJson(), transaction, token);
         }
 
         public Task<ObservableCollection<IVideoAttribute>> GetVideoAttributesAsync()
@@ -785,7 +785,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             // Unlike the other commands, this goes through the overload that takes no body,
             // transaction or cancellation token. The preset id is placed directly into the
             // relative path, for example 5 gives "Presets/5/goto".
-            return ExecuteRequestTransactionAsync($"Presets/{presetId}/goto", RequestType.Post);
+            return ExecuteRequestTransactionAsync($"Presets/{presetId}/goto", RestRequestHelper.HttpPostMethod);
         }
 
         /// <summary>
@@ -797,7 +797,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         {
             // The pattern id is built into the path in the same way, for example 3 gives
             // "Patterns/3/run". There is no cancellation token for this call.
-            return ExecuteRequestTransactionAsync($"Patterns/{patternId}/run", RequestType.Post);
+            return ExecuteRequestTransactionAsync($"Patterns/{patternId}/run", RestRequestHelper.HttpPostMethod);
         }
 
 

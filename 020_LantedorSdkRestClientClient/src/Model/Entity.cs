@@ -10,7 +10,6 @@ using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Connection;
-using Lantedor.Sdk.Rest.Client.Standard.Client.Model;
 
 using Newtonsoft.Json.Linq;
 using System.Net;
@@ -399,50 +398,46 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 
         public async Task<ObservableCollection<ICustomField>> GetCustomFieldValuesAsync()
 		{
-			// mergeExistingObjects is true here, unlike the diagnostics and parent-area lookups,
-			// so values already held are merged by Id instead of replaced.
-			return await GetFieldObjectRelationAsync<CustomField, ICustomField>("CustomFieldValues", "Id", allowNull: true, mergeExistingObjects: true).ConfigureAwait(false);
+			return await GetFieldObjectRelationAsync<CustomField, ICustomField>("CustomFieldValues", "Id").ConfigureAwait(false);
 		}
 
 		public async Task<ICustomIcon> GetCustomIconAsync()
 		{
-			return await GetDataRelationAsync<CustomIcon, ICustomIcon>("CustomIcon", allowNull: true).ConfigureAwait(false);
+			return await GetDataRelationAsync<CustomIcon, ICustomIcon>("CustomIcon").ConfigureAwait(false);
 		}
 
 		[FieldValidFlags(268435456)]
 		public async Task<ObservableCollection<IEntity>> GetInformationProvidersAsync(IQueryFilter query = null)
 		{
-			return await GetGuidRelationAsync("InformationProviders", "Id", allowNull: true, query: query).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetGuidRelationAsync("InformationProviders", "Id", query: query).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<ObservableCollection<IEntity>> GetLinkedMapsAsync(IQueryFilter query = null)
 		{
-			return await GetGuidRelationAsync("LinkedMaps", "Id", allowNull: true, query: query).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetGuidRelationAsync("LinkedMaps", "Id", query: query).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<ObservableCollection<IEntity>> GetPartitionsAsync(IQueryFilter query = null)
 		{
-			// Partitions, areas and members pass allowNull: false, while information providers and
-			// linked maps accept a missing relation.
-			return await GetGuidRelationAsync("Partitions", "Id", allowNull: false, query: query).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetGuidRelationAsync("Partitions", "Id", query: query).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<IFileCacheItem> AddFilesCacheAsync(Guid id, IFileCacheItem value)
 		{
-			return await UpdateDataRelation2Async<FileCacheItem, IFileCacheItem>($"FilesCache/{id}", "POST", allowNull: true, value).ConfigureAwait(false);
+			return await UpdateDataRelation2Async<FileCacheItem, IFileCacheItem>($"FilesCache/{id}", "POST", value: value).ConfigureAwait(false);
 		}
 
 		public async Task<IRestResponse> DeleteFilesCacheAsync(Guid id)
 		{
 			// The response of the delete is discarded and OK is always reported, so a failure is
 			// visible only if UpdateDataRelation2Async itself throws.
-			await UpdateDataRelation2Async<FileCacheItem, IFileCacheItem>($"FilesCache/{id}", "DELETE", allowNull: true, null).ConfigureAwait(false);
+			await UpdateDataRelation2Async<FileCacheItem, IFileCacheItem>($"FilesCache/{id}", "DELETE").ConfigureAwait(false);
 			return new RestResponse(HttpStatusCode.OK);
 		}
 
 		public async Task<IFileCacheItem> GetFilesCacheAsync(Guid id)
 		{
-			return await GetDataRelationAsync<FileCacheItem, IFileCacheItem>($"FilesCache/{id}", allowNull: true).ConfigureAwait(false);
+			return await GetDataRelationAsync<FileCacheItem, IFileCacheItem>($"FilesCache/{id}").ConfigureAwait(false);
 		}
 
 		public async Task<IRestResponse> EnableMaintenanceAsync(DateTime? endTime, string reason, CancellationToken? token = default(CancellationToken?))
@@ -558,7 +553,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 
         public virtual async Task<ObservableCollection<IDiagnostic>> GetDiagnosticsAsync()
 		{
-			return await GetFieldObjectRelationAsync<Diagnostic, IDiagnostic>("Diagnostics", "Id", allowNull: true, mergeExistingObjects: false).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetFieldObjectRelationAsync<Diagnostic, IDiagnostic>("Diagnostics", "Id").ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public class Diagnostic : FieldObject, IDiagnostic
@@ -615,19 +610,19 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 			// handle a null collection.
 			if (membershipTypes.Any(type => string.Equals(entityType, type, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				return await GetGuidRelationAsync("Members", "Id", allowNull: false, query: query).ConfigureAwait(continueOnCapturedContext: false);
+				return await GetGuidRelationAsync("Members", "Id", query: query).ConfigureAwait(continueOnCapturedContext: false);
 			}
 			return null;
 		}
 
 		public async Task<ObservableCollection<IEntity>> GetAreasAsync(IQueryFilter query = null)
 		{
-			return await GetGuidRelationAsync("Areas", "Id", allowNull: false, query: query).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetGuidRelationAsync("Areas", "Id", query: query).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<IFieldObject> GetCopyConfigDataTemplateAsync()
 		{
-			return await GetDataRelationAsync<FieldObject, IFieldObject>("CopyConfig", allowNull: false).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetDataRelationAsync<FieldObject, IFieldObject>("CopyConfig").ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<List<EventInfo>> GetSupportedEventsAsync()
@@ -660,7 +655,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 
         public async Task<ObservableCollection<IEntityNode>> GetRecursiveParentAreaAsync()
 		{
-			return await GetFieldObjectRelationAsync<EntityNode, IEntityNode>("RecursiveParentAreas", "Id", allowNull: true, mergeExistingObjects: false).ConfigureAwait(continueOnCapturedContext: false);
+			return await GetFieldObjectRelationAsync<EntityNode, IEntityNode>("RecursiveParentAreas", "Id").ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<string> SendRequestAsync(IFieldObject value, CancellationToken? token = default(CancellationToken?))

@@ -1,3 +1,5 @@
+using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

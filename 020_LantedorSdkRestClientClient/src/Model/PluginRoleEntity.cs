@@ -7,7 +7,7 @@ using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Newtonsoft.Json.Linq;
 using System.Threading;
 using Lantedor.Sdk.Rest.Client.Attributes;
-using Lantedor.Sdk.Rest.Client.Client.Model.Entity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.Entity;
 using Lantedor.Sdk.Rest.Client.Helpers;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model

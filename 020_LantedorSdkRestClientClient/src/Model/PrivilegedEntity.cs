@@ -425,7 +425,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 
             // The call is a POST even though it only reads. The parameters travel in the JSON body
             // rather than in the URL.
-            return ExecuteRequestTransactionAsync("IsPrivilegeGranted", HttpMethod.POST, req.ToJson(), responseHandler, token);
+            return ExecuteRequestTransactionAsync("IsPrivilegeGranted", RestRequestHelper.HttpPostMethod, req.ToJson(), responseHandler, token);
         }
 
         /// <summary>
@@ -447,9 +447,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         [FieldValidFlags(0x00000002)]
         public Task<ObservableCollection<IEntity>> GetPartitionExceptionsAsync(IQueryFilter query = null)
         {
-            // attachAllEntities is true here but not for PartitionAdmin or PartitionUserAccess.
-            // Keep this flag per relation if the calls are changed.
-            return GetGuidRelationAsync("PartitionExceptions", attachAllEntities: true, query: query);
+            return GetGuidRelationAsync("PartitionExceptions", query: query);
         }
 
         /// <summary>
@@ -506,8 +504,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         [FieldValidFlags(0x00002000)]
         public Task<ObservableCollection<IEntity>> GetRelatedAlarmsAsync(IQueryFilter query = null)
         {
-            // As with the partition exceptions, the alarm relation passes attachAllEntities: true.
-            return GetGuidRelationAsync("RelatedAlarms", attachAllEntities: true, query: query);
+            return GetGuidRelationAsync("RelatedAlarms", query: query);
         }
 
         /// <summary>
@@ -548,7 +545,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                 req.SetField("TimeoutDuration", timeoutDuration);
             }
 
-            return ExecuteRequestTransactionAsync("SendMessage", HttpMethod.POST, req.ToJson(), responseHandler, token);
+            return ExecuteRequestTransactionAsync("SendMessage", RestRequestHelper.HttpPostMethod, req.ToJson(), responseHandler, token);
         }
 
         /// <summary>
@@ -581,9 +578,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <returns></returns>
         public Task<ObservableCollection<IEntity>> GetUsergroupsRecursiveAsync(IQueryFilter query = null)
         {
-            // The recursive group lookup passes attachAllEntities: true, while the first-level
-            // lookup in GetUsergroupsAsync does not.
-            return GetGuidRelationAsync("UsergroupsRecursive", attachAllEntities: true, query: query);
+            return GetGuidRelationAsync("UsergroupsRecursive", query: query);
         }
 
         #endregion

@@ -151,7 +151,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="readOnly">The list of Fieldsobjects is ReadOnly</param>
         /// <param name="allowValueUpdate">Allows updates on the list of fieldobjects</param>
         /// <returns></returns>
-        public async Task<ObservableCollection<U>> GetFieldObjectRelationAsync<T, U>(string relationId, string elementId, bool readOnly, bool allowValueUpdate)
+        public async Task<ObservableCollection<U>> GetFieldObjectRelationAsync<T, U>(string relationId, string elementId, bool readOnly = false, bool allowValueUpdate = false)
             where T : FieldObject, new()
             where U : class, IFieldObject
         {
@@ -204,7 +204,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="readOnly"></param>
         /// <param name="query"></param>
         /// <returns></returns>
-        public virtual async Task<ObservableCollection<IEntity>> GetGuidRelationAsync(string relationId, string itemKey, bool readOnly, IQueryFilter query)
+        public virtual async Task<ObservableCollection<IEntity>> GetGuidRelationAsync(string relationId, string itemKey = "Id", bool readOnly = false, IQueryFilter query = null)
         {          
             // A tracker is always built here because the cache key comes from its
             // RelationAndFilter, which combines the relation with the query; the same relation
@@ -301,7 +301,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="updateSupported">Defines if updates are supported</param>
         /// <param name="value">The value to update</param>
         /// <returns></returns>
-        public Task<U> UpdateDataRelation2Async<T, U>(string relationId, string verb, bool updateSupported, U value)
+        public Task<U> UpdateDataRelation2Async<T, U>(string relationId, string verb, bool updateSupported = false, U value = null)
             where T : FieldObject, new()
             where U : class, IFieldObject
         {
@@ -365,7 +365,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             }
         }
 
-        public virtual Task<IRestResponse> ExecuteRequestAsync(string uri, string verb, string body, CancellationToken? token = null)
+        public virtual Task<IRestResponse> ExecuteRequestAsync(string uri, string verb, string body = null, CancellationToken? token = null)
         {
             // The relative uri is joined with a single slash, so a BaseUri of "v2" and a uri of
             // "x" give "v2/x"; a leading slash on uri would make a double slash.
@@ -407,7 +407,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="verb"></param>
         /// <param name="body"></param>
         /// <returns></returns>
-        public virtual async Task<IRestResponse> ExecuteRequestTransactionAsync(string operation, string verb, JObject body)
+        public virtual async Task<IRestResponse> ExecuteRequestTransactionAsync(string operation, string verb, JObject body = null)
         {
             //Build the new URI
             if (TransactionContext == null)

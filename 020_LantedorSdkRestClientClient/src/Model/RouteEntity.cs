@@ -6,7 +6,6 @@ using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
 using System;
-using Lantedor.Sdk.Rest.Client.Enums;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
-using Lantedor.Sdk.Rest.Client.Enums;
 using System;
 using System.Threading;
 

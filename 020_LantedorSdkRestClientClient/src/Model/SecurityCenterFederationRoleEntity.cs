@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
 using System;
-using Lantedor.Sdk.Rest.Client.Enums;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

@@ -36,7 +36,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         {
             // Members are matched by their "Id" field, so a member's Id must stay unique within
             // its sequence.
-            return GetFieldObjectRelationAsync<SequenceMember, ISequenceMember>(nameof(ISequenceEntity.Members), "Id");
+            return GetFieldObjectRelationAsync<SequenceMember, ISequenceMember>("Members", "Id");
         }
         #endregion
 

@@ -139,10 +139,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         #region Get Relations
         public Task<ObservableCollection<ICompression>> GetCompressionsAsync()
         {
-            // isSortedByIndex is true, so the list comes back in its stored index order rather
+            // The list keeps the order the server returns it in, its stored index order rather
             // than keyed order; code that picks a profile by position depends on this. Items are
             // matched by their Guid "Id".
-            return GetFieldObjectRelationAsync<Compression, ICompression>(nameof(IStreamEntity.Compressions), "Id", isSortedByIndex: true);
+            return GetFieldObjectRelationAsync<Compression, ICompression>("Compressions", "Id");
         }
         #endregion
 

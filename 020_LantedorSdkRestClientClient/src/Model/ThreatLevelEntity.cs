@@ -6,7 +6,6 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
     using Newtonsoft.Json.Linq;
     using Lantedor.Sdk.Rest.Client.Attributes;
     using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-    using Lantedor.Sdk.Rest.Client.Exceptions;
     using Lantedor.Sdk.Rest.Client.Helpers;
 
     /// <summary>

@@ -6,7 +6,6 @@ using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using System.Collections.ObjectModel;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
-using Lantedor.Sdk.Rest.Client.Enums;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

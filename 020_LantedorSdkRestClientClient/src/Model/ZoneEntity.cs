@@ -4,11 +4,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Client.Transactions;
-using Lantedor.Sdk.Rest.Client.Events;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Extensions;
-using Lantedor.Sdk.Rest.Client.Rights;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

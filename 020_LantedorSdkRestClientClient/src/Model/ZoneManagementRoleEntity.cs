@@ -4,7 +4,6 @@ using Lantedor.Sdk.Rest.Client.Attributes;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Newtonsoft.Json.Linq;
-using Lantedor.Sdk.Rest.Client.Enums;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Model
 {

@@ -1,7 +1,6 @@
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Logger;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -197,7 +196,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
             return request.Task;
         }
 
-        public Task<List<T>> GetEntitiesAsync<T>(Queries.EntityQuery query, params string[] fields) where T : class, IEntity
+        public Task<List<T>> GetEntitiesAsync<T>(Lantedor.Sdk.Rest.Client.Queries.EntityQuery query, params string[] fields) where T : class, IEntity
         {
             var request = new PrefetchEntityListRequest<T>(query, new Helpers.FieldList(fields));
             _buffedQueries.Enqueue(request);
@@ -292,11 +291,11 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
         private abstract class PrefetchRequest
         {
             public Guid EntityId { get; }
-            public Queries.EntityQuery Query { get; }
+            public Lantedor.Sdk.Rest.Client.Queries.EntityQuery Query { get; }
             public Helpers.FieldList FieldList { get; }
             public List<PrefetchRequest> Childs { get; } = new List<PrefetchRequest>();
 
-            public PrefetchRequest(Guid entityId, Queries.EntityQuery query, Helpers.FieldList fields)
+            public PrefetchRequest(Guid entityId, Lantedor.Sdk.Rest.Client.Queries.EntityQuery query, Helpers.FieldList fields)
             {
                 this.EntityId = entityId;
                 this.Query = query;
@@ -361,7 +360,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 get { return _task.Task; }
             }
 
-            public PrefetchEntityListRequest(Queries.EntityQuery query, Helpers.FieldList fields) : base(Guid.Empty, query, fields)
+            public PrefetchEntityListRequest(Lantedor.Sdk.Rest.Client.Queries.EntityQuery query, Helpers.FieldList fields) : base(Guid.Empty, query, fields)
             {
                 _task = new TaskCompletionSource<List<T>>();
             }

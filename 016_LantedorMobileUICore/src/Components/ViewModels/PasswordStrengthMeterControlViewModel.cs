@@ -43,37 +43,37 @@ namespace Lantedor.Mobile.UI.Core.Components.ViewModels
         public void DisplayPasswordStrength(string password)
 		{
 			// Every box first gets the evaluated level, then the boxes above that level are
-			// cleared: Medium fills boxes 1 to 3 and empties 4 and 5.
+			// cleared: Fair fills boxes 1 to 3 and empties 4 and 5.
 			PasswordStrengthBox1 = PasswordStrengthBox2 = PasswordStrengthBox3 = PasswordStrengthBox4 = PasswordStrengthBox5 = _passwordStrengthService.EvaluatePasswordStrength(password);
 
 			// Box 1 always holds the evaluated level, so switching on it switches on the result.
 			switch (PasswordStrengthBox1)
 			{
-				case PasswordStrengthMeter.Bad:
-					PasswordStrengthBox2 = PasswordStrengthBox3 = PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Empty;
+				case PasswordStrengthMeter.VeryWeak:
+					PasswordStrengthBox2 = PasswordStrengthBox3 = PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Unknown;
 					break;
 				case PasswordStrengthMeter.Weak:
-					PasswordStrengthBox3 = PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Empty;
+					PasswordStrengthBox3 = PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Unknown;
 					break;
-				case PasswordStrengthMeter.Medium:
-					PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Empty;
+				case PasswordStrengthMeter.Fair:
+					PasswordStrengthBox4 = PasswordStrengthBox5 = PasswordStrengthMeter.Unknown;
 					break;
 				case PasswordStrengthMeter.Strong:
-					PasswordStrengthBox5 = PasswordStrengthMeter.Empty;
+					PasswordStrengthBox5 = PasswordStrengthMeter.Unknown;
 					break;
-				case PasswordStrengthMeter.Excellent:
+				case PasswordStrengthMeter.VeryStrong:
 					break;
 			}
 		}
 
         /// <summary>
-        /// Initial state shows only the first box, at Bad, before any password is evaluated.
+        /// Initial state shows only the first box, at VeryWeak, before any password is evaluated.
         /// </summary>
-        PasswordStrengthMeter _passwordStrengthBox1 = PasswordStrengthMeter.Bad,
-                              _passwordStrengthBox2 = PasswordStrengthMeter.Empty,
-                              _passwordStrengthBox3 = PasswordStrengthMeter.Empty,
-                              _passwordStrengthBox4 = PasswordStrengthMeter.Empty,
-                              _passwordStrengthBox5 = PasswordStrengthMeter.Empty;
+        PasswordStrengthMeter _passwordStrengthBox1 = PasswordStrengthMeter.VeryWeak,
+                              _passwordStrengthBox2 = PasswordStrengthMeter.Unknown,
+                              _passwordStrengthBox3 = PasswordStrengthMeter.Unknown,
+                              _passwordStrengthBox4 = PasswordStrengthMeter.Unknown,
+                              _passwordStrengthBox5 = PasswordStrengthMeter.Unknown;
         
         private readonly IPasswordStrengthService _passwordStrengthService;
     }

@@ -254,7 +254,7 @@ namespace Lantedor.Sdk.Rest.Client.Connection
         /// <param name="cancelToken">The optional cancellation token for the request.</param>
         /// <returns>A string containing the result of the request. Its format is dependent on the connection's parameters.
         /// If the request returned a 204 response code, the content will be null.</returns>
-        Task<IRestResponse> ExecuteRequestAsync(string uri, string verb, string body, CancellationToken? cancelToken = null);
+        Task<IRestResponse> ExecuteRequestAsync(string uri, string verb = "GET", string body = null, CancellationToken? cancelToken = null);
 
         /// <summary>
         /// Executed a REST request.

@@ -2,8 +2,6 @@ using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Connection.Streamers;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Model;
-using Lantedor.Sdk.Rest.Model.Devices;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using System;
@@ -28,7 +26,7 @@ namespace Lantedor.Sdk.Rest.Client.Connection
     public class RestConnection : IDisposable, IRestConnection
     {
         #region Enums
-        public enum StreamerType { SignalR, SSE }
+        public enum StreamerType { SignalR, SSE, Auto }
         #endregion
 
         #region Fields
@@ -348,7 +346,7 @@ namespace Lantedor.Sdk.Rest.Client.Connection
 
         #region [HTTP Request/Response]
 
-        public virtual Task<IRestResponse> ExecuteRequestAsync(string uri, string verb, string body, CancellationToken? cancelToken = null)
+        public virtual Task<IRestResponse> ExecuteRequestAsync(string uri, string verb = "GET", string body = null, CancellationToken? cancelToken = null)
         {
             return ExecuteRequestAsync(uri, verb, body, null, cancelToken);
         }

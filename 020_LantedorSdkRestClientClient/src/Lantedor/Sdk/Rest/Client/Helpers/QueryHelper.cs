@@ -1,4 +1,3 @@
-using Lantedor.Sdk.Rest.Client.Responses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -4,13 +4,11 @@ using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Manager;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Connection;
-using Lantedor.Sdk.Rest.Client.Exceptions;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Sdk.Rest.Client.Queries;
 using Lantedor.Sdk.Rest.Client.Role.Config;
-using Lantedor.Sdk.Rest.Client.Role.RestEndPoint;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -792,7 +790,7 @@ namespace Lantedor.Sdk.Rest.Client.Role
                 try
                 {
                     // The result is not used; success is judged by CurrentLogonState afterwards.
-                    var result = await RoleClient.LogonAsync(new AuthorizationHeaderLogonInfo(restUrl, token)).ConfigureAwait(false);
+                    var result = await RoleClient.LogonAsync(new TokenLogonInfo(restUrl, token)).ConfigureAwait(false);
                     if (RoleClient.CurrentLogonState == LogonState.LoggedOn)
                     {
                         // The token is renewed right away and the application id resolved before

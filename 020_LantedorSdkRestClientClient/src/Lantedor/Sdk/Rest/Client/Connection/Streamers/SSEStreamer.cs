@@ -3,7 +3,6 @@ using System.Net;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
-using Lantedor.Sdk.Rest.Client.Extensions;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using System.IO;

@@ -1,0 +1,38 @@
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+
+namespace Lantedor.Sdk.Rest.Client.Connection
+{
+    /// <summary>The server certificate to accept or refuse, with its chain and the errors found.</summary>
+    public class CertificateValidationData
+    {
+        public CertificateValidationData(X509Certificate2 certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            Certificate = certificate;
+            Chain = chain;
+            Errors = sslPolicyErrors;
+        }
+
+        public X509Certificate2 Certificate { get; }
+
+        public X509Chain Chain { get; }
+
+        public SslPolicyErrors Errors { get; }
+    }
+
+    /// <summary>Asks whether to accept the certificate of a server; a handler sets IsValid.</summary>
+    public class ValidateCertificateEventArgs : System.EventArgs
+    {
+        public ValidateCertificateEventArgs(string serverUrl, CertificateValidationData certificateValidatationData)
+        {
+            ServerUrl = serverUrl;
+            CertificateValidatationData = certificateValidatationData;
+        }
+
+        public string ServerUrl { get; }
+
+        public CertificateValidationData CertificateValidatationData { get; }
+
+        public bool IsValid { get; set; }
+    }
+}
