@@ -1,0 +1,25 @@
+using Lantedor.Mobile.Core;
+using Lantedor.Mobile.Core.Modules;
+
+namespace Lantedor.SecurityCenterMobile.Common
+{
+    /// <summary>
+    /// The application shared by the platform heads: the head passes its initializer, and each
+    /// part's module goes in the catalog.
+    /// </summary>
+    public partial class App : ApplicationBase
+    {
+        public App(IPlatformInitializer platformInitializer)
+            : base(platformInitializer)
+        {
+        }
+
+        /// <summary>
+        /// The modules load in the order they are added here.
+        /// </summary>
+        protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
+        {
+            base.ConfigureModuleCatalog(moduleCatalog);
+        }
+    }
+}

@@ -1,0 +1,467 @@
+// A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
+// printed as text (title, toolbar, labels, buttons, entries, list rows; toasts and dialogs as
+// lines), and the commands tap, type and back act on it as a finger would.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace AndroidHost
+{
+    public sealed class TextScreen
+    {
+        private static readonly object s_nothingShown = new object();
+        private readonly TextWriter _output;
+        private readonly List<Dialog> _dialogs = new List<Dialog>();
+        private object _shown = s_nothingShown;
+        private string _printed;
+
+        public TextScreen(TextWriter output)
+        {
+            _output = output;
+        }
+
+        /// <summary>
+        /// The device's back button, as the activity handles it.
+        /// </summary>
+        public Action BackPressed { get; set; }
+
+        public void WriteLine(string line)
+        {
+            lock (_output)
+                _output.WriteLine(line);
+        }
+
+        /// <summary>
+        /// Alerts, action sheets and prompts of the pages come here, as they come to the platform.
+        /// </summary>
+        public void Attach()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) =>
+                Show(new Dialog(a.Title, a.Message, new[] { a.Accept, a.Cancel }, pressed => a.SetResult(pressed != null && pressed == a.Accept))));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, a) =>
+                Show(new Dialog(a.Title, null, a.Buttons.Concat(new[] { a.Destruction, a.Cancel }), a.SetResult)));
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, a) =>
+            {
+                var value = a.InitialValue;
+                Show(new Dialog(a.Title, a.Message, new[] { a.Accept, a.Cancel }, pressed => a.SetResult(pressed == a.Accept ? value ?? string.Empty : null))
+                {
+                    Field = string.IsNullOrEmpty(a.Placeholder) ? "input" : a.Placeholder,
+                    SetValue = v => value = v,
+                    GetValue = () => value
+                });
+            });
+        }
+
+        public void Show(Dialog dialog)
+        {
+            _dialogs.Add(dialog);
+            foreach (var line in dialog.Lines())
+                WriteLine(line);
+        }
+
+        /// <summary>
+        /// Shows the page that came on screen since the last frame, as a renderer would.
+        /// </summary>
+        public void Refresh()
+        {
+            var mainPage = Application.Current?.MainPage;
+            foreach (var root in PopupNavigation.Instance.PopupStack.Concat(mainPage?.Navigation.ModalStack ?? Enumerable.Empty<Page>()).Append(mainPage))
+                EnablePlatform(root);
+
+            var page = DisplayedPage();
+            if (page == _shown)
+                return;
+
+            (_shown as Page)?.SendDisappearing();
+            Application.Current?.MainPage?.SendAppearing();
+            page?.SendAppearing();
+            _shown = page;
+            PrintPage();
+        }
+
+        /// <summary>
+        /// Shows the page again when a command changed what it says.
+        /// </summary>
+        public void RefreshIfChanged()
+        {
+            if (DisplayedPage() != _shown)
+                Refresh();
+            else if (Render() != _printed)
+                PrintPage();
+        }
+
+        /// <summary>
+        /// The page on show, and the dialogs over it.
+        /// </summary>
+        public void Print()
+        {
+            PrintPage();
+            foreach (var line in _dialogs.SelectMany(d => d.Lines()))
+                WriteLine(line);
+        }
+
+        private void PrintPage()
+        {
+            _printed = Render();
+            WriteLine(_printed);
+        }
+
+        /// <summary>
+        /// Taps the dialog button, toolbar item, button, list row or tappable text named text.
+        /// </summary>
+        public void Tap(string text)
+        {
+            var dialog = _dialogs.LastOrDefault();
+            if (dialog != null)
+            {
+                var pressed = dialog.Buttons.FirstOrDefault(b => Same(b, text));
+                if (pressed == null)
+                    WriteLine($"(the dialog has no {text})");
+                else
+                    Close(dialog, pressed);
+                return;
+            }
+
+            var items = Items().Where(i => i.Tap != null).ToList();
+            var target = items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
+                ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
+            if (target == null)
+                WriteLine($"(nothing to tap named {text})");
+            else
+                target.Tap();
+        }
+
+        /// <summary>
+        /// Types into the entry whose placeholder or automation id starts the arguments; the rest
+        /// is the text.
+        /// </summary>
+        public void Type(string arguments)
+        {
+            var fields = _dialogs.Count > 0
+                ? new[] { _dialogs.Last() }.Where(d => d.Field != null).Select(d => Item.Field(null, d.SetValue, d.Field)).ToList()
+                : Items().Where(i => i.Type != null).ToList();
+            var match = fields
+                .SelectMany(f => f.Names.Where(n => !string.IsNullOrEmpty(n)).Select(n => (Field: f, Name: n)))
+                .Where(m => arguments.StartsWith(m.Name, StringComparison.OrdinalIgnoreCase)
+                    && (arguments.Length == m.Name.Length || arguments[m.Name.Length] == ' '))
+                .OrderByDescending(m => m.Name.Length)
+                .FirstOrDefault();
+            if (match.Field == null)
+                WriteLine($"(no field named at the start of \"{arguments}\")");
+            else
+                match.Field.Type(arguments.Substring(match.Name.Length).Trim());
+        }
+
+        public void Back()
+        {
+            var dialog = _dialogs.LastOrDefault();
+            if (dialog != null)
+                Close(dialog, null);
+            else
+                BackPressed?.Invoke();
+        }
+
+        private void Close(Dialog dialog, string pressed)
+        {
+            _dialogs.Remove(dialog);
+            dialog.Choose(pressed);
+        }
+
+        /// <summary>
+        /// Marks pages as drawn, as their renderers do: their alerts and prompts then come through.
+        /// </summary>
+        private static void EnablePlatform(Page page)
+        {
+            if (page == null)
+                return;
+            page.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)page).LogicalChildren.OfType<Page>())
+                EnablePlatform(child);
+        }
+
+        /// <summary>
+        /// The top popup, else the top modal page, else the main page; inside it the current page
+        /// of a navigation or tabbed page, and the menu or the detail of a master-detail page.
+        /// </summary>
+        private static Page DisplayedPage()
+        {
+            Page page = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            var mainPage = Application.Current?.MainPage;
+            page ??= mainPage?.Navigation.ModalStack.LastOrDefault() ?? mainPage;
+            while (true)
+            {
+                switch (page)
+                {
+                    case MasterDetailPage masterDetail:
+                        page = masterDetail.IsPresented ? masterDetail.Master : masterDetail.Detail;
+                        break;
+                    case IPageContainer<Page> container when container.CurrentPage != null:
+                        page = container.CurrentPage;
+                        break;
+                    default:
+                        return page;
+                }
+            }
+        }
+
+        private string Render()
+        {
+            var page = DisplayedPage();
+            if (page == null)
+                return "(no page)";
+
+            var lines = new List<string> { $"== {(string.IsNullOrEmpty(page.Title) ? "(untitled)" : page.Title)} ==" };
+            var toolbar = ToolbarItems(page).Where(i => i.Tap != null).Select(i => i.Text).ToList();
+            if (toolbar.Count > 0)
+                lines.Add("toolbar: " + string.Join(" ", toolbar));
+            lines.AddRange(Items(page, withToolbar: false).Select(i => i.Text));
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        private IEnumerable<Item> Items() => DisplayedPage() is Page page ? Items(page, withToolbar: true) : Enumerable.Empty<Item>();
+
+        private static List<Item> Items(Page page, bool withToolbar)
+        {
+            var items = withToolbar ? ToolbarItems(page) : new List<Item>();
+            Walk(page, items);
+            return items;
+        }
+
+        /// <summary>
+        /// The toolbar of the page and of the pages holding it, with the menu button of a
+        /// master-detail page whose menu is closed.
+        /// </summary>
+        private static List<Item> ToolbarItems(Page page)
+        {
+            var items = new List<Item>();
+            for (Element element = page; element != null; element = element.Parent)
+            {
+                if (element is MasterDetailPage masterDetail && !masterDetail.IsPresented && masterDetail.Detail != null)
+                    items.Insert(0, new Item("[menu]", () => masterDetail.IsPresented = true, "menu"));
+                if (element is Page holder)
+                    items.AddRange(holder.ToolbarItems.Select(t => new Item($"[{t.Text}]", t.IsEnabled ? () => ((IMenuItemController)t).Activate() : (Action)null, t.Text, t.AutomationId)));
+            }
+
+            return items;
+        }
+
+        private static void Walk(Element element, List<Item> items)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+
+            switch (element)
+            {
+                case Label label:
+                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    if (!string.IsNullOrWhiteSpace(text))
+                        items.Add(TapsOf(label) is Action tapLabel ? new Item("> " + text, tapLabel, text) : new Item(text, null, text));
+                    return;
+                case Button button:
+                    items.Add(new Item(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)", button.IsEnabled ? button.SendClicked : (Action)null, button.Text, button.AutomationId));
+                    return;
+                case InputView input:
+                    var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as SearchBar)?.Placeholder;
+                    var value = input is Entry entry && entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : input.Text;
+                    items.Add(Item.Field($"<{placeholder ?? input.AutomationId}: {value}>", v => input.Text = v, placeholder, input.AutomationId));
+                    return;
+                case ListView list:
+                    AddRows(list, items);
+                    return;
+                case ItemsView itemsView:
+                    AddRows(itemsView, items);
+                    return;
+            }
+
+            if (element is View view && TapsOf(view) is Action tapView)
+            {
+                var inner = new List<Item>();
+                WalkChildren(view, inner);
+                var text = string.Join(" | ", inner.Select(i => i.Text));
+                items.Add(new Item("> " + text, tapView, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
+                items.AddRange(inner.Where(i => i.Tap != null || i.Type != null));
+                return;
+            }
+
+            WalkChildren(element, items);
+        }
+
+        private static void WalkChildren(Element element, List<Item> items)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                Walk(child, items);
+        }
+
+        private static Action TapsOf(View view)
+        {
+            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            return taps.Count == 0 ? null : () => taps.ForEach(t => t.SendTapped(view));
+        }
+
+        private static void AddRows(ListView list, List<Item> items)
+        {
+            var templated = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            if (!list.IsGroupingEnabled)
+            {
+                for (var i = 0; i < templated.Count; i++)
+                {
+                    var (row, cell) = (i, templated[i]);
+                    AddRow(cell, () => list.NotifyRowTapped(row, cell), items);
+                }
+
+                return;
+            }
+
+            for (var g = 0; g < templated.Count; g++)
+            {
+                var group = templated.GetGroup(g);
+                if (group.HeaderContent != null)
+                    items.Add(new Item(CellText(group.HeaderContent, new List<Item>()), null));
+                for (var i = 0; i < group.Count; i++)
+                {
+                    var (groupIndex, row, cell) = (g, i, group[i]);
+                    AddRow(cell, () => list.NotifyRowTapped(groupIndex, row, cell), items);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each item in its template, as the renderer would make it; a tap selects the item.
+        /// </summary>
+        private static void AddRows(ItemsView itemsView, List<Item> items)
+        {
+            var source = itemsView.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>();
+            if (itemsView is GroupableItemsView groupable && groupable.IsGrouped)
+                source = source.SelectMany(g => (g as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>());
+
+            foreach (var item in source.ToList())
+            {
+                var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
+                var inner = new List<Item>();
+                var content = template?.CreateContent() as View;
+                if (content != null)
+                {
+                    content.Parent = itemsView;
+                    content.BindingContext = item;
+                    Walk(content, inner);
+                }
+
+                var text = content == null ? item?.ToString() : string.Join(" | ", inner.Select(i => i.Text.TrimStart('>', ' ')));
+                Action tap = itemsView is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None
+                    ? () => selectable.SelectedItem = item
+                    : (content != null ? TapsOf(content) : null);
+                items.Add(new Item("- " + text, tap, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
+                items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
+            }
+        }
+
+        private static void AddRow(Cell cell, Action tap, List<Item> items)
+        {
+            var inner = new List<Item>();
+            var text = CellText(cell, inner);
+            items.Add(new Item("- " + text, cell.IsEnabled ? tap : null, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
+            items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
+        }
+
+        private static string CellText(Cell cell, List<Item> inner)
+        {
+            switch (cell)
+            {
+                case TextCell textCell:
+                    inner.Add(new Item(textCell.Text, null, textCell.Text));
+                    return string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : $"{textCell.Text} | {textCell.Detail}";
+                case SwitchCell switchCell:
+                    return $"{switchCell.Text} ({(switchCell.On ? "on" : "off")})";
+                case EntryCell entryCell:
+                    inner.Add(Item.Field(null, v => entryCell.Text = v, entryCell.Label, entryCell.Placeholder));
+                    return $"{entryCell.Label} <{entryCell.Placeholder}: {entryCell.Text}>";
+                case ViewCell viewCell when viewCell.View != null:
+                    Walk(viewCell.View, inner);
+                    return string.Join(" | ", inner.Where(i => i.Text != null).Select(i => i.Text.TrimStart('>', ' ')));
+                default:
+                    return cell?.ToString();
+            }
+        }
+
+        private static Item Unique(IEnumerable<Item> items)
+        {
+            var found = items.Take(2).ToList();
+            return found.Count == 1 ? found[0] : null;
+        }
+
+        private static bool Same(string name, string text) =>
+            name != null && string.Equals(name.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// One thing on the screen: its line, what a tap or typing does to it, and the names it is
+        /// found by.
+        /// </summary>
+        private sealed class Item
+        {
+            public Item(string text, Action tap, params string[] names)
+            {
+                Text = text;
+                Tap = tap;
+                Names = names.Where(n => !string.IsNullOrEmpty(n)).ToArray();
+            }
+
+            public static Item Field(string text, Action<string> type, params string[] names) =>
+                new Item(text, null, names) { Type = type };
+
+            public string Text { get; }
+
+            public Action Tap { get; }
+
+            public Action<string> Type { get; private set; }
+
+            public string[] Names { get; }
+        }
+    }
+
+    /// <summary>
+    /// An alert, action sheet or prompt on show: its buttons, and the field of a prompt.
+    /// </summary>
+    public sealed class Dialog
+    {
+        public Dialog(string title, string message, IEnumerable<string> buttons, Action<string> choose)
+        {
+            Title = title;
+            Message = message;
+            Buttons = buttons.Where(b => !string.IsNullOrEmpty(b)).ToList();
+            Choose = choose;
+        }
+
+        public string Title { get; }
+
+        public string Message { get; }
+
+        public IReadOnlyList<string> Buttons { get; }
+
+        /// <summary>
+        /// Called with the button pressed, or null when the dialog is dismissed.
+        /// </summary>
+        public Action<string> Choose { get; }
+
+        public string Field { get; set; }
+
+        public Action<string> SetValue { get; set; }
+
+        public Func<string> GetValue { get; set; }
+
+        public IEnumerable<string> Lines()
+        {
+            if (!string.IsNullOrEmpty(Title))
+                yield return "! " + Title;
+            if (!string.IsNullOrEmpty(Message))
+                yield return "! " + Message;
+            if (Field != null)
+                yield return $"! <{Field}: {GetValue?.Invoke()}>";
+            yield return "! " + string.Join(" ", Buttons.Select(b => $"[{b}]"));
+        }
+    }
+}

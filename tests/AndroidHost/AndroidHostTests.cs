@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Lantedor.Tests.AndroidHost
+{
+    public sealed class AndroidHostTests
+    {
+        /// <summary>
+        /// The host runs as its own program, from its own build output: the app it starts keeps
+        /// Xamarin.Forms' current application and the app's navigation for the whole process.
+        /// </summary>
+        [Fact]
+        public void WithNoInputTheAppStartsAndShowsItsStartPage()
+        {
+            // tests/bin/<configuration>/<framework> and stubs/AndroidHost/bin/<configuration>/<framework>
+            var testOutput = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var root = testOutput.Parent.Parent.Parent.Parent.FullName;
+            var program = Path.Combine(root, "stubs", "AndroidHost", "bin", testOutput.Parent.Name, testOutput.Name, "AndroidHost.dll");
+            var start = new ProcessStartInfo("dotnet", $"\"{program}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+
+            using (var host = Process.Start(start))
+            {
+                host.StandardInput.Close();
+                var output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(60000));
+
+                Assert.Equal(0, host.ExitCode);
+                Assert.Equal("(no page)", output.Split('\n')[0].Trim());
+                Assert.DoesNotContain("(error:", output);
+            }
+        }
+    }
+}
