@@ -1516,7 +1516,7 @@ namespace Lantedor.Mobile.Client
 
             AsyncManualResetEvent cameraActive = new AsyncManualResetEvent();
 
-            HttpWebRequest request = await Rest.BuildRequestAsync("/Mobile/videopushstream", "POST");
+            HttpWebRequest request = await Rest.BuildRequestAsync("/Mobile/videopushstream", "POST", null);
             // An infinite timeout and unbuffered chunked writes keep the upload open for as long
             // as the camera is active, and frames are sent as they are written.
             request.Timeout = -1;

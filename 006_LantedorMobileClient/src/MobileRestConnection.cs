@@ -131,7 +131,7 @@ namespace Lantedor.Mobile.Client
         {
             // Runs the parent client's post-logon work once the connection is up; it cannot be
             // cancelled.
-            return _parent.AfterLogonOperationAsync(LogonState.Logged, CancellationToken.None);
+            return _parent.AfterLogonOperationAsync(LogonState.LoggedOn, CancellationToken.None);
         }
 
         public void OnMobileRegistered(JObject payload)

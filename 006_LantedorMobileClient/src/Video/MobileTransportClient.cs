@@ -8,9 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client.Transport;
 using System.IO;
-using Lantedor.Mobile.Model.Assignment;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Exceptions;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Media.Gateway.Client.Args;
 using System.Collections.Concurrent;
@@ -342,7 +340,7 @@ namespace Lantedor.Mobile.Client.Video
         {
             try
             {
-                var frameReadyRequest = await _mobileClient.Rest.BuildRequestAsync($"/Mobile/framereadystream/{StreamId}", "POST").ConfigureAwait(false);
+                var frameReadyRequest = await _mobileClient.Rest.BuildRequestAsync($"/Mobile/framereadystream/{StreamId}", "POST", null).ConfigureAwait(false);
                 // Infinite timeout: this request body stays open for the whole life of the stream.
                 frameReadyRequest.Timeout = -1;
                 frameReadyRequest.AllowWriteStreamBuffering = false;

@@ -122,6 +122,15 @@ namespace Lantedor.Sdk.Rest.Client.Connection
             return new JObject { ["StatusCode"] = (int)StatusCode, ["Body"] = Body };
         }
 
+        /// <summary>A reply written by ToJson, with the logon result when it carries one.</summary>
+        public static RestResponse FromJson(JObject json)
+        {
+            return new RestResponse((HttpStatusCode)(json["StatusCode"]?.Value<int>() ?? 0), false, json["Body"]?.ToString())
+            {
+                LogonResult = json["LogonResult"]?.ToString()
+            };
+        }
+
         public override string ToString() => $"{(int)StatusCode} {StatusCode}: {Body}";
     }
 

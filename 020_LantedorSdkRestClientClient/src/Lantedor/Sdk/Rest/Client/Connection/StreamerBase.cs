@@ -171,7 +171,7 @@ namespace Lantedor.Sdk.Rest.Client.Connection
 
         protected void Entity_Added(Guid id, string entityType) => EntityAdded?.Invoke(id, entityType);
 
-        protected void Entity_EventReceived(string apiEvent)
+        public void Entity_EventReceived(string apiEvent)
         {
             _parent.Stats.AddReceivedByte(apiEvent.Length);
             EventReceived?.Invoke(JObject.Parse(apiEvent));

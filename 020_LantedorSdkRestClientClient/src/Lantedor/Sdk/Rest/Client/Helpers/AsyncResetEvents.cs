@@ -16,7 +16,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                 _signal = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         }
 
-        public Task WaitAsync(CancellationToken token) => _signal.Task.WaitAsync(token);
+        public Task WaitAsync(CancellationToken token = default) => _signal.Task.WaitAsync(token);
     }
 
     /// <summary>A signal that lets one wait end each time it is set.</summary>

@@ -1,0 +1,9 @@
+namespace Lantedor.Workspace.Components
+{
+    /// <summary>
+    /// A component a module adds to the workspace.
+    /// </summary>
+    public interface IComponent
+    {
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DryIoc;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Workspace.Components.Maps;
+
+namespace Lantedor.Workspace.Components.Widgets
+{
+    /// <summary>
+    /// A widget builder with the container, the workspace and the client at hand.
+    /// </summary>
+    public abstract class WidgetBuilderBase : IWidgetBuilder
+    {
+        protected WidgetBuilderBase(IContainer container, int priority = 0)
+        {
+            Container = container;
+            Priority = priority;
+            Workspace = container.Resolve<IWorkspace>(IfUnresolved.ReturnDefault);
+            WorkspaceSecurityCenterClient = container.Resolve<IWorkspaceSecurityCenterClient>(IfUnresolved.ReturnDefault);
+        }
+
+        protected IContainer Container { get; }
+
+        protected IWorkspace Workspace { get; }
+
+        protected IWorkspaceSecurityCenterClient WorkspaceSecurityCenterClient { get; }
+
+        public abstract Guid UniqueId { get; }
+
+        public int Priority { get; }
+
+        public virtual Dictionary<string, FieldList> EntityCacheFields => new Dictionary<string, FieldList>();
+
+        public abstract Task<bool> IsSupported(IWidgetViewContext context);
+
+        public abstract Task<IList<Type>> GetSupportedTypes(IWidgetViewContext context);
+
+        public abstract IWidgetViewModel CreateViewModel(IWidgetViewContext context);
+
+        public abstract Task<IDrawerContext> CreateDrawerContextAsync(IWidgetViewContext context, IEntityCacheTask entityCache = null);
+
+        /// <summary>
+        /// Makes the view model through the container, so its dependencies are given.
+        /// </summary>
+        protected T InstanciateViewModel<T>(IWidgetViewContext context) where T : IWidgetViewModel
+        {
+            return Container.Resolve<T>();
+        }
+
+        /// <summary>
+        /// Whether the entity the map object stands for is of the given entity type
+        /// (e.g. "Alarms").
+        /// </summary>
+        protected async Task<bool> IsMapObjectOfTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject, string entityType)
+        {
+            var entity = mapObject.Entity as IEntity;
+            if (entity == null && context?.EntityCache != null)
+                entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId);
+
+            return entity != null && string.Equals(entity.EntityType, entityType, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}

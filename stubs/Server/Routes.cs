@@ -1,0 +1,157 @@
+// Part of the server stand-in: the REST calls of the client, answered from the entity store.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+
+namespace Server
+{
+    /// <summary>
+    /// Fixed ids of the things the stand-in is.
+    /// </summary>
+    public static class Ids
+    {
+        public static readonly Guid SystemConfiguration = new Guid("00000000-0000-0000-0000-000000000007");
+        public static readonly Guid Directory = new Guid("5e1d0000-0000-4000-8000-000000000001");
+        public static readonly Guid Server = new Guid("5e1d0000-0000-4000-8000-000000000002");
+        public static readonly Guid MobileRole = new Guid("5e1d0000-0000-4000-8000-000000000003");
+    }
+
+    public static class Routes
+    {
+        public static void Map(WebApplication app, EntityStore store, EventStream stream)
+        {
+            app.MapGet("/serverInfo", () => new JsonObject { ["Load"] = 0, ["CertificateThumbprint"] = "" });
+            app.MapGet("/serverInfo/addresses", () => new JsonObject { ["Servers"] = new JsonArray() });
+            app.MapGet("/v2/help", () => new JsonObject { ["Version"] = "2.2.0.0" });
+            app.MapGet("/v2", () => new JsonObject
+            {
+                ["RestVersion"] = "2.2",
+                ["SecurityCenterVersion"] = "5.12.0.0",
+                ["ApplicationPath"] = "",
+                ["HttpPort"] = 0,
+                ["HttpsPort"] = 0,
+            });
+            app.MapPost("/v2/Tokens", async (HttpContext context) =>
+            {
+                var request = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                var token = store.IssueToken((JsonObject)context.Items["User"], (double?)request["Duration"] ?? 60);
+                return new JsonObject { ["Token"] = token.Token, ["ValidUntil"] = token.ValidUntil.ToString("o") };
+            });
+
+            app.MapGet("/v2/EntitiesStream", (HttpContext context) => stream.ServeAsync(context));
+            app.MapPost("/v2/EntitiesStream/{id}/invoke", (HttpContext context, string id) => stream.InvokeAsync(context, id));
+
+            app.MapGet("/v2/Entities/{id:guid}", (HttpContext context, Guid id) =>
+            {
+                JsonObject entity = store.Get(id, Fields(context));
+                return entity == null ? Results.NotFound() : Results.Json(entity);
+            });
+            app.MapGet("/v2/Entities", (HttpContext context) => Query(context, store));
+
+            // The licence stand-in refuses: every flag off, no incident manager.
+            app.MapGet($"/v2/Entities/{Ids.SystemConfiguration}/LicenseDetails", () => new JsonObject
+            {
+                ["SynergisFeaturesEnabled"] = false,
+                ["AutoVuFeaturesEnabled"] = false,
+                ["NumberOfIncidentManagers"] = 0,
+                ["PlanManagerBasic"] = false,
+                ["OmnicastFeaturesEnabled"] = false,
+                ["MobileGpnsActivationToken"] = "",
+                ["szPackageName"] = "",
+                ["szSystemID"] = "",
+                ["Version"] = 0,
+            });
+
+            app.MapPost("/v2/entities/Users/currentuserinfo", (HttpContext context) =>
+            {
+                var user = (JsonObject)context.Items["User"];
+                return new JsonObject
+                {
+                    ["UserGuid"] = (string)user["Id"],
+                    ["IsAdministrator"] = (bool?)user["IsAdministrator"] ?? false,
+                    ["UserName"] = (string)user["Name"],
+                    ["DirectoryGuid"] = Ids.Directory.ToString(),
+                };
+            });
+
+            var features = new List<JsonObject>();
+            app.MapGet("/Mobile/roleConfig", () => new JsonObject
+            {
+                ["Version"] = new JsonObject { ["Major"] = 1, ["Minor"] = 0, ["Build"] = 0, ["Revision"] = 0 },
+                ["TokenDuration"] = (long)TimeSpan.FromDays(1).TotalMilliseconds,
+                ["MaxNotificationsPerUser"] = 100,
+                ["AdvancedSettings"] = new JsonArray(),
+                ["Features"] = Features(features),
+            });
+            app.MapGet("/MobileFeatures", () => Features(features));
+            // Registered features are kept, enabled as their descriptor says by default.
+            app.MapPost("/MobileFeatures", async (HttpContext context) =>
+            {
+                var descriptors = (await JsonNode.ParseAsync(context.Request.Body)).AsArray();
+                lock (features)
+                {
+                    foreach (JsonNode descriptor in descriptors)
+                    {
+                        features.RemoveAll(x => (string)x["Descriptor"]["Id"] == (string)descriptor["Id"]);
+                        features.Add(new JsonObject { ["Descriptor"] = descriptor.DeepClone(), ["Enabled"] = (bool?)descriptor["EnabledByDefault"] ?? false });
+                    }
+                }
+                return Results.Ok();
+            });
+            app.MapPost("/MobilePushNotifications/Registration", () => new JsonObject { ["RegistrationId"] = Guid.NewGuid().ToString() });
+
+            MapAction(app, store, "Unlock", new JsonObject { ["IsLocked"] = false });
+            MapAction(app, store, "ArmZone", new JsonObject { ["ArmingState"] = "Armed", ["IsArmed"] = true });
+            MapAction(app, store, "DisarmZone", new JsonObject { ["ArmingState"] = "Disarmed", ["IsArmed"] = false });
+            app.MapPost("/v2/entities/Alarms/ackalarm", async (HttpContext context) =>
+            {
+                var alarm = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                return Guid.TryParse((string)alarm["AlarmId"], out Guid id) && store.Change(id, new JsonObject { ["State"] = "Acknowledged" })
+                    ? Results.Ok(new JsonObject()) : Results.NotFound();
+            });
+        }
+
+        /// <summary>
+        /// An action on one entity that sets the given fields.
+        /// </summary>
+        private static void MapAction(WebApplication app, EntityStore store, string action, JsonObject values)
+        {
+            app.MapPost("/v2/Entities/{id:guid}/" + action, (Guid id) => store.Change(id, values) ? Results.Ok(new JsonObject()) : Results.NotFound());
+        }
+
+        /// <summary>
+        /// Entities by type, id and name; the list of fields to send as in a fetch.
+        /// </summary>
+        private static JsonArray Query(HttpContext context, EntityStore store)
+        {
+            string[] types = List(context, "EntityTypes");
+            string[] ids = List(context, "Guids");
+            string name = context.Request.Query["Name"];
+            return store.Query(x => (types.Length == 0 || types.Contains((string)x["EntityType"], StringComparer.OrdinalIgnoreCase))
+                && (ids.Length == 0 || ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
+                && (string.IsNullOrEmpty(name) || ((string)x["Name"] ?? "").Contains(name, StringComparison.OrdinalIgnoreCase)),
+                Fields(context));
+        }
+
+        private static JsonArray Features(List<JsonObject> features)
+        {
+            lock (features)
+            {
+                return new JsonArray(features.Select(x => x.DeepClone()).ToArray());
+            }
+        }
+
+        private static string[] Fields(HttpContext context) => List(context, "Fields");
+
+        private static string[] List(HttpContext context, string name)
+        {
+            string value = context.Request.Query.FirstOrDefault(x => string.Equals(x.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
+            return string.IsNullOrEmpty(value) ? new string[0] : value.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using Lantedor.Media.Gateway.Client;
+using Lantedor.Media.Gateway.Client.Common;
+using Lantedor.Media.Gateway.Client.Transport;
+using Lantedor.Sdk.Rest.Client.Client;
+using Lantedor.Sdk.Rest.Client.Client.Args;
+using Lantedor.Sdk.Rest.Client.Client.Enumerations;
+using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Sdk.Rest.Client.Standard.Connection;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+namespace Lantedor.Tests.Server
+{
+    /// <summary>
+    /// The REST client against the server stand-in, started in-process on a free loopback port.
+    /// </summary>
+    public class ServerTests : IAsyncLifetime
+    {
+        private static readonly Guid DoorId = new Guid("d0000000-0000-4000-8000-000000000001");
+        private WebApplication _server;
+        private string _url;
+
+        public async Task InitializeAsync()
+        {
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await _server.StartAsync();
+            _url = _server.Urls.First();
+        }
+
+        public async Task DisposeAsync()
+        {
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task ClientSignsOnAndFetchesAnEntity()
+        {
+            var client = new SecurityCenterClient();
+
+            var response = await client.LogonAsync(new BasicLogonInfo(_url, "admin", "admin"));
+            var door = await client.GetEntityAsync<DoorEntity>(DoorId, "Name");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(client.IsLoggedOn);
+            Assert.Equal("Main entrance", door.Name);
+            client.Dispose();
+        }
+
+        [Fact]
+        public async Task WrongPasswordIsRefused()
+        {
+            var client = new SecurityCenterClient();
+
+            var response = await client.LogonAsync(new BasicLogonInfo(_url, "admin", "wrong"));
+
+            Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+            Assert.Equal("InvalidCredentials", response.LogonResult);
+            Assert.False(client.IsLoggedOn);
+        }
+
+        [Fact]
+        public async Task UnlockedDoorIsSentOnTheEventStream()
+        {
+            var client = new SecurityCenterClient();
+            await client.LogonAsync(new BasicLogonInfo(_url, "operator", "operator"));
+            var invalidated = new TaskCompletionSource<EntityInvalidatedArgs>();
+            client.EntityInvalidated += (sender, args) => invalidated.TrySetResult(args);
+            var door = await client.GetEntityAsync<DoorEntity>(DoorId, "IsLocked");
+
+            var response = await door.UnlockAsync();
+            var changed = await invalidated.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            var unlocked = await client.GetEntityAsync<DoorEntity>(DoorId, "IsLocked");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal(DoorId, changed.Id);
+            Assert.False(unlocked.IsLocked);
+            client.Dispose();
+        }
+
+        [Fact]
+        public async Task LicenceDetailsHaveEveryFlagOff()
+        {
+            var client = new SecurityCenterClient();
+            await client.LogonAsync(new BasicLogonInfo(_url, "admin", "admin"));
+
+            var details = await client.CreateLocalEntity<SystemConfigurationEntity>(Guids.SystemConfiguration).GetLicenseDetailsAsync();
+
+            Assert.False(details.GetField<bool>("OmnicastFeaturesEnabled"));
+            Assert.False(details.GetField<bool>("SynergisFeaturesEnabled"));
+            Assert.Equal(0, details.GetField<int>("NumberOfIncidentManagers"));
+            client.Dispose();
+        }
+
+        [Fact]
+        public async Task VideoClientReceivesDrawnJpegFrames()
+        {
+            var video = new VideoClient(new WebSocketTransportClient(_url, RestConnection.BuildBasicAuthorizationHeader("admin", "admin")));
+            var frame = new TaskCompletionSource<FrameEventArgs>();
+            video.FrameReceived += (sender, args) => frame.TrySetResult(args);
+
+            await video.SetupAsync(new Guid("c0000000-0000-4000-8000-000000000001"));
+            var received = await frame.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, received.Data.Take(2).ToArray());
+            await video.StopAsync();
+        }
+    }
+}
