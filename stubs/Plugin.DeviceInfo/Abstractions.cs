@@ -21,6 +21,8 @@ namespace Plugin.DeviceInfo.Abstractions
 
     public interface IDeviceInfo
     {
+        string Id { get; }
+
         string Model { get; }
 
         string Manufacturer { get; }

@@ -19,6 +19,8 @@ namespace Plugin.DeviceInfo
 
             static Version ProgramVersion => Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0, 0);
 
+            public string Id => ReadDetail("/etc/machine-id") ?? Environment.MachineName;
+
             public string Model => ReadDetail("product_name") ?? Environment.OSVersion.Platform.ToString();
 
             public string Manufacturer => ReadDetail("sys_vendor") ?? "unknown";
@@ -63,7 +65,7 @@ namespace Plugin.DeviceInfo
             {
                 try
                 {
-                    var value = File.ReadAllText(MachineDetails + name).Trim();
+                    var value = File.ReadAllText(Path.Combine(MachineDetails, name)).Trim();
                     return value.Length > 0 ? value : null;
                 }
                 catch (IOException)
