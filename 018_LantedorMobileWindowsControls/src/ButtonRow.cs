@@ -1,5 +1,4 @@
 using System;
-using Lantedor.Mobile.Windows.Controls.Components;
 
 namespace Lantedor.Mobile.Windows.Controls
 {

@@ -1,4 +1,3 @@
-using Lantedor.Mobile.Windows.Controls.Components;
 using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Windows.Controls

@@ -1,5 +1,6 @@
 using Lantedor.Enums;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using Permit = Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Xamarin.Forms.Maps;
 using System;

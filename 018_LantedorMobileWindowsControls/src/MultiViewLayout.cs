@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Lantedor.Mobile.Core.Services;
+using DependencyService = Xamarin.Forms.DependencyService;
 using Xamarin.Forms;
 using Size = Xamarin.Forms.Size;
 

@@ -1,7 +1,6 @@
 using System;
 using Lantedor.Attributes;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.Windows.Controls.Components;
 using Xamarin.Forms;
 namespace Lantedor.Mobile.Windows.Controls
 {

@@ -1,4 +1,3 @@
-using Lantedor.Mobile.Windows.Controls.Components;
 
 namespace Lantedor.Mobile.Windows.Controls
 {

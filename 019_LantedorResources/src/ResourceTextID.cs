@@ -10,6 +10,7 @@ namespace Lantedor.Resources
         public const string STE_LABEL_ON = nameof(STE_LABEL_ON);
         public const string STE_LABEL_SECOND = nameof(STE_LABEL_SECOND);
         public const string STE_LABEL_SECONDS = nameof(STE_LABEL_SECONDS);
+        public const string STE_LABEL_SECURITY = nameof(STE_LABEL_SECURITY);
         public const string STE_MESSAGE_ERROR_FEEDBACK_ERROR = nameof(STE_MESSAGE_ERROR_FEEDBACK_ERROR);
         public const string STE_MESSAGE_ERROR_FEEDBACK_FEATURE_NOT_SUPPORTED = nameof(STE_MESSAGE_ERROR_FEEDBACK_FEATURE_NOT_SUPPORTED);
         public const string STE_MESSAGE_INFO_FEEDBACK_SUCCESS = nameof(STE_MESSAGE_INFO_FEEDBACK_SUCCESS);

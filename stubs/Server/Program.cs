@@ -52,10 +52,16 @@ namespace Server
                     context.Items["User"] = user;
                 }
                 await next();
+                // A call the stand-in does not answer yet, to be added as the modules need it.
+                if (context.GetEndpoint() == null)
+                {
+                    Console.WriteLine($"not served: {context.Request.Method} {path}{context.Request.QueryString}");
+                }
             });
 
             Routes.Map(app, store, stream);
             MediaGateway.Map(app, store);
+            Doors.Map(app, store);
             return app;
         }
 

@@ -46,11 +46,6 @@ namespace Server
             app.MapGet("/v2/EntitiesStream", (HttpContext context) => stream.ServeAsync(context));
             app.MapPost("/v2/EntitiesStream/{id}/invoke", (HttpContext context, string id) => stream.InvokeAsync(context, id));
 
-            app.MapGet("/v2/Entities/{id:guid}", (HttpContext context, Guid id) =>
-            {
-                JsonObject entity = store.Get(id, Fields(context));
-                return entity == null ? Results.NotFound() : Results.Json(entity);
-            });
             app.MapGet("/v2/Entities", (HttpContext context) => Query(context, store));
 
             // The licence stand-in refuses: every flag off, no incident manager.
@@ -64,9 +59,19 @@ namespace Server
                 ["MobileGpnsActivationToken"] = "",
                 ["szPackageName"] = "",
                 ["szSystemID"] = "",
-                ["Version"] = 0,
+                ["Version"] = 1,
             });
 
+            app.MapGet("/v2/Tokens/IdentityClaims", (HttpContext context) =>
+            {
+                var user = (JsonObject)context.Items["User"];
+                return new JsonObject
+                {
+                    ["UserId"] = (string)user["Id"],
+                    ["UserName"] = (string)user["Name"],
+                    ["GrantedPrivileges"] = user["Privileges"]?.DeepClone() ?? new JsonArray(),
+                };
+            });
             app.MapPost("/v2/entities/Users/currentuserinfo", (HttpContext context) =>
             {
                 var user = (JsonObject)context.Items["User"];
@@ -106,8 +111,17 @@ namespace Server
             app.MapPost("/MobilePushNotifications/Registration", () => new JsonObject { ["RegistrationId"] = Guid.NewGuid().ToString() });
 
             MapAction(app, store, "Unlock", new JsonObject { ["IsLocked"] = false });
-            MapAction(app, store, "ArmZone", new JsonObject { ["ArmingState"] = "Armed", ["IsArmed"] = true });
+            MapAction(app, store, "ArmZone", new JsonObject { ["ArmingState"] = "FullyArmed", ["IsArmed"] = true });
             MapAction(app, store, "DisarmZone", new JsonObject { ["ArmingState"] = "Disarmed", ["IsArmed"] = false });
+            MapAction(app, store, "BypassInput", new JsonObject { ["BypassedState"] = "Bypassed" });
+            MapAction(app, store, "UnbypassInput", new JsonObject { ["BypassedState"] = "NotBypassed" });
+            // The active behaviour turns an output on, any other turns it off.
+            app.MapPost("/v2/Entities/{id:guid}/TriggerOutput", async (HttpContext context, Guid id) =>
+            {
+                var behavior = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                bool active = Guid.TryParse((string)behavior["OutputBehaviorId"], out Guid behaviorId) && behaviorId == new Guid("00000000-0000-0000-0000-00000000000e");
+                return store.Change(id, new JsonObject { ["OutputState"] = active ? "On" : "Off" }) ? Results.Ok(new JsonObject()) : Results.NotFound();
+            });
             app.MapPost("/v2/entities/Alarms/ackalarm", async (HttpContext context) =>
             {
                 var alarm = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
@@ -125,17 +139,15 @@ namespace Server
         }
 
         /// <summary>
-        /// Entities by type, id and name; the list of fields to send as in a fetch.
+        /// Entities by id and type, with the fields asked for.
         /// </summary>
         private static JsonArray Query(HttpContext context, EntityStore store)
         {
             string[] types = List(context, "EntityTypes");
             string[] ids = List(context, "Guids");
-            string name = context.Request.Query["Name"];
             return store.Query(x => (types.Length == 0 || types.Contains((string)x["EntityType"], StringComparer.OrdinalIgnoreCase))
-                && (ids.Length == 0 || ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
-                && (string.IsNullOrEmpty(name) || ((string)x["Name"] ?? "").Contains(name, StringComparison.OrdinalIgnoreCase)),
-                Fields(context));
+                && (ids.Length == 0 || ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase)),
+                List(context, "Fields"));
         }
 
         private static JsonArray Features(List<JsonObject> features)
@@ -145,8 +157,6 @@ namespace Server
                 return new JsonArray(features.Select(x => x.DeepClone()).ToArray());
             }
         }
-
-        private static string[] Fields(HttpContext context) => List(context, "Fields");
 
         private static string[] List(HttpContext context, string name)
         {

@@ -6,9 +6,9 @@ using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Transport;
-using Lantedor.Sdk.Rest.Client.Client;
+using Lantedor.Mobile.Client;
+using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Client.Args;
-using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
@@ -18,7 +18,7 @@ using Xunit;
 namespace Lantedor.Tests.Server
 {
     /// <summary>
-    /// The REST client against the server stand-in, started in-process on a free loopback port.
+    /// The phone's client against the server stand-in, started in-process on a free loopback port.
     /// </summary>
     public class ServerTests : IAsyncLifetime
     {
@@ -39,16 +39,28 @@ namespace Lantedor.Tests.Server
             await _server.DisposeAsync();
         }
 
+        private static WorkspaceSecurityCenterClient NewClient()
+        {
+            return new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+        }
+
+        private async Task<WorkspaceSecurityCenterClient> SignOnAsync(string user, string password)
+        {
+            var client = NewClient();
+            await client.LogonAsync(new MobileBasicLogonInfo(_url, user, password), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            return client;
+        }
+
         [Fact]
         public async Task ClientSignsOnAndFetchesAnEntity()
         {
-            var client = new SecurityCenterClient();
+            var client = await SignOnAsync("admin", "admin");
 
-            var response = await client.LogonAsync(new BasicLogonInfo(_url, "admin", "admin"));
             var door = await client.GetEntityAsync<DoorEntity>(DoorId, "Name");
 
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.True(client.IsLoggedOn);
+            Assert.Equal(LogonState.LoggedOn, client.CurrentLogonState);
+            Assert.Equal("admin", client.IdentityClaims.UserName);
+            Assert.NotEqual(Guid.Empty, client.MobileApplicationId);
             Assert.Equal("Main entrance", door.Name);
             client.Dispose();
         }
@@ -56,9 +68,9 @@ namespace Lantedor.Tests.Server
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
-            var client = new SecurityCenterClient();
+            var client = NewClient();
 
-            var response = await client.LogonAsync(new BasicLogonInfo(_url, "admin", "wrong"));
+            var response = await client.LogonAsync(new MobileBasicLogonInfo(_url, "admin", "wrong"), CancellationToken.None);
 
             Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
             Assert.Equal("InvalidCredentials", response.LogonResult);
@@ -68,8 +80,7 @@ namespace Lantedor.Tests.Server
         [Fact]
         public async Task UnlockedDoorIsSentOnTheEventStream()
         {
-            var client = new SecurityCenterClient();
-            await client.LogonAsync(new BasicLogonInfo(_url, "operator", "operator"));
+            var client = await SignOnAsync("operator", "operator");
             var invalidated = new TaskCompletionSource<EntityInvalidatedArgs>();
             client.EntityInvalidated += (sender, args) => invalidated.TrySetResult(args);
             var door = await client.GetEntityAsync<DoorEntity>(DoorId, "IsLocked");
@@ -87,14 +98,14 @@ namespace Lantedor.Tests.Server
         [Fact]
         public async Task LicenceDetailsHaveEveryFlagOff()
         {
-            var client = new SecurityCenterClient();
-            await client.LogonAsync(new BasicLogonInfo(_url, "admin", "admin"));
+            var client = await SignOnAsync("admin", "admin");
 
-            var details = await client.CreateLocalEntity<SystemConfigurationEntity>(Guids.SystemConfiguration).GetLicenseDetailsAsync();
-
-            Assert.False(details.GetField<bool>("OmnicastFeaturesEnabled"));
-            Assert.False(details.GetField<bool>("SynergisFeaturesEnabled"));
-            Assert.Equal(0, details.GetField<int>("NumberOfIncidentManagers"));
+            Assert.Equal(1, client.LicenseDetails.Version);
+            Assert.False(client.LicenseDetails.VideoEnabled);
+            Assert.False(client.LicenseDetails.AccessControlEnabled);
+            Assert.False(client.LicenseDetails.AutoVuEnabled);
+            Assert.False(client.LicenseDetails.MissionControlEnabled);
+            Assert.False(client.LicenseDetails.PlanManagerBasic);
             client.Dispose();
         }
 

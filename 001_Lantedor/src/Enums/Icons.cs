@@ -446,5 +446,30 @@ namespace Lantedor.Enums
 
         [IconSource("sc-window")]
         Window,
+
+        // Added at the end so the members above keep their values; each shares a glyph above.
+        [IconSource("sc-alarm")]
+        ActiveAlarm,
+
+        [IconSource("sc-message")]
+        MessageReply,
+
+        [IconSource("sc-report-list")]
+        Reports,
+
+        [IconSource("sc-clear")]
+        Reset,
+
+        [IconSource("sc-timeline-record")]
+        StartTriggersRecording,
+
+        [IconSource("sc-earth")]
+        Web,
+
+        [IconSource("sc-alarm")]
+        General_Alarm,
+
+        [IconSource("sc-threat")]
+        General_User2,
     }
 }

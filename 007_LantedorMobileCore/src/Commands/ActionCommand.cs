@@ -3,6 +3,7 @@ using System.Linq.Expressions;
 using Lantedor.Mobile.Core.Container;
 using Lantedor.Mobile.Core.Services;
 using Prism.Commands;
+using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Core.Commands
 {
@@ -17,6 +18,15 @@ namespace Lantedor.Mobile.Core.Commands
 
         public ActionCommand(Action executeMethod, Func<bool> canExecuteMethod = null, bool disableOnAction = true, bool enableOnEnd = true)
             : this(new ActionRunner(disableOnAction, enableOnEnd), executeMethod, canExecuteMethod)
+        {
+        }
+
+        /// <summary>
+        /// The named form: useUiThread runs the action on the main thread, and executeOnEveryCall
+        /// false drops a call that comes while the action still runs.
+        /// </summary>
+        public ActionCommand(Action executeMethod, string name, bool useUiThread = false, bool executeOnEveryCall = true)
+            : this(new ActionRunner(!executeOnEveryCall, true), useUiThread ? () => Device.BeginInvokeOnMainThread(executeMethod) : executeMethod, null)
         {
         }
 
@@ -60,6 +70,11 @@ namespace Lantedor.Mobile.Core.Commands
 
         public ActionCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod = null, bool disableOnAction = true, bool enableOnEnd = true)
             : this(new ActionRunner(disableOnAction, enableOnEnd), executeMethod, canExecuteMethod)
+        {
+        }
+
+        public ActionCommand(Action<T> executeMethod, string name, bool useUiThread = false, bool executeOnEveryCall = true)
+            : this(new ActionRunner(!executeOnEveryCall, true), useUiThread ? parameter => Device.BeginInvokeOnMainThread(() => executeMethod(parameter)) : executeMethod, null)
         {
         }
 

@@ -27,6 +27,22 @@ namespace Lantedor.Mobile.Core.Extensions
         }
 
         /// <summary>
+        /// A task that ends with the given one and then runs the action, however the task ended.
+        /// </summary>
+        public static async Task OnCompletion<TTask>(this TTask task, Action onCompletion)
+            where TTask : Task
+        {
+            try
+            {
+                await task.ConfigureAwait(false);
+            }
+            finally
+            {
+                onCompletion?.Invoke();
+            }
+        }
+
+        /// <summary>
         /// Lets the task run on its own; an exception it ends with is observed and dropped.
         /// </summary>
         public static void FireAndForget<TTask>(this TTask task)

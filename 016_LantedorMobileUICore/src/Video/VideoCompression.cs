@@ -8,5 +8,6 @@ namespace Lantedor.Mobile.UI.Core.Video
         Unknown = 0,
         MJPEG,
         H264,
+        H265,
     }
 }

@@ -1,4 +1,3 @@
-using Lantedor.Mobile.Core.Interfaces;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Windows.Controls.Helpers;
 using System.Threading;

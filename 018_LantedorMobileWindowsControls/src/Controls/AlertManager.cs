@@ -14,6 +14,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Workspace.Components.Maps;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Xamarin.Forms;
 
 #endregion

@@ -16,9 +16,9 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         /// No change handler is registered, so a new spacing only shows after the next layout
         /// rebuild or a reset with RecreateLayout set.
         /// </summary>
-        public static BindableProperty StackSpacingProperty = BindableProperty.Create("StackSpacingProperty", typeof(int), typeof(ItemsControlStackLayout), 0, mode: BindingMode.TwoWay);
-        public static BindableProperty ItemsHorizontalOptionsProperty = BindableProperty.Create("ItemsHorizontalOptions", typeof(LayoutOptions), typeof(ItemsControlStackLayout), Xamarin.Forms.LayoutOptions.FillAndExpand, mode: BindingMode.TwoWay);
-        public static BindableProperty ItemsVerticalOptionsProperty = BindableProperty.Create("ItemsVerticalOptions", typeof(LayoutOptions), typeof(ItemsControlStackLayout), Xamarin.Forms.LayoutOptions.Fill, mode: BindingMode.TwoWay);
+        public static BindableProperty StackSpacingProperty = BindableProperty.Create("StackSpacingProperty", typeof(int), typeof(ItemsControlStackLayout), 0, defaultBindingMode: BindingMode.TwoWay);
+        public static BindableProperty ItemsHorizontalOptionsProperty = BindableProperty.Create("ItemsHorizontalOptions", typeof(LayoutOptions), typeof(ItemsControlStackLayout), Xamarin.Forms.LayoutOptions.FillAndExpand, defaultBindingMode: BindingMode.TwoWay);
+        public static BindableProperty ItemsVerticalOptionsProperty = BindableProperty.Create("ItemsVerticalOptions", typeof(LayoutOptions), typeof(ItemsControlStackLayout), Xamarin.Forms.LayoutOptions.Fill, defaultBindingMode: BindingMode.TwoWay);
 
         /// <summary>
         /// Hides the protected base option with a bindable one. The base value is the one

@@ -18,7 +18,7 @@ namespace Lantedor.Mobile.Windows.Controls.Data
         public string Name { get => _name; set => SetProperty(ref _name, value); }
         public bool IsLast { get => _isLast; set => SetProperty(ref _isLast, value); }
 
-        public BreadcrumbItem(Guid id, string name, bool isLast)
+        public BreadcrumbItem(Guid id, string name, bool isLast = false)
         {
             Id = id;
             Name = name;

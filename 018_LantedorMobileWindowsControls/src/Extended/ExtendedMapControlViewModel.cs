@@ -5,10 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Lantedor.Media.Gateway.Client.Standard.Models;
 using Lantedor.Mobile.Client;
-using Lantedor.Mobile.Client.SecurityCenter;
-using Lantedor.Mobile.Client.Standard;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Events;
@@ -29,10 +26,9 @@ using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
-using Prism.Events;
-using Prism.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Distance = Xamarin.Forms.Maps.Distance;
 
 namespace Lantedor.Mobile.Windows.Controls.Extended
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using EntityType = Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
 
 namespace Lantedor.Mobile.Windows.Controls.Helpers
 {

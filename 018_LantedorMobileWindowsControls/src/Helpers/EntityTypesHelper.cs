@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using EntityType = Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
 
 namespace Lantedor.Mobile.Windows.Controls.Helpers
 {
@@ -97,7 +98,7 @@ namespace Lantedor.Mobile.Windows.Controls.Helpers
         /// Never returns null for a non-null input. An unknown kind comes back as the raw key, so
         /// new server-side kinds still show something readable instead of a blank.
         /// </summary>
-        public static string GetFriendlyName(string entityType)
+        public static string GetFriendlyName(this string entityType)
         {
             // Several resource keys do not follow the kind's name. For example, Cardholders uses
             // the PERSON key, Visitors uses GUEST, Schedules uses COVERAGE and UserTasks uses

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Logging;
-using Lantedor.Mobile.UI.Core.Controls;
 using Lantedor.Mobile.Windows.Controls.Maps;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 

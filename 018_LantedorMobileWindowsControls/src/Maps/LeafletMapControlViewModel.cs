@@ -1,9 +1,7 @@
-using Lantedor.Media.Gateway.Client.Standard.Interfaces;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Permissions;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.UI.Core.Mvvm;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Custom;
@@ -17,7 +15,7 @@ using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 using System;
@@ -26,6 +24,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps
 {
@@ -465,7 +464,7 @@ namespace Lantedor.Mobile.Windows.Controls.Maps
         {
             // An image provider is accepted even when IsValid is false; only a missing provider or
             // an invalid non-image provider is rejected.
-            bool mapProviderIsIncorrectOrMissing = mapProviderInfo == null || (!mapProviderInfo.IsValid && mapProviderInfo.Type != Mobile.Interfaces.Maps.MapProviders.Image);
+            bool mapProviderIsIncorrectOrMissing = mapProviderInfo == null || (!mapProviderInfo.IsValid && mapProviderInfo.ProviderTypeId != Mobile.Interfaces.Maps.MapProviders.Image);
 
             return !mapProviderIsIncorrectOrMissing;
         }

@@ -7,7 +7,6 @@ using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Geolocation;
-using Lantedor.Mobile.Core.Localization;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Permissions;

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Lantedor.Mobile.Core;
 
 namespace Lantedor.Mobile.Windows.Controls.Services
 {
@@ -71,7 +72,7 @@ namespace Lantedor.Mobile.Windows.Controls.Services
             }
             catch (OperationCanceledException)
             {
-                Application.Current.Trace("Debug", $"{nameof(ExtractCamerasAsync)} operation cancelled by user.", this, nameof(ExtractCamerasAsync));
+                Application.Current.Trace("Debug", $"{nameof(ExtractCamerasAsync)} operation cancelled by user.", string.Empty, this, nameof(ExtractCamerasAsync));
                 throw;
             }
             catch (Exception e)

@@ -4,7 +4,7 @@ using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Media.Gateway.Client.Common;
-using Lantedor.Mobile.Client.Model;
+using Lantedor.Mobile.Client.Model.Notifications;
 using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Resources;
 using Lantedor.Workspace;

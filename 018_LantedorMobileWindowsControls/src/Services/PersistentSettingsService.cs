@@ -5,18 +5,15 @@ using System.Linq;
 using System.Reflection;
 using Lantedor.Attributes;
 using Lantedor.Media.Gateway.Client.Common;
-using Lantedor.Mobile.Client.Alarms;
-using Lantedor.Mobile.Client.Model;
+using Lantedor.Mobile.Client.Model.Notifications;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Diagnostics;
 using Lantedor.Mobile.Core.Geolocation;
-using Lantedor.Mobile.Interfaces.Diagnostic;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Resources;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Common;
-using Lantedor.Workspace.Constants;
 using Newtonsoft.Json;
 using Prism;
 using Prism.Common;
@@ -37,7 +34,7 @@ namespace Lantedor.Mobile.Windows.Controls.Services
         private const int MaximumCachedDiagnosticSize = 200;
         private static readonly Resolution DefaultLiveStreamResolution = new Resolution(320, 240);
         private const int DefaultLiveStreamFrameRate = 8;
-        private const AspectRatio DefaultLiveStreamAspectRatio = AspectRatio.Default;
+        private const AspectRatio DefaultLiveStreamAspectRatio = AspectRatio.Ratio_4_3;
 
         #region Enforced Settings
 
@@ -580,7 +577,7 @@ namespace Lantedor.Mobile.Windows.Controls.Services
         /// </summary>
         public ExportFormat DiagnosticExportFormat
         {
-            get => ReadSetting("{E4BA7A47-317A-4C94-BADE-1B07F6389C3E}", ExportFormat.TXT);
+            get => ReadSetting("{E4BA7A47-317A-4C94-BADE-1B07F6389C3E}", ExportFormat.Plaintext);
             set => WriteSetting("{E4BA7A47-317A-4C94-BADE-1B07F6389C3E}", value);
         }
 

@@ -1,6 +1,5 @@
 using System;
 using Lantedor.Mobile.Core;
-using Lantedor.Mobile.Core.Contracts;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Mobile.Windows.Controls.Themes;

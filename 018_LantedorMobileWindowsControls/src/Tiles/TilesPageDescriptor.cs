@@ -17,7 +17,7 @@ namespace Lantedor.Mobile.Windows.Controls.Tiles
     /// <summary>
     /// The page id comes from the shared Tiles page id, so navigating to that id opens this page.
     /// </summary>
-    public override Guid UniqueId => new Guid(Interfaces.Pages.Tiles.Id);
+    public override Guid UniqueId => new Guid(Mobile.Interfaces.Pages.Tiles.Id);
 
     public override Type PageType => typeof(TilesPage);
 

@@ -15,6 +15,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
         void AddEntityTypeMask(string type, IFieldList fields);
         Task ResetAsync();
         Task<Guid> DetectFieldChangeAsync(System.Linq.Expressions.Expression<Func<string>> expr, Func<IEntity, string, string, Task> toBeCalledOnModify=null);
+        Task<Guid> DetectFieldChangeAsync<T>(System.Linq.Expressions.Expression<Func<T>> expr, Func<IEntity, T, T, Task> toBeCalledOnModify=null) where T : new();
+        Task<Guid> DetectRelationChangeAsync<KnownType>(System.Linq.Expressions.Expression<Func<KnownType>> expression, Func<IEntity, IEntity, Task<bool>> comparer, Func<IEntity, IEntity, Task> toBeCalledOnModify);
+        Task AddEntitiesAsync<T>(IEnumerable<T> entitiesToAdd, bool addToFilter = true) where T : class, IEntity;
         Task DetectEntityRemovedAsync(Guid id, Func<Guid, Task> toBeCalledOnDelete);
         Task<Guid> DetectChangeAsync(Guid id, uint validFlags, Func<IEntity, IEntity, Task<bool>> comparer, Func<IEntity, IEntity, Task> toBeCalledOnModify);
         Task ClearAllDetectionAsync(Guid id);

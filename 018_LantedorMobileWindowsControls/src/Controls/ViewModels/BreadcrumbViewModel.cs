@@ -6,6 +6,7 @@ using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Prism.Mvvm;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Lantedor.Mobile.Windows.Controls.Controls.ViewModels
 {

@@ -10,7 +10,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Converters;
-using Lantedor.Mobile.Windows.Controls.Pages.Pages.TimeFilterSelection;
+using static Lantedor.Mobile.Windows.Controls.Pages.Pages.TimeFilterSelection;
 using Lantedor.Resources;
 using Lantedor.Workspace.Data;
 
@@ -181,7 +181,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls.ViewModels
                     .Title(ResourcesProvider.GetString("STR_DURATION"))
                     .UseDisplayNameConverter(new TimeRangeToStringConverter())
                     .SelectFromWithInitialSelection(_availableTimeRanges, SelectedTimeRange)
-                    .RunWithResult();
+                    .RunWithResult<TimeRange>();
             }
             catch (Exception e)
             {

@@ -110,7 +110,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
             // must be set by then.
             if (parameters.IsNavigatingBack)
             {
-                DrawerViewModel.RequestState(Interfaces.Data.DrawerState.Peek);
+                DrawerViewModel.RequestState(Mobile.Interfaces.Data.DrawerState.Compact);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
         public BreadcrumbEntityViewModel(IWorkspaceSecurityCenterClient workspaceSecurityCenterClient)
         {
             _workspaceSecurityCenterClient = workspaceSecurityCenterClient;
-            RootImage = Lantedor.Resources.IconExtension.GetIcon(Lantedor.Enums.Icons.Site, true);
+            RootImage = IconExtension.GetIcon(Lantedor.Enums.Icons.Site, true);
         }
 
         public override async Task OnNavigatedTo(NavigationParameters parameters)

@@ -6,7 +6,7 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages.EntityBrowserFilter;
+using static Lantedor.Mobile.Interfaces.Pages.EntityBrowserFilter;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Converters;
 using Lantedor.Mobile.Windows.Controls.Helpers;
@@ -202,7 +202,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
                 var entityTypesResult = await _valueSelectionService.Title(ResourcesProvider.GetString("STR_ENTITY_TYPES"))
                     .UseDisplayNameConverter<string>(new EntityTypeToStringConverter())
                     .SelectFromWithInitialSelection(_defaultEntityTypes, SelectedEntityTypes)
-                    .RunWithListResult();
+                    .RunWithListResult<string>();
 
                 if (entityTypesResult != null)
                 {

@@ -9,7 +9,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages.MultiSelection;
+using static Lantedor.Mobile.Interfaces.Pages.MultiSelection;
 using Lantedor.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

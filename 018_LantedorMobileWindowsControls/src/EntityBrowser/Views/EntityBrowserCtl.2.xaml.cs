@@ -1,5 +1,4 @@
 using Lantedor.Enums;
-using Lantedor.Mobile.Core.Interfaces.Services;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.UI.Core.Behaviors;
@@ -16,6 +15,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
 {
+    using ListView = Xamarin.Forms.ListView;
+
     /// <summary>
     /// Represents an EntityBrowserCtl.
     /// </summary>
@@ -61,10 +62,10 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
             multiSelectableEntityTypesProxy.SetBinding(BindingProxy.DataProperty, new Binding("BindingContext.MultiSelectableEntityTypes", source: this));
             resources.Add("MultiSelectableEntityTypesProxy", multiSelectableEntityTypesProxy);
 
-            var groupTemplate = new DataTemplate(LoadGroupTemplate);
+            var groupTemplate = CreateEntityGroupItemTemplate();
             var areaTemplate = new DataTemplate(LoadAreaTemplate);
-            var peopleTemplate = new DataTemplate(LoadPeopleTemplate);
-            var entityTemplate = new DataTemplate(LoadEntityTemplate);
+            var peopleTemplate = LoadPeopleTemplate();
+            var entityTemplate = LoadEntityTemplate();
             resources.Add("GroupTemplate", groupTemplate);
             resources.Add("AreaTemplate", areaTemplate);
             resources.Add("PeopleTemplate", peopleTemplate);

@@ -16,7 +16,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
 {
     public partial class EntityBrowserCtl : ExtendedContentView
     {
-        internal object LoadDataTemplate()
+        internal object LoadAreaTemplate()
         {
             var viewCell = new ExtendedViewCell();
             // Every command binding here reads from the page's context via the "PageContextProxy"

@@ -5,7 +5,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
 {
     public partial class EntityBrowserCtl : ExtendedContentView
     {
-        private DataTemplate LoadDataTemplate()
+        private DataTemplate LoadPeopleTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -19,7 +19,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
             return Application.Current.Resources[key];
         }
 
-        private object LoadDataTemplate()
+        private DataTemplate LoadEntityTemplate()
         {
             // The factory runs once per realized cell, so every row gets its own controls and
             // bindings; controls built outside the lambda would be shared across rows.

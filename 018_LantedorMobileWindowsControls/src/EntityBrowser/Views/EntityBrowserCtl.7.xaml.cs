@@ -5,16 +5,9 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TabItem = Lantedor.Mobile.UI.Core.Components.TabItem;
-using Lantedor.Sdk.Rest.Client.Standard.Models;
 using System.Linq;
 using System.Collections.Generic;
 using Lantedor.Mobile.Core.Helpers;
-using Lantedor.Mobile.Interface.Standard.Map;
-using Map = Lantedor.Mobile.Interface.Standard.Map.Map;
-using Lantedor.Mobile.Client.Standard.GraphQL;
-using Lantedor.Mobile.Client.Standard.DoormonitorFeed;
-using Lantedor.Mobile.Client.Standard.Common;
 
 namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
 {
@@ -22,8 +15,6 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
     /// This IEntityBrowser control will expose one page to browse, do a search, filter and choose an entity that's linked to that IEntityBrowser.
     /// It's to use when your feature needs to select an entity (Mobile camera, Mobile server, Areas, Doors, Alarms with Incident code)
     /// </summary>
-    [AttachedViewModel(typeof(EntityBrowserCtlViewModel))]
-    [XamlFilePath("EntityBrowser/EntityBrowserCtl.xaml")]
     public partial class EntityBrowserCtl : ExtendedContentView
     {
     }

@@ -15,7 +15,6 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views {
     /// <summary>
     /// Entity browser control
     /// </summary>
-    [AttachedViewModel( typeof( EntityBrowserCtlViewModel ) )]
     public partial class EntityBrowserCtl : ExtendedContentView {
         /// <summary>
         /// On Android the bottom navigation's top border shows only in Default mode; the control's

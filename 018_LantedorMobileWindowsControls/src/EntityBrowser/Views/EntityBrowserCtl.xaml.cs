@@ -1,7 +1,6 @@
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
-using Lantedor.Sdk.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,6 +12,12 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
     [XamlFilePath("EntityBrowser/EntityBrowserCtl.xaml")]
     public partial class EntityBrowserCtl : ExtendedContentView
     {
+        // The named elements InitializeComponent builds.
+        private EntityBrowserCtl ctl;
+        private ExtendedGrid _body;
+        private SearchView _searchBar;
+        private ExtendedListView _entityListView;
+
         /// <summary>
         /// Holds no logic itself; behaviour comes from the view model named in AttachedViewModel.
         /// </summary>

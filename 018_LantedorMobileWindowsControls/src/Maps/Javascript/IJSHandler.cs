@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Lantedor.Mobile.Core.Logging;
-using Lantedor.Mobile.UI.Core.Controls;
-using Lantedor.Mobile.UI.Core.Serializers;
-using Lantedor.Mobile.Windows.Controls.Utilities;
 
 using Newtonsoft.Json;
 

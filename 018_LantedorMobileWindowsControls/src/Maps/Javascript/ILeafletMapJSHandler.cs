@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Options;
 using Xamarin.Essentials;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
 {

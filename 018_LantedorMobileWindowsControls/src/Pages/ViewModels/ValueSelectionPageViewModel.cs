@@ -9,7 +9,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Resources;
 using Xamarin.Forms;
 
@@ -165,7 +165,7 @@ namespace Lantedor.Mobile.Windows.Controls.Pages.ViewModels
             }
 
             // We need at leat one value selected
-            _ = _toastMessageService.DisplayShortToast(ResourcesProvider.GetString("STR_SELECTION_REQUIRED"));
+            _toastMessageService.DisplayShortToast(ResourcesProvider.GetString("STR_SELECTION_REQUIRED"));
             return false;
         }
     }

@@ -49,12 +49,12 @@ namespace Lantedor.Mobile.Windows.Controls.Tiles.ViewModels
         {
           Application.Current.Trace("Debug", "ExecuteTappedCommand on area tile");
           // The opened tile page is rooted at this area, so it shows that area's own tiles.
-          var tilePageParameters = new Interfaces.Pages.Tiles.Parameters
+          var tilePageParameters = new Mobile.Interfaces.Pages.Tiles.Parameters
           {
             RootEntityId = area.Id,
             RootEntityName = area.Name
           };
-          await _navigationService.NavigateAsync(Interfaces.Pages.Tiles.Id, tilePageParameters);
+          await _navigationService.NavigateAsync(Mobile.Interfaces.Pages.Tiles.Id, tilePageParameters);
         }
       }
       catch (Exception ex)

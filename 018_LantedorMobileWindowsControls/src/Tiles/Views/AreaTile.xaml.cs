@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace Lantedor.Mobile.Windows.Controls.Tiles.Views
 {
     [AttachedViewModel(typeof(AreaTileViewModel))]
-    [XamlFilePath("Tiles/AreaTile.xaml")]
     public partial class AreaTile : EntityTile
     {
         public AreaTile()

@@ -4,7 +4,6 @@ using Lantedor.Enums;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Resources;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 
@@ -32,7 +31,7 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets.ViewModels
 
         #region Constructors
 
-        public InsufficientPrivilegesWidgetViewModel(IWorkspaceSecurityCenterClient scClient, IPageDialogService pageDialogService) : base(scClient, pageDialogService)
+        public InsufficientPrivilegesWidgetViewModel(IWorkspaceSecurityCenterClient scClient, IPageDialogService pageDialogService) : base(scClient, pageDialogService, null)
         {
         }
 

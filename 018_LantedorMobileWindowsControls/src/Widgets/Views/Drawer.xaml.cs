@@ -18,6 +18,7 @@ using Xamarin.Forms;
 using Lantedor.Mobile.Core.Mvvm;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
+using DependencyService = Xamarin.Forms.DependencyService;
 using Lantedor.Mobile.Windows.Controls.Helpers;
 
 namespace Lantedor.Mobile.Windows.Controls.Widgets.Views

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace Lantedor.Mobile.Windows.Controls.Widgets.Views
 {
     [AttachedViewModel(typeof(InsufficientPrivilegesWidgetViewModel))]
-    [XamlFilePath("Widgets/InsufficientPrivilegesWidget.xaml")]
     public partial class InsufficientPrivilegesWidget : Widget
     {
         /// <summary>

@@ -17,7 +17,7 @@ namespace Lantedor.Workspace.Components.Maps
 
         string Description { get; }
 
-        BufferedImage Icon { get; }
+        BufferedImage Icon { get; set; }
 
         Color TintColor { get; }
 

@@ -49,7 +49,7 @@ namespace Lantedor.Workspace.Components.Maps
 
         void AddDirections(Directions directions);
 
-        Task<IEnumerable<IMapObject>> QueryCacheAsync(Func<IMapObject, bool> predicate, Guid? providerId,
+        Task<IEnumerable<IMapObject>> QueryCacheAsync(Func<IMapObject, bool> predicate, Guid? providerId = null,
             GeoCoordinate location = null, int maxResults = int.MaxValue, bool prefetchEntites = false, CancellationToken? token = null);
 
         Task<Guid> GetMapIdAsync();

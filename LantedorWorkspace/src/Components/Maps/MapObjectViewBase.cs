@@ -25,7 +25,7 @@ namespace Lantedor.Workspace.Components.Maps
 
         public string Description { get; protected set; }
 
-        public BufferedImage Icon { get; protected set; }
+        public BufferedImage Icon { get; set; }
 
         public Color TintColor { get; protected set; } = Color.Default;
 

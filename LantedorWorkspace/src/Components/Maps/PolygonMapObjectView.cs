@@ -6,7 +6,7 @@ namespace Lantedor.Workspace.Components.Maps
     /// <summary>
     /// The view of a polygon or polyline map object, drawn with the object's own colours.
     /// </summary>
-    public sealed class PolygonMapObjectView : MapObjectViewBase<IPolygonMapObject>, IPolygonMapObjectView
+    public class PolygonMapObjectView : MapObjectViewBase<IPolygonMapObject>, IPolygonMapObjectView
     {
         public PolygonMapObjectView(IMapService mapService, IPolygonMapObject mapObject) : base(mapObject)
         {

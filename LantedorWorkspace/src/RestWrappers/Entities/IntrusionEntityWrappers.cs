@@ -21,6 +21,11 @@ namespace Lantedor.Workspace.RestWrappers.Entities
         public ArmingStateId ArmingStateId => StateIds.Parse<ArmingStateId>(ArmingState);
 
         public bool IsInAlarm => AlarmStateId != AlarmStateId.NotInAlarm;
+
+        /// <summary>
+        /// The area's alarm goes on, its sounders silenced.
+        /// </summary>
+        public bool IsAreaAlarmSilenced => AlarmStateId == AlarmStateId.Silenced;
     }
 
     /// <summary>

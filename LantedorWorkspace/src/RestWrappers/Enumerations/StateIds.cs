@@ -15,7 +15,8 @@ namespace Lantedor.Workspace.RestWrappers.Enumerations
         Reset,
         AuxInput1,
         AuxInput2,
-        AuxInput3
+        AuxInput3,
+        Silenced
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Options;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders
 {

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Options;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Lantedor.Mobile.Windows.Extensions;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Model.Enums;
 using Xamarin.Forms;

@@ -7,7 +7,6 @@ using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Model.Enums;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Workspace.Components.Maps;
 using Newtonsoft.Json.Converters;
-using Lantedor.Mobile.Windows.Extensions;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.Model
 {

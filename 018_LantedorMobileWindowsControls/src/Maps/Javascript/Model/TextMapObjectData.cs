@@ -1,4 +1,3 @@
-using Lantedor.Mobile.Windows.Extensions;
 using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.Model

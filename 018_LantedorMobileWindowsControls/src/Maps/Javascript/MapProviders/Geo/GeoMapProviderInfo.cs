@@ -2,6 +2,7 @@ using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using System;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Interfaces.Maps;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Geo
 {

@@ -1,3 +1,5 @@
+using Lantedor.Workspace.Components.Maps;
+
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Geo
 {
     public class GeoMapProviderOptions : IMapProviderOptions

@@ -1,5 +1,6 @@
 using System;
 using Lantedor.Mobile.Windows.Controls.Maps.Javascript.Options;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Google
 {

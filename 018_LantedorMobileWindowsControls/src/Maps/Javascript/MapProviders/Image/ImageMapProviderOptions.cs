@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using static Lantedor.Sdk.Rest.Client.Client.Model.MapEntity;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Image
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lantedor.Workspace.Components.Maps;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.WMS
 {

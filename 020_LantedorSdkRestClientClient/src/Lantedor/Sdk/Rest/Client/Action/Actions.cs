@@ -8,6 +8,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Action
     /// <summary>An action sent to the user, read from the JSON of its notification.</summary>
     public class ActionBase : FieldObject
     {
+        [Field("Timestamp")]
+        public DateTime? Timestamp
+        {
+            get => GetField<DateTime?>();
+            set => SetField(value);
+        }
     }
 
     /// <summary>A message sent to the user.</summary>
