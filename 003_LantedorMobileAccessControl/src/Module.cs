@@ -27,6 +27,7 @@ namespace Lantedor.Mobile.AccessControl
             RegisterPage<OverrideDoorSchedulePage>(Pages.Pages.OverrideDoorSchedule.Id);
             RegisterPage<DoorActivitiesPage>(Pages.Pages.DoorActivitiesPage.Id);
             RegisterComponent<DoorWidgetBuilder>();
+            RegisterPageDescriptor(new Pages.AccessReportPageDescriptor(Mobile.Interfaces.PageContexts.MainMenu));
         }
 
         protected override void OnInitialized()

@@ -1,13 +1,11 @@
 using Lantedor.Mobile.Application.Pages.Login.Views;
 using Lantedor.Mobile.Application.Pages.Menu.Views;
-using Lantedor.Mobile.Application.Pages.Models;
 using Lantedor.Mobile.Application.Pages.Settings;
 using Lantedor.Mobile.Application.Pages.Settings.Views;
 using Lantedor.Mobile.Application.Pages.Views;
 using Lantedor.Mobile.Application.Services;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
-using Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.Windows.Controls.Pages;
@@ -38,6 +36,7 @@ namespace Lantedor.Mobile.Application
             RegisterAndInstanciateSingletonService<IMailboxService, MailboxService>();
             RegisterAndInstanciateSingletonService<INotificationService, NotificationService>();
             RegisterAndInstanciateSingletonService<ILoginHistory, Pages.Login.LoginHistory>();
+            RegisterAndInstanciateSingletonService<ILogonService, LogonService>();
             RegisterAndInstanciateSingletonService<IDiagnosticService, DiagnosticService>();
             RegisterAndInstanciateSingletonService<ICachedDiagnosticService, CachedDiagnosticService>();
             RegisterAndInstanciateSingletonService<ICertificateValidatorService, CertificateValidatorService>();

@@ -9,7 +9,7 @@ using Lantedor.Mobile.General.Pages.Views;
 using Lantedor.Mobile.General.Services;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.Views;
 using Lantedor.Resources;

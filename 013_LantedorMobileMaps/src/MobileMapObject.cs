@@ -7,11 +7,10 @@ using Lantedor.Mobile.Interface;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.Model.MapEntity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.MapEntity;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Maps;
-using Lantedor.Mobile.Windows.Controls.Media;
 using Lantedor.Workspace.Components.Maps;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -349,7 +348,7 @@ namespace Lantedor.Mobile.Maps
         /// Loads the user's thumbnail from the cache and falls back to the user's files on a miss.
         /// Without a caching service the picture is set to null.
         /// </summary>
-        public async Task TryLoadPictureAsync(Interfaces.Services.ICachingService cachingService)
+        public async Task TryLoadPictureAsync(Mobile.Interfaces.Services.ICachingService cachingService)
         {
             if (User != null)
             {
@@ -359,7 +358,7 @@ namespace Lantedor.Mobile.Maps
                     if (pictureId != Guid.Empty)
                     {
                         ImageSource imageSource = null;
-                        var entityKey = new Interfaces.Services.EntityCacheKey(pictureId, "jpg");
+                        var entityKey = new Mobile.Interfaces.Services.EntityCacheKey(pictureId, "jpg");
                         if (cachingService != null)
                         {
                             // when the entity is not in the cache, this call return null.

@@ -32,8 +32,6 @@ namespace Lantedor.Mobile.Maps
             Icon = ResourcesProvider.GetBufferedImage("pins/user_glyph.png");
             TintColor = _tintColor;
             _mapObject.Invalidated += OnMapObjectInvalidated;
-            // Handlers are attached to the map object here and are never detached in this class.
-            _mapObject.Prefetched += OnEntityMapObjectPrefetched;
         }
 
         /// <summary>

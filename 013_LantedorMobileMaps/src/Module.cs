@@ -16,6 +16,7 @@ using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Modules;
 using Lantedor.Workspace.Pages;
 using DryIoc;
+using Prism.DryIoc;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 
 namespace Lantedor.Mobile.Maps

@@ -1,4 +1,5 @@
 using Lantedor.Workspace.Components.Maps;
+using Lantedor.Mobile.Interfaces.Maps;
 using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Maps

@@ -1,4 +1,4 @@
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Video.Services;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Core.Container;
@@ -15,6 +15,7 @@ using Lantedor.Mobile.Video.Pages.Views;
 using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Mobile.Video.VideoFeedBehaviors;
 using Lantedor.Mobile.Windows.Controls.Tiles;
+using Lantedor.Workspace;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Modules;
 using ThumbnailManager = Lantedor.Mobile.Windows.Controls.Services.ThumbnailManager;

@@ -5,7 +5,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using DryIoc;
 using Lantedor.Mobile.Video.Data;
-using Lantedor.Mobile.Video.Pages.Pages;
+using static Lantedor.Mobile.Video.Pages.Pages;
 using Lantedor.Sdk.Rest.Client.Helpers;
 
 namespace Lantedor.Mobile.Video

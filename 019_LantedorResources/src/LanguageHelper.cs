@@ -185,6 +185,8 @@ namespace Lantedor.Resources
         English,
 
         [Description("Français")]
-        French
+        French,
+
+        Auto
     }
 }

@@ -1,5 +1,6 @@
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Modules;
+using InitializationMode = Prism.Modularity.InitializationMode;
 
 namespace Lantedor.SecurityCenterMobile.Common
 {
@@ -20,6 +21,8 @@ namespace Lantedor.SecurityCenterMobile.Common
         protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
         {
             base.ConfigureModuleCatalog(moduleCatalog);
+            moduleCatalog.AddModule<Lantedor.Mobile.AccessControl.Module>("Lantedor.Mobile.AccessControl", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.General.Module>("Lantedor.Mobile.General", InitializationMode.OnDemand);
         }
     }
 }

@@ -15,7 +15,6 @@ namespace Server
     {
         private class Session
         {
-            public JsonObject User;
             public Guid ApplicationId = Guid.NewGuid();
             public Channel<string> Messages = Channel.CreateUnbounded<string>();
         }
@@ -28,7 +27,9 @@ namespace Server
 
         public EventStream(EntityStore store)
         {
-            store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = 0 });
+            // The store does not know which groups of fields a change touched, so every group is
+            // named and the client reloads whichever fields it watches.
+            store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = uint.MaxValue });
         }
 
         public void Broadcast(string type, JsonObject payload)
@@ -56,7 +57,7 @@ namespace Server
         public async Task ServeAsync(HttpContext context)
         {
             string id = Guid.NewGuid().ToString();
-            var session = new Session { User = (JsonObject)context.Items["User"] };
+            var session = new Session();
             _sessions[id] = session;
             context.Response.Headers["SessionId"] = id;
             context.Response.ContentType = "text/event-stream";
@@ -109,7 +110,6 @@ namespace Server
             }
             var call = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
             string method = (string)call["Method"];
-            JsonArray args = call["Params"] as JsonArray ?? new JsonArray();
             JsonNode result = new JsonObject();
             switch (method)
             {
@@ -119,11 +119,6 @@ namespace Server
                 case "GetApplicationId":
                     result = JsonValue.Create(session.ApplicationId.ToString());
                     break;
-                // The stand-in sends every event to every session, whatever the filter.
-                case "SetFilter":
-                case "AddToFilter":
-                case "RemoveFromFilter":
-                case "SetReportFilter":
                 case "RegisterMobileDevice":
                     Send(session, "mobileRegistered", new JsonObject
                     {
@@ -132,6 +127,11 @@ namespace Server
                         ["ServerId"] = Ids.Server.ToString(),
                     });
                     break;
+                // The stand-in sends every event to every session, whatever the filter.
+                case "SetFilter":
+                case "AddToFilter":
+                case "RemoveFromFilter":
+                case "SetReportFilter":
                 case "AcknowledgeNotification":
                     break;
                 case "Disconnect":

@@ -90,6 +90,30 @@ namespace Lantedor.Tests.WindowsControls
             Assert.Null(await tiles.BuildTile(Entity("Doors", "Main door", "Running")));
         }
 
+        [Fact]
+        public void PersistentSettingsAreSavedAndReadBack()
+        {
+            new PersistentSettingsService { AutomaticLock = TimeSpan.FromMinutes(2), StretchVideoInTile = true, MaxCamerasPerPage = 12 };
+
+            var settings = new PersistentSettingsService();
+            Assert.Equal(TimeSpan.FromMinutes(2), settings.AutomaticLock);
+            Assert.True(settings.StretchVideoInTile);
+            Assert.Equal(8, settings.MaxCamerasPerPage);
+        }
+
+        [Fact]
+        public void EnforcedSettingOverridesTheUsersValue()
+        {
+            var settings = new PersistentSettingsService { MaxCamerasPerPage = 6, AutomaticLock = TimeSpan.FromMinutes(1) };
+
+            settings.ReadEnforcedSettings(new Dictionary<string, object> { ["CamerasPerPage"] = "2", ["AutomaticLock"] = "not a time" });
+
+            Assert.Equal(2, settings.MaxCamerasPerPage);
+            Assert.True(settings.MaxCamerasPerPageEnforced);
+            Assert.Equal(TimeSpan.FromMinutes(1), settings.AutomaticLock);
+            Assert.False(settings.AutomaticLockEnforced);
+        }
+
         private static Entity Entity(string entityType, string name, string runningState)
         {
             var entity = new Entity();

@@ -471,5 +471,115 @@ namespace Lantedor.Enums
 
         [IconSource("sc-threat")]
         General_User2,
+
+        Access,
+
+        Add,
+
+        AlarmHotlist,
+
+        Alarms,
+
+        Alert,
+
+        Area,
+
+        Blank,
+
+        BookmarkFilled,
+
+        CameraGhost,
+
+        CameraGroup,
+
+        CameraLocked,
+
+        CameraPTZ,
+
+        CamerasSequence,
+
+        Checkmark,
+
+        ChevronDown,
+
+        ChevronRight,
+
+        ChevronUp,
+
+        Cycle,
+
+        Default,
+
+        Device,
+
+        DissolveViewArchiveSearch,
+
+        Door,
+
+        Error,
+
+        I_SystemGeneric,
+
+        InfoFilled,
+
+        InfoOutline,
+
+        IntrusionArea,
+
+        Layout,
+
+        LicensePlate,
+
+        LprReadAndHit,
+
+        LprUnit,
+
+        McIncident,
+
+        Menu,
+
+        MenuIncidentInProgress,
+
+        MobileCredential,
+
+        NONE,
+
+        Overtime,
+
+        PTZCamera,
+
+        Parkingpermit,
+
+        PermitRule,
+
+        PermitSharedRestriction,
+
+        Person,
+
+        Recording,
+
+        Report,
+
+        RestrictionRule,
+
+        SharedArea,
+
+        SideWindowArmed,
+
+        TileLayoutView,
+
+        UserGroup,
+
+        CHECK,
+
+        REMOVED,
+
+        Site,
+
+        Types,
+
+        View_large,
+
+        person_in_override,
     }
 }

@@ -3,7 +3,7 @@ using Lantedor.Enums;
 using Lantedor.Mobile.AccessControl.Pages.Views;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Resources;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using TokenIdentityClaims = Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient.TokenIdentityClaims;
 using Lantedor.Workspace.Pages;
 
 namespace Lantedor.Mobile.AccessControl.Pages

@@ -11,7 +11,7 @@ namespace Lantedor.Mobile.Application.Converters
         {
             switch (value) //Export format should not change base on regions
             {
-                case ExportFormat.PlainText:
+                case ExportFormat.Plaintext:
                     return ResourcesProvider.GetString(ResourceTextID.STR_EXPORT_FORMAT_PLAINTEXT);
             }
             // Formats without a localized label show their enum name, which ConvertBack can parse
@@ -25,7 +25,7 @@ namespace Lantedor.Mobile.Application.Converters
             // enum name.
             if (value == ResourcesProvider.GetString(ResourceTextID.STR_EXPORT_FORMAT_PLAINTEXT))
             {
-                return ExportFormat.PlainText;
+                return ExportFormat.Plaintext;
             }
 
             ExportFormat exportFormat;

@@ -211,6 +211,11 @@ namespace Lantedor.Mobile.Application.Pages
                 /// Filter context the page opens with; the updated one is returned in Result.
                 /// </summary>
                 public DiagnosticFilterContext PreviousFilterContext;
+
+                public Parameters(DiagnosticFilterContext previousFilterContext, Lantedor.Workspace.Data.TimeFilter timeFilter) : base(timeFilter)
+                {
+                    PreviousFilterContext = previousFilterContext;
+                }
             }
         }
 

@@ -1,5 +1,4 @@
 using Lantedor.Workspace;
-using Lantedor.Workspace.PersistentStorage;
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,7 +28,7 @@ namespace Lantedor.Mobile.Application.Services
                 }
                 catch (Exception e)
                 {
-                    Xamarin.Forms.Application.Current.Trace("An exception has occured while trying to read the Build date", e, tag: nameof(BuildDate));
+                    Xamarin.Forms.Application.Current.Trace("An exception has occured while trying to read the Build date", e, caller: nameof(BuildDate));
                 }
 
                 return date;

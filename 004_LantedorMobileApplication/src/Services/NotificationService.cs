@@ -149,7 +149,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception ex)
             {
-                Xamarin.Forms.Application.Current.Trace("Unable to get source entity", exception: ex);
+                Xamarin.Forms.Application.Current.Trace("Unable to get source entity", ex: ex);
             }
             try
             {
@@ -179,7 +179,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception ex)
             {
-                Xamarin.Forms.Application.Current.Trace("An exception occurred while creating notification", exception: ex);
+                Xamarin.Forms.Application.Current.Trace("An exception occurred while creating notification", ex: ex);
             }
         }
 
@@ -214,7 +214,7 @@ namespace Lantedor.Mobile.Application.Services
             catch (Exception e)
             {
                 Xamarin.Forms.Application.Current.Trace($"Unable to process notification result for {envelope.GetType()}",
-                                             exception: e);
+                                             ex: e);
             }
         }
 
@@ -289,7 +289,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception ex)
             {
-                Xamarin.Forms.Application.Current.Trace("Unable to show badge notification", exception: ex);
+                Xamarin.Forms.Application.Current.Trace("Unable to show badge notification", ex: ex);
             }
         }
 
@@ -351,7 +351,7 @@ namespace Lantedor.Mobile.Application.Services
             // Unregistering runs in the background. Failures are only logged, so logging off is
             // not blocked.
             UnregisterFromPushNotificationsAsync().OnException(
-                e => { Xamarin.Forms.Application.Current.Trace("Unable to UnregisterFromPushNotificationsAsync", exception: e); })
+                e => { Xamarin.Forms.Application.Current.Trace("Unable to UnregisterFromPushNotificationsAsync", ex: e); })
                                           .FireAndForget();
         }
 
@@ -366,7 +366,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception ex)
             {
-                Xamarin.Forms.Application.Current.Trace("Problems occur when refreshing mailbox", exception: ex);
+                Xamarin.Forms.Application.Current.Trace("Problems occur when refreshing mailbox", ex: ex);
             }
         }
 

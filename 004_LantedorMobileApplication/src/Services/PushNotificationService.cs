@@ -97,7 +97,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception e)
             {
-                Xamarin.Forms.Application.Current.Trace("Unable to register device to push notifications (" + tokenObfuscated + ")", exception: e);
+                Xamarin.Forms.Application.Current.Trace("Unable to register device to push notifications (" + tokenObfuscated + ")", ex: e);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception e)
             {
-                Xamarin.Forms.Application.Current.Trace("Unable to unregister device to push notification", exception: e);
+                Xamarin.Forms.Application.Current.Trace("Unable to unregister device to push notification", ex: e);
             }
         }
 
@@ -186,7 +186,7 @@ namespace Lantedor.Mobile.Application.Services
             }
             catch (Exception e)
             {
-                Xamarin.Forms.Application.Current.Trace("Unable to register device to push notification", exception: e);
+                Xamarin.Forms.Application.Current.Trace("Unable to register device to push notification", ex: e);
             }
         }
     }

@@ -254,7 +254,7 @@ namespace Lantedor.Mobile.Application.Services
         {
             // Skips the restart when sharing is already active, which avoids registering the
             // listener and handlers twice.
-            if (lifeCycleStep == AppLifeCycleStep.Resumed
+            if (lifeCycleStep == AppLifeCycleStep.OnResume
                 && _geolocationService.IsEnabled
                 && _persistentSettingsService.ShareLocationToSecurityCenterEnabled
                 && !_isSharingLocation)
@@ -274,7 +274,7 @@ namespace Lantedor.Mobile.Application.Services
 
             if (showPermissionRationale)
             {
-                permission.WithRationale(ResourcesProvider.GetString("STE_MESSAGE_INFO_SHARE_LOCATION_PERMISSION_RATIONALE"), RationaleTiming.DismissedPermissionDenied);
+                permission.WithRationale(ResourcesProvider.GetString("STE_MESSAGE_INFO_SHARE_LOCATION_PERMISSION_RATIONALE"), RationaleTiming.AfterOSPromptIfPermissionDenied);
             }
 
             PermissionStatus permissionStatus;

@@ -30,6 +30,15 @@ namespace Lantedor.Mobile.Core.Commands
         {
         }
 
+        /// <summary>
+        /// A light command leaves the keyboard as it is.
+        /// </summary>
+        public ActionCommand(Action executeMethod, bool light)
+            : this(executeMethod)
+        {
+            ShouldHideKeyboard = !light;
+        }
+
         private ActionCommand(ActionRunner runner, Action executeMethod, Func<bool> canExecuteMethod)
             : base(() => runner.Run(executeMethod), () => runner.CanRun(canExecuteMethod))
         {

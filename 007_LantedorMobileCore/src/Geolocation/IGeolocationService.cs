@@ -21,7 +21,16 @@ namespace Lantedor.Mobile.Core.Geolocation
     {
         Disabled,
         Position,
-        PositionAndHeading
+        PositionAndHeading,
+        Center,
+
+        // The names the map controls use for the same modes.
+        None = Disabled,
+        NoTracking = Disabled,
+        Follow = Position,
+        Tracking = Position,
+        FollowWithHeading = PositionAndHeading,
+        FollowAndRotate = PositionAndHeading
     }
 
     /// <summary>

@@ -65,7 +65,11 @@ namespace Lantedor.Mobile.Core.Permissions
         //
         // Summary:
         //     After the OS prompt, only when permission is denied
-        AfterOSPromptIfPermissionDenied = 1 << 1
+        AfterOSPromptIfPermissionDenied = 1 << 1,
+        //
+        // Summary:
+        //     Before the request, the same point as BeforeOSPrompt
+        BeforeRequest = BeforeOSPrompt
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
+using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Workspace.Events;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -1,6 +1,6 @@
 using System;
 using Lantedor.Mobile.Core;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace.Pages;
 using Lantedor.Mobile.General.Pages.Views;
 using Lantedor.Mobile.Interfaces.Services;

@@ -1,9 +1,9 @@
 using System;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.General.Pages.Views;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Resources;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Pages;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Core.Shared.Entities;
 using Lantedor.Mobile.Interface.Configuration;
-using Lantedor.Mobile.Interfaces.Configurations;
-using Lantedor.Mobile.Interfaces.Messaging;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Workspace.Services;

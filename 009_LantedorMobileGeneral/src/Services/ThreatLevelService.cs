@@ -14,7 +14,7 @@ using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Sdk.Rest.Client.Queries;
 using Xamarin.Forms;
@@ -214,7 +214,7 @@ namespace Lantedor.Mobile.General.Services
 				query.Fields.Add("Color");
 				query.Fields.Add("Level");
 
-				List<ThreatLevelEntity> threatLevels = await _workspaceSecurityCenterClient.GetEntitiesAsync<ThreatLevelEntity>(query, true);
+				List<ThreatLevelEntity> threatLevels = await _workspaceSecurityCenterClient.GetEntitiesAsync<ThreatLevelEntity>(query);
 				if (threatLevels != null && threatLevels.Count > 0)
 				{
 					// Levels are listed in ascending Level order.

@@ -3,7 +3,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Components.Maps;

@@ -18,6 +18,11 @@ namespace Lantedor.Mobile.Interfaces.Data
         /// <summary>
         /// Slided up
         /// </summary>
-        SlidedUp
+        SlidedUp,
+
+        /// <summary>
+        /// Full screen
+        /// </summary>
+        FullScreen
     }
 }

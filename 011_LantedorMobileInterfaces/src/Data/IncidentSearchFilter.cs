@@ -65,5 +65,10 @@ namespace Lantedor.Mobile.Interfaces.Data
         /// The alternative to appending at the end.
         /// </summary>
         Insert,
+
+        /// <summary>
+        /// Add
+        /// </summary>
+        Add,
     }
 }

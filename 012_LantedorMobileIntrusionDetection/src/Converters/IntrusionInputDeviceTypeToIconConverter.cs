@@ -14,35 +14,35 @@ namespace Lantedor.Mobile.IntrusionDetection.Converters
             switch (inputType)
             {
                 case "Burglary":
-                    return Icons.EntityGeneralSuspect;
+                    return Icons.ForcedEntry;
 
                 case "Door":
-                    return Icons.Door;
+                    return Icons.DoorClosed;
 
                 case "Fence":
-                    return Icons.IntrusionFence;
+                    return Icons.Fence;
 
                 case "Fire":
-                    return Icons.Colleague;
+                    return Icons.Fire;
 
                 case "Gas":
-                    return Icons.Cloud;
+                    return Icons.CO2;
 
                 // The space in this label is part of the match.
                 case "Motion Sensor":
-                    return Icons.OccupancyStatsMin;
+                    return Icons.MotionSensor;
 
                 case "Panic":
-                    return Icons.Door;
+                    return Icons.DoorClosed;
 
                 case "Virtual":
-                    return Icons.Door;
+                    return Icons.DoorClosed;
 
                 case "Window":
-                    return Icons.IntrusionWindow;
+                    return Icons.Window;
 
                 default:
-                    return Icons.Door;
+                    return Icons.DoorClosed;
             }
         }
     }

@@ -109,7 +109,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Maps
 				: base(mapService, entityMapObject)
 			{
 				// Output devices use a fixed icon rather than one derived from a device type.
-				viewUpdater.SetFontIcon(this, Icons.FontAwesomeBrackets);
+				viewUpdater.SetFontIcon(this, Icons.IO1);
 				viewUpdater.SetTintColorFromStateId<OutputStateId>(this, outputDevice.OutputState);
 			}
 		}

@@ -212,7 +212,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Maps
 			var map = await _cache.GetEntityAsync<IMobileMapEntity>(mapId);
 			if (map != null)
 			{
-				return await map.GetMapObjectsAsync(minimize);
+				return await map.GetMapObjectsAsync(minimize, null);
 			}
 
 			return Enumerable.Empty<IMobileMapObject>();

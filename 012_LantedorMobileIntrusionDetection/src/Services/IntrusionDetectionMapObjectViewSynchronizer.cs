@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.IntrusionDetection.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Workspace.EntitySynchronization.StateChange;
 
 namespace Lantedor.Mobile.IntrusionDetection.Services

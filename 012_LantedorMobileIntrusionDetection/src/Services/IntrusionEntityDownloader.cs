@@ -22,7 +22,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Services
             nameof(IIntrusionAreaEntity.AlarmState),
             nameof(IIntrusionAreaEntity.ArmingState),
             nameof(IDeviceEntity.DeviceType),
-            nameof(IIntrusionOutputDeviceEntity.OutputState),
+            nameof(IOutputDeviceEntity.OutputState),
             nameof(IIntrusionInputDeviceEntity.InputState),
             nameof(IIntrusionAreaEntity.AlarmState),
             nameof(IIntrusionInputDeviceEntity.InputType),

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Lantedor.Mobile.Client.Model.MapEntity;
 using Lantedor.Mobile.Interfaces;
 
 namespace Lantedor.Mobile.Maps.Interfaces

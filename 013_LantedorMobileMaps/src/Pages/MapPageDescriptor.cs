@@ -1,8 +1,8 @@
 using Lantedor.Enums;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Maps.Pages.Views;
 using Lantedor.Resources;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace.Pages;
 using System;
 using System.Linq;

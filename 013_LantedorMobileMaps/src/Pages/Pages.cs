@@ -1,6 +1,6 @@
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser;
-using Lantedor.Mobile.Windows.Controls.Pages.Pages.EntityBrowser;
+using static Lantedor.Mobile.Windows.Controls.Pages.Pages.EntityBrowser;
 using System;
 using System.Collections.Generic;
 

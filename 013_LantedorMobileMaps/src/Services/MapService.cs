@@ -10,9 +10,9 @@ using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Mobile.Interfaces.Maps;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Maps.Pages.Pages;
+using static Lantedor.Mobile.Maps.Pages.Pages;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
@@ -382,7 +382,7 @@ namespace Lantedor.Mobile.Maps.Services
                             List<Entity> prefetchResult;
                             try
                             {
-                                prefetchResult = await _workspaceSecurityCenterClient.GetEntitiesAsync<Entity>(prefetchEntities.Keys, token);
+                                prefetchResult = await _workspaceSecurityCenterClient.GetEntitiesAsync<Entity>(prefetchEntities.Keys, null, token);
                             }
                             catch (Exception e)
                             {
@@ -525,7 +525,7 @@ namespace Lantedor.Mobile.Maps.Services
                     if (mapObject is IEntityMapObject entityMapObject && entityMapObject.Type == EntityTypeId.Camera)
                     {
                         Distance distance = GeoTools.GetDistance(entityMapObject.Latitude, entityMapObject.Longitude, location.Latitude, location.Longitude);
-                        if (distance.IsLessThanOrEqualTo(radius))
+                        if (distance.CompareTo(radius) <= 0)
                         {
                             cameras.Add(new KeyValuePair<Distance, IEntityMapObject>(distance, entityMapObject));
                         }
@@ -1072,7 +1072,7 @@ namespace Lantedor.Mobile.Maps.Services
 
         public void SetViewArea(IBounds viewArea)
         {
-            _mapControl?.MoveToRegion(viewArea);
+            _mapControl?.MoveToRegion(viewArea, true);
         }
     }
 }

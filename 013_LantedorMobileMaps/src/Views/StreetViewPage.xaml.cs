@@ -4,7 +4,6 @@
 
   namespace Lantedor.Mobile.Maps.Views
   {
-    [XamlFilePath("Pages/StreetViewPage.xaml")]
     public partial class StreetViewPage : ExtendedContentPage
     {
         /// <summary>

@@ -1,7 +1,6 @@
 namespace Lantedor.Mobile.MissionControl.DataTemplates {
     
     
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("DataTemplates/PriorityChangedTemplate.xaml")]
     public partial class PriorityChangedTemplate : global::Xamarin.Forms.ResourceDictionary {
         
         /// <summary>

@@ -9,7 +9,6 @@ using Lantedor.Mobile.UI.Core.Components;
 
 namespace Lantedor.Mobile.MissionControl.DataTemplates
 {
-    [XamlFilePath("DataTemplates/RecipientsAlteredTemplate.xaml")]
     public partial class RecipientsAlteredTemplate : ResourceDictionary
     {
         /// <summary>

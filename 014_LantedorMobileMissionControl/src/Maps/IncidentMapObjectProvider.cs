@@ -7,12 +7,10 @@ namespace Lantedor.Mobile.MissionControl.Maps
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using Lantedor.Enums.Mobile;
     using Lantedor.Extensions;
     using Lantedor.Mobile.Client.Model;
     using Lantedor.Mobile.Core;
     using Lantedor.Mobile.Interface;
-    using Lantedor.Mobile.Interface.Common;
     using Lantedor.Mobile.Interfaces.Data;
     using Lantedor.Mobile.Interfaces.Services;
     using Lantedor.Mobile.MissionControl.Pages;

@@ -1,4 +1,3 @@
-using Lantedor.Sdk.Rest.Client.Standard.Models;
 
 namespace Lantedor.Mobile.MissionControl.Models
 {

@@ -2,7 +2,7 @@ using System;
 using Lantedor.Enums;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services.Api;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Pages;
 

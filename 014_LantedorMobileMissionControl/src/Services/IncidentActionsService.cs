@@ -1,6 +1,5 @@
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Models;
 using Lantedor.Mobile.MissionControl.Models.Commands;

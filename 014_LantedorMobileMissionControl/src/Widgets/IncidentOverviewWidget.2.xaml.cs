@@ -1,6 +1,5 @@
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Interfaces.General;
 using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Widgets.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Data;
@@ -16,7 +15,6 @@ namespace Lantedor.Mobile.MissionControl.Widgets
     /// </summary>
     /// <seealso cref="Widget" />
     [XamlFilePath("Widgets/IncidentOverviewWidget/IncidentOverviewWidget.xaml")]
-    [AttachedViewModel(typeof(IncidentOverviewWidgetViewModel))]
     public partial class IncidentOverviewWidget : Widget
     {
     }

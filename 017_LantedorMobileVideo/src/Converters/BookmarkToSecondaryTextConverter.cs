@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Lantedor.Mobile.Core.Converter;
 using Lantedor.Mobile.Core.Extensions;
-using Lantedor.Mobile.UI.Core.Custom;
 using Lantedor.Mobile.Video.Pages;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Xamarin.Forms;

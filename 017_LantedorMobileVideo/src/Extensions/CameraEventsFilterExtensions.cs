@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lantedor.Mobile.Architecture;
-using Lantedor.Mobile.Hardware;
 using Lantedor.Mobile.Video.Data;
 using Lantedor.Sdk.Rest.Client.Client;
 

@@ -27,9 +27,9 @@ namespace Lantedor.Mobile.Video.Extensions
             // Commands that we can't check from capabilities
             switch (command)
             {
-                // Zoom commands are reported as supported whenever any capability string exists.
+                // Zoom commands (Zoom and ContinuousZoom are one value) are reported as supported
+                // whenever any capability string exists.
                 case PtzCommandType.Zoom:
-                case PtzCommandType.ContinuousZoom:
                     {
                         return true;
                     }

@@ -35,6 +35,9 @@ namespace Lantedor.Mobile.Video.Extensions
                 case VideoCompression.H264:
                     videoFormat = SupportedVideoFormat.H264;
                     break;
+                case VideoCompression.MJPEG:
+                    videoFormat = SupportedVideoFormat.MJpeg;
+                    break;
             }
 
             return videoFormat;

@@ -1,5 +1,4 @@
 using Lantedor.Media.Gateway.Client.Common;
-using Lantedor.Mobile.Architecture;
 using Lantedor.Mobile.Interfaces.Data;
 
 namespace Lantedor.Mobile.Video.Extensions

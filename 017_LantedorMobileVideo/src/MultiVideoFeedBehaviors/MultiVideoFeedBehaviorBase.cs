@@ -58,7 +58,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                 // setter never throws from them or waits for them.
                 OnWillChangeCurrentPage(_previousPage)
                     .OnException(exc => Application.Current.Trace("Warning", "Exception while changing current page",
-                        exc, category: nameof(CurrentPage)))
+                        exc, methodName: nameof(CurrentPage)))
                     .FireAndForget();
 
                 // Assigning between the hooks means the first hook sees the old page and the
@@ -67,7 +67,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                 
                 OnCurrentPageChanged(_previousPage)
                     .OnException(exc => Application.Current.Trace("Warning", "Exception while changing current page",
-                        exc, category: nameof(CurrentPage)))
+                        exc, methodName: nameof(CurrentPage)))
                     .FireAndForget();
             }
         }

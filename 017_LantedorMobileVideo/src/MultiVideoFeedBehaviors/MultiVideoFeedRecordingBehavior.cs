@@ -61,7 +61,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
             catch (Exception exc)
             {
                 Application.Current.Trace("Warning", "Exception while starting recording in multi video", exc,
-                    category: nameof(StartRecordingAsync));
+                    methodName: nameof(StartRecordingAsync));
             }
         }
 
@@ -85,7 +85,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
             catch (Exception exc)
             {
                 Application.Current.Trace("Warning", "Exception while stopping recording in multi video", exc,
-                    category: nameof(StopRecordingAsync));
+                    methodName: nameof(StopRecordingAsync));
             }
         }
         

@@ -1,4 +1,5 @@
 using Lantedor.Mobile.Core;
+using Lantedor.Mobile.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,7 +136,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                     "Warning",
                     $"Exception while pausing videoFeeds in multi video",
                     exc,
-                    callingMethodName: $"{nameof(Pause)}");
+                    methodName: $"{nameof(Pause)}");
             }
         }
 
@@ -155,7 +156,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                     "Warning",
                     $"Exception while playing videoFeeds in multi video",
                     exc,
-                    callingMethodName: $"{nameof(PlayLive)}");
+                    methodName: $"{nameof(PlayLive)}");
             }
         }
 
@@ -175,7 +176,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                     "Warning",
                     $"Exception while resuming videoFeeds in multi video",
                     exc,
-                    callingMethodName: $"{nameof(Resume)}");
+                    methodName: $"{nameof(Resume)}");
             }
         }
 
@@ -195,7 +196,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
                     "Warning",
                     $"Exception while seeking videoFeeds in multi video",
                     exc,
-                    callingMethodName: $"{nameof(Seek)}");
+                    methodName: $"{nameof(Seek)}");
             }
         }
 
@@ -378,7 +379,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
             Task.WhenAll(loadTasks).OnException(exc => Application.Current.Trace(
                 $"Exception while loading the videos for page : {CurrentPage}",
                 exc,
-                callingMethodName: nameof(LoadCurrentFeeds))).FireAndForget();
+                methodName: nameof(LoadCurrentFeeds))).FireAndForget();
         }
 
         private void ReadyCurrentFeedsToStart()

@@ -1,3 +1,4 @@
+using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Video.Data.TimelineEvents;
@@ -70,7 +71,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
 
             foreach (var vf in CurrentVideoFeeds)
             {
-                result.AddRange(vf.TimelineEvents.GetEventDetailsNear(time));
+                result.AddRange(vf.GetEventDetailsNear(time));
             };
 
             return result.Distinct().ToList();
@@ -82,7 +83,7 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
         /// </summary>
         public async Task SpecifyTimeRange(DateTime startTime, TimeSpan duration)
         {
-            var specifyRangeTasks = CurrentVideoFeeds.Select(videoFeed => videoFeed.TimelineEvents.SpecifyTimeRange(startTime, duration)).ToList();
+            var specifyRangeTasks = CurrentVideoFeeds.Select(videoFeed => videoFeed.SpecifyTimeRange(startTime, duration)).ToList();
 
             try
             {

@@ -113,7 +113,7 @@ namespace Lantedor.Mobile.Video.Pages
                 public VideoPlaybackState VideoPlaybackState { get; set; }
                 public bool ShowEntityName { get; set; }
                 public string Title { get; set; }
-                public Interfaces.Data.IEntitiesPrivileges Privileges { get; set; }
+                public Lantedor.Mobile.Interfaces.Data.IEntitiesPrivileges Privileges { get; set; }
                 /// <summary>
                 /// Ids of the items chosen last time, letting the player bring back that selection.
                 /// </summary>
@@ -135,7 +135,7 @@ namespace Lantedor.Mobile.Video.Pages
             internal class Parameters : NavigationParameters
             {
                 public System.Guid CameraId { get; set; }
-                public Interfaces.Data.EntityPrivilegeData Privileges { get; set; }
+                public Lantedor.Mobile.Interfaces.Data.EntityPrivilegeData Privileges { get; set; }
                 public VideoPlaybackState VideoPlaybackState { get; set; }
             }
 

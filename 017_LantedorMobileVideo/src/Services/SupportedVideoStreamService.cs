@@ -152,7 +152,7 @@ namespace Lantedor.Mobile.Video.Services
             if (defaultVideoFormat)
             {
                 // defaults to video support just in case, cause m-jpeg used to be the only setting avail
-                _supportedFormats.Add(VideoCompression.MJpeg);
+                _supportedFormats.Add(VideoCompression.MJPEG);
             }
             else
             {
@@ -164,14 +164,14 @@ namespace Lantedor.Mobile.Video.Services
                 {
                     if (_videoConfig.AllowMJpeg)
                     {
-                        _supportedFormats.Add(VideoCompression.MJpeg);
+                        _supportedFormats.Add(VideoCompression.MJPEG);
                     }
                 }
                 else if (_scClient.AdvancedSettings.TryGetValue(AllowMjpegKey, out bool allowMjpeg))
                 {
                     if (allowMjpeg)
                     {
-                        _supportedFormats.Add(VideoCompression.MJpeg);
+                        _supportedFormats.Add(VideoCompression.MJPEG);
                     }
                 }
             }

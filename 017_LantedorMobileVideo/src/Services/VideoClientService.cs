@@ -7,11 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using Lantedor.Mobile.Core;
-using Lantedor.Mobile.Core.Apis;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Extensions;
-using Lantedor.Mobile.Core.Models;
-using Lantedor.Mobile.Core.Resources;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
@@ -21,17 +18,13 @@ using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Mobile.Client;
-using Lantedor.Mobile.Client.Authentication;
-using Lantedor.Mobile.Client.PluginLoader;
-using Lantedor.Mobile.Client.Security;
-using Lantedor.Mobile.Client.Tests.AppSettings;
 using Lantedor.Mobile.Client.Video;
 using Lantedor.Mobile.UI.Core.Video;
 using Lantedor.Mobile.Video.BroadcastEvents;
 using Lantedor.Mobile.Video.Data;
+using Lantedor.Mobile.Video.Extensions;
 using Lantedor.Mobile.Video.Interfaces;
 using Xamarin.Forms;
-using Xunit;
 using Lantedor.Mobile.Core.Container;
 
 namespace Lantedor.Mobile.Video.Services
@@ -111,49 +104,27 @@ namespace Lantedor.Mobile.Video.Services
                 else
                 {
                     Lantedor.Mobile.Client.Video.MobileTransportClient mobileTransportClient
-                        = new Lantedor.Mobile.Client.Video.MobileTransportClient(
-                            _workspaceSecurityCenterClient.GetAccessInfo(),
-                            User.RetrieveCurrentProfile(),
-                            Contexts.Instance,
-                            PluginManager.Instance);
+                        = new Lantedor.Mobile.Client.Video.MobileTransportClient((MobileClient)_workspaceSecurityCenterClient);
 
-                    Guid camera = videoClientId.CameraId;
-                    StreamUsage streamUsage = videoClientId.StreamUsage.As<StreamUsage>();
-                    VideoQuality quality = videoClientId.VideoQuality;
+                    Guid camera = videoClientId.Camera;
+                    StreamUsage streamUsage = videoClientId.StreamUsage.GetValueOrDefault();
+                    VideoQuality quality = videoClientId.Quality;
                     double frameRate = videoClientId.FrameRate;
 
-                    var stream = new Lantedor.Media.Gateway.Client.Common.Stream(
-                        camera,
-                        streamUsage,
-                        quality.GetVideoOptions(frameRate),
-                        Accessors.Instance.AccessorAPI_2.Profile)
-                    {
-                        //do not ping the streams
-                        PingInterval = default(int?),
-                        RetryInterval = new[]
-                        {
-                            TimeSpan.FromSeconds(0),
-                            TimeSpan.FromSeconds(0),
-                            TimeSpan.FromSeconds(1),
-                            TimeSpan.FromSeconds(5),
-                            TimeSpan.FromSeconds(10),
-                            TimeSpan.FromSeconds(20)
-                        }
-                    };
-
-                    client = new VideoStreamer(mobileTransportClient, VideoCompressionsUtility.GetFormats(supportedFormats), streamUsage, quality);
-                    client.AddStream(stream);
+                    var streamer = new VideoStreamer(mobileTransportClient, supportedFormats.ToVideoFormats().ToList(), streamUsage, quality);
+                    var stream = streamer.BuildStreamRequest(camera, streamUsage, requestedFps: frameRate);
+                    client = streamer;
                     clientInfo = new VideoClientInfo(client, camera, streamUsage, quality, frameRate)
                     {
                         TeardownCallback = async () => await ReleaseClientAsync(client)
                     };
-                    // The client is registered before PrepareAsync, so if preparing fails the
+                    // The client is registered before SetupAsync, so if the setup fails the
                     // release path below can find it in the pool.
                     _videoClients.Add(clientInfo);
 
                     try
                     {
-                        await client.PrepareAsync();
+                        await streamer.SetupAsync(stream);
                     }
                     catch (Exception ex)
                     {

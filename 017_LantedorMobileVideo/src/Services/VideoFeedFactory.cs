@@ -12,7 +12,6 @@ using Lantedor.Mobile.Core.Behaviors;
 using Lantedor.Mobile.Core;
 using Prism.Events;
 using Xamarin.Forms;
-using Xunit;
 using Lantedor.Mobile.Video.VideoFeedBehaviors;
 
 namespace Lantedor.Mobile.Video.Services

@@ -6,7 +6,6 @@ using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Xunit;
 using Lantedor.Mobile.Core.Container;
 
 namespace Lantedor.Mobile.Video.Services

@@ -68,7 +68,7 @@ namespace Lantedor.Mobile.Video.VideoClientImplementations
             EventAggregator = eventAggregator;
             // The filter reads VideoFeedContextId at publish time, not at subscription time, so a
             // later assignment still takes effect.
-            EventAggregator.GetEvent<VideoClientBuiltResponseEvent>().Subscribe(OnVideoClientBuilt, EventAggregator.CallOnPublisherThread, false,
+            EventAggregator.GetEvent<VideoClientBuiltResponseEvent>().Subscribe(OnVideoClientBuilt, Lantedor.Mobile.Core.Events.EventAggregator.CallOnPublisherThread, false,
                 payload => payload.ContextId == VideoFeedContextId);
         }
 

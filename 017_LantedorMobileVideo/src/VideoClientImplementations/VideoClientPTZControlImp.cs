@@ -3,10 +3,7 @@ using System.Threading.Tasks;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interface.Events;
-using Lantedor.Mobile.Interface.Services;
 using Lantedor.Mobile.Video.Interfaces;
-using Lantedor.Notifications;
 using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Video.VideoClientImplementations

@@ -1,11 +1,9 @@
 using System;
 using Lantedor.Mobile.Core.Events;
-using Lantedor.Mobile.Interface.Events;
 using Lantedor.Mobile.UI.Core.Video;
 using Lantedor.Mobile.UI.Core.Video.H264;
 using Lantedor.Mobile.UI.Core.Video.MJPEG;
 using Lantedor.Mobile.Video.Interfaces;
-using Lantedor.Notifications;
 using Application = Xamarin.Forms.Application;
 
 namespace Lantedor.Mobile.Video.VideoClientImplementations

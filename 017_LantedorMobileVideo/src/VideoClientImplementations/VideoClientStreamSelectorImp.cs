@@ -15,7 +15,6 @@ using Lantedor.Mobile.Video.BroadcastEvents;
 using Lantedor.Mobile.Video.Extensions;
 using Lantedor.Mobile.Video.Helpers;
 using Lantedor.Mobile.Video.Interfaces;
-using Lantedor.Mobile.Video.MediaType;
 using Lantedor.Media.Gateway.Client.Args;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
@@ -159,7 +158,7 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
 
         if (_cameraEntity?.Id != _playerId.Camera)
         {
-            _cameraEntity = await _scClient.GetEntityAsync<CameraEntity>(_playerId.Camera, cancellationToken);
+            _cameraEntity = await _scClient.GetEntityAsync<CameraEntity>(_playerId.Camera);
         }
 
         if (isTokenCancelled())
@@ -285,7 +284,7 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
         if (isTokenCancelled())
             return;
         
-        var streamEntities = await _scClient.GetEntitiesAsync<IStreamEntity>(streamIds.ToList(), cancellationToken);
+        var streamEntities = await _scClient.GetEntitiesAsync<IStreamEntity>(streamIds.ToList(), null, cancellationToken);
 
         if (isTokenCancelled()) return;
 
@@ -492,8 +491,8 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
                 .FirstOrDefault(stream => stream.BitRate < _currentStream.Value.BitRate);
             // VideoMetadata is a value type, so FirstOrDefault returns a default instance when
             // nothing matches. A default instance is taken as "no match" only while its
-            // VideoCompression is Undefined.
-            if (lowerH264Stream.VideoCompression != VideoCompression.Undefined)
+            // VideoCompression is Unknown.
+            if (lowerH264Stream.VideoCompression != VideoCompression.Unknown)
             {
                 lowerBitRateStream = lowerH264Stream;
             }
@@ -506,7 +505,7 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
                 // The list is ordered by descending bit rate, so LastOrDefault picks the
                 // lowest-bit-rate MJPEG stream.
                 VideoMetadata mjpegStream = orderedMJPEG.LastOrDefault();
-                if (mjpegStream.VideoCompression != VideoCompression.Undefined)
+                if (mjpegStream.VideoCompression != VideoCompression.Unknown)
                 {
                     lowerBitRateStream = mjpegStream;
                 }

@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Interfaces;
-using Lantedor.Media.Gateway.Client.Players.Common;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Extensions;

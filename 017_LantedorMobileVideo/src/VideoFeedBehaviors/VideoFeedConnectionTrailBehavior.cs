@@ -7,7 +7,7 @@ using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.Model.SystemConfigurationEntity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.SystemConfigurationEntity;
 using Lantedor.Mobile.Core;
 using Lantedor.Resources;
 using Xamarin.Forms;

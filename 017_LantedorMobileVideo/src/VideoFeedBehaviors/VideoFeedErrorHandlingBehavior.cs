@@ -1,3 +1,4 @@
+using Lantedor.Mobile.Core;
 using System;
 using System.Collections.Generic;
 using Lantedor.Extensions;
@@ -6,7 +7,6 @@ using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video.Interfaces;
-using Lantedor.Mobile.Video.Interfaces.Metadata;
 using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
@@ -33,7 +33,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
         private VideoStreamingError _lastVideoError = VideoStreamingError.None;
         private bool _encryptionEnabled;
         private bool _noMoreStreamAvailableForAutomaticSelection;
-        private VideoFeedStartSourceError _lastStartSourceError = VideoFeedStartSourceError.None;
+        private VideoFeedStartSourceError _lastStartSourceError = VideoFeedStartSourceError.NONE;
         /// <summary>
         /// When no privileges are known yet (null), access is assumed, so no privilege error shows
         /// before the lookup ends or when it fails.
@@ -159,7 +159,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
         /// </summary>
         private void ProcessError()
         {
-            if (_lastStartSourceError != VideoFeedStartSourceError.None)
+            if (_lastStartSourceError != VideoFeedStartSourceError.NONE)
             {
                 // Complex case, we follow the error received
                 ErrorMessage = ResourcesProvider.GetString("STE_LABEL_UNABLE_PLAY_VIDEO");
@@ -246,10 +246,10 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
             {
                 // The cache key mixes the camera hash with the property name hash, so this entry
                 // stays apart from other values cached for the same camera.
-                var cameraEntity = await AssociatedObject?.Cache?.GetOrCreate(cameraId.GetHashCode() ^ nameof(CameraEntityMetadata.EncryptionEnabled).GetHashCode(),
+                var cameraEntity = await AssociatedObject?.Cache?.GetOrCreate(cameraId.GetHashCode() ^ nameof(Lantedor.Sdk.Rest.Client.Client.Model.CameraEntity.EncryptionEnabled).GetHashCode(),
                     async () =>
                     {
-                        return await _workspaceSecurityCenterClient.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.CameraEntity>(cameraId, nameof(CameraEntityMetadata.EncryptionEnabled));
+                        return await _workspaceSecurityCenterClient.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.CameraEntity>(cameraId, nameof(Lantedor.Sdk.Rest.Client.Client.Model.CameraEntity.EncryptionEnabled));
                     },
                     Data.VideoFeed.CacheEntryOptions);
                 var privileges = new EntityPrivilegeData(cameraEntity);

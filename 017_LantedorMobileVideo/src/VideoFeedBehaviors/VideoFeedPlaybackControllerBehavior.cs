@@ -153,7 +153,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
             // and both results stay false.
             var isVideoAllowed = _privileges != null &&
                         _videoStreamAvailabilityService.CanStream &&
-                        _currentAppLifeCycleStep == AppLifeCycleStep.Start &&
+                        _currentAppLifeCycleStep == AppLifeCycleStep.OnResume &&
                         AssociatedObject.HasValidStreamFormat;
 
             // Plain playback also requires that the camera is not a ghost camera, while playback
@@ -198,10 +198,10 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                 // same entry.
                 var cameraEntity = await AssociatedObject?.Cache?.GetOrCreate(
                     key: cameraId.GetHashCode() ^ nameof(CameraEntity.CameraSubType).GetHashCode(),
-                    cacheEntryLoader: async () => await _workspaceSecurityCenterClient.GetEntityAsync<Sdk.Rest.Client.Client.Model.CameraEntity>(
+                    createItem: async () => await _workspaceSecurityCenterClient.GetEntityAsync<Sdk.Rest.Client.Client.Model.CameraEntity>(
                                                     id: cameraId,
-                                                    inputFieldsExtendingDefaults: new[] { nameof(CameraEntity.CameraSubType) }),
-                    cacheEntryOptions: VideoFeed.CacheEntryOptions);
+                                                    fields: new[] { nameof(CameraEntity.CameraSubType) }),
+                    entryOptions: VideoFeed.CacheEntryOptions);
                 // The result is not tied to _cameraId, so a late load for a previous camera can
                 // overwrite the state of the current one.
                 _isGhostCamera = cameraEntity.CameraSubType == "GhostCamera";
@@ -223,12 +223,12 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                         var hasPrivilegesTask = cameraEntity.HasPrivilegesAsync(new List<Guid> { privilege });
                         var privilegeGranted = await AssociatedObject?.Cache?.GetOrCreate(
                             key: privilege.GenerateUniqueInt(cameraId),
-                            cacheEntryLoader: async () =>
+                            createItem: async () =>
                             {
                                 bool isPrivilegeGranted = false;
                                 await transaction.QueueAsync(
-                                    taskThatReturns: hasPrivilegesTask,
-                                    processFunc: granted =>
+                                    call: hasPrivilegesTask,
+                                    callback: granted =>
                                     {
                                         isPrivilegeGranted = granted;
                                         return Task.CompletedTask;
@@ -236,7 +236,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
 
                                 return isPrivilegeGranted;
                             },
-                            cacheEntryOptions: VideoFeed.CacheEntryOptions);
+                            entryOptions: VideoFeed.CacheEntryOptions);
 
                         // Only granted privileges are added, so a denied or failed check leaves
                         // the privilege absent and playback off.
@@ -254,12 +254,12 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                 // The key is the fixed string "Playback" with no camera id, so every camera
                 // sharing this cache gets the first camera's result.
                 playbackCapability = await AssociatedObject?.Cache?.GetOrCreate(key: "Playback", 
-                    cacheEntryLoader: async () =>
+                    createItem: async () =>
                     {
                         var cameraCapabilities = await cameraEntity.GetFeatureCapabilitiesAsync();
                         return cameraCapabilities?.FirstOrDefault(capability => capability.Id == "Playback");
                     },
-                    cacheEntryOptions: VideoFeed.CacheEntryOptions);
+                    entryOptions: VideoFeed.CacheEntryOptions);
 
                 if (playbackCapability != null && playbackCapability.Supported)
                 {

@@ -14,6 +14,7 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using System.Linq.Expressions;
 using Lantedor.Mobile.Video.Data;
+using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Video.VideoFeedBehaviors
 {
@@ -157,12 +158,12 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                 if (_camera == null || _camera.Id != cameraId)
                 {
                     _camera = await AssociatedObject?.Cache?.GetOrCreate(key: cameraId.GenerateUniqueInt(nameof(CameraEntity.RunningState), nameof(CameraEntity.RecordingState)),
-                                                         cacheEntryLoader: async () => await _workspaceSecurityCenterClient.GetEntityAsync<CameraEntity>(
+                                                         createItem: async () => await _workspaceSecurityCenterClient.GetEntityAsync<CameraEntity>(
                                                              id: cameraId,
-                                                             inputFieldsExtendingDefaults: new[] {
+                                                             fields: new[] {
                                                              nameof(CameraEntity.RunningState),
                                                              nameof(CameraEntity.RecordingState)}),
-                                                         cacheEntryOptions: VideoFeed.CacheEntryOptions);
+                                                         entryOptions: VideoFeed.CacheEntryOptions);
                     await StartRecordingDetection(_camera);
                 }
 
@@ -217,8 +218,8 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
 
                 hasCanRecordPrivilege = await AssociatedObject?.Cache?.GetOrCreate(
                     key: canRecordId.GenerateUniqueInt(camera.Id),
-                    cacheEntryLoader: async () => await camera.HasPrivilegesAsync(new List<Guid> { canRecordId }),
-                    cacheEntryOptions: VideoFeed.CacheEntryOptions);
+                    createItem: async () => await camera.HasPrivilegesAsync(new List<Guid> { canRecordId }),
+                    entryOptions: VideoFeed.CacheEntryOptions);
             }
             catch (Exception ex)
             {
@@ -228,7 +229,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
             // Reads _camera rather than the camera argument; the caller passes the same object.
             bool cameraRecordingIsLocked = _camera.RecordingState == "OnLocked" || _camera.RecordingState == "OffLocked";
             // A missing running state is treated as "NotRunning", which blocks manual recording.
-            bool isCameraRunning = (_camera.RunningState?.GetValueOrDefault("NotRunning") ?? "NotRunning") != "NotRunning";
+            bool isCameraRunning = (_camera.RunningState ?? "NotRunning") != "NotRunning";
 
             CanManuallyRecord = hasCanRecordPrivilege && !cameraRecordingIsLocked && isCameraRunning;
         }

@@ -26,7 +26,7 @@ namespace Lantedor.Mobile.Windows.Controls.Converters
         {
             ShowSeconds = false;
             // The service may be null, in which case Convert returns null.
-            _timeFormatService = ValueConverterExtensions.GetService<ITimeFormatService>(this);
+            _timeFormatService = ServiceExtensions.GetService<ITimeFormatService>(this);
         }
 
         /// <inheritdoc/>

@@ -45,7 +45,7 @@ namespace Lantedor.Mobile.Windows.Controls.Converters
             ShowSeconds = false;
             ShowMilliseconds = false;
             UseSinceFormat = false;
-            _timeFormatService = ValueConverterExtensions.GetService<ITimeFormatService>(this);
+            _timeFormatService = ServiceExtensions.GetService<ITimeFormatService>(this);
         }
         #endregion
 

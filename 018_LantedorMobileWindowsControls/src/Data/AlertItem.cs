@@ -1,4 +1,5 @@
 using Lantedor.Mobile.Core.Mvvm;
+using Lantedor.Plugins.Correlation;
 using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Workspace.Common;

@@ -464,7 +464,7 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
             }
             else
             {
-                var radius = zoomLevel == null ? VisibleRegion.Radius : Distance.FromMeters(ZoomLevelToRadiusInMeters(coordinate.Latitude, zoomLevel.Value));
+                var radius = zoomLevel == null ? VisibleRegion.Radius : Xamarin.Forms.Maps.Distance.FromMeters(ZoomLevelToRadiusInMeters(coordinate.Latitude, zoomLevel.Value));
                 // BeginInvoke on a delegate is not supported on .NET Core and throws there; it
                 // works on Mono-based runtimes.
                 MoveToRegionRequested?.BeginInvoke(this, MapSpan.FromCenterAndRadius(coordinate.ToPosition(), radius), null, null);

@@ -334,7 +334,7 @@ namespace Lantedor.Mobile.Windows.Controls.Maps
             try
             {
                 var permission = _permissionsService.Permission(Permission.LocationWhenInUse).WithRationale(
-                    ResourcesProvider.GetString("STE_MESSAGE_INFO_MAP_LOCATION_PERMISSION_RATIONALE", isPlural: false),
+                    ResourcesProvider.GetString("STE_MESSAGE_INFO_MAP_LOCATION_PERMISSION_RATIONALE"),
                     RationaleTiming.BeforeRequest);
 
                 PermissionStatus permissionStatus;

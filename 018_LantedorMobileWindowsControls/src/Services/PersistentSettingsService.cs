@@ -943,12 +943,12 @@ namespace Lantedor.Mobile.Windows.Controls.Services
             {
                 if (value < 1)
                 {
-                    Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug, "Invalid value for MaxCamerasPerPage setting to minValue", string.Empty, null, nameof(MaxCamerasPerPage));
+                    Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug, "Invalid value for MaxCamerasPerPage setting to minValue", string.Empty, null, nameof(MaxCamerasPerPage));
                     WriteSetting("{908364A4-6C60-4BD8-B6AA-C1DC7DB01101}", 1);
                 }
                 else if (value > 8)
                 {
-                    Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug, "Invalid value for MaxCamerasPerPage setting to maxValue", string.Empty, null, nameof(MaxCamerasPerPage));
+                    Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug, "Invalid value for MaxCamerasPerPage setting to maxValue", string.Empty, null, nameof(MaxCamerasPerPage));
                     WriteSetting("{908364A4-6C60-4BD8-B6AA-C1DC7DB01101}", 8);
                 }
                 else
@@ -1042,7 +1042,7 @@ namespace Lantedor.Mobile.Windows.Controls.Services
         /// </summary>
         public void ReadEnforcedSettings(Dictionary<string, object> enforcedSettings)
         {
-            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,"ReadEnforcedSettings", string.Empty, null, nameof(ReadEnforcedSettings));
+            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,"ReadEnforcedSettings", string.Empty, null, nameof(ReadEnforcedSettings));
             var properties = typeof(PersistentSettingsService).GetProperties();
 
             foreach (var property in properties)
@@ -1064,68 +1064,68 @@ namespace Lantedor.Mobile.Windows.Controls.Services
                         var boolean = TryParseBooleanValue(value.ToString());
                         if (boolean != null && property.PropertyType == typeof(bool))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {boolean.Value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {boolean.Value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, boolean.Value, null);
                         }
                         else if (int.TryParse(value.ToString(), out var intValue) && property.PropertyType == typeof(int))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {intValue}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {intValue}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, intValue, null);
                         }
                         else if (Enum.TryParse(value.ToString(), true, out Language language) && property.PropertyType == typeof(Language))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, language, null);
                         }
                         else if (Enum.TryParse(value.ToString(), true, out DistanceUnits distanceUnits) && property.PropertyType == typeof(DistanceUnits))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, distanceUnits, null);
                         }
                         else if (Guid.TryParse(value.ToString(), out var guid) && property.PropertyType == typeof(Guid))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, guid, null);
                         }
                         else if (TimeSpan.TryParse(value.ToString(), out var timeSpan) && property.PropertyType == typeof(TimeSpan))
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug, $"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug, $"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             property.SetValue(this, timeSpan, null);
                         }
                         else if (property.PropertyType == typeof(string))
                         {
                             if (allowedEmptyString || !string.IsNullOrEmpty(value.ToString()))
                             {
-                                Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                                Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                                 property.SetValue(this, value.ToString(), null);
                             }
 
                             if (!allowedEmptyString && string.IsNullOrEmpty(value.ToString()))
                             {
-                                Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Found Setting : {settingName} but value was empty or null", string.Empty, null, nameof(ReadEnforcedSettings));
+                                Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Found Setting : {settingName} but value was empty or null", string.Empty, null, nameof(ReadEnforcedSettings));
                                 valueWasSet = false;
                             }
                         }
                         else
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Unable to set : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Unable to set : {settingName} to {value}", string.Empty, null, nameof(ReadEnforcedSettings));
                             valueWasSet = false;
                         }
 
                         var enforcedProperty = properties.ToList().Find(x => x.Name == property.Name + "Enforced");
                         if (enforcedProperty != null & valueWasSet)
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Setting {enforcedProperty.Name} to true", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Setting {enforcedProperty.Name} to true", string.Empty, null, nameof(ReadEnforcedSettings));
                             enforcedProperty.SetValue(this, true, null);
                         }
                         else
                         {
-                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Unable to set {property.Name}", string.Empty, null, nameof(ReadEnforcedSettings));
+                            Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Unable to set {property.Name}", string.Empty, null, nameof(ReadEnforcedSettings));
                         }
                     }
                     else
                     {
-                        Application.Current.Trace(Lantedor.Mobile.Core.TraceLevel.Debug,$"Can't find the enforced settings : {settingName}", string.Empty, null, nameof(ReadEnforcedSettings));
+                        Application.Current.Trace(Lantedor.Mobile.Core.TraceLevels.Debug,$"Can't find the enforced settings : {settingName}", string.Empty, null, nameof(ReadEnforcedSettings));
                     }
                 }
             }

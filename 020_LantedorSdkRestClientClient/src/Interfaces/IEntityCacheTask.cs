@@ -8,7 +8,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
     /// <summary>The EntityCacheTask entity as its callers see it.</summary>
     public interface IEntityCacheTask : IDisposable
     {
-        Task<T> GetEntityAsync<T>(Guid id, bool addToFilter = true) where T : class, IEntity;
+        Task<T> GetEntityAsync<T>(Guid id, bool addToFilter = true, bool prefetchChildren = false) where T : class, IEntity;
         Task<List<T>> GetEntitiesAsync<T>(IEnumerable<Guid> ids, bool addToFilter = true, params string[] fields) where T : class, IEntity;
         bool IsDisposed { get; }
         void Dispose();

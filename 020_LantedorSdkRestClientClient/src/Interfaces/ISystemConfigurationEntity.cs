@@ -26,6 +26,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
         [Field("IsFirstRun")]
         bool IsFirstRun { get; set; }
 
+        [Field("MappingType")]
+        string MappingType { get; set; }
+
         /// <summary>
         /// The size limit is given in kilobytes, so 1024 means one megabyte.
         /// </summary>

@@ -38,6 +38,19 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         }
 
         [Field]
+        public string MappingType
+        {
+            get
+            {
+                return GetField<string>();
+            }
+            set
+            {
+                SetField((JToken)value);
+            }
+        }
+
+        [Field]
         public bool IsFirstRun
         {
             get

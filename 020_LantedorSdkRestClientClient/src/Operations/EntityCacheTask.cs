@@ -206,11 +206,19 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
             }
         }
 
-        public virtual async Task<T> GetEntityAsync<T>(Guid id, bool addToFilter = true)
+        /// <summary>
+        /// With prefetchChildren, the entity's members are read too, so they are at hand.
+        /// </summary>
+        public virtual async Task<T> GetEntityAsync<T>(Guid id, bool addToFilter = true, bool prefetchChildren = false)
             where T : class, IEntity
         {
             var entities = await GetEntitiesAsync<T>(new List<Guid> { id }, addToFilter).ConfigureAwait(false);
-            return entities.FirstOrDefault();
+            var entity = entities.FirstOrDefault();
+            if (prefetchChildren && entity != null)
+            {
+                await entity.GetSafeMembersAsync().ConfigureAwait(false);
+            }
+            return entity;
         }
 
         /// <summary>

@@ -20,6 +20,12 @@ namespace Lantedor.Sdk.Rest.Client.Queries
 
         public List<string> EntityTypes { get; set; } = new List<string>();
 
+        public string Name { get; set; }
+
+        public int? Page { get; set; }
+
+        public int? PageSize { get; set; }
+
         /// <summary>Asks for the fields of a field list.</summary>
         public void SetFields(FieldList fields)
         {
@@ -33,6 +39,9 @@ namespace Lantedor.Sdk.Rest.Client.Queries
             QueryHelper.BuildElemList(ref sb, "Guids", Guids);
             QueryHelper.BuildElemList(ref sb, "EntityTypes", EntityTypes);
             QueryHelper.BuildElemList(ref sb, "Fields", Fields);
+            QueryHelper.BuildElem(ref sb, "Name", Uri.EscapeDataString(Name ?? ""));
+            QueryHelper.BuildNullableElem(ref sb, "Page", Page);
+            QueryHelper.BuildNullableElem(ref sb, "PageSize", PageSize);
         }
 
         /// <summary>The request asking for the given fields.</summary>

@@ -16,6 +16,8 @@ namespace Lantedor.Workspace.Data
         private bool _isTimeRange = true;
         private DateTime _customStartDate = DateTime.Today;
         private DateTime _customEndDate = DateTime.Today.AddDays(1);
+        private DateTime _minimumDate = DateTime.MinValue;
+        private DateTime _maximumDate = DateTime.MaxValue;
 
         public TimeFilter()
         {
@@ -74,6 +76,24 @@ namespace Lantedor.Workspace.Data
         }
 
         /// <summary>
+        /// The earliest date a custom range may start.
+        /// </summary>
+        public DateTime MinimumDate
+        {
+            get => _minimumDate;
+            set => Set(ref _minimumDate, value);
+        }
+
+        /// <summary>
+        /// The latest date a custom range may end.
+        /// </summary>
+        public DateTime MaximumDate
+        {
+            get => _maximumDate;
+            set => Set(ref _maximumDate, value);
+        }
+
+        /// <summary>
         /// Takes every value of the other filter; a null filter changes nothing.
         /// </summary>
         public void Copy(TimeFilter other)
@@ -87,6 +107,8 @@ namespace Lantedor.Workspace.Data
             IsTimeRange = other.IsTimeRange;
             CustomStartDate = other.CustomStartDate;
             CustomEndDate = other.CustomEndDate;
+            MinimumDate = other.MinimumDate;
+            MaximumDate = other.MaximumDate;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Windows.Controls.Extensions;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
@@ -27,7 +26,7 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets
         /// </summary>
         public override Guid UniqueId => new Guid("{a8de2df0-df19-4288-8a20-73d83376c4ca}");
 
-        public DoorWidgetBuilder(IContainer container) : base(container, FeatureType.WidgetActionV1)
+        public DoorWidgetBuilder(IContainer container) : base(container)
         {
         }
 

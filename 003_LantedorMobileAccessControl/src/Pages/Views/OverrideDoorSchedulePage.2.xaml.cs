@@ -14,8 +14,8 @@ namespace Lantedor.Mobile.AccessControl.Pages.Views
     public partial class OverrideDoorSchedulePage : ExtendedContentPage
     {
         /// <summary>
-        /// The start and end date cells are kept in fields because OnStartingNowTapped sets their
-        /// visibility directly.
+        /// The start and end date cells are kept in fields because OnStartingNowTapped closes them
+        /// directly.
         /// </summary>
         private void InitializeComponent()
         {
@@ -186,17 +186,6 @@ namespace Lantedor.Mobile.AccessControl.Pages.Views
             var cell = new ExtendedViewCell { View = grid };
             cell.SetBinding(ExtendedViewCell.CommandProperty, new Binding(commandPath));
             return cell;
-        }
-
-        /// <summary>
-        /// This runs alongside the cell's own bound command.
-        /// </summary>
-        private void OnStartingNowTapped(Object sender, EventArgs args)
-        {
-            (BindingContext as ViewModels.OverrideDoorSchedulePageViewModel)?.SetStartingNowStateCommand.Execute(null);
-            // The command must run first so the visibility flags read below reflect the new state.
-            _endDate.IsVisible = (BindingContext as AccessControl.Pages.ViewModels.OverrideDoorSchedulePageViewModel).CanChooseEndDate;
-            _startDate.IsVisible = (BindingContext as AccessControl.Pages.ViewModels.OverrideDoorSchedulePageViewModel).CanChooseStartingDate;
         }
     }
 }

@@ -12,5 +12,7 @@ namespace Lantedor.Mobile.AccessControl.Pages.Views
     /// </summary>
     public partial class OverrideDoorSchedulePage : ExtendedContentPage
     {
+        private ExtendedDateTimeCell _startDate;
+        private ExtendedDateTimeCell _endDate;
     }
 }

@@ -167,7 +167,7 @@ namespace Lantedor.Mobile.Application.Pages.Login
             }
             catch (Exception e)
             {
-                Application.Current.Trace(e.Message, e, origin: nameof(Remove));
+                Application.Current.Trace(e.Message, e, methodName: nameof(Remove));
             }
         }
 
@@ -254,7 +254,7 @@ namespace Lantedor.Mobile.Application.Pages.Login
             {
                 // Unreadable stored data is dropped and the history starts empty instead of
                 // failing startup.
-                Application.Current.Trace("Warning", "Unable to load login history", e, origin: nameof(LoadAsync));
+                Application.Current.Trace("Warning", "Unable to load login history", e, methodName: nameof(LoadAsync));
 
                 Items.Clear();
             }
@@ -275,13 +275,13 @@ namespace Lantedor.Mobile.Application.Pages.Login
                     bool saved = CrossSecureStorage.Current.SetValue(LoginHistorySecureKey, data);
                     if (!saved)
                     {
-                        Application.Current.Trace("Warning", "Unable to save login history", string.Empty, origin: nameof(SaveAsync));
+                        Application.Current.Trace("Warning", "Unable to save login history", string.Empty, methodName: nameof(SaveAsync));
                     }
                 }
             }
             catch (Exception e)
             {
-                Application.Current.Trace("Warning", "Unable to save login history", e, origin: nameof(SaveAsync));
+                Application.Current.Trace("Warning", "Unable to save login history", e, methodName: nameof(SaveAsync));
             }
         }
 
@@ -352,7 +352,7 @@ namespace Lantedor.Mobile.Application.Pages.Login
                 }
                 catch (Exception ex)
                 {
-                    Application.Current.Trace("Warning", "Unable to check password expiry data", ex.Message, origin: nameof(OnWorkspaceSecurityCenterClientTokenApplied));
+                    Application.Current.Trace("Warning", "Unable to check password expiry data", ex.Message, methodName: nameof(OnWorkspaceSecurityCenterClientTokenApplied));
                 }
             });
         }

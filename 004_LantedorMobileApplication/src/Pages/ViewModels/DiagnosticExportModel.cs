@@ -146,9 +146,9 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
 
             sb.AppendLine($"TimeRange Type: {TimeFilter.SelectedTimeRange}");
 
-            // A Forever range has no bounds to print. An open end is shown as the current time,
+            // An AnyTime range has no bounds to print. An open end is shown as the current time,
             // and a null start prints empty.
-            if (TimeFilter.SelectedTimeRange != TimeFilter.TimeRangeType.Forever)
+            if (TimeFilter.SelectedTimeRange != TimeRange.AnyTime)
             {
                 var startDate = TimeFilter.ComputeStartDate();
                 var endDate = TimeFilter.ComputeEndDate() ?? DateTime.UtcNow;

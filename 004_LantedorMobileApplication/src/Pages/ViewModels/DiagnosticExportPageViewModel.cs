@@ -12,13 +12,14 @@ using Xamarin.Forms;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.UI.Core.Prism.Commands;
 using Lantedor.Mobile.Core.Diagnostics;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Application.Converters;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Application.Pages;
+using static Lantedor.Mobile.Application.Pages.Pages;
+using Lantedor.Mobile.Core.Extensions;
 
 namespace Lantedor.Mobile.Application.Pages.ViewModels
 {
@@ -226,7 +227,7 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
                 _valueSelectionService.Title(ResourcesProvider.GetString("STR_EXPORT_FORMAT"))
                     .UseDisplayNameConverter(new ExportFormatToStringConverter())
                     .SelectFromWithInitialSelection(EnumExtensions.GetValues<ExportFormat>(), SelectedExportFormat)
-                    .RunWithResult();
+                    .RunWithResult<ExportFormat>();
                 // Saved only after the picker returns; if the selection throws, the saved setting
                 // stays unchanged.
                 _persistentSettingsService.DiagnosticExportFormat = SelectedExportFormat;
@@ -303,7 +304,7 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
                 };
                 // Device info and display info go into one list in this order; tracer info has its
                 // own list, and each key/value pair becomes a summary item.
-                TraceHelper.GetCommonDeviceInfo(includeDeviceIdentifier: true, includeApplicationInfo: true)
+                TraceHelper.GetCommonDeviceInfo()
                     .Select(pair => new DiagnosticExportModel.DiagnosticSummaryItem(pair.Key, pair.Value))
                     .ForEach(_diagnosticExportModel.DeviceDiagnosticInfo.Add);
                 TraceHelper.GetDeviceDisplayInfo()

@@ -16,6 +16,7 @@ using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Mobile.Windows.Controls.Controls.ViewModels;
+using static Lantedor.Mobile.Application.Pages.Pages;
 
 namespace Lantedor.Mobile.Application.Pages.ViewModels
 {

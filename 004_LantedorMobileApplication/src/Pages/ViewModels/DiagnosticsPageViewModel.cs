@@ -16,6 +16,7 @@ using Lantedor.Resources;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Workspace.Data;
 using Xamarin.Essentials;
+using static Lantedor.Mobile.Application.Pages.Pages;
 
 namespace Lantedor.Mobile.Application.Pages.ViewModels
 {

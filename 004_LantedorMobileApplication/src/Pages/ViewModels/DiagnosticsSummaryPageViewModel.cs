@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using Lantedor.Mobile.Core.Commands;
+using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
@@ -35,7 +36,7 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
             base.OnAppearing();
 
             // includePrivateData is true, so the list may show private device data on screen.
-            var data = TraceHelper.GetCommonDeviceInfo(includeTimeStamp: true, includePrivateData: true)
+            var data = TraceHelper.GetCommonDeviceInfo()
                 .Select((pair) => new BindableKeyValuePair(pair.Key, pair.Value));
 
             // Device and display info share one collection; the device pairs come first.

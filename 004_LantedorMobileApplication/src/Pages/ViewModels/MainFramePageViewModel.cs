@@ -6,7 +6,6 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Workspace;
 using DryIoc;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Lantedor.Mobile.Controls;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Diagnostics;
@@ -171,7 +170,7 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
             string fileContent = "---------- Device Information----------\r\n";
 
             /// Get Device Info
-            fileContent += TraceHelper.GetCommonDeviceInfoToString(includePersonalInfo: true, includeIpAddress: true);
+            fileContent += TraceHelper.GetCommonDeviceInfoToString();
 
             fileContent += "\r\n\r\n----------Display Information----------\r\n";
 
@@ -256,12 +255,12 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
             switch (e.Error)
             {
                 //No email client installed
-                case EmailErrorType.NotSupported:
+                case EmailErrorType.FeatureNotSupported:
                     _toastMessageService.DisplayLongToast(ResourcesProvider.GetString(ResourceTextID.STE_MESSAGE_ERROR_FEEDBACK_FEATURE_NOT_SUPPORTED));
                     break;
 
                 //Unknown Error restart app and check network
-                case EmailErrorType.Error:
+                case EmailErrorType.Unknown:
                     _toastMessageService.DisplayLongToast(ResourcesProvider.GetString(ResourceTextID.STE_MESSAGE_ERROR_FEEDBACK_ERROR));
                     Xamarin.Forms.Application.Current.Trace("An error has occurred while sending feedback", e.Exception, this);
                     break;

@@ -1,6 +1,5 @@
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.Messages;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;

@@ -21,8 +21,9 @@ using Lantedor.Workspace;
 using Lantedor.Workspace.SecurityCenterClient;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Lantedor.Mobile.Core.Extensions;
 
-using ForwardResults = Lantedor.Mobile.Application.Pages.TestNetwork.Result;
+using ForwardResults = Lantedor.Mobile.Application.Pages.Pages.TestNetwork.Result;
 
 namespace Lantedor.Mobile.Application.Pages.ViewModels
 {
@@ -187,7 +188,7 @@ namespace Lantedor.Mobile.Application.Pages.ViewModels
           string display;
           try
           {
-            await scClient.GetServerLoadAsync(Directory, cancellation.Token);
+            await scClient.GetServerLoadAsync(cancellation.Token);
 
             // Wall-clock time of the call, including any client-side retry or queueing, e.g.
             // 00:00:00.120 logs as 120 ms.

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Application.Pages.Views
 {
-    [XamlFilePath("Pages/Diagnostics/DiagnosticsPage.xaml")]
     public partial class DiagnosticsPage : ExtendedContentPage
     {
         public DiagnosticsPage()

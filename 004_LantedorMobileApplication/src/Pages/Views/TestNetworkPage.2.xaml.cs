@@ -14,6 +14,8 @@ namespace Lantedor.Mobile.Application.Pages.Views
 {
     public partial class TestNetworkPage : Lantedor.Mobile.UI.Core.Components.ExtendedContentPage
     {
+        private LineEntry _directoryEntry;
+
         /// <summary>
         /// Start and stop share row 3 and toggle on IsBusy, so exactly one shows. The header stays
         /// at zero height unless IsModalPage is true.
@@ -23,7 +25,7 @@ namespace Lantedor.Mobile.Application.Pages.Views
             var notConverter = new NotConverter();
             Resources = new ResourceDictionary { { "NotConverter", notConverter } };
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             SetValue(ViewModelHelper.AutowireViewModelProperty, (bool?)true);
             SetDynamicResource(BackgroundColorProperty, "BackgroundColor");
 
@@ -34,7 +36,8 @@ namespace Lantedor.Mobile.Application.Pages.Views
                 Size = 24d,
                 Color = Device.RuntimePlatform == Device.Android ? (Color)GetStaticResource("Accent") : default(Color)
             };
-            var shareItem = new ExtendedToolbarItem { IconImageSource = shareIcon };
+            var shareItem = new ExtendedToolbarItem();
+            ((MenuItem)shareItem).IconImageSource = shareIcon;
             shareItem.SetBinding(MenuItem.CommandProperty, "ShareCommand");
             ToolbarItems.Add(shareItem);
 
@@ -97,7 +100,7 @@ namespace Lantedor.Mobile.Application.Pages.Views
             var directoryIcon = new FontImageSource
             {
                 FontFamily = "GenFont",
-                Glyph = GetIconGlyph(Icons.Directory, false),
+                Glyph = GetIconGlyph(Icons.Server, false),
                 Size = 24d
             };
             directoryIcon.SetDynamicResource(FontImageSource.ColorProperty, "ForegroundColor");

@@ -5,6 +5,20 @@ namespace Lantedor.Mobile.Application.Pages.Views
 {
     public partial class TestNetworkPage : ExtendedContentPage
     {
+        /// <summary>
+        /// Builds one row of the test log list.
+        /// </summary>
+        private sealed class LogItemTemplateLoader
+        {
+            internal TestNetworkPage root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                return CreateMessageTemplate().CreateContent();
+            }
+        }
+
         private static DataTemplate CreateMessageTemplate()
         {
             return new DataTemplate(() =>

@@ -5,7 +5,7 @@ using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.General.Pages.ViewModels;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Event;

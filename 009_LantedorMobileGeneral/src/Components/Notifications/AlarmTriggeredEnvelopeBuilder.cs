@@ -1,13 +1,6 @@
-using Lantedor.Mobile.Client.Model.Commands;
 using Lantedor.Mobile.Client.Model.Notifications;
-using Lantedor.Mobile.Client.Model.PendingOperations;
-using Lantedor.Mobile.Client.Model.Security;
-using Lantedor.Mobile.Common.Components;
-using Lantedor.Mobile.Common.Extensions;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Exceptions.Client;
 using Lantedor.Mobile.General.Commmon;
-using Lantedor.Mobile.General.Resources;
 using Lantedor.Mobile.Interfaces.Envelopes;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Action;

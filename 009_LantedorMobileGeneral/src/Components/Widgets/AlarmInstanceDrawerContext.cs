@@ -5,6 +5,7 @@ using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace;

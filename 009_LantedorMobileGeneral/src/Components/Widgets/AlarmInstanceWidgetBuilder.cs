@@ -7,6 +7,7 @@ using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;

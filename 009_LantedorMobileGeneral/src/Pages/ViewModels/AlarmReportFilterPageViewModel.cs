@@ -72,7 +72,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
 
             // Without page parameters there is no completion source, the available list stays
             // empty and the filter keeps its defaults.
-            if ((object)parameters is AlarmReportFilter.Parameters pageParameters)
+            if ((object)parameters is Pages.AlarmReportFilter.Parameters pageParameters)
             {
                 _taskCompletion = pageParameters.TaskCompletion;
                 _availableAlarms = pageParameters.AvailableAlarms;

@@ -12,6 +12,7 @@ using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Attributes;
@@ -832,7 +833,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
 
         private void OnDoneCommandExecute()
         {
-            NavigationService.GoBackAsync(directNavigation: DirectNavigation, force: true);
+            NavigationService.GoBackAsync(null, DirectNavigation);
         }
 
         private void OnDrawerChanged()

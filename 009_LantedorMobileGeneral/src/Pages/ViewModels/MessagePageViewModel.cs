@@ -12,7 +12,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Envelopes;
-using Lantedor.Mobile.Interfaces.Pages.Message;
+using static Lantedor.Mobile.Interfaces.Pages.Message;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
@@ -22,7 +22,6 @@ using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
-using ApplicationException = Lantedor.Mobile.Core.ApplicationException;
 
 namespace Lantedor.Mobile.General.Pages.ViewModels
 {
@@ -132,7 +131,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
             _timeFormatService = timeFormatService;
             _cameraExtractorService = cameraExtractorService;
 
-            Title = ResourcesProvider.GetString(ResStrings.STR_MESSAGE);
+            Title = ResourcesProvider.GetString("STR_MESSAGE");
             CanSendMessages = _workspaceSecurityCenterClient.IdentityClaims.GrantedPrivileges.Contains(new Guid("{119df527-c009-4d5d-a1d0-eecfb01db92b}"));
 
             DisplayCameraCommand = new ActionCommand(OnDisplayCameraExecute);
@@ -176,7 +175,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    Application.Current.Trace("Error while trying to generate thumbnail", ex, source: nameof(OnNavigatedTo));
+                    Application.Current.Trace("Error while trying to generate thumbnail", ex, methodName: nameof(OnNavigatedTo));
                 }
             }
         }
@@ -339,7 +338,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
             // initialization fails, so this alert also covers those cases.
             if (!IsSnapshotSupported)
             {
-                await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString(ResStrings.STR_ERROR), ResourcesProvider.GetString(ResStrings.STR_NO_CAMERA_AVAILABLE), ResourcesProvider.GetString(ResStrings.STR_OK));
+                await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString("STR_ERROR"), ResourcesProvider.GetString("STR_NO_CAMERA_AVAILABLE"), ResourcesProvider.GetString("STR_OK"));
                 return;
             }
 
@@ -450,12 +449,12 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
             catch (MediaPermissionException mpex)
             {
                 Application.Current.Trace("No camera permission(s)", mpex);
-                _toastService.DisplayLongToast(ResourcesProvider.GetString(ResStrings.STR_ERROR_CAMERAPERMISSIONS));
+                _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_CAMERAPERMISSIONS"));
             }
             catch (Exception e)
             {
                 Application.Current.Trace("An error has occurred while taking picture", e, this);
-                _toastService.DisplayLongToast(ResourcesProvider.GetString(ResStrings.STR_ERROR_EXECUTE_ACTION));
+                _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
             }
         }
 
@@ -487,7 +486,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
             catch (Exception ex)
             {
                 Application.Current.Trace("Unable to delete message", ex);
-                _toastService.DisplayLongToast(ResourcesProvider.GetString(ResStrings.STR_ERROR_EXECUTE_ACTION));
+                _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
             }
         }
 
@@ -506,14 +505,14 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
 
                     if (messageSize > FormattedMessagePackage.MaximumMessageLength)
                     {
-                        await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString(ResStrings.STR_ERROR), ResourcesProvider.GetString(ResStrings.STR_MESSAGE_TOO_BIG), ResourcesProvider.GetString(ResStrings.ST_OK));
+                        await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString("STR_ERROR"), ResourcesProvider.GetString("STR_MESSAGE_TOO_BIG"), ResourcesProvider.GetString("ST_OK"));
                         return;
                     }
 
-                    var response = await user.SendMessageAsync(message).ConfigureAwait(true);
+                    var response = await user.SendMessageAsync(message, null).ConfigureAwait(true);
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        _toastService.DisplayShortToast(ResourcesProvider.GetString(ResStrings.STR_MESSAGE_SENT));
+                        _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_MESSAGE_SENT"));
                         Application.Current.Trace("Information", "Message sent", $"Recipient: {user.Name} ({user.Id})", this);
                         // The text and photos are cleared only after an OK status. When sending
                         // fails, both are kept so the user can try again.
@@ -522,7 +521,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
                     }
                     else
                     {
-                        _toastService.DisplayLongToast(ResourcesProvider.GetString(ResStrings.STR_ERROR_SENDING_MESSAGE));
+                        _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_SENDING_MESSAGE"));
                         Application.Current.Trace("Warning", "An error has occurred while sending message", string.Empty, this);
                     }
                 }
@@ -532,7 +531,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
             catch (Exception e)
             {
                 Application.Current.Trace("An error has occurred while sending message", e, this);
-                _toastService.DisplayLongToast(ResourcesProvider.GetString(ResStrings.STR_ERROR_SENDING_MESSAGE));
+                _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_SENDING_MESSAGE"));
             }
         }
 

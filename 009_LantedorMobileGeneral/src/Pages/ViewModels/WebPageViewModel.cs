@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages.Web;
+using static Lantedor.Mobile.Interfaces.Pages.Web;
 
 namespace Lantedor.Mobile.General.Pages.ViewModels
 {

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.General.Pages.Views
 {
-	[XamlFilePath("Pages/AlarmReportFilterPage.xaml")]
 	public sealed partial class AlarmReportFilterPage
 	{
 		/// <summary>

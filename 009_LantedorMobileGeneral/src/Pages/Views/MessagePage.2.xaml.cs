@@ -58,7 +58,7 @@ namespace Lantedor.Mobile.General.Pages.Views
             resources.Add("MultiBooleanAndConverter", multiBooleanAndConverter);
             Resources = resources;
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             SetValue(ViewModelHelper.AutowireViewModelProperty, (bool?)true);
 
             // Toolbar

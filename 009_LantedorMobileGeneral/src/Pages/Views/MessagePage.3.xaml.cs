@@ -1,8 +1,5 @@
-using Lantedor.Mobile.Core.Utilities;
-using Lantedor.Mobile.Resources;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.UI.Core.Extensions;
-using LocPlural;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

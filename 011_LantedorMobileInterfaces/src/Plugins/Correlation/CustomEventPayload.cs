@@ -13,6 +13,14 @@ namespace Lantedor.Plugins.Correlation
 
         public string Payload { get; set; }
 
+        public string Description { get; set; }
+
+        public string Address { get; set; }
+
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+
         /// <summary>
         /// False when the message is not a payload of a data type.
         /// </summary>

@@ -1,20 +1,14 @@
 using DryIoc;
 using Lantedor.Mobile.Client;
-using Lantedor.Mobile.Core.Shared;
-using Lantedor.Mobile.I18n;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel;
-using Lantedor.Mobile.UI.Interfaces;
 using Lantedor.Mobile.Windows.Controls.Services;
-using Lantedor.Mobile.Windows.Controls.Templates.SelectionListView;
-using Lantedor.Mobile.Windows.Controls.ViewModel;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Services.EntityService;
-using Lantedor.Sdk.Rest.Client.Services.EntityService.Commands.Outputs;
+using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;
@@ -33,7 +27,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
     {
         public override Guid UniqueId => new Guid("{E3D0CE85-C71B-4AAD-8B43-0496C166DB35}");
 
-        public InputWidgetBuilder(DryIoc.IContainer container) : base(container, WidgetSize.Small)
+        public InputWidgetBuilder(DryIoc.IContainer container) : base(container, 0)
         {
         }
 
@@ -47,8 +41,8 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
             {
                 var fieldLists = new Dictionary<string, FieldList>();
 
-                fieldLists.Add(nameof(EntityTypeName.Devices),
-                    new FieldList(new[] { nameof(IDeviceEntity.DeviceType), nameof(IInputDeviceEntity.InputState), nameof(IInputDeviceEntity.AlarmState), nameof(IInputDeviceEntity.InputType) }));
+                fieldLists.Add(nameof(EntityTypes.Devices),
+                    new FieldList(new[] { nameof(IDeviceEntity.DeviceType), nameof(IInputDeviceEntity.InputState), nameof(IIntrusionInputDeviceEntity.AlarmState), nameof(IIntrusionInputDeviceEntity.InputType) }));
 
                 return fieldLists;
             }
@@ -89,7 +83,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
                     case IEntityMapObject mapObject:
                         // The cast is done only after the type check succeeds, because && stops at
                         // the first false operand.
-                        return await IsMapObjectOfTypeAsync(context, mapObject, nameof(EntityTypeName.Devices)) && ((IDeviceEntity)mapObject.Entity).DeviceType == "AlarmPanelInput";
+                        return await IsMapObjectOfTypeAsync(context, mapObject, nameof(EntityTypes.Devices)) && ((IDeviceEntity)mapObject.Entity).DeviceType == "AlarmPanelInput";
                 }
             }
 

@@ -75,7 +75,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
                 // implementations of the interface get no request.
                 if (item is IntrusionAreaEntity area)
                 {
-                    privileges.AddRequest(area, Workspace.SecurityCenterClient.PrivilegeHelper.IntrusionAreaPrivileges);
+                    privileges.AddRequest(area, Lantedor.Workspace.SecurityCenterClient.PrivilegeHelper.IntrusionAreaPrivileges);
                 }
             }
 
@@ -91,7 +91,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
                 // Non-camera secondary entities are ignored.
                 if (device is CameraEntity cameraEntity)
                 {
-                    privileges.AddRequest(cameraEntity, Workspace.SecurityCenterClient.PrivilegeHelper.CameraPrivileges);
+                    privileges.AddRequest(cameraEntity, Lantedor.Workspace.SecurityCenterClient.PrivilegeHelper.CameraPrivileges);
                 }
             }
 

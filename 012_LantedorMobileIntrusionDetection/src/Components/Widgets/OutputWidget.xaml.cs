@@ -1,7 +1,6 @@
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel;
 using Lantedor.Mobile.Windows.Controls.Widgets.Views;
-using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
 {
@@ -9,7 +8,6 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets
     /// Output widget.
     /// </summary>
     /// <seealso cref="Lantedor.Mobile.Windows.Controls.Widgets.Views.Widget" />
-    [XamlFilePath("Components/Widgets/OutputWidget.xaml")]
     [AttachedViewModel(typeof(OutputWidgetViewModel))]
     public partial class OutputWidget : Widget
     {

@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Client.Model;
-using Lantedor.Mobile.Client.Standard.Helpers;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Maps.Maps.Image;
-using Lantedor.Mobile.Maps.Maps.Map;
-using Lantedor.Mobile.Maps.Maps.Tile;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
-using Lantedor.Sdk.Rest.Client.Extensions;
-using Lantedor.Sdk.Rest.Client.Model.MapEntity;
 using Lantedor.Workspace.Components.Maps;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Lantedor.Mobile.Core.Tasks.Extensions;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Interfaces.Services;

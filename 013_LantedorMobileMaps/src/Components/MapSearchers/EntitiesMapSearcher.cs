@@ -48,7 +48,7 @@ namespace Lantedor.Mobile.Maps.Components.MapSearchers
             var mapSearchResults = new List<MapObjectMapSearcherResult>();
             // Only map-object searches are served; other search types get an empty successful
             // result.
-            if (context.Type == Interfaces.Data.MapSearchType.MapObjects)
+            if (context.Type == Mobile.Interfaces.Data.MapSearchType.MapObjects)
             {
                 Application.Current.Trace("Debug", $"Searching map for entity containing '{context.Text}'", string.Empty, this);
                 var mapObjectProviders = _mapObjectProviders;

@@ -27,7 +27,7 @@ namespace Lantedor.Mobile.Maps.Components.MapSearchers
         public override async Task<MapSearchResults> SearchAsync(MapSearcherContext context, CancellationToken? token = null)
         {
             // Only location searches are served, through the platform geocoder.
-            if (context.Type == Interfaces.Data.MapSearchType.Locations)
+            if (context.Type == Mobile.Interfaces.Data.MapSearchType.Locations)
             {
                 Application.Current.Trace("Debug", $"Searching map for location containing '{context.Text}'", string.Empty, this);
 

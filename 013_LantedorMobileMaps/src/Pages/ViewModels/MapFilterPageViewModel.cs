@@ -5,7 +5,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Converters;
 using Lantedor.Mobile.Windows.Controls.Helpers;
@@ -187,7 +187,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                     .Title(ResourcesProvider.GetString("STR_ENTITY_TYPES"))
                     .UseDisplayNameConverter<string>(new EntityTypeToStringConverter())
                     .SelectFromWithInitialSelection(_defaultEntityTypes, SelectedEntityTypes)
-                    .RunWithListResult();
+                    .RunWithListResult<string>();
 
                 // A null result means the selector was dismissed; the current selection is kept.
                 if (entityTypesResult != null)

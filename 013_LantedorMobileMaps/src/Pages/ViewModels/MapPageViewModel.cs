@@ -1,18 +1,15 @@
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.Constants;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Helpers;
-using Lantedor.Mobile.Core.Lifecycle;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Maps;
-using Lantedor.Mobile.Interfaces.Maps.EventArgs;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps.Data;
 using Lantedor.Mobile.Maps.Interfaces;
@@ -30,11 +27,9 @@ using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Events;
 using Prism.Commands;
-using Plugin.Segmented.Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Generic.Extensions;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Diagnostics;
@@ -43,6 +38,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Debouncer = Lantedor.Mobile.Core.Helpers.Debouncer;
+using IDiagnosticService = Lantedor.Mobile.Interfaces.Services.IDiagnosticService;
 
 namespace Lantedor.Mobile.Maps.Pages.ViewModels
 {

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Lantedor.Enums;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
+using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Services;

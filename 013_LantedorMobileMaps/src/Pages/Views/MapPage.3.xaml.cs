@@ -1,7 +1,5 @@
-using Lantedor.EnumTranslator;
 using Lantedor.Mobile.Core.Logging;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Maps.Helpers;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Resources;

@@ -1,14 +1,7 @@
-using Lantedor.Mobile.Core.Base.Shared;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.ControlModel.RulesValidation;
-using Lantedor.Mobile.Core.ControlModel.Shared;
-using Lantedor.Mobile.Core.Shared;
-using Lantedor.Mobile.Core.ViewModel.Base;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
-using Lantedor.Mobile.UI.Core;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.UI.Core.Extensions;
-using Lantedor.Mobile.UI.Core.Plugins;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -19,7 +12,6 @@ using Lantedor.Resources;
 
 namespace Lantedor.Mobile.Maps.Pages.Views
 {
-    [XamlFilePath( "Pages/SearchPage.xaml" )]
     public partial class SearchPage : Lantedor.Mobile.Windows.Controls.Controls.ModalContentPage
     {
         [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Maps.Pages.Views
 {
-    [XamlFilePath("Pages/SearchPage.xaml")]
     public partial class SearchPage : ModalContentPage
     {
         public SearchPage()

@@ -3,7 +3,6 @@ using Lantedor.Enums;
 using Lantedor.Mobile.Core.Logging;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Core.Services.ExceptionManager;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Prism.Navigation;

@@ -8,7 +8,6 @@ namespace Lantedor.Mobile.Maps.Pages.Views
     /// <summary>
     /// The <see cref="SearchPage"/> is used for finding a specific entity based on the Asset Name. Distance between 2 points will be also showing on this page. Used for Archived Maps and Live Maps
     /// </summary>
-    [XamlFilePath("Pages/SearchPage.xaml")]
     public partial class SearchPage : ModalContentPage
     {
     }

@@ -36,7 +36,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             var countConverter = new CountToBooleanConverter();
             var notConverter = new NotConverter();
             var multiBooleanAndConverter = new MultiBooleanAndConverter();
-            var locationTemplate = new DataTemplate();
+            var locationTemplate = CreateSearchResultTemplate();
             var entityTemplate = new DataTemplate();
 
             var grid = new ExtendedGrid();
@@ -84,13 +84,8 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             resources.Add("CountToVisibleConverter", countConverter);
             resources.Add("NotConverter", notConverter);
             resources.Add("MultiBooleanAndConverter", multiBooleanAndConverter);
-            ((IDataTemplate)locationTemplate).LoadTemplate = new LocationTemplateLoader
-            {
-                parentValues = new object[] { locationTemplate, resources, this },
-                root = this
-            }.LoadDataTemplate;
             resources.Add("LocationTemplate", locationTemplate);
-            ((IDataTemplate)entityTemplate).LoadTemplate = new EntityTemplateLoader
+            ((IDataTemplate)entityTemplate).LoadTemplate = new df
             {
                 parentValues = new object[] { entityTemplate, resources, this },
                 root = this
@@ -136,7 +131,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             errorsList.HorizontalOptions = LayoutOptions.Center;
             errorsList.SetBinding(ItemsControlViewBase.ItemsSourceProperty, new Binding("Errors"));
             errorsList.VerticalOptions = LayoutOptions.Center;
-            ((IDataTemplate)errorTemplate).LoadTemplate = new ErrorTemplateLoader
+            ((IDataTemplate)errorTemplate).LoadTemplate = new dg
             {
                 parentValues = new object[] { errorTemplate, errorsList, grid, this },
                 root = this
@@ -227,6 +222,21 @@ namespace Lantedor.Mobile.Maps.Pages.Views
         private static BindingBase Localized(string key)
         {
             return ((IMarkupExtension<BindingBase>)new ResourceExtension { Source = key }).ProvideValue(null);
+        }
+
+        /// <summary>
+        /// The elements whose resources the row templates read, nearest first.
+        /// </summary>
+        private sealed partial class df
+        {
+            internal object[] parentValues;
+            internal SearchPage root;
+        }
+
+        private sealed partial class dg
+        {
+            internal object[] parentValues;
+            internal SearchPage root;
         }
     }
 }

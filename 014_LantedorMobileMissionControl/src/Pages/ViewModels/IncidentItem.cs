@@ -1,5 +1,4 @@
 using System;
-using Lantedor.Mobile.Core.Converters;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.MissionControl.Enums;

@@ -17,6 +17,7 @@ using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace.Attributes;
+using static Lantedor.Mobile.MissionControl.Pages.Pages;
 using EntityBrowserSelectionPage = Lantedor.Mobile.Windows.Controls.Pages.Pages.EntityBrowserSelection;
 using LocationMapPage = Lantedor.Mobile.Interfaces.Pages.Map;
 

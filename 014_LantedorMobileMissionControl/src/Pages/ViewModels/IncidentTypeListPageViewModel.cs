@@ -11,8 +11,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.MissionControl.Data;
-using Lantedor.Mobile.MissionControl.Extensions;
-using Lantedor.Mobile.MissionControl.Pages.IncidentTypeList;
+using static Lantedor.Mobile.MissionControl.Pages.Pages.IncidentTypeList;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Controls.ViewModels;
@@ -77,13 +76,12 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
         _iconService = iconService;
 
         ChooseCategoryCommand =
-            new ActionCommand<IncidentTypeItem>(ExecuteChooseCategoryCommand, observeNetworkStatus: false);
+            new ActionCommand<IncidentTypeItem>(ExecuteChooseCategoryCommand);
         ChooseIncidentTypeCommand =
-            new ActionCommand<IncidentTypeItem>(ExecuteChooseIncidentTypeCommand, observeNetworkStatus: false);
-        CancelCommand = new ActionCommand(async () => await NavigationService.GoBackAsync(),
-            observeNetworkStatus: false);
-        SearchCommand = new ActionCommand(ExecuteSearchCommand, observeNetworkStatus: false);
-        RefreshCommand = new ActionCommand(async () => await FetchItems(), () => !IsBusy, observeNetworkStatus: false)
+            new ActionCommand<IncidentTypeItem>(ExecuteChooseIncidentTypeCommand);
+        CancelCommand = new ActionCommand(async () => await NavigationService.GoBackAsync());
+        SearchCommand = new ActionCommand(ExecuteSearchCommand);
+        RefreshCommand = new ActionCommand(async () => await FetchItems(), () => !IsBusy)
             .ObservesProperty(() => IsBusy);
     }
 

@@ -52,8 +52,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
                 _taskCompletionSource.SetResult(Text);
                 await navigationService.GoBackAsync();
             },
-            () => !string.IsNullOrEmpty(Text)
-            , canUseCheckNetworkState: false)
+            () => !string.IsNullOrEmpty(Text))
             .ObservesProperty(() => Text);
 
 
@@ -62,7 +61,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
                 // Cancelling yields an empty string, which confirming cannot produce.
                 _taskCompletionSource.SetResult(string.Empty);
                 await navigationService.GoBackAsync();
-            }, canUseCheckNetworkState: false);
+            });
         }
 
 

@@ -12,7 +12,6 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.MissionControl.DataTemplates;
-using Lantedor.Mobile.MissionControl.DependencyInjection;
 using Lantedor.Mobile.MissionControl.Models;
 using Lantedor.Mobile.MissionControl.Pages;
 using Lantedor.Mobile.MissionControl.Services;
@@ -73,14 +72,12 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             _incidentEventsReceiver = incidentEventsReceiver;
 
             NavigateBackCommand = new ActionCommand(async () => await NavigateBack(),
-                                                    () => !IsBusy,
-                                                    onlyOnceExec: true);
+                                                    () => !IsBusy);
 
             GetNextActivitiesCommand = new ActionCommand(LoadNextActivities);
 
             RefreshCommand = new ActionCommand(OnRefreshExecute,
-                                               OnRefreshCanExecute,
-                                               onlyOnceExec: true).ObservesProperty(() => IsBusy);
+                                               OnRefreshCanExecute).ObservesProperty(() => IsBusy);
 
             // Events from the receiver stay subscribed for the whole life of the view model and
             // are released only in Destroy.

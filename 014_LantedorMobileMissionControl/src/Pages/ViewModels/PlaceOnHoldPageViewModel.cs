@@ -61,11 +61,10 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             // The command stays disabled until a positive value is chosen, re-checked whenever
             // Value changes.
             PlaceOnHoldCommand = new ActionCommand(async () => await ExecutePlaceOnHoldCommand(),
-                                                   () => Value > 0,
-                                                   onlyOnceExec: true)
+                                                   () => Value > 0)
                                                    .ObservesProperty(() => Value);
 
-            CancelCommand = new ActionCommand(async () => await navigationService.GoBackAsync(), onlyOnceExec: true);
+            CancelCommand = new ActionCommand(async () => await navigationService.GoBackAsync());
         }
 
         public override async Task OnNavigatedTo(NavigationParameters parameters)

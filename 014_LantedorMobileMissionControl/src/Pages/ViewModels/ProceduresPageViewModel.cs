@@ -12,7 +12,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Enums;
 using Lantedor.Mobile.MissionControl.Models;
 using Lantedor.Mobile.MissionControl.Models.Commands;
-using Lantedor.Mobile.MissionControl.Pages.Procedures;
+using static Lantedor.Mobile.MissionControl.Pages.Pages.Procedures;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Resources;

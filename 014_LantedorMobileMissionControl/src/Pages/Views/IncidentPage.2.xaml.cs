@@ -6,7 +6,6 @@ using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Converters;
 using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Mobile.Windows.Controls.Widgets.Views;
-using Lantedor.Mobile.Core.Exceptions;
 using Lantedor.Mobile.Core.Mvvm;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

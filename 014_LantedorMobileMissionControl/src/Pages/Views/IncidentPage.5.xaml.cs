@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.MissionControl.Pages.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class IncidentPage : ExtendedContentPage
     {
         /// <summary>

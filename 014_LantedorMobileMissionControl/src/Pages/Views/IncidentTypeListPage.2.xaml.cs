@@ -1,5 +1,4 @@
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.Managers;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.MissionControl.Converters;
 using Lantedor.Mobile.MissionControl.Data;

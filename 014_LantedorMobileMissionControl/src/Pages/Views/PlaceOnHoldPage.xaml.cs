@@ -2,7 +2,6 @@ using Lantedor.Mobile.UI.Core.Components;
 using Xamarin.Forms.Xaml;
 namespace Lantedor.Mobile.MissionControl.Pages.Views;
 
-[XamlFilePath("Pages/PlaceOnHoldPage.xaml")]
 public partial class PlaceOnHoldPage : ExtendedContentPage
 {
     /// <summary>

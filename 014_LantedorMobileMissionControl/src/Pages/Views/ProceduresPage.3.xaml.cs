@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.MissionControl.Pages.Views
 {
-    [XamlFilePath("Pages/ProceduresPage.xaml")]
     public partial class ProceduresPage : ExtendedContentPage
     {
         /// <summary>

@@ -10,7 +10,6 @@ using Lantedor.Mobile.MissionControl.Models;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Connection;
-using Lantedor.Sdk.Rest.Client.Extensions;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 

@@ -5,7 +5,7 @@ using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Models;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 
 namespace Lantedor.Mobile.MissionControl.Services.Api
 {

@@ -11,7 +11,7 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Envelopes;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video.Data;
-using Lantedor.Mobile.Video.Pages.Pages;
+using static Lantedor.Mobile.Video.Pages.Pages;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Action;

@@ -1,11 +1,9 @@
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Localization;
 using Lantedor.Mobile.Video.Components.Widgets.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.Model.Recorders;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;

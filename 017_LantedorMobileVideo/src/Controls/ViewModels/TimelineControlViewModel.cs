@@ -128,7 +128,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             TappedCommand = new ActionCommand<TouchArgs>(ExecuteTappedCommand, "", false);
             PanUpdatedCommand = new ActionCommand<PanUpdatedEventArgs>(ExecutePanningCommand);
             PinchUpdatedCommand = new ActionCommand<PinchGestureUpdatedEventArgs>(ExecutePinchingCommand);
-            CanvasPaintedCommand = new ActionCommand<SKPaintSurfaceEventArgs>(ExecuteCanvasPaintedCommand, executeOnEveryCall: false);
+            CanvasPaintedCommand = new ActionCommand<SKPaintSurfaceEventArgs>(ExecuteCanvasPaintedCommand, "", executeOnEveryCall: false);
 
             _selectedTimeDebouncer = new Debouncer(false, () => { TimeSelected?.Invoke(this, Time); }, TickSpacing, 25);
         }

@@ -7,7 +7,7 @@ using Lantedor.Mobile.Video.Converters;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
 using Lantedor.Mobile.Video.Interfaces.ViewModels;
-using Lantedor.Mobile.Video.Pages.Pages;
+using static Lantedor.Mobile.Video.Pages.Pages;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Helpers;

@@ -1,11 +1,9 @@
 using Lantedor.Mobile.Core;
-using Lantedor.Mobile.Core.Log;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.UI.Core.Video;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
-using Lantedor.Mobile.Video.Interfaces.VideoFeedBehaviors;
 using Lantedor.Mobile.Video.Interfaces.ViewModels;
 using Lantedor.Mobile.Video.VideoFeedBehaviors;
 using Lantedor.Mobile.Windows.Controls.Interfaces;

@@ -1,6 +1,5 @@
 using System;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Interfaces.Controls;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.Video.Controls.ViewModels;
 using SkiaSharp.Views.Forms;

@@ -1,14 +1,90 @@
 using Xamarin.Forms;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.UI.Core.Converters;
 using Lantedor.Mobile.Video.Controls.ViewModels;
-using Lantedor.Mobile.Video.Controls.ViewModels.Automation;
 using Lantedor.Mobile.Video.Interfaces.ViewModels;
-using Lantedor.Mobile.Video.Controls.Types;
 namespace Lantedor.Mobile.Video.Controls.Views
 {
 	public partial class VideoPlayerControls : ExtendedContentView
 	{
+		/// <summary>
+		/// Builds the control in code: play and pause, the playback buttons, go live, the time, the
+		/// recording switch, the PTZ and extra options buttons, and the bar of extra options.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			var playButton = CreateVideoCommandButton("Play", VideoCommand.Play);
+			playButton.SetBinding(IsVisibleProperty, CreateShowPlayControlBinding());
+
+			var pauseButton = CreateVideoCommandButton("Pause", VideoCommand.Pause);
+			pauseButton.SetBinding(IsVisibleProperty, new Binding(nameof(VideoPlayerControlsViewModel.ShowPlayControl), converter: new NotConverter()));
+
+			var playbackButtons = new StackLayout
+			{
+				Orientation = StackOrientation.Horizontal,
+				Children =
+				{
+					CreateVideoCommandButton("Previous", VideoCommand.PreviousSegment),
+					CreateVideoCommandButton("Back", VideoCommand.JumpBack),
+					CreateVideoCommandButton("Next", VideoCommand.NextSegment)
+				}
+			};
+			playbackButtons.SetBinding(IsVisibleProperty, CreateShowPlaybackControlsBinding());
+			playbackButtons.SetBinding(IsEnabledProperty, CreateCanPlaybackBinding());
+
+			var goLiveButton = CreateVideoCommandButton("Live", VideoCommand.GoLive);
+			goLiveButton.SetBinding(IsVisibleProperty, CreateShowPlaybackControlsBinding());
+			goLiveButton.SetBinding(IsEnabledProperty, CreateCanUseGoLiveBinding());
+
+			var timeLabel = new Label { VerticalOptions = LayoutOptions.Center };
+			timeLabel.SetBinding(Label.TextProperty, CreateTimeTextBinding());
+			var timeTap = new TapGestureRecognizer();
+			timeTap.SetBinding(TapGestureRecognizer.CommandProperty, CreateGoToSpecificTimeCommandBinding());
+			timeLabel.GestureRecognizers.Add(timeTap);
+
+			var relativeTimeLabel = new Label { VerticalOptions = LayoutOptions.Center };
+			relativeTimeLabel.SetBinding(Label.TextProperty, CreateRelativeTimeBinding());
+
+			var recordingSwitch = new Switch();
+			recordingSwitch.SetBinding(Switch.IsToggledProperty, CreateIsRecordingBinding());
+
+			var ptzButton = new Button { Text = "PTZ" };
+			ptzButton.SetBinding(Button.CommandProperty, CreateShowPtzCommandBinding());
+			ptzButton.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.CanUsePtzControls));
+
+			var extraButton = new Button { Text = "..." };
+			extraButton.SetBinding(Button.CommandProperty, CreateToggleExtraBarVisibilityCommandBinding());
+
+			var extraBar = new StackLayout { Orientation = StackOrientation.Horizontal };
+			BindableLayout.SetItemTemplate(extraBar, CreateExtraOptionTemplate());
+			extraBar.SetBinding(BindableLayout.ItemsSourceProperty, CreateExtraOptionsBinding());
+			extraBar.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.IsExtraBarVisible));
+
+			Content = new StackLayout
+			{
+				Children =
+				{
+					new StackLayout
+					{
+						Orientation = StackOrientation.Horizontal,
+						Children = { playButton, pauseButton, playbackButtons, goLiveButton, timeLabel, relativeTimeLabel, recordingSwitch, ptzButton, extraButton }
+					},
+					extraBar
+				}
+			};
+		}
+
+		/// <summary>
+		/// A button that sends the given command to VideoControlCommand.
+		/// </summary>
+		private static Button CreateVideoCommandButton(string text, VideoCommand command)
+		{
+			var button = new Button { Text = text, CommandParameter = command };
+			button.SetBinding(Button.CommandProperty, CreateVideoControlCommandBinding());
+			return button;
+		}
+
 		/// <summary>
 		/// Each factory returns a new Binding per call. nameof keeps the path in step with property
 		/// renames, but the path is still looked up by name on the runtime BindingContext.

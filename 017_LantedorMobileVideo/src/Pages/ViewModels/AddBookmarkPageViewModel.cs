@@ -3,7 +3,6 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Core.Validations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -130,7 +129,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                     // Colons become dashes, for example "Door:open" is sent as "Door-open".
                     Message = Message.Replace(':', '-');
                     var addBookmarkTasks = new List<Task>();
-                    _cameras.ForEach(cam => addBookmarkTasks.Add(cam.AddBookmarkAsync(Message, _currentTime)));
+                    _cameras.ForEach(cam => addBookmarkTasks.Add(cam.AddBookmarkAsync(Message, _currentTime, null)));
                     // All cameras are bookmarked in parallel; if any one fails, the page stays
                     // open and a toast is shown, though the others may already have been added.
                     await Task.WhenAll(addBookmarkTasks);

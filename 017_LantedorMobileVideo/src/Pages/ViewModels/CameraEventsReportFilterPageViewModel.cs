@@ -13,6 +13,7 @@ using Lantedor.Mobile.Windows.Controls.Helpers;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Workspace.Data;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;

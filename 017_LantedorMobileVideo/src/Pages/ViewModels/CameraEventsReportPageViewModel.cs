@@ -14,7 +14,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video.Controls.ViewModels;
 using Lantedor.Mobile.Video.Controls.Views;
@@ -29,7 +29,6 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Data;
-using Lantedor.Workspace.Interfaces.Pages;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Workspace.Services;
 using Prism.Commands;
@@ -569,7 +568,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             //filter message selection is only possible if user has privilege to view bookmarks
             var canEnterFilterMessage = _availableCameraEventTypeFiltersForUser.Contains(CameraEventTypeFilter.Bookmarks);
 
-            var filterSelectionParameters = new CameraEventsReportFilter.Parameters(cameraEventsFilter, _availableCameraEventTypeFiltersForUser, _timeFilter, canEnterFilterMessage);
+            var filterSelectionParameters = new Pages.CameraEventsReportFilter.Parameters(cameraEventsFilter, _availableCameraEventTypeFiltersForUser, _timeFilter, canEnterFilterMessage);
             var needsRefresh = false;
 
             try
@@ -577,8 +576,8 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                 IsBusy = true;
 
                 var filterResult =
-                    (await NavigationService.NavigateAsyncWithResult<CameraEventsReportFilter.CameraEventsReportFiltersResult>(
-                        $"{Navigation.Id}/" + CameraEventsReportFilter.Id,
+                    (await NavigationService.NavigateAsyncWithResult<Pages.CameraEventsReportFilter.CameraEventsReportFiltersResult>(
+                        $"{Navigation.Id}/" + Pages.CameraEventsReportFilter.Id,
                         filterSelectionParameters)).Result;
 
                 if (filterResult != null)
@@ -637,7 +636,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                     Time = item.Timestamp
                 };
 
-                var videoPlayerPageParameters = new VideoPlayer.Parameters
+                var videoPlayerPageParameters = new Pages.VideoPlayer.Parameters
                 {
                     CameraId = item.CameraId,
                     VideoPlaybackState = videoPlaybackState

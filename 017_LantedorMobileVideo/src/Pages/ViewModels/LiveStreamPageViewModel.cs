@@ -519,17 +519,17 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             double ratio = 0;
             switch (aspectRatio)
             {
-                case Interfaces.Services.AspectRatio.Ratio_4_3:
+                case Lantedor.Mobile.Interfaces.Services.AspectRatio.Ratio_4_3:
                 {
                     ratio = 0.75;
                     break;
                 }
-                case Interfaces.Services.AspectRatio.Ratio_16_9:
+                case Lantedor.Mobile.Interfaces.Services.AspectRatio.Ratio_16_9:
                 {
                     ratio = 0.5625;
                     break;
                 }
-                case Interfaces.Services.AspectRatio.Ratio_1_1:
+                case Lantedor.Mobile.Interfaces.Services.AspectRatio.Ratio_1_1:
                 {
                     ratio = 1.0;
                     break;
@@ -552,9 +552,9 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             if (_cameraService != null)
             {
                 IsFlashlight = _cameraService.IsFlashlight;
-                // A recording only counts while the camera is Connected. The stopwatch and timer
+                // A recording only counts while the camera reports Recording. The stopwatch and timer
                 // follow this derived value, not the raw IsRecording.
-                IsRecording = _cameraService.IsRecording && _cameraService.State == CameraState.Connected;
+                IsRecording = _cameraService.IsRecording && _cameraService.State == CameraState.Recording;
 
                 State = _cameraService.State;
 

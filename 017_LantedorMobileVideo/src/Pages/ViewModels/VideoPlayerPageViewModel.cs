@@ -478,7 +478,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         {
             await base.InitializeAsync(parameters);
 
-            if (parameters is Pages.VideoPlayer.Parameters videoParams)
+            if (parameters is Video.Pages.Pages.VideoPlayer.Parameters videoParams)
             {
                 // The Single context marks this as the page's main feed, as opposed to the
                 // PictureInPicture context of the second feed.
@@ -544,7 +544,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
 
             // Rendering happens only on forward navigation to this page. Coming back from a page
             // it opened, such as the bookmark page, keeps the feed that is already shown.
-            if (!parameters.IsNavigatingBack && parameters is Pages.VideoPlayer.Parameters)
+            if (!parameters.IsNavigatingBack && parameters is Video.Pages.Pages.VideoPlayer.Parameters)
             {
                 this.Player?.RenderVideoFeed(this._videoFeed);
             }
@@ -589,7 +589,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             {
                 // The bookmark takes the feed's current time, and asks to start recording only
                 // while the feed is live.
-                var p = new Pages.AddBookmark.Parameters
+                var p = new Video.Pages.Pages.AddBookmark.Parameters
                 {
                     Cameras = new List<CameraEntity> { this._camera },
                     CurrentTime = this._videoFeed.Time,
@@ -619,7 +619,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         /// </param>
         protected override async Task RequestCamerasFromNavigation(NavigationParameters navParameters)
         {
-            if (navParameters is Pages.VideoPlayer.Parameters videoParams)
+            if (navParameters is Video.Pages.Pages.VideoPlayer.Parameters videoParams)
             {
                 await this.SetCameraAsync(videoParams.CameraId, videoParams.Privileges);
             }

@@ -2,24 +2,18 @@ using System;
 using System.Reactive.Linq;
 using DryIoc;
 using Lantedor.Enums;
-using Lantedor.Mobile.Core.Converters;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Interface.Services;
-using Lantedor.Mobile.Interface.Session;
-using Lantedor.Mobile.Service.Base.ViewModels;
 using Lantedor.Mobile.UI.Core.Behaviors;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.UI.Core.Converters;
-using Lantedor.Mobile.Video.Controls.ViewModel;
 using Lantedor.Mobile.Video.Controls.Views;
 using Lantedor.Mobile.Video.Converters;
-using Lantedor.Mobile.Video.Pages.Controls;
+using Lantedor.Mobile.Windows.Controls.Controls;
 using Lantedor.Mobile.Windows.Controls.Converters;
 using Lantedor.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using DateTimeConverter = Lantedor.Mobile.Windows.Controls.Converters.DateTimeConverter;
 using FlowListView = Lantedor.Mobile.Windows.Controls.ListView.FlowListView;
 using IconExtension = Lantedor.Mobile.Windows.Controls.IconExtension;
 
@@ -253,6 +247,78 @@ namespace Lantedor.Mobile.Video.Pages.Views
                 }
             });
             return label;
+        }
+
+        /// <summary>
+        /// The header of a day's group in the list and in the tiles.
+        /// </summary>
+        private sealed class GroupTemplateLoader
+        {
+            internal CameraEventsReportPage root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateGroupHeaderTemplate().CreateContent();
+            }
+        }
+
+        private sealed class FlowGroupHeaderTemplateLoader
+        {
+            internal CameraEventsReportPage root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateGroupHeaderTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// One event of the list: a card with the event's icon, message, time and thumbnail;
+        /// tapping it opens the video at the event.
+        /// </summary>
+        private sealed class ListItemTemplateLoader
+        {
+            internal CameraEventsReportPage root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                var cell = new ExtendedViewCell();
+                cell.SetBinding(ExtendedViewCell.CommandProperty, new Binding("BindingContext.GoToVideoCommand", source: root));
+                cell.SetBinding(ExtendedViewCell.CommandParameterProperty, new Binding("."));
+                cell.SetValue(ExtendedViewCell.SelectedBackgroundColorProperty, Color.Transparent);
+                cell.SetValue(ExtendedViewCell.ShowSeparatorProperty, false);
+
+                var card = new Card { Margin = new Thickness(0, 8), Padding = new Thickness(10, 0, 6, 0) };
+                card.SetBinding(Card.IconProperty, new Binding("EventType", converter: (IValueConverter)root.Resources["EventTypeToIconConverter"]));
+                card.SetBinding(Card.MainTextProperty, new Binding("Message", converter: (IValueConverter)root.Resources["BookmarkMessageToDetailsConverter"]));
+                card.SetBinding(Card.SecondaryTextProperty, new Binding(".", converter: (IValueConverter)root.Resources["BookmarkSecondaryTextConverter"]));
+                card.SetBinding(Card.ThumbnailProperty, new Binding("Thumbnail"));
+                cell.View = card;
+                return cell;
+            }
+        }
+
+        /// <summary>
+        /// One event of the tiles: a tile with the event's icon, message, time and thumbnail.
+        /// </summary>
+        private sealed class FlowColumnTemplateLoader
+        {
+            internal CameraEventsReportPage root;
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                var tile = new Tile { Padding = new Thickness(8) };
+                tile.SetBinding(Tile.IconProperty, new Binding("EventType", BindingMode.OneWay, (IValueConverter)root.Resources["EventTypeToIconStringConverter"]));
+                tile.SetBinding(Tile.InfoCommandProperty, new Binding("InfoCommand"));
+                tile.SetBinding(Tile.MainTextProperty, new Binding("Message", converter: (IValueConverter)root.Resources["BookmarkMessageToDetailsConverter"]));
+                tile.SetBinding(Tile.SecondaryTextProperty, new Binding("TimestampString"));
+                tile.SetBinding(Tile.ThumbnailProperty, new Binding("Thumbnail"));
+                return tile;
+            }
         }
 
         /// <summary>

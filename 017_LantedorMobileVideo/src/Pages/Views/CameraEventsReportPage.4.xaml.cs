@@ -10,7 +10,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace Lantedor.Mobile.Video.Pages.Views
 {
-    [XamlFilePath("Pages/CameraEventsReportPage.xaml")]
     public partial class CameraEventsReportPage : ExtendedContentPage
     {
         private DataTemplate CreateGroupHeaderTemplate()

@@ -1,12 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Linq;
-using Lantedor.Mobile.Core.Common;
-using Lantedor.Mobile.Core.Models;
-using Lantedor.Mobile.Core.PageMessages;
-using Lantedor.Mobile.Core.ServerConnection;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.Services;
 using Lantedor.Mobile.Video.Controls.ViewModels;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Prism.Events;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.Video.Pages.ViewModels;
-using Lantedor.Mobile.Workspace.Core.Controllers;
 
 namespace Lantedor.Mobile.Video.Pages.Views
 {

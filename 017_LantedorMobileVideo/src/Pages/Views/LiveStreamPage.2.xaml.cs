@@ -2,12 +2,10 @@ using System;
 using System.Globalization;
 using System.IO;
 
-using static Lantedor.Mobile.Core.Helpers.LoggerHelper;
 
 using Lantedor.Media.Gateway.Client;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Core.ViewModels;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Xamarin.Forms;
@@ -15,14 +13,9 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Video.Pages.Views
 {
-    [AttachedViewModel(typeof(LiveStreamPageViewModel))]
-    
     public partial class LiveStreamPage : ModalContentPage, IDestructible, Prism.Navigation.IDestructible
     {
-        public LiveStreamPage()
-        {
-            InitializeComponent();
-        }
+        private Image _videoView;
 
         /// <summary>
         /// All children share one grid cell, so adding order is drawing order: video first,

@@ -18,7 +18,7 @@ namespace Lantedor.Mobile.Video.Pages.Views
         {
             InitializeComponent();
 
-            _deviceDisplayInfoService = DependencyService.Get<IDeviceDisplayInfoService>();
+            _deviceDisplayInfoService = Xamarin.Forms.DependencyService.Get<IDeviceDisplayInfoService>();
             // Nothing applies the current orientation here, so the span changes only after the
             // display info changes.
             _deviceDisplayInfoService.DisplayInfoChanged += OnDeviceDisplayInfoChanged;

@@ -1,8 +1,5 @@
-using Lantedor.Mobile.Core.Messaging;
 using Lantedor.Mobile.Core.Mvvm;
-using Lantedor.Mobile.Core.ViewModels;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.Components.Icons;
 using Lantedor.Mobile.UI.Core.Converters;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Forms = Xamarin.Forms;

@@ -66,7 +66,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
         {
             // Clearing the margin as the drawer leaves the open state lets the list fill the page
             // during the slide.
-            if(_drawer.CurrentState != DrawerState.Closed)
+            if(_drawer.CurrentState != DrawerState.Hidden)
             {
                 _entityBrowserCtl.Margin = new Xamarin.Forms.Thickness(0);
             }
@@ -74,7 +74,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
 
         private void OnSlideFinished(object sender, System.EventArgs e)
         {
-            if (_drawer.CurrentState == DrawerState.Opened)
+            if (_drawer.CurrentState == DrawerState.Compact)
             {
                 // The list's bottom margin is 6 less than the drawer height, so the list runs
                 // slightly under the drawer's top edge.

@@ -44,11 +44,14 @@ namespace Lantedor.Workspace.Components.Widgets
         public abstract Task<IDrawerContext> CreateDrawerContextAsync(IWidgetViewContext context, IEntityCacheTask entityCache = null);
 
         /// <summary>
-        /// Makes the view model through the container, so its dependencies are given.
+        /// Makes the view model through the container, so its dependencies are given, and hands it
+        /// the context it shows, with the context's entity cache.
         /// </summary>
         protected T InstanciateViewModel<T>(IWidgetViewContext context) where T : IWidgetViewModel
         {
-            return Container.Resolve<T>();
+            var viewModel = Container.Resolve<T>();
+            viewModel.Context = context;
+            return viewModel;
         }
 
         /// <summary>

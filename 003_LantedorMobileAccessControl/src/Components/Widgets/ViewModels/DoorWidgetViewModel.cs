@@ -6,7 +6,7 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
     using System.Linq;
     using System.Net;
     using System.Threading.Tasks;
-    using Lantedor.Mobile.AccessControl.Pages.Pages;
+    using static Lantedor.Mobile.AccessControl.Pages.Pages;
     using Lantedor.Mobile.Core;
     using Lantedor.Mobile.Core.Commands;
     using Lantedor.Mobile.Core.Navigation;

@@ -1,8 +1,6 @@
 #region Using directives
 
-using Lantedor.Mobile.AccessControl.Components.ViewModels;
 using Lantedor.Mobile.Core;
-using Lantedor.Mobile.Core.ViewModels;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Mobile.Windows.Controls.Widgets.Views;
 using Xamarin.Forms;

@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.AccessControl.Components.Widgets.Views
 {
-    [AttachedViewModel(typeof(DoorWidgetViewModel))]
     public partial class DoorWidget : Widget
     {
         private void InitializeComponent()

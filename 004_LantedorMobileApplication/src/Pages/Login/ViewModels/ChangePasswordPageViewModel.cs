@@ -129,7 +129,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
             if (NewPassword == OldPassword)
             {
-                PasswordComplexityHint = ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_DIFFER));
+                PasswordComplexityHint = ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_DIFFER));
                 return false;
             }
 
@@ -141,7 +141,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
                 if (password.Length < _passwordConstraints.MinCharacters)
                 {
-                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_LENGTH_CONSTRAINT)), _passwordConstraints.MinCharacters);
+                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_LENGTH_CONSTRAINT)), _passwordConstraints.MinCharacters);
                     return false;
                 }
 
@@ -176,25 +176,25 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
                 // shows at a time.
                 if (lowers < _passwordConstraints.MinLowerCharacters)
                 {
-                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_MIN_LOWER_CHARS)), _passwordConstraints.MinLowerCharacters);
+                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_MIN_LOWER_CHARS)), _passwordConstraints.MinLowerCharacters);
                     return false;
                 }
 
                 if (uppers < _passwordConstraints.MinUpperCharacters)
                 {
-                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_MIN_UPPER_CHARS)), _passwordConstraints.MinUpperCharacters);
+                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_MIN_UPPER_CHARS)), _passwordConstraints.MinUpperCharacters);
                     return false;
                 }
 
                 if (digits < _passwordConstraints.MinNumericalCharacters)
                 {
-                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_MIN_NUM_CHARS)), _passwordConstraints.MinNumericalCharacters);
+                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_MIN_NUM_CHARS)), _passwordConstraints.MinNumericalCharacters);
                     return false;
                 }
 
                 if (specials < _passwordConstraints.MinSpecialCharacters)
                 {
-                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_MIN_SPECIAL_CHARS)), _passwordConstraints.MinSpecialCharacters);
+                    PasswordComplexityHint = string.Format(ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_MIN_SPECIAL_CHARS)), _passwordConstraints.MinSpecialCharacters);
                     return false;
                 }
             }
@@ -203,7 +203,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             // typing the new password.
             if (ConfirmedNewPassword != NewPassword)
             {
-                PasswordComplexityHint = ResourcesProvider.GetString(nameof(Resources.STR_PASSWORD_DONT_MATCH));
+                PasswordComplexityHint = ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_PASSWORD_DONT_MATCH));
                 return false;
             }
 

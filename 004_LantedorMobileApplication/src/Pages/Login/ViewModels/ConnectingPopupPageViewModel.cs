@@ -7,7 +7,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
     using Lantedor.Mobile.Core.Mvvm;
     using Lantedor.Mobile.Core.Navigation;
     using Lantedor.Mobile.Core.Services;
-    using Lantedor.Mobile.Interfaces.Pages.ConnectingPopup;
+    using static Lantedor.Mobile.Interfaces.Pages.ConnectingPopup;
     using Lantedor.Mobile.Interfaces.Services;
     using Lantedor.Resources;
     using Lantedor.Sdk.Rest.Client.Helpers;
@@ -137,7 +137,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             ResetMessages(showConnectionLostMessage, showResuming);
             // Only a logon already in progress counts as resuming; this decides whether a later
             // NotLogged falls back to the connection lost message.
-            _isTryingToResume = _logonService.State == LogonServiceState.Logging;
+            _isTryingToResume = _logonService.State == LogonServiceState.LoggingOn;
             IsBusy = _isTryingToResume;
 
             if (!_isTryingToResume)
@@ -150,8 +150,8 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
         private void ResetMessages(bool showConnectionLostMessage, bool showResuming)
         {
-            ConnectionLostMessage = showConnectionLostMessage ? ResourcesProvider.GetString(nameof(Resources.STR_MESSAGE_CONNECTION_LOST)) : string.Empty;
-            ReconnectMessage = showResuming ? ResourcesProvider.GetString(nameof(Resources.STR_MESSAGE_TRYING_TO_RESUME)) : ResourcesProvider.GetString(nameof(Resources.STR_MESSAGE_TRYING_TO_CONNECT));
+            ConnectionLostMessage = showConnectionLostMessage ? ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_MESSAGE_CONNECTION_LOST)) : string.Empty;
+            ReconnectMessage = showResuming ? ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_MESSAGE_TRYING_TO_RESUME)) : ResourcesProvider.GetString(nameof(Resources.ResourceTextID.STR_MESSAGE_TRYING_TO_CONNECT));
         }
 
         private void OnCancelCommandExecute()
@@ -164,7 +164,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             IsBusy = true;
             // Unawaited; the result arrives through StateChanged, which completes the task or
             // resets the messages.
-            _logonService.LogonAsync(forceLoginPage: false).FireAndForget();
+            _logonService.LogonAsync().FireAndForget();
         }
 
         private void OnLogonServiceStateChanged(object sender, LogonServiceStateChangedEventArgs e)
@@ -175,7 +175,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             {
                 _taskCompletion.TrySetResult(true);
             }
-            else if (_isTryingToResume && e.State == LogonServiceState.NotLogged)
+            else if (_isTryingToResume && e.State == LogonServiceState.LogedOff)
             {
                 // Marshalled to the main thread because the state event may come from a background
                 // thread and this path updates bound properties.
@@ -184,7 +184,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
                     SetupState(showConnectionLostMessage: true, showResuming: false);
                 });
             }
-            else if (e.State == LogonServiceState.Logging)
+            else if (e.State == LogonServiceState.LoggingOn)
             {
                 SetupState(showConnectionLostMessage: false, showResuming: false);
             }

@@ -4,7 +4,7 @@ using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages.LoggingOffPopup;
+using static Lantedor.Mobile.Interfaces.Pages.LoggingOffPopup;
 using Lantedor.Mobile.Interfaces.Services;
 
 namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
@@ -46,9 +46,9 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
             // Without the log-off parameters there is no completion callback to call, so the page
             // goes back and returns before the try block. On this path no completion is signalled.
-            if (!parameters.TryGetValue(LoggingOffPopupParameters.Name, out LoggingOffPopupParameters loggingOffParameters))
+            if (!(parameters is LoggingOffPopupParameters loggingOffParameters))
             {
-                Console.WriteLine($"{LoggingOffPopupParameters.Name} not provided");
+                Console.WriteLine($"{nameof(LoggingOffPopupParameters)} not provided");
                 await NavigationService.GoBackAsync();
                 return;
             }
@@ -66,7 +66,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             {
                 // Runs on every path past the parameter check, including when the try block
                 // throws, so the caller is always told that log-off has ended.
-                loggingOffParameters.OnLogoffCompleted();
+                loggingOffParameters.TaskCompletion.TrySetResult(true);
             }
         }
 

@@ -19,7 +19,7 @@ using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.OpenID;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Lantedor.Mobile.Windows.Controls.Services;
@@ -33,9 +33,11 @@ using Lantedor.Workspace.SecurityCenterClient;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Fingerprint.Abstractions;
 using Xamarin.Forms;
+using static Lantedor.Mobile.Application.Pages.Pages;
 using Device = Xamarin.Forms.Device;
 using FormsApplication = Xamarin.Forms.Application;
 using ILogonService = Lantedor.Mobile.Interfaces.Services.ILogonService;
+using Debouncer = Lantedor.Mobile.Core.Helpers.Debouncer;
 
 namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 {
@@ -341,7 +343,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             _workspaceSecurityCenterClient.RegistrationInProgress += OnWorkspaceSecurityCenterClientRegistrationInProgress;
             _workspaceSecurityCenterClient.RegistrationFailed += OnWorkspaceSecurityCenterClientRegistrationFailed;
             // The debouncer runs the trust check after the user stops editing the directory.
-            _debounceDirectoryEntry = new Debouncer(true, CheckDirectoryTrustedAsync);
+            _debounceDirectoryEntry = new Debouncer(true, CheckDirectoryTrustedAsync, 500, Timeout.Infinite);
 
             // Enforced settings are read before the commands are built, so their first can-execute
             // state reflects them.
@@ -519,7 +521,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
                 {
                     FormsApplication.Current.Trace("Information", "Logon successful", string.Empty, null);
                     _eventAggregator.GetEvent<UserLoggedOnEvent>().Publish();
-                    var properties = TraceHelper.GetCommonDeviceInfo(includeLocation: true);
+                    var properties = TraceHelper.GetCommonDeviceInfo();
                     properties.Add("Login", "Standard");
                     _analyticsService.TrackEvent("Login Method", properties);
                 }
@@ -959,7 +961,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
                 await SignInAsync(logonInfo);
                 // The OpenID analytics event is sent after every awaited attempt, whether or not
                 // the logon succeeded.
-                var properties = TraceHelper.GetCommonDeviceInfo(includeLocation: true);
+                var properties = TraceHelper.GetCommonDeviceInfo();
                 properties.Add("Login", "OpenID");
                 _analyticsService.TrackEvent("Login Method", properties);
             }

@@ -9,6 +9,7 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Resources;
 using Xamarin.Forms;
+using static Lantedor.Mobile.Application.Pages.Pages;
 
 namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 {

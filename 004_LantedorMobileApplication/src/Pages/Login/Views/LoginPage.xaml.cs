@@ -19,7 +19,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace Lantedor.Mobile.Application.Pages.Login.Views
 {
-    [XamlFilePath("Pages/Login/LoginPage.xaml")]
     public partial class LoginPage : ModalContentPage
     {
         private const double LogoTopMargin = 100;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Application.Pages.Login.Views
 {
-    [XamlFilePath("Pages/Login/UntrustedServerPage.xaml")]
     public partial class UntrustedServerPage : OverlayPopupPage
     {
         /// <summary>

@@ -18,17 +18,14 @@ using Lantedor.Mobile.Interfaces;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Interfaces.Services.AvM;
 using Lantedor.Mobile.Windows.Controls.Services;
-using Lantedor.Mobile.Windows.Controls.ViewModels;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Manager;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.Model.Entity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.Entity;
 using Lantedor.Sdk.Rest.Client.Connection;
-using Lantedor.Sdk.Rest.Client.Connection.Enumerations;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Attributes;
@@ -36,6 +33,7 @@ using Lantedor.Workspace.Pages;
 using Plugin.Fingerprint.Abstractions;
 using Plugin.Media;
 using Xamarin.Forms;
+using ILogonService = Lantedor.Mobile.Interfaces.Services.ILogonService;
 
 namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
 {
@@ -611,7 +609,7 @@ namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
             }
 
             var result = false;
-            var rawPicture = await _pictureService.GetPictureAsync(CaptureMethod.AnyAvailable);
+            var rawPicture = await _pictureService.GetPictureAsync(CaptureMethod.CHOICE);
             if (rawPicture != null)
             {
                 var oldThumbnail = userEntity.ThumbnailId;
@@ -782,7 +780,7 @@ namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
         private void UpdateCameraServicestate()
         {
             // Streaming means the camera is both recording and in the Streaming state.
-            IsStreaming = _cameraService.IsRecording && _cameraService.State == CameraState.Streaming;
+            IsStreaming = _cameraService.IsRecording && _cameraService.State == CameraState.Recording;
         }
 
         private async Task UpdateEnableStreamingAsync()
@@ -1169,12 +1167,12 @@ namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
                 {
                     try
                     {
-                        menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STE_LABEL_SWITCH_SERVER"), Enums.Icons.MultipleDocuments, 1, async () =>
+                        menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STE_LABEL_SWITCH_SERVER"), Enums.Icons.Server, 1, async () =>
                         {
                             await SwitchServerAsync();
                             OnNavigatingAway();
                         }));
-                        menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("Str_SignOut"), Enums.Icons.Disconnect, 4, async () =>
+                        menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("Str_SignOut"), Enums.Icons.SignOut, 4, async () =>
                         {
                             await _logonService.LogoffManuallyAsync();
                         }, true));
@@ -1191,13 +1189,13 @@ namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
                                 // Change password is offered only to users who are not federated
                                 // and who hold this privilege.
                                 if (!userEntity.IsFederated && _workspaceSecurityCenterClient.IdentityClaims.GrantedPrivileges.Contains(new Guid("{4c1d911f-b123-44fb-8a37-487b8532fc14}")))
-                                    menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STR_CHANGE_PASSWORD"), Enums.Icons.Edit2, 2, async () =>
+                                    menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STR_CHANGE_PASSWORD"), Enums.Icons.Edit, 2, async () =>
                                     {
                                         await ChangePasswordAsync();
                                     }));
                                 if (_workspaceSecurityCenterClient.IdentityClaims.GrantedPrivileges.Contains(new Guid("3e421c07-625b-4fd8-9fcf-4a40304fbebd")))
                                 {
-                                    menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STR_CHANGE_PICTURE"), Enums.Icons.HollowPhotos, 3, async () =>
+                                    menuItems.Add(new SideMenuFunction(ResourcesProvider.GetString("STR_CHANGE_PICTURE"), Enums.Icons.ChangePicture, 3, async () =>
                                     {
                                         if (await ChangePictureAsync(userEntity))
                                             OnNavigatingAway();

@@ -7,6 +7,8 @@ namespace Lantedor.Mobile.Application.Pages.Menu.Views
     {
         private sealed partial class eo
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var grid = new ExtendedGrid

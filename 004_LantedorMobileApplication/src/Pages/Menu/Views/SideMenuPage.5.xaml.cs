@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Application.Pages.Menu.Views
 {
-    [XamlFilePath("Pages/Menu/SideMenuPage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SideMenuPage : UI.Core.Components.ExtendedContentPage
     {

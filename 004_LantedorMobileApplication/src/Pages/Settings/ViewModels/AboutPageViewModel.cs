@@ -10,9 +10,9 @@ using Plugin.Clipboard;
 using System;
 using System.Linq;
 using Lantedor.Mobile.Core.Navigation;
-using Lantedor.SdkProxy;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Client;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
 {

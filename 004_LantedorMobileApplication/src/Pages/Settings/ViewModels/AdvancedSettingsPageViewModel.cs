@@ -9,7 +9,6 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
-using Lantedor.SdkProxy;
 using Plugin.Clipboard;
 using Xamarin.Essentials;
 

@@ -6,11 +6,9 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace.Common;
-using Lantedor.Workspace.Extensions;
 using System;
 using System.Collections.Generic;
 using Lantedor.Mobile.Client;
-using Lantedor.SdkProxy;
 using Xamarin.Forms;
 using Prism.Services;
 

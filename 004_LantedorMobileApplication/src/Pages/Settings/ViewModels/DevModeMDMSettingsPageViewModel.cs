@@ -9,7 +9,6 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
-using Lantedor.Sdk.Rest.Client.Standard.Configuration;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Common;
 using Lantedor.Workspace.Pages;
@@ -201,7 +200,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                 var homePageTitle = await _valueSelectionService
                 .Title(ResourcesProvider.GetString("Str_DefaultPage"))
                 .SelectFromWithInitialSelection(_homePages.Select(hp => hp.Title).ToList(), item.Value?.Title)
-                .RunWithResult();
+                .RunWithResult<string>();
                 
                 // Matches by title only, so if two pages share a title the first in priority order
                 // wins; a cancelled or unmatched selection sets Value to null.

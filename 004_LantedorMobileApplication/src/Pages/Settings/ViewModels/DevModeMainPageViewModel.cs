@@ -7,9 +7,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace.Common;
-using Lantedor.Workspace.Extensions;
 using Lantedor.Sdk;
-using Lantedor.SdkProxy;
 
 namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
 {

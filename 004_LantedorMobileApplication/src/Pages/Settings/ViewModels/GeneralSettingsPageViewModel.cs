@@ -437,7 +437,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                     .Title(Lantedor.Resources.ResourcesProvider.GetString("Str_Language"))
                     .UseDisplayNameConverter<Language>(new LanguageEnumToStringConverter())
                     .SelectFromWithInitialSelection(EnumExtensions.GetValues<Language>(), Culture)
-                    .RunWithResult();
+                    .RunWithResult<Language>();
 
                 // Picking the current language skips the restart warning.
                 if (newCulture == Culture)
@@ -473,7 +473,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                     .Title(Lantedor.Resources.ResourcesProvider.GetString("STR_DISTANCE_UNIT"))
                     .UseDisplayNameConverter<DistanceUnits>(new DistanceUnitsToStringConverter())
                     .SelectFromWithInitialSelection(EnumExtensions.GetValues<DistanceUnits>(), DistanceUnit)
-                    .RunWithResult();
+                    .RunWithResult<DistanceUnits>();
             }
             catch (Exception e)
             {
@@ -488,7 +488,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                 var homePageTitle = await _valueSelectionService.Title(Lantedor.Resources.ResourcesProvider.GetString("Str_DefaultPage"))
                                                    .SelectFromWithInitialSelection(_homePages.Select(hp => hp.Title)
                                                                                              .ToList(), HomePage?.Title)
-                                                   .RunWithResult();
+                                                   .RunWithResult<string>();
 
                 // The picker returns a title, so the page is matched by title. With duplicate
                 // titles the first one wins, and a title that matches nothing sets HomePage to

@@ -5,7 +5,6 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
-using Lantedor.SdkProxy;
 using Lantedor.Workspace.Common;
 
 namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels

@@ -152,7 +152,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
             _persistentSettingsService = persistentSettingsService;
             _toastService = toastService;
 
-            Title = ResourcesProvider.GetString(ConstantStrings.STE_LABEL_SECURITY);
+            Title = ResourcesProvider.GetString(ResourceTextID.STE_LABEL_SECURITY);
 
             // Choices offered for the lock delay; zero seconds is the first entry.
             AutomaticLockValues = new List<TimeSpan>()

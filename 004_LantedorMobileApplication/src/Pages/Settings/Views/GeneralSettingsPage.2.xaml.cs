@@ -11,6 +11,10 @@ namespace Lantedor.Mobile.Application.Pages.Settings.Views
 {
     public partial class GeneralSettingsPage : ExtendedContentPage
     {
+        private ExtendedTableView _settingsTable;
+        private TableSection _GeneralSection;
+        private NavigationCell _homePageCell;
+
         /// <summary>
         /// Every "...Enforced" flag goes through NotConverter, so a policy-enforced option disables
         /// its cell or switch. Notifications has no such lock.

@@ -1,6 +1,4 @@
 using Lantedor.Mobile.Application.Pages.Settings.ViewModels;
-using Lantedor.Mobile.Application.Resources.Strings;
-using Lantedor.Mobile.UI.Core.AutomationIds;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

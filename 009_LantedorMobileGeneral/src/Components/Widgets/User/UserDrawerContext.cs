@@ -6,7 +6,7 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Windows.Controls.Extensions;
+using static Lantedor.Mobile.Windows.Controls.Extensions;
 using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Workspace;

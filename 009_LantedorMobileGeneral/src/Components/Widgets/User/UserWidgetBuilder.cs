@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using DryIoc;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
+using Lantedor.Workspace.Components.Widgets;
 using Lantedor.Mobile.General.Components.Widgets.User.ViewModels;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Windows.Controls.Widgets;

@@ -8,12 +8,13 @@ using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 
 namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
 {
@@ -131,9 +132,9 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
                 UpdateAlarmOnMapAvailability().OnException(exception =>
                     {
                         Application.Current.Trace(
-                            TraceLevel.Error,
+                            TraceLevels.Error,
                             "Unable to know if alarm available on map",
-                            exception: exception);
+                            ex: exception);
                     })
                     .FireAndForget();
             }

@@ -14,12 +14,10 @@ using Lantedor.Sdk.Rest.Client.Helpers;
 using System.Net;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using Lantedor.Workspace.Attributes;
 using Xamarin.Forms;
 using Lantedor.Resources;
-using Lantedor.Mobile.Interfaces.Localization;
-using Lantedor.Sdk.Rest.Client.Client.QueryFilter;
-using Lantedor.Sdk.Rest.Client.Model.Interfaces.QueryFilters;
 
 
 namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
@@ -183,7 +181,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
                 // underlying page.
                 OnCloseRequested(true);
                 _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_MESSAGE_ALARMACKNOWLEDGED"));
-                Application.Current.Trace(TraceLevel.Information, "Alarm acknowledged",
+                Application.Current.Trace(TraceLevels.Information, "Alarm acknowledged",
                     $"Alarm: {alarmInstance?.AlarmName} ({alarmInstance?.InstanceId}) - {alarmInstance?.AlarmId}");
             }
             else
@@ -222,7 +220,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
             {
                 OnCloseRequested(true);
                 _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_MESSAGE_ALARMUNDERINVESTIGATION"));
-                Application.Current.Trace(TraceLevel.Information, "Alarm being investigated",
+                Application.Current.Trace(TraceLevels.Information, "Alarm being investigated",
                     $"Alarm: {AlarmInstance?.AlarmName} ({AlarmInstance?.InstanceId}) - {AlarmInstance?.AlarmId}");
             }
             else

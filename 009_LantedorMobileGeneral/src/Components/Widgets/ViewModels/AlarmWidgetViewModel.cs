@@ -92,7 +92,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
                     {
                         OnCloseRequested(true);
                         _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_MESSAGE_ALARM_TRIGGERED"));
-                        Application.Current.Trace(TraceLevel.Information, "Alarm triggered", $"Alarm: {_alarm.Name} ({alarmInstanceId}) - {_alarm.Id}");
+                        Application.Current.Trace(TraceLevels.Information, "Alarm triggered", $"Alarm: {_alarm.Name} ({alarmInstanceId}) - {_alarm.Id}");
                     }
                     else
                     {
@@ -101,7 +101,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    Application.Current.Trace(TraceLevel.Error, $"Unable to trigger alarm {_alarm.Name}", exception: ex);
+                    Application.Current.Trace(TraceLevels.Error, $"Unable to trigger alarm {_alarm.Name}", ex: ex);
                     _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
                 }
             }

@@ -1,8 +1,6 @@
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.Providers;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Messaging;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Model;
@@ -112,15 +110,15 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
 
                     // The tile closes only after ExecuteAsync succeeds; on failure it stays open
                     // and shows the error.
-                    OnCloseRequested();
+                    OnCloseRequested(false);
 
                     _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_MESSAGE_MACRO_STARTED"));
 
-                    Application.Current.Trace(TraceAction.INFORMATION, "Macro started", $"Macro: {_macro.Name} ({_macro.Id})");
+                    Application.Current.Trace(TraceLevels.Information, "Macro started", $"Macro: {_macro.Name} ({_macro.Id})");
                 }
                 catch (Exception ex)
                 {
-                    Application.Current.Trace(TraceAction.ERROR, $"Unable to run macro {_macro.Name}", ex);
+                    Application.Current.Trace(TraceLevels.Error, $"Unable to run macro {_macro.Name}", ex);
 
                     _toastService.DisplayLongToast(ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
                 }

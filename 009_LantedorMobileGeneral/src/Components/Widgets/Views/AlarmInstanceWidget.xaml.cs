@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.General.Components.Widgets.Views
 {
-    [XamlFilePath("Components/Widgets/Alarm/AlarmInstanceWidget.xaml")]
     [AttachedViewModel(typeof(AlarmInstanceWidgetViewModel))]
     public partial class AlarmInstanceWidget : Lantedor.Mobile.Windows.Controls.Widgets.Views.Widget
     {

@@ -14,10 +14,10 @@ using Lantedor.Mobile.IntrusionDetection.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.EntitySynchronization.StateChange;
-using Lantedor.Workspace.PresentationModel;
 using Lantedor.Workspace.RestWrappers.Entities;
 using Lantedor.Workspace.RestWrappers.Enumerations;
 using Xamarin.Forms;
@@ -274,7 +274,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel
                     IRestResponse response;
                     if (IsBypassed)
                     {
-                        response = await InputWrapper.UnbypassInputAsync().TimeoutAfter(BypassCommandTimeout);
+                        response = await InputWrapper.UnbypassInputAsync().WithTimeout((int)BypassCommandTimeout.TotalMilliseconds);
                         // A null response, for example on a timeout, or any status other than 200
                         // is treated as an error and goes through the catch below.
                         if (response?.StatusCode == HttpStatusCode.OK)
@@ -288,7 +288,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel
                     }
                     else
                     {
-                        response = await InputWrapper.BypassInputAsync().TimeoutAfter(BypassCommandTimeout);
+                        response = await InputWrapper.BypassInputAsync().WithTimeout((int)BypassCommandTimeout.TotalMilliseconds);
                         if (response?.StatusCode == HttpStatusCode.OK)
                         {
                             Application.Current.Trace("Information", "Input bypassed", string.Format("Bypassed Input {0} ({1})", InputWrapper.Name, InputWrapper.Id), methodName: nameof(ExecuteBypass));

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Enums;
+using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Permissions;
@@ -16,7 +17,7 @@ using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Lantedor.Sdk.Rest.Client.Client.Model.IntrusionAreaEntity;
+using static Lantedor.Sdk.Rest.Client.Client.Model.IntrusionAreaEntity;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.EntitySynchronization.StateChange;
 using Lantedor.Workspace.RestWrappers.Entities;
@@ -138,9 +139,9 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel
 
             ArmAreaCommand = new ExtendedCommand("STE_BUTTON_ARM", ExecuteArmAreaCommand, CanExecuteArmAreaCommand) { Icon = Icons.Lock };
             DisarmAreaCommand = new ExtendedCommand("STE_BUTTON_DISARM", ExecuteDisarmAreaCommand, CanExecuteDisarmAreaCommand) { Icon = Icons.Unlock };
-            SilenceAlarmCommand = new ExtendedCommand("STE_BUTTON_SILENCE", ExecuteSilenceAlarmCommand, CanExecuteSilenceAlarmCommand) { Icon = Icons.Mute };
-            AcknowledgeAlarmCommand = new ExtendedCommand("STE_BUTTON_ACKNOWLEDGE", ExecuteAcknowledgeCommand, CanExecuteAcknowledgeCommand) { Icon = Icons.ActionAcknowledge };
-            TriggerAlarmCommand = new ExtendedCommand("STE_BUTTON_TRIGGER_ALARM", ExecuteTriggerAlarmCommand, CanExecuteTriggerAlarmCommand) { Icon = Icons.Alarms };
+            SilenceAlarmCommand = new ExtendedCommand("STE_BUTTON_SILENCE", ExecuteSilenceAlarmCommand, CanExecuteSilenceAlarmCommand) { Icon = Icons.VolumeMute };
+            AcknowledgeAlarmCommand = new ExtendedCommand("STE_BUTTON_ACKNOWLEDGE", ExecuteAcknowledgeCommand, CanExecuteAcknowledgeCommand) { Icon = Icons.Ack };
+            TriggerAlarmCommand = new ExtendedCommand("STE_BUTTON_TRIGGER_ALARM", ExecuteTriggerAlarmCommand, CanExecuteTriggerAlarmCommand) { Icon = Icons.Alarm };
             MoreCommand = new ExtendedCommand(null, async () => await ExecuteMoreCommand());
         }
 

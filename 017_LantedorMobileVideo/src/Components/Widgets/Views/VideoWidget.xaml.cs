@@ -16,7 +16,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.Views
             InitializeComponent();
         }
 
-        public override bool PreSlide(Interfaces.Data.DrawerState neededState)
+        public override bool PreSlide(Lantedor.Mobile.Interfaces.Data.DrawerState neededState)
         {
             // Details are shown before the view model decides, even when it returns false.
             IsDetailsContainerVisible = true;

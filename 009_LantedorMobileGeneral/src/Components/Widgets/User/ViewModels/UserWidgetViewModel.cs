@@ -4,10 +4,9 @@ using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.General.Events;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Windows.Controls.Extensions;
+using static Lantedor.Mobile.Windows.Controls.Extensions;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Model;
@@ -199,7 +198,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.User.ViewModels
             {
                 if (_user != null)
                 {
-                    var response = await _user.SendMessageAsync(Message);
+                    var response = await _user.SendMessageAsync(Message, null);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         _toastService.DisplayShortToast(Resources.ResourcesProvider.GetString("STR_MESSAGE_SENT"));

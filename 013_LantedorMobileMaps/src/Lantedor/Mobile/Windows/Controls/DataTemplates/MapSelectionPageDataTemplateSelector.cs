@@ -1,7 +1,6 @@
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Maps.DataTemplates;
-using Plugin.Segmented.Forms;
 using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Windows.Controls.DataTemplates
@@ -29,7 +28,7 @@ namespace Lantedor.Mobile.Windows.Controls.DataTemplates
                 // Items that are not element views get no template.
                 return null;
             }            
-            return elementView is Maps.Data.IncidentSelectionView ?
+            return elementView is Mobile.Maps.Data.IncidentSelectionView ?
                 _incidentSelectionTemplate["IncidentSelectionTemplate"] as DataTemplate :
                 _entitySelectionTemplate["EntitySelectionTemplate"] as DataTemplate;
         }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Lantedor.Mobile.Application.Pages.Login;
+using Lantedor.Mobile.Application.Pages.Login.ViewModels;
+using Lantedor.Mobile.Application.Pages.Settings.ViewModels;
+using Lantedor.Mobile.Application.Pages.ViewModels;
+using Lantedor.Mobile.Application.Services;
+using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core;
+using Lantedor.Mobile.Core.Diagnostics;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Navigation;
+using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Common;
+using Lantedor.Workspace.SecurityCenterClient;
+using Moq;
+using Xunit;
+using static Lantedor.Mobile.Application.Pages.Pages;
+
+namespace Lantedor.Tests.MobileApplication
+{
+    /// <summary>
+    /// The sign-on, server, settings and diagnostics pages of the app's own module.
+    /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
+    public sealed class ApplicationTests
+    {
+        [Fact]
+        public async Task AWrongPasswordShowsTheFailureAndAnEmptyUserNameKeepsSignInDisabled()
+        {
+            FormsPlatform.Init();
+            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            var history = new Mock<ILoginHistory>();
+            history.Setup(h => h.Items).Returns(new List<LoginInfo>());
+            var navigation = Mock.Of<INavigationService>();
+            var viewModel = new LoginPageViewModel(navigation, Mock.Of<IPageDialogService>(), client, history.Object,
+                Mock.Of<IToastMessageService>(), Mock.Of<ICertificateValidatorService>(), Mock.Of<IWorkspace>(), Mock.Of<IBiometricsService>(),
+                Mock.Of<IOidcClientSignInService>(), new LogonService(client, navigation, history.Object), Mock.Of<IAnalyticsService>(),
+                Mock.Of<IPersistentSettingsService>(), new EventAggregator());
+
+            viewModel.Directory = server.Urls.First();
+            viewModel.Username = string.Empty;
+            await WaitUntilAsync(() => !viewModel.IsBusy && viewModel.IsDirectoryEntryValid);
+            var canSignInWithoutUserName = viewModel.SignInCommand.CanExecute();
+            viewModel.Username = "admin";
+            viewModel.Password = "wrong";
+            viewModel.SignInCommand.Execute();
+            await WaitUntilAsync(() => !string.IsNullOrEmpty(viewModel.ErrorMessage));
+
+            Assert.False(canSignInWithoutUserName);
+            Assert.False(client.IsLoggedOn);
+            Assert.False(viewModel.IsBusy);
+            client.Dispose();
+            await server.StopAsync();
+            await server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task AChangedGeneralSettingIsReadBackAfterTheServiceRestarts()
+        {
+            FormsPlatform.Init();
+            var settings = new PersistentSettingsService();
+            var original = settings.DistanceUnit;
+            var changed = original == DistanceUnits.Metric ? DistanceUnits.Imperial : DistanceUnits.Metric;
+            var shareLocation = new Mock<IShareLocationService>();
+            shareLocation.Setup(s => s.AreRequirementsMetAsync()).ReturnsAsync(false);
+            var workspace = Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>());
+            var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
+                Mock.Of<IValueSelectionService>(), shareLocation.Object, Mock.Of<INotificationService>(), workspace,
+                Mock.Of<IPageDialogService>(), settings, Mock.Of<IBrowserService>());
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            viewModel.DistanceUnit = changed;
+            var restarted = new PersistentSettingsService();
+
+            Assert.Equal(changed, restarted.DistanceUnit);
+            restarted.DistanceUnit = original;
+        }
+
+        [Fact]
+        public async Task ServerPageListsTheServersAddedAndReturnsTheOneChosen()
+        {
+            FormsPlatform.Init();
+            var history = new LoginHistory(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IToastMessageService>(), new EventAggregator());
+            await WaitUntilAsync(() => history.IsLoaded);
+            history.Clear();
+            history.SetLatest(new LoginInfo("first.example:4590", new List<string>(), "admin", null, DateTime.MinValue));
+            history.SetLatest(new LoginInfo("127.0.0.1:4590", new List<string>(), "admin", null, DateTime.MinValue));
+
+            var viewModel = new ServerPageViewModel(history, Mock.Of<IPageDialogService>(), Mock.Of<INavigationService>());
+            var parameters = new Mobile.Application.Pages.Pages.Server.Parameters { EnableCurrentConnection = false };
+            await viewModel.OnNavigatedTo(parameters);
+            var current = viewModel.PriorLoginInfos.Single(item => item.IsCurrent);
+            var other = viewModel.PriorLoginInfos.Single(item => !item.IsCurrent);
+            viewModel.ServerSelectedCommand.Execute(other);
+
+            Assert.Equal("127.0.0.1:4590", current.Info.Directory);
+            Assert.False(viewModel.ServerSelectedCommand.CanExecute(current));
+            Assert.Equal("first.example:4590", (await parameters.TaskCompletion.Task).Directory);
+        }
+
+        [Fact]
+        public async Task DiagnosticsAreFilteredBySeverityAndExportedInTheChosenFormat()
+        {
+            FormsPlatform.Init();
+            var tracer = new Mock<IDiagnosticTracer>();
+            tracer.Setup(t => t.LastDiagnostics).Returns(new List<DiagnosticData>
+            {
+                new DiagnosticData("Application", "Information", "Signed on", string.Empty),
+                new DiagnosticData("Application", "Error", "Server unreachable", string.Empty)
+            });
+            new DiagnosticTestApp(tracer.Object);
+            DiagnosticExport.Parameters exportParameters = null;
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsyncWithResult(DiagnosticExport.Id, It.IsAny<TaskCompletionNavigationParameters<string>>(), true))
+                      .Callback<string, TaskCompletionNavigationParameters<string>, bool>((id, p, animated) => exportParameters = (DiagnosticExport.Parameters)p)
+                      .ReturnsAsync(Mock.Of<INavigationResult<string>>());
+            var diagnostics = new DiagnosticsPageViewModel(navigation.Object, Mock.Of<IToastMessageService>());
+            await diagnostics.OnNavigatedTo(Mock.Of<NavigationParameters>());
+            diagnostics.CurrentFilterContext.SetLogSeverityEnabled("Information", false);
+            await diagnostics.OnNavigatedTo(Mock.Of<NavigationParameters>());
+            diagnostics.ShareCommand.Execute();
+            await WaitUntilAsync(() => exportParameters != null);
+
+            var settings = new Mock<IPersistentSettingsService>();
+            settings.Setup(s => s.DiagnosticExportFormat).Returns(ExportFormat.Json);
+            var cachedDiagnostics = new Mock<ICachedDiagnosticService>();
+            cachedDiagnostics.Setup(c => c.GetCachedDiagnostics()).Returns(new List<DiagnosticData>());
+            var export = new DiagnosticExportPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IValueSelectionService>(), new SerializationService(), settings.Object, cachedDiagnostics.Object);
+            await export.OnNavigatedTo(exportParameters);
+            export.OnExportCommand.Execute(null);
+            var exported = await exportParameters.TaskCompletion.Task;
+
+            Assert.Equal(new[] { "Server unreachable" }, diagnostics.DiagnosticItems.Select(d => d.Message));
+            Assert.StartsWith("{", exported.TrimStart());
+            Assert.Contains("Server unreachable", exported);
+            Assert.DoesNotContain("Signed on", exported);
+        }
+
+        private static async Task WaitUntilAsync(Func<bool> condition)
+        {
+            for (var i = 0; i < 400 && !condition(); i++)
+                await Task.Delay(50);
+            Assert.True(condition());
+        }
+
+        private sealed class DiagnosticTestApp : Xamarin.Forms.Application, IDiagnosticHost
+        {
+            public DiagnosticTestApp(IDiagnosticTracer tracer)
+            {
+                DiagnosticTracer = tracer;
+            }
+
+            public IDiagnosticTracer DiagnosticTracer { get; }
+        }
+    }
+}

@@ -1,0 +1,225 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using System.Threading;
+using System;
+using Lantedor.Mobile.Client.Model.Notifications;
+using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.General.Components.Notifications;
+using Lantedor.Mobile.General.Components.Widgets.ViewModels;
+using Lantedor.Mobile.General.Pages.ViewModels;
+using Lantedor.Mobile.General.Pages;
+using Lantedor.Mobile.General.Services;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Action;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace.SecurityCenterClient;
+using Lantedor.Workspace.Services;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Moq;
+using Xamarin.Forms;
+using Xunit;
+using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
+using MessagePage = Lantedor.Mobile.Interfaces.Pages.Message;
+
+namespace Lantedor.Tests.General
+{
+    /// <summary>
+    /// The module's jobs with a signed-on client against the server stand-in, started in-process
+    /// with two threat levels added to its entities.
+    /// </summary>
+    public class GeneralTests : IAsyncLifetime
+    {
+        private static readonly Guid OperatorId = new Guid("a0000000-0000-4000-8000-000000000002");
+        private static readonly Guid MacroId = new Guid("40000000-0000-4000-8000-000000000001");
+        private static readonly Guid AlarmId = new Guid("30000000-0000-4000-8000-000000000001");
+        private static readonly Guid IntrusionAlarmId = new Guid("30000000-0000-4000-8000-000000000002");
+        private static readonly Guid AcknowledgePrivilege = new Guid("44a227bb-7bda-4719-9969-7703f0056241");
+        private static readonly Guid ElevatedLevelId = new Guid("b0000000-0000-4000-8000-000000000002");
+
+        private readonly ConcurrentQueue<string> _calls = new ConcurrentQueue<string>();
+        private WebApplication _server;
+        private string _entities;
+        private WorkspaceSecurityCenterClient _client;
+
+        public async Task InitializeAsync()
+        {
+            FormsPlatform.Init();
+            // The stand-in's entities with two threat levels added.
+            var entities = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "entities.json"))).AsArray();
+            entities.Add(new JsonObject { ["Id"] = "b0000000-0000-4000-8000-000000000001", ["EntityType"] = "ThreatLevels", ["Name"] = "Normal", ["Level"] = 1, ["Color"] = "#FF00FF00" });
+            entities.Add(new JsonObject { ["Id"] = ElevatedLevelId.ToString(), ["EntityType"] = "ThreatLevels", ["Name"] = "Elevated", ["Level"] = 2, ["Color"] = "#FFFF0000" });
+            _entities = Path.GetTempFileName();
+            File.WriteAllText(_entities, entities.ToJsonString());
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--entities", _entities });
+            // The calls the stand-in does not answer yet: an entity's update (kept in its store), an
+            // entity's action (noted), and the privileges granted on an entity.
+            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
+            _server.MapPut("/v2/Entities/{id:guid}", async (HttpContext context, Guid id) =>
+                store.Change(id, (await JsonNode.ParseAsync(context.Request.Body)).AsObject()) ? Results.Ok(new JsonObject()) : Results.NotFound());
+            _server.MapPost("/v2/Entities/{id:guid}/{action}", async (HttpContext context, Guid id, string action) =>
+            {
+                var body = await new StreamReader(context.Request.Body).ReadToEndAsync();
+                _calls.Enqueue($"{action} {id} {body}");
+                return Results.Ok(new JsonObject());
+            });
+            _server.MapGet("/v2/Entities/{id:guid}/entityPrivileges", () => new JsonArray(AcknowledgePrivilege.ToString()));
+            await _server.StartAsync();
+            _client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+        }
+
+        public async Task DisposeAsync()
+        {
+            _client.Dispose();
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+            File.Delete(_entities);
+        }
+
+        private async Task<string> CallAsync(string prefix)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                var call = _calls.FirstOrDefault(x => x.StartsWith(prefix));
+                if (call != null)
+                    return call;
+                await Task.Delay(50);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async Task AcknowledgingAnAlarmInstanceSendsTheAckAndClosesIt()
+        {
+            var instance = new AlarmInstance(1, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",
+                Guid.Empty, DateTime.MinValue, string.Empty, Guid.Empty, DateTime.MinValue, string.Empty, new List<Guid>(), "#FF0000");
+            var viewModel = new AlarmInstanceWidgetViewModel(_client, Mock.Of<IPageDialogService>(), Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), null);
+            await viewModel.SetManagedItem(instance, null);
+            var closed = new TaskCompletionSource<bool>();
+            viewModel.CloseRequested += (sender, update) => closed.TrySetResult(update);
+
+            viewModel.AcknowledgeCommand.Execute();
+
+            Assert.True(await closed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            var alarm = await _client.GetEntityAsync<AlarmEntity>(AlarmId, "State");
+            Assert.Equal("Acknowledged", alarm.GetField("State"));
+        }
+
+        [Fact]
+        public async Task SelectingAThreatLevelSendsItAndPublishesTheChange()
+        {
+            if (Application.Current == null)
+                Application.Current = new Application();
+            var service = new ThreatLevelService(_client, Mock.Of<IPageDialogService>());
+            for (int i = 0; i < 100 && service.ThreatLevels.Count < 2; i++)
+                await Task.Delay(50);
+            var published = new TaskCompletionSource<bool>();
+            MessagingCenter.Subscribe<ThreatLevelService, bool>(this, "SelectedThreatLevelChange", (sender, reset) => published.TrySetResult(reset));
+
+            Assert.True(await service.SetActiveThreatLevelAsync(ElevatedLevelId));
+
+            Assert.False(await published.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal(ElevatedLevelId, service.SelectedThreatLevel.Id);
+            MessagingCenter.Unsubscribe<ThreatLevelService, bool>(this, "SelectedThreatLevelChange");
+            service.Dispose();
+        }
+
+        /// <summary>
+        /// The alarm report of the two alarms of the stand-in, filtered by the alarms saved for the
+        /// session; the alarm service answers for the alarms it is asked about.
+        /// </summary>
+        private async Task<AlarmReportPageViewModel> OpenAlarmReportAsync(List<Guid> filteredAlarms, Mock<IPageDialogService> dialogs, Mock<IAlarmService> alarms)
+        {
+            var alarmEntities = new List<IAlarmEntity> { await _client.GetEntityAsync<AlarmEntity>(AlarmId), await _client.GetEntityAsync<AlarmEntity>(IntrusionAlarmId) };
+            alarms.Setup(x => x.GetCurrentUserRelatedAlarms()).ReturnsAsync(alarmEntities);
+            alarms.Setup(x => x.MaxResultShown).Returns(100);
+            alarms.Setup(x => x.QueryAlarmsAsync(It.IsAny<List<Guid>>(), It.IsAny<bool>())).ReturnsAsync((List<Guid> ids, bool activeOnly) =>
+                alarmEntities.Where(x => ids.Contains(x.Id)).Select((x, i) => (IAlarmInstance)new AlarmInstance(i + 1, x.Id, x.Name, 1, Guid.Empty, "Main entrance", "Active",
+                    DateTime.UtcNow, "Door forced open", Guid.Empty, DateTime.MinValue, string.Empty, Guid.Empty, DateTime.MinValue, string.Empty, new List<Guid>(), "#FF0000")).ToList());
+            var session = new Mock<ISessionData>();
+            session.Setup(x => x.Load(It.IsAny<Guid>(), It.IsAny<List<Guid>>())).Returns(filteredAlarms);
+            var viewModel = new AlarmReportPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IToastMessageService>(), alarms.Object, dialogs.Object,
+                session.Object, Mock.Of<IPersistentSettingsService>());
+
+            await viewModel.InitializeAsync(null);
+            for (int i = 0; i < 100 && (viewModel.IsBusy || viewModel.Results.Count == 0 || !viewModel.CanAcknowledgeAlarms); i++)
+                await Task.Delay(50);
+            return viewModel;
+        }
+
+        [Fact]
+        public async Task TheAlarmReportIsNarrowedByItsFilter()
+        {
+            var alarms = new Mock<IAlarmService>();
+            var viewModel = await OpenAlarmReportAsync(new List<Guid> { IntrusionAlarmId }, new Mock<IPageDialogService>(), alarms);
+
+            alarms.Verify(x => x.QueryAlarmsAsync(It.Is<List<Guid>>(ids => ids.SequenceEqual(new[] { IntrusionAlarmId })), It.IsAny<bool>()));
+            Assert.Equal(IntrusionAlarmId, Assert.IsType<AlarmItem>(Assert.Single(viewModel.Results)).AlarmId);
+        }
+
+        [Fact]
+        public async Task AcknowledgeAllSendsAnAckForEveryAlarmShown()
+        {
+            var dialogs = new Mock<IPageDialogService>();
+            dialogs.Setup(x => x.DisplayAlertAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>())).ReturnsAsync(true);
+            var viewModel = await OpenAlarmReportAsync(new List<Guid>(), dialogs, new Mock<IAlarmService>());
+            Assert.Equal(2, viewModel.Results.Count);
+
+            viewModel.AckAllCommand.Execute();
+
+            foreach (var id in new[] { AlarmId, IntrusionAlarmId })
+            {
+                string state = null;
+                for (int i = 0; i < 100 && state != "Acknowledged"; i++)
+                {
+                    await Task.Delay(50);
+                    state = (await _client.GetEntityAsync<AlarmEntity>(id, "State")).GetField("State");
+                }
+                Assert.Equal("Acknowledged", state);
+            }
+        }
+
+        [Fact]
+        public async Task RunningAMacroSendsItsRun()
+        {
+            var viewModel = new MacroWidgetViewModel(_client, Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null);
+            await viewModel.SetManagedItem(await _client.GetEntityAsync<MacroEntity>(MacroId), null);
+
+            viewModel.RunMacroCommand.Execute();
+
+            Assert.NotNull(await CallAsync($"Execute {MacroId}"));
+            Assert.Equal("Lock all doors", viewModel.Header);
+        }
+
+        [Fact]
+        public async Task AMessageReplyIsSentToItsSenderAndAnEmptyOneIsRefused()
+        {
+            var user = await _client.GetEntityAsync<UserEntity>(OperatorId);
+            var envelope = new SendMessageEnvelope(_client, Mock.Of<IToastMessageService>(), Mock.Of<INavigationService>(), user, new Notification(), new SendMessageAction());
+            var viewModel = new MessagePageViewModel(_client, Mock.Of<INavigationService>(), Mock.Of<IPageDialogService>(), null,
+                Mock.Of<IToastMessageService>(), null, Mock.Of<ITimeFormatService>(), Mock.Of<ICameraExtractorService>());
+            await viewModel.InitializeAsync(new MessagePage.Parameters { Envelope = envelope });
+
+            viewModel.ReplyText = string.Empty;
+            Assert.False(viewModel.QuickReplyCommand.CanExecute());
+
+            viewModel.ReplyText = "On my way";
+            Assert.True(viewModel.QuickReplyCommand.CanExecute());
+            viewModel.QuickReplyCommand.Execute();
+
+            string call = await CallAsync($"SendMessage {OperatorId}");
+            Assert.NotNull(call);
+            Assert.Contains("On my way", call);
+        }
+    }
+}
