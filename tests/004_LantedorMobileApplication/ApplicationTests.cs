@@ -48,12 +48,14 @@ namespace Lantedor.Tests.MobileApplication
 
             viewModel.Directory = server.Urls.First();
             viewModel.Username = string.Empty;
-            await WaitUntilAsync(() => !viewModel.IsBusy && viewModel.IsDirectoryEntryValid);
+            try { await WaitUntilAsync(() => !viewModel.IsBusy && viewModel.IsDirectoryEntryValid); }
+            catch { throw new Exception($"first busy={viewModel.IsBusy} valid={viewModel.IsDirectoryEntryValid} dbs={viewModel.IsDirectoryDebouncerStarted}"); }
             var canSignInWithoutUserName = viewModel.SignInCommand.CanExecute();
             viewModel.Username = "admin";
             viewModel.Password = "wrong";
             viewModel.SignInCommand.Execute();
-            await WaitUntilAsync(() => !string.IsNullOrEmpty(viewModel.ErrorMessage));
+            try { await WaitUntilAsync(() => !string.IsNullOrEmpty(viewModel.ErrorMessage)); }
+            catch { throw new Exception($"busy={viewModel.IsBusy} connecting={viewModel.IsConnecting} err='{viewModel.ErrorMessage}' canceled={viewModel.UserCanceled} valid={viewModel.IsDirectoryEntryValid} loggedon={client.IsLoggedOn} native={viewModel.ShowNativeLoginControl}"); }
 
             Assert.False(canSignInWithoutUserName);
             Assert.False(client.IsLoggedOn);
