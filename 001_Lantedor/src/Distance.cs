@@ -14,6 +14,13 @@ namespace Lantedor
             Unit = unit;
         }
 
+        /// <summary>
+        /// The mean radius of the earth.
+        /// </summary>
+        public static readonly Distance EarthsAverageRadius = new Distance(6371008.8, DistanceUnit.Meters);
+
+        public static Distance FromMeters(double meters) => new Distance(meters, DistanceUnit.Meters);
+
         public double Value { get; }
 
         public DistanceUnit Unit { get; }

@@ -1,9 +1,11 @@
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Container;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace;
 using Lantedor.Workspace.SecurityCenterClient;
+using Lantedor.Workspace.Components.Tiles;
 using Lantedor.Workspace.Services;
 using Plugin.DeviceInfo;
 
@@ -12,8 +14,8 @@ namespace Lantedor.SecurityCenterMobile.Common
     public partial class App
     {
         /// <summary>
-        /// The workspace the modules load into, and the one client it signs on with, registered as
-        /// this device.
+        /// The workspace the modules load into, the one client it signs on with, registered as
+        /// this device, and the shared services of the windows controls every module uses.
         /// </summary>
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
@@ -25,6 +27,13 @@ namespace Lantedor.SecurityCenterMobile.Common
             containerRegistry.RegisterInstance<IWorkspaceSecurityCenterClient>(new WorkspaceSecurityCenterClient(registration));
             containerRegistry.RegisterSingleton<IWorkspace, MobileWorkspace>();
             containerRegistry.RegisterSingleton<ISessionData, SessionData>();
+
+            containerRegistry.RegisterSingleton<IPersistentSettingsService, PersistentSettingsService>();
+            containerRegistry.RegisterSingleton<IThemeService, ThemeService>();
+            containerRegistry.RegisterSingleton<ITimeFormatService, TimeFormatService>();
+            containerRegistry.RegisterSingleton<IThumbnailManager, ThumbnailManager>();
+            containerRegistry.RegisterSingleton<ITilesService, TilesService>();
+            containerRegistry.Register<ICameraExtractorService, CameraExtractorService>();
         }
     }
 }

@@ -21,6 +21,9 @@ namespace Lantedor.SecurityCenterMobile.Common
         protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
         {
             base.ConfigureModuleCatalog(moduleCatalog);
+            // The application module holds the sign-on pages, so it loads at start; the others load
+            // once signed on, when the system's licence is known.
+            moduleCatalog.AddModule<Lantedor.Mobile.Application.Module>("Lantedor.Mobile.Application");
             moduleCatalog.AddModule<Lantedor.Mobile.AccessControl.Module>("Lantedor.Mobile.AccessControl", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.General.Module>("Lantedor.Mobile.General", InitializationMode.OnDemand);
         }

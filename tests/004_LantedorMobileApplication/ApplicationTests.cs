@@ -41,21 +41,20 @@ namespace Lantedor.Tests.MobileApplication
             var history = new Mock<ILoginHistory>();
             history.Setup(h => h.Items).Returns(new List<LoginInfo>());
             var navigation = Mock.Of<INavigationService>();
+            var certificates = Mock.Of<ICertificateValidatorService>(c => c.AskForCertificateValidation(It.IsAny<string>()) == Task.FromResult(true));
             var viewModel = new LoginPageViewModel(navigation, Mock.Of<IPageDialogService>(), client, history.Object,
-                Mock.Of<IToastMessageService>(), Mock.Of<ICertificateValidatorService>(), Mock.Of<IWorkspace>(), Mock.Of<IBiometricsService>(),
+                Mock.Of<IToastMessageService>(), certificates, Mock.Of<IWorkspace>(), Mock.Of<IBiometricsService>(),
                 Mock.Of<IOidcClientSignInService>(), new LogonService(client, navigation, history.Object), Mock.Of<IAnalyticsService>(),
                 Mock.Of<IPersistentSettingsService>(), new EventAggregator());
 
             viewModel.Directory = server.Urls.First();
             viewModel.Username = string.Empty;
-            try { await WaitUntilAsync(() => !viewModel.IsBusy && viewModel.IsDirectoryEntryValid); }
-            catch { throw new Exception($"first busy={viewModel.IsBusy} valid={viewModel.IsDirectoryEntryValid} dbs={viewModel.IsDirectoryDebouncerStarted}"); }
+            await WaitUntilAsync(() => !viewModel.IsBusy && viewModel.IsDirectoryEntryValid);
             var canSignInWithoutUserName = viewModel.SignInCommand.CanExecute();
             viewModel.Username = "admin";
             viewModel.Password = "wrong";
             viewModel.SignInCommand.Execute();
-            try { await WaitUntilAsync(() => !string.IsNullOrEmpty(viewModel.ErrorMessage)); }
-            catch { throw new Exception($"busy={viewModel.IsBusy} connecting={viewModel.IsConnecting} err='{viewModel.ErrorMessage}' canceled={viewModel.UserCanceled} valid={viewModel.IsDirectoryEntryValid} loggedon={client.IsLoggedOn} native={viewModel.ShowNativeLoginControl}"); }
+            await WaitUntilAsync(() => !string.IsNullOrEmpty(viewModel.ErrorMessage));
 
             Assert.False(canSignInWithoutUserName);
             Assert.False(client.IsLoggedOn);
@@ -149,7 +148,7 @@ namespace Lantedor.Tests.MobileApplication
 
         private static async Task WaitUntilAsync(Func<bool> condition)
         {
-            for (var i = 0; i < 400 && !condition(); i++)
+            for (var i = 0; i < 200 && !condition(); i++)
                 await Task.Delay(50);
             Assert.True(condition());
         }

@@ -32,7 +32,9 @@ namespace Lantedor.Tests.AndroidHost
                 Assert.True(host.WaitForExit(60000));
 
                 Assert.Equal(0, host.ExitCode);
-                Assert.Equal("(no page)", output.Split('\n')[0].Trim());
+                // The start page is on show: its title line, and not the host's "(no page)".
+                Assert.Contains("== ", output);
+                Assert.DoesNotContain("(no page)", output);
                 Assert.DoesNotContain("(error:", output);
             }
         }

@@ -18,7 +18,14 @@ namespace Lantedor.Mobile.Interfaces.Data
         /// <summary>
         /// IM simple usernames entities
         /// </summary>
-        Entities
+        Entities,
+        Unknown,
+        Entity,
+        Locations,
+        MapObjects,
+        Camera,
+        RightCliqSearch,
+        Count
     }
 
     /// <summary>

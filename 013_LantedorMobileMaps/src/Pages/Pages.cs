@@ -52,7 +52,7 @@ namespace Lantedor.Mobile.Maps.Pages
                 /// </summary>
                 public Guid InitialRootEntityId { get; set; } = Guid.Empty;
 
-                public SelectionModeEnum SelectionMode => SelectionModeEnum.NoSelection;
+                public SelectionModeEnum SelectionMode => SelectionModeEnum.Browse;
 
                 public bool ShouldStayMultiselect => false;
 

@@ -11,6 +11,9 @@ namespace Lantedor.Mobile.Maps.Pages
 		Name = 0,
 
 		[Description("Location")]
-		Location
+		Location,
+
+		[Description("Cameras")]
+		Cameras
 	}
 }

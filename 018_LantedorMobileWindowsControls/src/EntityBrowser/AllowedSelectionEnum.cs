@@ -12,5 +12,6 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser
         Default = 0x00,
         AllowMap = 0x01,
         AllowAll = 0x03,
+        Entities = 0x02,
     }
 }

@@ -26,6 +26,9 @@ namespace Lantedor.Sdk.Rest.Client.Queries
 
         public int? PageSize { get; set; }
 
+        /// <summary>Whether federated entities are included ("Off" leaves them out); none when empty.</summary>
+        public string FederatedState { get; set; }
+
         /// <summary>Asks for the fields of a field list.</summary>
         public void SetFields(FieldList fields)
         {
@@ -42,6 +45,8 @@ namespace Lantedor.Sdk.Rest.Client.Queries
             QueryHelper.BuildElem(ref sb, "Name", Uri.EscapeDataString(Name ?? ""));
             QueryHelper.BuildNullableElem(ref sb, "Page", Page);
             QueryHelper.BuildNullableElem(ref sb, "PageSize", PageSize);
+            if (!string.IsNullOrEmpty(FederatedState))
+                QueryHelper.BuildElem(ref sb, "FederatedState", FederatedState);
         }
 
         /// <summary>The request asking for the given fields.</summary>

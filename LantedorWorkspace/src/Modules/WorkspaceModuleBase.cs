@@ -76,17 +76,7 @@ namespace Lantedor.Workspace.Modules
         /// </summary>
         protected virtual bool IsSupported(Type typeToCheck)
         {
-            var licensable = typeToCheck.GetCustomAttribute<LicensableAttribute>();
-            if (licensable != null && !licensable.IsLicensed(WorkspaceSecurityCenterClient?.LicenseDetails))
-                return false;
-
-            foreach (var featureAvailability in typeToCheck.GetCustomAttributes<FeatureAvailabilityAttribute>())
-            {
-                if (WorkspaceSecurityCenterClient?.FeatureManager?.IsEnabled(featureAvailability.FeatureId) != true)
-                    return false;
-            }
-
-            return true;
+            return typeToCheck.IsSupported(WorkspaceSecurityCenterClient);
         }
 
         protected void RegisterService<TInterface, TImplementation>() where TImplementation : TInterface

@@ -26,6 +26,10 @@ namespace Lantedor.Workspace.SecurityCenterClient
 
         public static readonly IList<Guid> IntrusionOutputDevicePrivileges = Guids("{1e86af99-963d-410e-9307-8a04fd3222af}", "{2e01687e-8049-4ca5-9c17-947a8da71abe}");
 
+        public static readonly IList<Guid> LprUnitPrivileges = Guids();
+
+        public static readonly IList<Guid> PatrollerPrivileges = Guids();
+
         /// <summary>
         /// The privileges asked about for an entity of the given type; false for a type without any.
         /// </summary>

@@ -60,11 +60,20 @@ namespace Lantedor.Workspace.Components.Widgets
         /// </summary>
         protected async Task<bool> IsMapObjectOfTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject, string entityType)
         {
+            var mapObjectEntityType = await GetMapObjectTypeAsync(context, mapObject);
+            return mapObjectEntityType != null && string.Equals(mapObjectEntityType, entityType, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The entity type of the entity the map object stands for, or null when it is not known.
+        /// </summary>
+        protected async Task<string> GetMapObjectTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject)
+        {
             var entity = mapObject.Entity as IEntity;
             if (entity == null && context?.EntityCache != null)
                 entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId);
 
-            return entity != null && string.Equals(entity.EntityType, entityType, StringComparison.OrdinalIgnoreCase);
+            return entity?.EntityType;
         }
     }
 }

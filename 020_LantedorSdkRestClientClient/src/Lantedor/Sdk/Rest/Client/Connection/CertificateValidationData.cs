@@ -18,6 +18,14 @@ namespace Lantedor.Sdk.Rest.Client.Connection
         public X509Chain Chain { get; }
 
         public SslPolicyErrors Errors { get; }
+
+        public System.DateTime EffectiveDate => Certificate.NotBefore;
+
+        public System.DateTime ExpirationDate => Certificate.NotAfter;
+
+        public string IssuerName => Certificate.Issuer;
+
+        public string Thumbprint => Certificate.Thumbprint;
     }
 
     /// <summary>Asks whether to accept the certificate of a server; a handler sets IsValid.</summary>
