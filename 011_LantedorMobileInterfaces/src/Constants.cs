@@ -39,5 +39,19 @@ namespace Lantedor.Mobile.Interfaces
         public static string SupportsStreetViewKey = "SupportsStreetView";
         public static string DirectoryFriendlyNameKey = "DirectoryFriendlyName";
         public static string HideHotActionsKey = "HideHotActions";
+        public const string LOG_ERROR = "Error";
+        public const string LOG_WARNING = "Warning";
+
+        /// <summary>
+        /// Names of the entity fields asked for when only some fields of an entity are read.
+        /// </summary>
+        public static class FieldAlias
+        {
+            public const string ASSOCIATED_AREA = "AssociatedArea";
+            public const string DEFAULT_MAP_ID = "DefaultMapId";
+            public const string GEO_LOCALIZED = "GeoLocalized";
+            public const string LINK = "Link";
+            public const string PROVIDER_ID = "ProviderId";
+        }
     }
 }

@@ -520,6 +520,12 @@ namespace Lantedor.Enums
 
         I_SystemGeneric,
 
+        IconCancel,
+
+        IconImage,
+
+        Incident,
+
         InfoFilled,
 
         InfoOutline,

@@ -217,7 +217,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             }
             catch (Exception e)
             {
-                Application.Current.Trace(TraceEventType.Warning, "An exception occurred while attempting to play video in cameraTile", e);
+                Application.Current.Trace("Warning", "An exception occurred while attempting to play video in cameraTile", e);
             }
         }
 
@@ -235,7 +235,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             }
             catch (Exception exc)
             {
-                Application.Current.Trace(TraceEventType.Warning, "Exception while seeking in cameraTile", exc);
+                Application.Current.Trace("Warning", "Exception while seeking in cameraTile", exc);
             }
         }
 
@@ -250,7 +250,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             }
             catch (Exception exc)
             {
-                Application.Current.Trace(TraceEventType.Warning, "Exception while pausing in cameraTile", exc);
+                Application.Current.Trace("Warning", "Exception while pausing in cameraTile", exc);
             }
         }
 
@@ -265,7 +265,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             }
             catch (Exception exc)
             {
-                Application.Current.Trace(TraceEventType.Warning, "Exception while resuming in cameraTile", exc);
+                Application.Current.Trace("Warning", "Exception while resuming in cameraTile", exc);
             }
         }
         /// <summary>

@@ -29,5 +29,10 @@ namespace Lantedor.Workspace.Components.Maps
         public Guid PreviewEntity { get; }
 
         public bool IsGeoReferencedMap { get; }
+
+        /// <summary>
+        /// The kind of map, told by its map provider (MapProviders.Image for an image map).
+        /// </summary>
+        public Guid MapType => ProviderId;
     }
 }

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DryIoc;
+using Lantedor.Media.Gateway.Client.Common;
+using Lantedor.Media.Gateway.Client.Interfaces;
+using Lantedor.Media.Gateway.Client.Transport;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.UI.Core.Video;
+using Lantedor.Mobile.Video;
+using Lantedor.Mobile.Video.BroadcastEvents;
+using Lantedor.Mobile.Video.Controls.ViewModels;
+using Lantedor.Mobile.Video.Data.TimelineEvents;
+using Lantedor.Mobile.Video.Interfaces;
+using Lantedor.Mobile.Video.Interfaces.Models;
+using Lantedor.Mobile.Video.Models;
+using Lantedor.Mobile.Video.Services;
+using Lantedor.Mobile.Video.VideoClientImplementations;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Tests.MediaGateway;
+using Lantedor.Tests.MobileCore;
+using Moq;
+using Prism.DryIoc;
+using Xunit;
+
+namespace Lantedor.Tests.Video
+{
+    /// <summary>
+    /// The parts of a video feed, each given its video client the way the video client service
+    /// hands it over: by the build response of the feed's context.
+    /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
+    public sealed class VideoFeedPartsTests
+    {
+        private readonly Guid _context = Guid.NewGuid();
+        private readonly CoreTestApp _app = CoreTestApp.Start();
+        private readonly IEventAggregator _events;
+
+        public VideoFeedPartsTests()
+        {
+            _events = _app.Services.GetContainer().Resolve<IEventAggregator>();
+        }
+
+        private void Hand(IVideoClient client)
+        {
+            _events.GetEvent<VideoClientBuiltResponseEvent>().Publish(new VideoClientBuiltResponsePayload { ContextId = _context, VideoClient = client });
+        }
+
+        [Fact]
+        public async Task TheFramesOfACamerasLiveStreamReachThePlayerViewModel()
+        {
+            var rendered = new TaskCompletionSource<IVideoData>();
+            var renderer = new Mock<IVideoRenderer>();
+            renderer.Setup(r => r.Render(It.IsAny<IVideoData>())).Callback<IVideoData>(data => rendered.TrySetResult(data));
+            var model = new VideoPlayerModel(Mock.Of<IThumbnailManager>(), Mock.Of<IVideoWatermarkService>(), Mock.Of<IVideoSnapshotService>());
+            _app.Services.GetContainer().RegisterInstance<IVideoPlayerModel>(model, IfAlreadyRegistered.Replace);
+            var player = new VideoPlayerViewModel { VideoRenderer = renderer.Object };
+            var stream = new VideoClientStreamImp(_events) { VideoFeedContextId = _context };
+            player.SetStreamingSource(stream);
+
+            using (var peer = new GatewayPeer())
+            using (var client = new VideoStreamer(new WebSocketTransportClient(peer.Address, null), null, StreamUsage.Live, VideoQuality.High))
+            {
+                await client.SetupAsync(Guid.NewGuid());
+                Hand(client);
+                byte[] jpeg = Enumerable.Range(0, 1200).Select(i => (byte)i).ToArray();
+                await peer.SendJpegAsync(peer.StreamId, DateTime.UtcNow, jpeg);
+
+                var frame = Assert.IsType<Lantedor.Mobile.UI.Core.Video.MJPEG.MJPEGVideoData>(await rendered.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+                Assert.Equal(jpeg, frame.RawData);
+            }
+        }
+
+        [Fact]
+        public async Task APanCommandForAPtzCameraReachesTheGateway()
+        {
+            var ptz = new VideoClientPTZControlImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = new VideoClientTaskSynchronizer() };
+
+            using (var peer = new GatewayPeer())
+            using (var client = new VideoStreamer(new WebSocketTransportClient(peer.Address, null), null, StreamUsage.Live, VideoQuality.High))
+            {
+                await client.SetupAsync(Guid.NewGuid());
+                Hand(client);
+
+                await ptz.HandlePTZCommand(PTZCommand.PanLeft);
+
+                Assert.Equal(-50, (int)peer.StreamRequest["Pan"]);
+                Assert.Equal(0, (int)peer.StreamRequest["Tilt"]);
+            }
+        }
+
+        [Fact]
+        public async Task PlaybackSeeksToTheTimeAndTheTimelineListsItsEvents()
+        {
+            var synchronizer = new VideoClientTaskSynchronizer();
+            var time = new VideoClientTimeControlImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = synchronizer };
+            var timeline = new VideoClientTimelineEventsSourceImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = synchronizer };
+            DateTime seekTime = DateTime.UtcNow.AddHours(-1);
+            var bookmark = new BookmarkEvent(seekTime, "Delivery at the door");
+            var client = new Mock<IVideoClient>();
+            client.Setup(c => c.CurrentTime).Returns(seekTime);
+            client.Setup(c => c.GetTimelineEventsFromCache(It.IsAny<IDateTimeRange>())).Returns(new List<ITimelineEvent> { bookmark });
+            Hand(client.Object);
+            IList<ITimelineEventModel> listed = null;
+            timeline.TimelineEventsReceived += (sender, events) => listed = events;
+
+            time.SetPlayingCapabilities(true, true);
+            await time.Seek(seekTime);
+            await timeline.SpecifyTimeRange(seekTime.AddMinutes(-5), TimeSpan.FromMinutes(10));
+
+            client.Verify(c => c.SeekAsync(seekTime, null, null));
+            Assert.IsType<BookmarkEventModel>(Assert.Single(listed));
+            Assert.Equal(new[] { "Delivery at the door" }, timeline.GetEventDetailsNear(seekTime));
+        }
+    }
+}
