@@ -1,4 +1,8 @@
+using System;
 using Lantedor.Mobile.Interfaces.Maps;
+using Lantedor.Mobile.Maps.Xml;
+using Lantedor.Mobile.Windows.Controls.Helpers;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Xamarin.Forms;
 using Lantedor.Workspace.Components.Maps;
 
@@ -10,6 +14,26 @@ namespace Lantedor.Mobile.Maps
     /// </summary>
     internal class TextMapObject : EntityMapObject, ITextMapObject
     {
+        /// <summary>
+        /// Reads the layout and font values from the map object's XML data (a TextItem).
+        /// </summary>
+        public TextMapObject(Guid providerId, IMapObject mapObject, Guid? link) : base(providerId, mapObject, link ?? Guid.Empty)
+        {
+            var xml = mapObject.Data.XmlDeserializeFromString<XmlTextMapObject>();
+            BorderColor = Color.FromUint((uint)xml.BorderColor);
+            BorderThickness = xml.BorderThickness;
+            Opacity = xml.Opacity;
+            FontFamily = xml.FontFamily;
+            FontIsBold = xml.FontIsBold;
+            FontIsItalic = xml.FontIsItalic;
+            FontIsUnderline = xml.TextDecorations?.Location == TextDecorationLocation.Underline;
+            FontSize = xml.FontSize;
+            Foreground = xml.Foreground;
+            Text = xml.Text;
+            TextAlignment = xml.TextAlignment;
+            IsShadowDisplayed = xml.IsShadowDisplayed;
+        }
+
         public double Width { get; set; }
 
         public double Height { get; set; }

@@ -8,8 +8,10 @@ namespace Lantedor.SecurityCenterMobile.Common
     /// The application shared by the platform heads: the head passes its initializer, and each
     /// part's module goes in the catalog.
     /// </summary>
-    public partial class App : ApplicationBase
+    public partial class App : ApplicationBase, IDiagnosticHost
     {
+        public IDiagnosticTracer DiagnosticTracer { get; } = new DiagnosticTracer();
+
         public App(IPlatformInitializer platformInitializer)
             : base(platformInitializer)
         {

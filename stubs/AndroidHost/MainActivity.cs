@@ -47,6 +47,10 @@ namespace AndroidHost
             DeviceMetricsService.Instance.DeviceWidth = display.Width / display.Density;
 
             var app = new App(new AndroidInitializer());
+            // The device log: the app's traces go to standard error.
+            System.Console.Error.Write(app.DiagnosticTracer.PrintLastDiagnosticsAsString());
+            app.DiagnosticTracer.DiagnosticReceived += (sender, e) =>
+                System.Console.Error.WriteLine($"{e.DiagnosticData.Timestamp.ToLocalTime():O} [{e.DiagnosticData.LogSeverity}] {e.DiagnosticData.TracerID}: {e.DiagnosticData.Message} {e.DiagnosticData.Details}");
             app.SendStart();
             return app;
         }

@@ -62,6 +62,7 @@ namespace Server
             Routes.Map(app, store, stream);
             MediaGateway.Map(app, store);
             Doors.Map(app, store);
+            Hotlists.Map(app, store);
             return app;
         }
 

@@ -8,7 +8,7 @@ namespace Lantedor.Mobile.Core.Mvvm
     /// <summary>
     /// Runs Command when the element raises the event named by EventName. The parameter is
     /// CommandParameter, else the event arguments passed through EventArgsConverter, else the
-    /// event arguments themselves.
+    /// value at EventArgsParameterPath in the event arguments, else the event arguments themselves.
     /// </summary>
     public class EventToCommandBehavior : BehaviorBase<VisualElement>
     {
@@ -16,6 +16,7 @@ namespace Lantedor.Mobile.Core.Mvvm
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
         public static readonly BindableProperty EventArgsConverterProperty = BindableProperty.Create(nameof(EventArgsConverter), typeof(IValueConverter), typeof(EventToCommandBehavior));
+        public static readonly BindableProperty EventArgsParameterPathProperty = BindableProperty.Create(nameof(EventArgsParameterPath), typeof(string), typeof(EventToCommandBehavior));
 
         EventInfo _eventInfo;
         Delegate _handler;
@@ -44,6 +45,15 @@ namespace Lantedor.Mobile.Core.Mvvm
             set => SetValue(EventArgsConverterProperty, value);
         }
 
+        /// <summary>
+        /// Dotted path of the property of the event arguments passed as the parameter.
+        /// </summary>
+        public string EventArgsParameterPath
+        {
+            get => (string)GetValue(EventArgsParameterPathProperty);
+            set => SetValue(EventArgsParameterPathProperty, value);
+        }
+
         protected override void OnAttachedTo(VisualElement bindable)
         {
             base.OnAttachedTo(bindable);
@@ -69,7 +79,14 @@ namespace Lantedor.Mobile.Core.Mvvm
                 return;
 
             var parameter = CommandParameter
-                ?? (EventArgsConverter != null ? EventArgsConverter.Convert(eventArgs, typeof(object), null, null) : eventArgs);
+                ?? (EventArgsConverter != null ? EventArgsConverter.Convert(eventArgs, typeof(object), null, null) : null);
+            if (parameter == null && EventArgsConverter == null)
+            {
+                parameter = eventArgs;
+                if (!string.IsNullOrEmpty(EventArgsParameterPath))
+                    foreach (var name in EventArgsParameterPath.Split('.'))
+                        parameter = parameter?.GetType().GetRuntimeProperty(name)?.GetValue(parameter);
+            }
 
             if (command.CanExecute(parameter))
                 command.Execute(parameter);

@@ -5,5 +5,9 @@ namespace Lantedor.Mobile.Core.Mvvm
     /// </summary>
     public interface IPageBehaviorFactory : Prism.Behaviors.IPageBehaviorFactory
     {
+        /// <summary>
+        /// Adds the behaviors of a navigation page that navigation did not make.
+        /// </summary>
+        void ApplyNavigationPageBehaviors(Xamarin.Forms.NavigationPage page);
     }
 }

@@ -9,6 +9,9 @@ namespace Lantedor.Mobile.MissionControl.Enums
         Dispatch,
         Forward,
         Transfer,
-        AutoDispatch
+        AutoDispatch,
+        Escalated,
+        Notified,
+        Removed
     }
 }

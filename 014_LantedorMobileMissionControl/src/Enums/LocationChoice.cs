@@ -5,6 +5,6 @@ namespace Lantedor.Mobile.MissionControl.Enums
     /// </summary>
     public enum LocationChoice
     {
-        None, Coordinate, Entity
+        None, Coordinate, Entity, EntityOnMap
     }
 }

@@ -15,7 +15,6 @@ namespace Lantedor.Mobile.MissionControl.Maps
     using Lantedor.Mobile.Interfaces.Services;
     using Lantedor.Mobile.MissionControl.Pages;
     using Lantedor.Mobile.MissionControl.Pages.ViewModels;
-    using Lantedor.Mobile.Maps.Components.MapObjectProviders;
     using Lantedor.Sdk.Rest.Client.Client.Model;
     using Lantedor.Workspace.Components.Maps;
     using Xamarin.Forms;
@@ -98,12 +97,12 @@ namespace Lantedor.Mobile.MissionControl.Maps
                 // resolves to coordinates drops off the map.
                 _currentMapObjects.Clear();
             
-                // A non-empty PreviewItem means only a single incident is being previewed rather
+                // A non-empty PreviewEntity means only a single incident is being previewed rather
                 // than the full set.
-                await _provider.Initialize(context.PreviewItem != Guid.Empty).ConfigureAwait(false);
+                await _provider.Initialize(context.PreviewEntity != Guid.Empty).ConfigureAwait(false);
 
-                var incidents = context.PreviewItem != Guid.Empty
-                    ? (await _provider.Get(context.PreviewItem)).ObjectToList()
+                var incidents = context.PreviewEntity != Guid.Empty
+                    ? (await _provider.Get(context.PreviewEntity)).ObjectToList()
                     : await _provider.GetAll();
             
                 // Enumerates the provider's Incidents collection after initialization, not the
@@ -236,7 +235,7 @@ namespace Lantedor.Mobile.MissionControl.Maps
             {
                 // The linked entity's position wins over the incident's own GeoCoordinate; the
                 // incident value is used only when no entity object was found.
-                result = new Interface.GeoCoordinate(entityMapObject?.Latitude ?? incident.GeoCoordinate!.Latitude, entityMapObject?.Longitude ?? incident.GeoCoordinate!.Longitude);
+                result = new GeoCoordinate(entityMapObject?.Latitude ?? incident.GeoCoordinate!.Latitude, entityMapObject?.Longitude ?? incident.GeoCoordinate!.Longitude);
             }
 
             return result;

@@ -1,4 +1,5 @@
 using Lantedor.Mobile.Core.Commands;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Models;
@@ -85,7 +86,7 @@ namespace Lantedor.Mobile.MissionControl.Services
             // Obtient la réponse en attente de l'utilisateur
             var selection = await
                 _valueSelectionService.SelectFromWithInitialSelection(priorities.Select(s => s.Name).ToList(),
-                    incident.PriorityName).RunWithListResult();
+                    incident.PriorityName).RunWithListResult<string>();
 
             // Selection is matched back by display name, so two priorities that share a name
             // resolve to the first one in the list.
@@ -113,7 +114,7 @@ namespace Lantedor.Mobile.MissionControl.Services
                 _valueSelectionService.SelectFromWithInitialSelection(_states
                         .Where(s => s.Id == current.Id || current.OutgoingStateIds.Contains(s.Id) && s.Id != StateGuids.Parked)
                         .Select(s => s.Name).ToList(), incident.StateName)
-                    .RunWithListResult();
+                    .RunWithListResult<string>();
 
             var selectedState =
                 _states.FirstOrDefault(p => p.Name == selection.FirstOrDefault());

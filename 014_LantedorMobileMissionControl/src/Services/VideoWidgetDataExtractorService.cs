@@ -46,7 +46,7 @@ namespace Lantedor.Mobile.MissionControl.Services
                         break;
 
                     // if alarm widget get only datas like video
-                    case IAlarmInstance alarmInstance:
+                    case Lantedor.Mobile.Interfaces.Services.IAlarmInstance alarmInstance:
                         videos.AddRange((await _alarmService.GetRelevantEntities(alarmInstance, seekTime)).OfType<VideoWidgetData>());
                         break;
                     // when we have a camera

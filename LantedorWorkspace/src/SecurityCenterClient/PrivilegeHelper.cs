@@ -1,5 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Workspace.Attributes;
+using Prism;
+using Prism.Ioc;
 
 namespace Lantedor.Workspace.SecurityCenterClient
 {
@@ -51,6 +60,63 @@ namespace Lantedor.Workspace.SecurityCenterClient
                     return false;
             }
         }
+
+        /// <summary>
+        /// The values of the enum whose [Privilege] the signed-on user holds; values without one are
+        /// always offered.
+        /// </summary>
+        public static IList<T> GetAvailableEnumValuesForCurrentUser<T>() where T : struct, Enum
+        {
+            IList<Guid> granted = CurrentClient?.IdentityClaims?.GrantedPrivileges ?? new List<Guid>();
+            return Enum.GetValues(typeof(T)).Cast<T>()
+                .Where(value => typeof(T).GetField(value.ToString())?.GetCustomAttribute<PrivilegeAttribute>() is not PrivilegeAttribute attribute
+                                || granted.Contains(attribute.Privilege))
+                .ToList();
+        }
+
+        /// <summary>
+        /// Asks the server which of the privileges the signed-on user holds on each entity.
+        /// </summary>
+        public static async Task<IEntitiesPrivileges> GetEntitiesPrivileges(IList<object> entities, IList<Guid> privileges)
+        {
+            IWorkspaceSecurityCenterClient client = CurrentClient;
+            if (client == null || entities == null)
+            {
+                return null;
+            }
+
+            var entitiesPrivileges = new EntitiesPrivileges();
+            foreach (IEntity entity in entities.OfType<IEntity>())
+            {
+                entitiesPrivileges.AddRequest(entity, privileges);
+            }
+
+            using (var transaction = client.CreateTransaction())
+            {
+                foreach (EntityPrivilegeData privilegeData in entitiesPrivileges.PrivilegeData)
+                {
+                    foreach (Guid privilege in privilegeData.RequestedPrivileges)
+                    {
+                        await transaction.QueueAsync(privilegeData.Entity.HasPrivilegesAsync(new List<Guid> { privilege }), granted =>
+                        {
+                            if (granted)
+                            {
+                                privilegeData.GrantedPrivileges.Add(privilege);
+                            }
+
+                            return Task.CompletedTask;
+                        });
+                    }
+                }
+
+                await transaction.ExecuteAsync();
+            }
+
+            return entitiesPrivileges;
+        }
+
+        private static IWorkspaceSecurityCenterClient CurrentClient =>
+            PrismApplicationBase.Current?.Container?.Resolve<IWorkspaceSecurityCenterClient>();
 
         private static IList<Guid> Guids(params string[] ids) => Array.ConvertAll(ids, id => new Guid(id));
     }

@@ -1354,7 +1354,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
 
         private async Task OnCommandGoBackExecute()
         {
-            await NavigationService.GoBackAsync(null, forceGoBack: PreviewMode);
+            await NavigationService.GoBackAsync(null, useModalNavigation: PreviewMode);
         }
 
         private async void ExecuteShowDefaultViewAreaCommand(bool animated)
@@ -1504,7 +1504,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                     IsGeolocalised = IsGeoLocalisedMap
                 };
                 await NavigationService.NavigateAsync(Pages.MapSearch.Id, mapSearchParameters,
-                    popPreviousPage: true);
+                    useModalNavigation: true);
             }
             catch (Exception e)
             {

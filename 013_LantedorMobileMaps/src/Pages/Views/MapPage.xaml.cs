@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Maps.Pages.Views
 {
-    [XamlFilePath("Pages/MapPage.xaml")]
     public partial class MapPage : ExtendedContentPage
     {
         public MapPage()

@@ -66,10 +66,15 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
         /// The default entity fields plus those needed to display location entities, rebuilt on
         /// each access.
         /// </summary>
-        private string[] _entriesQueryFields =>
-            new FieldList(_client.DefaultFields)
-                .AddField("IsFederatedDirectory", "FirstName", "LastName", "CameraSubType")
-                .ToArray();
+        private string[] _entriesQueryFields
+        {
+            get
+            {
+                var fields = new FieldList(_client.DefaultFields);
+                fields.AddField("IsFederatedDirectory", "FirstName", "LastName", "CameraSubType");
+                return fields.ToArray();
+            }
+        }
 
         #endregion
 

@@ -157,8 +157,8 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
 
             var pageParameters = new EntityBrowserSelectionPage.Parameters
             {
-                SelectionMode = Lantedor.Mobile.Windows.Controls.EntityBrowser.SelectionModeEnum.Single,
-                AllowedSelection = Lantedor.Mobile.Windows.Controls.EntityBrowser.AllowedSelectionEnum.Sources | Lantedor.Mobile.Windows.Controls.EntityBrowser.AllowedSelectionEnum.SourceFolders,
+                SelectionMode = Lantedor.Mobile.Windows.Controls.EntityBrowser.SelectionModeEnum.SingleSelection,
+                AllowedSelection = Lantedor.Mobile.Windows.Controls.EntityBrowser.AllowedSelectionEnum.AllowAll,
                 PageTitle = ResourcesProvider.GetString("STE_SELECT_ENTITY"),
                 ShowOfflineEntities = showOfflineEntities,
                 SelectedEntityTypes = allowedEntityTypeList,
@@ -285,7 +285,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
         {
             // No map elements are attached; the incident carries only its type and the chosen
             // location.
-            var triggerCommand = new TriggerIncidentCommand(SelectedIncidentType.Id, Location, MapElementIds: null);
+            var triggerCommand = new TriggerIncidentCommand(SelectedIncidentType.Id, Location);
             var incident = await _incidentApiService.SendCommand(triggerCommand);
             // A null incident means creation failed, so no toast is shown and the page stays open
             // for another try.

@@ -52,7 +52,7 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
         set => SetProperty(ref _breadcrumb, value, () =>
         {
             _breadcrumb.RootName = ResourcesProvider.GetString("STE_LABEL_TYPES");
-            _breadcrumb.RootImage = Enums.Icons.Types.GetIcon(true);
+            _breadcrumb.RootImage = Lantedor.Enums.Icons.Types.GetIcon(true);
             _breadcrumb.OnGoToRootCommand = ChangeItemsToRoot;
             _breadcrumb.OnSelectBreadcrumbItem = ExecuteGoToItem;
         });
@@ -128,7 +128,7 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
         foreach (var type in types)
         {
             var icon = await _iconService.GetIconImage(type.IconId);
-            typeList.Add(new IncidentTypeItem(type.Id, type.Name, icon, type.CategoryId));
+            typeList.Add(new IncidentTypeItem(type.Id, type.Name, icon, type.CategoryId, false));
         }
 
         return typeList;
@@ -234,7 +234,7 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
     /// </summary>
     private IncidentTypeItem CreateHierarchicalTypeItemTree(IList<IncidentTypeItem> allItems)
     {
-        var root = new IncidentTypeItem(Guid.Empty, string.Empty, null, isRoot: true);
+        var root = new IncidentTypeItem(Guid.Empty, string.Empty, null, null, isCategory: true);
         root.Children = CreateChildren(allItems.Where(x => x.ParentId == default).ToList(), root);
 
         return root;

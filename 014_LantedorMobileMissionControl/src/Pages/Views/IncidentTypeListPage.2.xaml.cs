@@ -42,9 +42,9 @@ namespace Lantedor.Mobile.MissionControl.Pages.Views
             pageContextProxy.SetBinding(BindingProxy.DataProperty, new Binding("BindingContext", source: this));
             Resources.Add("PageContextProxy", pageContextProxy);
 
-            var categoryTemplate = new DataTemplate(LoadCategoryTemplate);
+            var categoryTemplate = CreateIncidentTypeItemTemplate();
             Resources.Add("CategoryTemplate", categoryTemplate);
-            var typeTemplate = new DataTemplate(LoadTypeTemplate);
+            var typeTemplate = new DataTemplate(LoadDataTemplate);
             Resources.Add("TypeTemplate", typeTemplate);
 
             var root = new ExtendedStackLayout { Orientation = StackOrientation.Vertical };

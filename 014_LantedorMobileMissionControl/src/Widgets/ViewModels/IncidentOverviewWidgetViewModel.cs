@@ -21,6 +21,7 @@ using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Mobile.Windows.Controls.Data;
+using Lantedor.Mobile.Windows.Controls.Widgets;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Model;
@@ -302,20 +303,20 @@ namespace Lantedor.Mobile.MissionControl.Widgets.ViewModels
         }
 
         /// <summary>
-        /// With no event given, the newest one is fetched (skip 0, take 1). If there are no events
+        /// With no event given, the newest one is fetched (offset 0, limit 1). If there are no events
         /// at all, the list is left unchanged.
         /// </summary>
         private async Task UpdateLatestActivityItem(IncidentEvent incidentEvent = null)
         {
             if (incidentEvent == null)
             {
-                var (_, events) = await _incidentEventsService.GetEvents(Incident.Id, skip: 0, take: 1);
+                var (_, events) = await _incidentEventsService.GetEvents(Incident.Id, offset: 0, limit: 1);
                 incidentEvent = events?.FirstOrDefault();
             }
 
             if (incidentEvent == null) return;
 
-            var activities = await _activitiesBuilderService.Build(incidentEvent.ObjectToList(), showTimestamp: true);
+            var activities = await _activitiesBuilderService.Build(incidentEvent.ObjectToList(), isSingleItem: true);
             var latestActivity = activities?.FirstOrDefault();
             if (latestActivity != null)
             {

@@ -30,6 +30,14 @@ namespace Lantedor.Workspace.Components.Widgets
         void SetEntities(IList<object> items);
 
         void Reset();
+
+        Task<IList<object>> GetMainEntitiesAsync(IList<object> items);
+
+        IEntitiesPrivileges GetMainEntitiesPrivileges(IList<object> items);
+
+        Task<IList<object>> GetSecondaryEntitiesAsync(IList<object> items);
+
+        IEntitiesPrivileges GetSecondaryEntitiesPrivileges(IList<object> items);
     }
 
     /// <summary>

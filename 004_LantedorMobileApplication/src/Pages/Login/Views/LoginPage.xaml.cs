@@ -23,22 +23,6 @@ namespace Lantedor.Mobile.Application.Pages.Login.Views
     {
         private const double LogoTopMargin = 100;
         private Timer _initialTimer;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private ExtendedGrid _loginControls;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private LineEntry _directoryEntry;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private LineEntry _usernameEntry;
-
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private LineEntry _passwordEntry;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private ExtendedGrid _logoSection;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private ExtendedImage Logo;
-
         private double _translation;
 
         private LoginPageViewModel.AnimationBehavior AnimationEffect => (BindingContext as LoginPageViewModel)?.AnimationEffect ?? LoginPageViewModel.AnimationBehavior.None;

@@ -55,6 +55,12 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             await task.ConfigureAwait(false);
         }
 
+        public static async Task<T> WithCancellation<T>(this Task<T> task, CancellationToken token)
+        {
+            await ((Task)task).WithCancellation(token).ConfigureAwait(false);
+            return await task.ConfigureAwait(false);
+        }
+
         public static StreamerBase.ConnectionState ToConnectionState(this Microsoft.AspNet.SignalR.Client.ConnectionState state)
         {
             switch (state)
