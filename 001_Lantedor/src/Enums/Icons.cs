@@ -587,5 +587,8 @@ namespace Lantedor.Enums
         View_large,
 
         person_in_override,
+
+        [IconSource("sc-warning")]
+        WarningAlert,
     }
 }

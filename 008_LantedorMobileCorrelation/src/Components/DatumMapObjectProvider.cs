@@ -11,7 +11,6 @@ using Lantedor.Mobile.Correlation.Common;
 using Lantedor.Mobile.Correlation.Maps;
 using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Maps.Components.MapObjectProviders;
 using Lantedor.Plugins.Correlation.DatumVisualization;
 using Lantedor.Plugins.Correlation.Enums;
 using Lantedor.Plugins.Correlation.Models;
@@ -26,7 +25,7 @@ namespace Lantedor.Mobile.Correlation.Components
 	/// Keeps map objects for the correlation service's active data points, one per DatumKey, and
 	/// drops them when their time window runs out or their lock is released.
 	/// </summary>
-	public sealed class DatumMapObjectProvider : MapObjectProviderBase, IDisposable
+	public sealed class DatumMapObjectProvider : MapObjectProviderBase, IMapObjectProvider, IDisposable
 	{
 		private ICorrelationService _correlationService;
 		private readonly ObservableCollection<DatumMapObject> _mapObjects = new ObservableCollection<DatumMapObject>();

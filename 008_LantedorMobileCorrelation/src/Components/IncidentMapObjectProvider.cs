@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Lantedor.Mobile.Correlation.Maps;
 using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Interfaces.Services;
-using Lantedor.Mobile.Maps.Components.MapObjectProviders;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Workspace;
@@ -19,7 +18,7 @@ namespace Lantedor.Mobile.Correlation.Components
 	/// Loads up to 100 incidents created in the last 7 days, once, and serves them from memory
 	/// until ClearAsync.
 	/// </summary>
-	public sealed class IncidentMapObjectProvider : MapObjectProviderBase, IDisposable
+	public sealed class IncidentMapObjectProvider : MapObjectProviderBase, IMapObjectProvider, IDisposable
 	{
 		private readonly IWorkspaceSecurityCenterClient _client;
 		private readonly ObservableCollection<IncidentMapObject> _mapObjects = new ObservableCollection<IncidentMapObject>();

@@ -2,11 +2,9 @@ using Lantedor.Mobile.Client.Model;
 using Lantedor.Mobile.Correlation.Common;
 using Lantedor.Mobile.Correlation.Maps;
 using Lantedor.Mobile.Core;
-using Lantedor.Mobile.Core.Common;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interface;
-using Lantedor.Mobile.Interface.Standard;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation;
 using Lantedor.Plugins.Correlation.Constants;
@@ -22,7 +20,6 @@ using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Helpers;
-using Lantedor.Sdk.Rest.Client.Standard.Extensions;
 using Lantedor.Workspace.Common;
 using Lantedor.Workspace.Components.Maps;
 using Newtonsoft.Json;
@@ -32,8 +29,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using IGeoCoordiante = Lantedor.Mobile.Interface.Standard.Services.Map.GeoCoordinate;
-using GeoCoordinate = Lantedor.Plugins.Correlation.Models.GeoCoordinate;
+using IGeoCoordiante = Lantedor.GeoCoordinate;
+using GeoCoordinate = Lantedor.GeoCoordinate;
 
 namespace Lantedor.Mobile.Correlation.Services
 {
@@ -50,7 +47,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// <summary>
         /// Default search radius
         /// </summary>
-        private static readonly Distance DefaultCorrelationRadius = new Distance(0.5, DistanceUnit.Miles);
+        private static readonly Distance DefaultCorrelationRadius = new Distance(0.5, DistanceUnit.StatuteMiles);
 
         /// <summary>
         /// Default search time range
@@ -424,7 +421,7 @@ namespace Lantedor.Mobile.Correlation.Services
                 {
                     try
                     {
-                        MobileMapEntity mapEntity = null;
+                        IMobileMapEntity mapEntity = null;
 
                         var areaEntity = await _workspaceSecurityCenterClient.GetEntityAsync<AreaEntity>(geofenceId, new[] { nameof(AreaEntity.Link) });
                         if (areaEntity != null)
@@ -434,18 +431,18 @@ namespace Lantedor.Mobile.Correlation.Services
                             // just its polygon links.
                             filter.Entities.Add(geofenceId);
 
-                            mapEntity = await _workspaceSecurityCenterClient.GetEntityAsync<MobileMapEntity>(areaEntity.Link);
+                            mapEntity = await _workspaceSecurityCenterClient.GetEntityAsync<IMobileMapEntity>(areaEntity.Link);
                         }
 
                         if (mapEntity == null)
                         {
                             // The geofence's link might be empty, try with geofenceId since geofence and map might share the same id.
-                            mapEntity = await _workspaceSecurityCenterClient.GetEntityAsync<MobileMapEntity>(geofenceId);
+                            mapEntity = await _workspaceSecurityCenterClient.GetEntityAsync<IMobileMapEntity>(geofenceId);
                         }
 
                         if (mapEntity != null)
                         {
-                            var mapObjects = await mapEntity.GetMapObjectsAsync(true);
+                            var mapObjects = await mapEntity.GetMapObjectsAsync(true, null);
                             if (mapObjects != null)
                             {
                                 foreach (var mo in mapObjects)

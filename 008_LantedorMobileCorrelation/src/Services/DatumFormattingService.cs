@@ -90,7 +90,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// Retrieves the details to show for a given main and sub datums
         /// </summary>
         /// <param name="datum">The datum to get the details from</param>
-        public (FieldValue title, FieldValue details) GetDetails(CorrelatedDatum datum)
+        public (FieldValue title, FieldValue description) GetDetails(CorrelatedDatum datum)
         {
             // Only the title and description are used here. A templator failure becomes an
             // exception, unlike GetViewForDatum, which returns a default tuple.
@@ -108,7 +108,7 @@ namespace Lantedor.Mobile.Correlation.Services
             return (new FieldValue(formatted.Title), new FieldValue(formatted.Description));
         }
 
-        public (FieldValue title, FieldValue subTitle, List<FieldValue> details) GetViewForDatum(
+        public (FieldValue title, FieldValue description, List<FieldValue> fields) GetViewForDatum(
             CorrelatedDatum datum)
         {
 

@@ -73,7 +73,7 @@ namespace Lantedor.Mobile.Correlation.Services
             if (location != null)
             {
                 // Build the new title of the incident
-                var geocoderService = DependencyService.Get<IPlatformGeocoder>();
+                var geocoderService = Xamarin.Forms.DependencyService.Get<IPlatformGeocoder>();
                 // The reverse geocoder is optional per platform. Without it, or with an empty
                 // address, the title keeps no address suffix.
                 if (geocoderService != null)
@@ -96,7 +96,7 @@ namespace Lantedor.Mobile.Correlation.Services
             // is created later by the overload below.
             var p = new Pages.Pages.CreateIncident.Parameters
                     { Location = location, Title = title };
-            await _navigationService.NavigateAsync(pageId: Pages.Pages.CreateIncident.Id, parameters: p);
+            await _navigationService.NavigateAsync(name: Pages.Pages.CreateIncident.Id, parameters: p);
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace Lantedor.Mobile.Correlation.Services
             if (includeCameras && location != null)
             {
                 // Default search values
-                var rangeDistance    = new Distance(50, DistanceUnit.Meter);
+                var rangeDistance    = new Distance(50, DistanceUnit.Meters);
                 // At most 10 cameras are requested, within 50 meters of the location.
                 const int maxResults = 10; // Link to incident taskAction needs 10 or less cameras
 

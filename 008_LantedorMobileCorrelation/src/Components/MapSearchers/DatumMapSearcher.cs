@@ -12,7 +12,6 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Enums;
 using Lantedor.Workspace;
-using Lantedor.Workspace.Components.Geometry;
 using Lantedor.Workspace.Components.Maps;
 using Xamarin.Forms;
 

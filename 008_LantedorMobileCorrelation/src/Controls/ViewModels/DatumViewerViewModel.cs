@@ -6,11 +6,12 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using Lantedor.Sdk.Rest.Client.Helpers;
+using FieldValue = Lantedor.Mobile.Interfaces.Data.FieldValue;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.Models;
 using Lantedor.Resources;
-using Lantedor.Sdk.Rest.Client.Helpers;
 using DryIoc;
 using Plugin.Clipboard;
 using Xamarin.Forms;
@@ -268,7 +269,7 @@ namespace Lantedor.Mobile.Correlation.Controls.ViewModels
         /// </summary>
         private void OnCommandPlayExecute(FieldValue field)
         {
-            IAudioService audioService = DependencyService.Get<IAudioService>();
+            IAudioService audioService = Xamarin.Forms.DependencyService.Get<IAudioService>();
 
             if (audioService != null)
             {

@@ -1,7 +1,4 @@
-using Lantedor.Mobile.Correlation.Interfaces;
-using Lantedor.Mobile.PageContextMessages;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.Tools;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Xamarin.Forms;
 using Lantedor.Mobile.Core.Mvvm;

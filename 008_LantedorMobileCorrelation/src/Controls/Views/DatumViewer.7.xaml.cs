@@ -9,15 +9,14 @@ using Lantedor.Mobile.Core.Mvvm;
 [assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace Lantedor.Mobile.Correlation.Controls.Views
 {
-    [XamlFilePath("Controls/DatumViewer.xaml")]
     public partial class DatumViewer : ExtendedContentView
     {
-        public static readonly BindableProperty DatumProperty = BindableProperty.Create(propertyName: "Datum", returnType: typeof(ViewModels.IDatum), declaringType: typeof(DatumViewer), defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty DatumProperty = BindableProperty.Create(propertyName: "Datum", returnType: typeof(IDatumViewModel), declaringType: typeof(DatumViewer), defaultBindingMode: BindingMode.OneWay);
 
         /// <summary>
         /// Datum
         /// </summary>
-        public ViewModels.IDatum Datum { get => (ViewModels.IDatum)GetValue(DatumProperty); set => SetValue(DatumProperty, value); }
+        public IDatumViewModel Datum { get => (IDatumViewModel)GetValue(DatumProperty); set => SetValue(DatumProperty, value); }
 
         /// <summary>
         /// Builds the row template showing a field value's header and its editor.

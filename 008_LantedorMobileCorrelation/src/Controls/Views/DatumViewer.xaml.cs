@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.Correlation.Controls.Views
 {
-    [XamlFilePath("Controls/DatumViewer.xaml")]
     public partial class DatumViewer : ExtendedContentView
     {
         /// <summary>

@@ -116,9 +116,9 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
             // caller sets it, and the alert is shown instead of the camera.
             if (IsSnapshotSupported == false)
             {
-                await _pageDialogService.DisplayAlertAsync(Resources.ResourcesProvider.GetString("STR_ERROR"),
-                    Resources.ResourcesProvider.GetString("STR_NO_CAMERA_AVAILABLE"),
-                    Resources.ResourcesProvider.GetString("STR_OK"));
+                await _pageDialogService.DisplayAlertAsync(global::Lantedor.Resources.ResourcesProvider.GetString("STR_ERROR"),
+                    global::Lantedor.Resources.ResourcesProvider.GetString("STR_NO_CAMERA_AVAILABLE"),
+                    global::Lantedor.Resources.ResourcesProvider.GetString("STR_OK"));
                 return;
             }
 
@@ -207,7 +207,7 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
             {
                 // Log it and show a toast
                 Application.Current.Trace("An error has occurred while saving incident", ex, this, "OnCommandSaveExecute");
-                _toastService.DisplayLongToast(Resources.ResourcesProvider.GetString("STE_UNABLE_CREATE_INCIDENT"));
+                _toastService.DisplayLongToast(global::Lantedor.Resources.ResourcesProvider.GetString("STE_UNABLE_CREATE_INCIDENT"));
             }
         }
 
@@ -223,12 +223,12 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
             catch (MediaPermissionException pEx)
             {
                 Application.Current.Trace("No camera permission(s)", pEx, null, "OnCommandTakePictureExecute");
-                _toastService.DisplayLongToast(Resources.ResourcesProvider.GetString("STR_ERROR_CAMERAPERMISSIONS"));
+                _toastService.DisplayLongToast(global::Lantedor.Resources.ResourcesProvider.GetString("STR_ERROR_CAMERAPERMISSIONS"));
             }
             catch (Exception e)
             {
                 Application.Current.Trace("An error has occurred while taking picture", e, this, "OnCommandTakePictureExecute");
-                _toastService.DisplayLongToast(Resources.ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
+                _toastService.DisplayLongToast(global::Lantedor.Resources.ResourcesProvider.GetString("STR_ERROR_EXECUTE_ACTION"));
             }
         }
 

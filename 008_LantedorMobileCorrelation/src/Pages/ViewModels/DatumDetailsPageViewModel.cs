@@ -11,10 +11,11 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Correlation.Common;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Sdk.Rest.Client.Helpers;
+using FieldValue = Lantedor.Mobile.Interfaces.Data.FieldValue;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.DatumVisualization.Contracts;
 using Lantedor.Plugins.Correlation.Models;
-using Lantedor.Sdk.Rest.Client.Helpers;
 using DryIoc;
 using Xamarin.Forms;
 

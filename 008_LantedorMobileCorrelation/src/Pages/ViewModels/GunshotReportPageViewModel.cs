@@ -8,7 +8,6 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
 
   using Lantedor.Mobile.Core;
   using Lantedor.Mobile.Core.Commands;
-  using Lantedor.Mobile.Core.Geometry;
   using Lantedor.Mobile.Core.Mvvm;
   using Lantedor.Mobile.Core.Navigation;
   using Lantedor.Mobile.Core.Services;
@@ -16,7 +15,6 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
   using Lantedor.Mobile.Interfaces.Services;
   using Lantedor.Sdk.Rest.Client.Client.Reports;
   using System.Xml.Serialization;
-  using Lantedor.Mobile.Interfaces.Resources;
   using Xamarin.Forms;
 
   public sealed class GunshotReportPageViewModel : PageViewModelBase

@@ -5,14 +5,15 @@ using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Correlation.Common;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Lantedor.Mobile.Correlation.Maps;
-using Lantedor.Mobile.Correlation.Pages.Pages;
+using static Lantedor.Mobile.Correlation.Pages.Pages;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using Lantedor.Sdk.Rest.Client.Helpers;
+using FieldValue = Lantedor.Mobile.Interfaces.Data.FieldValue;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Plugins.Correlation.DatumVisualization;
 using Lantedor.Plugins.Correlation.Models;
-using Lantedor.Sdk.Rest.Client.Helpers;
 using Prism.Mvvm;
 using Xamarin.Forms;
 
