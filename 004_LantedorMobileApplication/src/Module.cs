@@ -27,6 +27,7 @@ namespace Lantedor.Mobile.Application
         protected override void RegisterTypes()
         {
             RegisterService<IBuildDateService, BuildDateService>();
+            RegisterSingletonService<IBiometricsService, BiometricsService>();
             RegisterService<IDeviceLocation, DeviceLocation>();
             RegisterService<IAllowedEntityTypeService, AllowedEntityTypeService>();
             RegisterSingletonService<ICachedMobileApplication, CachedMobileApplication>();

@@ -338,7 +338,7 @@ namespace Lantedor.Mobile.Client
             // resolved server counts as trusted.
             if (CertificateHandler.CurrentContext != null)
             {
-                if (!await CertificateHandler.CurrentContext.ValidateCertificates(new List<string> { logonInfo.Directory, loadBalancedServer.Server }))
+                if (!await CertificateHandler.CurrentContext.ValidateCertificates(new List<string> { ValidateUrl(logonInfo.Directory), ValidateUrl(loadBalancedServer.Server) }))
                     return false;
             }
             return true;
@@ -377,12 +377,12 @@ namespace Lantedor.Mobile.Client
             }
 
             string bestServer = bestServerResolutionInfo.Server;
-            List <string> listOfServersToValidateCertificate = new List<string> { bestServer };
+            List <string> listOfServersToValidateCertificate = new List<string> { ValidateUrl(bestServer) };
             // The directory's certificate is checked only when the main server was actually
             // contacted during resolution.
             if (bestServerResolutionInfo.MainServerContacted)
             {
-                listOfServersToValidateCertificate.Add(logonInfo.Directory); 
+                listOfServersToValidateCertificate.Add(ValidateUrl(logonInfo.Directory)); 
             }
 
             if (CertificateHandler.CurrentContext != null)

@@ -18,6 +18,7 @@ using Lantedor.Mobile.Windows.Controls.Tiles;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Modules;
+using Prism.DryIoc;
 using ThumbnailManager = Lantedor.Mobile.Windows.Controls.Services.ThumbnailManager;
 using IThumbnailManager = Lantedor.Mobile.Windows.Controls.Services.IThumbnailManager;
 

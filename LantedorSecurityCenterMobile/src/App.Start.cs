@@ -5,13 +5,13 @@ namespace Lantedor.SecurityCenterMobile.Common
     public partial class App
     {
         /// <summary>
-        /// Opens on the start page in a navigation page; the start page goes on to sign-in.
+        /// Opens on the main frame, which goes on to sign-in and shows once signed on.
         /// </summary>
         protected override async void OnInitialized()
         {
             base.OnInitialized();
             await NavigationService.NavigateAsync(
-                $"/{Pages.Navigation.Id}/{Pages.Startup.Id}",
+                $"/{Pages.MainFrame.Id}",
                 new Pages.Startup.Parameters { Startup = true, AutoSignIn = true });
         }
     }

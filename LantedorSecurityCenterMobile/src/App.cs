@@ -28,6 +28,8 @@ namespace Lantedor.SecurityCenterMobile.Common
             moduleCatalog.AddModule<Lantedor.Mobile.Application.Module>("Lantedor.Mobile.Application");
             moduleCatalog.AddModule<Lantedor.Mobile.AccessControl.Module>("Lantedor.Mobile.AccessControl", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.General.Module>("Lantedor.Mobile.General", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.AutoVu.Module>("Lantedor.Mobile.AutoVu", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.Video.Module>("Lantedor.Mobile.Video", InitializationMode.OnDemand);
         }
     }
 }

@@ -71,7 +71,12 @@ namespace AndroidHost
         {
             var mainPage = Application.Current?.MainPage;
             foreach (var root in PopupNavigation.Instance.PopupStack.Concat(mainPage?.Navigation.ModalStack ?? Enumerable.Empty<Page>()).Append(mainPage))
+            {
                 EnablePlatform(root);
+                // Pages fill the screen, in density-independent units.
+                if (root != null && root.Height < 0)
+                    root.Layout(new Rectangle(0, 0, Lantedor.Mobile.Core.Services.DeviceMetricsService.Instance.DeviceWidth, Lantedor.Mobile.Core.Services.DeviceMetricsService.Instance.DeviceHeight));
+            }
 
             var page = DisplayedPage();
             if (page == _shown)

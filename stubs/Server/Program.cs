@@ -2,12 +2,16 @@
 // 127.0.0.1 at the address given by --urls and answers the calls the phone client makes, from
 // the entities it loads from entities.json: sign-on, the help probe, entity fetch and query,
 // licence details (every flag off), the event stream (server-sent events) and video frames it
-// draws itself (MJPEG over the WebSocket transport).
+// draws itself (MJPEG over the WebSocket transport). An https address is served with a
+// self-signed certificate made at start.
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -28,6 +32,7 @@ namespace Server
         {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = SelfSignedCertificate()));
             string file = builder.Configuration["entities"] ?? Path.Combine(AppContext.BaseDirectory, "entities.json");
             var store = new EntityStore(file);
             var stream = new EventStream(store);
@@ -64,6 +69,20 @@ namespace Server
             Doors.Map(app, store);
             Hotlists.Map(app, store);
             return app;
+        }
+
+        /// <summary>
+        /// A certificate for 127.0.0.1, valid from yesterday for a year, that no authority signed.
+        /// </summary>
+        private static X509Certificate2 SelfSignedCertificate()
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddIpAddress(System.Net.IPAddress.Loopback);
+            request.CertificateExtensions.Add(names.Build());
+            using var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+            return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ namespace Lantedor.Mobile.AutoVu.Common
                     Color = ParseColor(defaultColor);
                 }
             }
-            catch (FieldMissingException ex)
+            catch (FieldDoesNotExistException ex)
             {
                 Application.Current.Trace("Failed while getting fields", ex, null);
             }

@@ -179,7 +179,7 @@ namespace Lantedor.Mobile.AutoVu.Pages
 
                 public string StartFromRootAreaEntityKey => string.Empty;
 
-                public SelectionModeEnum SelectionMode => SelectionModeEnum.Flat;
+                public SelectionModeEnum SelectionMode => SelectionModeEnum.MultiSelection;
 
                 public bool IsFlat => true;
 
@@ -189,7 +189,7 @@ namespace Lantedor.Mobile.AutoVu.Pages
 
                 public bool CanFilter => false;
 
-                public AllowedSelectionEnum AllowedSelection => AllowedSelectionEnum.Manual;
+                public AllowedSelectionEnum AllowedSelection => AllowedSelectionEnum.Default;
             }
         }
     }

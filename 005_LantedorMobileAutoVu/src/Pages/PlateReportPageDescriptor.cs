@@ -2,7 +2,7 @@ using Lantedor.Enums;
 using Lantedor.Mobile.AutoVu.Pages.Views;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client;
-using Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
+using static Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient;
 using Lantedor.Workspace.Attributes;
 using Lantedor.Workspace.Pages;
 using System;

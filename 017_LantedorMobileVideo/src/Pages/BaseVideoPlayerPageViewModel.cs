@@ -20,7 +20,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Icons = Lantedor.Enums.Icons;
-using static Lantedor.Mobile.Windows.Controls.IconExtension;
+using Lantedor.Mobile.Windows.Controls;
 
 namespace Lantedor.Mobile.Video.Pages
 {

@@ -67,7 +67,7 @@ namespace Lantedor.Mobile.Video.Services
             IList<Guid> guids = null;
             // If no privilege ids are found under "Cameras", it falls back to these two fixed ids,
             // which the check below also tests.
-            if (!PrivilegeHelper.TryGetPrivilegesGuids("Cameras", ref guids))
+            if (!PrivilegeHelper.TryGetPrivilegesGuids("Cameras", out guids))
             {
                 guids = new List<Guid>() { new Guid("{6ab50ae5-c1b0-4c68-b95d-f5d31b1f6911}"), new Guid("{b1e51df7-a180-4cde-90c7-6f925b819838}") };
             }

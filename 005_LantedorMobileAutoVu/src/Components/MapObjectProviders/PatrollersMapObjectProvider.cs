@@ -59,9 +59,9 @@ namespace Lantedor.Mobile.AutoVu.Components.MapObjectProviders
 
             // Location events only queue work here; the debouncer calls OnPerformUpdates at most
             // about once per 1000 ms.
-            _debouncer = new Debouncer(manualReset: false, action: OnPerformUpdates, requestDelay: 1000, executionDelay: 1000);
+            _debouncer = new Debouncer(false, OnPerformUpdates, 1000, 1000);
 
-            _cacheTask = _workspaceSecurityCenterClient.BuildEntityMonitor(pollingInMilliseconds: 1000, maxBacklogInMilliseconds: 10_000);
+            _cacheTask = _workspaceSecurityCenterClient.BuildEntityMonitor(1000, 10_000);
             _workspaceSecurityCenterClient.EventReceived += OnEventReceived;
             _workspaceSecurityCenterClient.Connected += OnWorkspaceSecurityCenterClientConnected;
 

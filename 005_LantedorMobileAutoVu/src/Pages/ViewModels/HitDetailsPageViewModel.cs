@@ -1,10 +1,11 @@
+using Lantedor.Mobile.Core;
+using static Lantedor.Mobile.AutoVu.Pages.Pages;
+using TaskExtensions = Lantedor.Mobile.Core.Extensions.TaskExtensions;
 using Lantedor.Mobile.AutoVu.Common;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
-using Lantedor.Mobile.Core.Models;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
-using Lantedor.Mobile.Core.Resources;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
@@ -134,7 +135,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
         }
 
         public ActionCommand GoToCommand { get; private set; }
-        public ActionCommand<string> ShowItemCommand { get; private set; }
+        public ActionCommand<string> ShowItemCommand { get; set; }
 
         public ActionCommand AddToHotListCommand { get; set; }
 
@@ -325,7 +326,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             }
             else
             {
-                if (_plateHit.HitType == HitType.PermitAndHotlist && _plateHit.Attributes.TryGetValue(PermitIdAttributeName, out var permitId))
+                if (_plateHit.HitType == (int)HitType.SharedPermit && _plateHit.Attributes.TryGetValue(PermitIdAttributeName, out var permitId))
                 {
                     attributes.Add(new TextValueRow(ResourcesProvider.GetString("STE_ENTITY_TYPE_NAME_LPR_SHARED_PERMIT_RULE"), permitId));
                 }

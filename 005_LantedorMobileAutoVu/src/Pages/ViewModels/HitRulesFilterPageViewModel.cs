@@ -1,3 +1,6 @@
+using Lantedor.Mobile.Core;
+using Lantedor.Resources;
+using static Lantedor.Mobile.AutoVu.Pages.Pages;
 using Lantedor.Enums;
 using Lantedor.Extensions;
 using Lantedor.Mobile.AutoVu.Common;
@@ -5,7 +8,6 @@ using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
-using Lantedor.Mobile.Core.Resources;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Lantedor.Mobile.AutoVu.Pages.ViewModels.Sections;
-using Lantedor.Mobile.Client.Interfaces;
-using Lantedor.Mobile.Client.Log;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Data;
@@ -331,7 +328,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                             string text = attributeRow.GetValueAsText();
                             // Every attribute is sent as text under its original key; the
                             // lowercase key is used only to build the toast message.
-                            attributes.SetField(attributeRow.Key, text);
+                            attributes.SetField(attributeRow.Key, (Newtonsoft.Json.Linq.JToken)text);
 
                             var key = attributeRow.Key.ToLowerInvariant();
                             if (key == PlateNumberKey)
@@ -370,7 +367,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                         var noRole = false;
                         // NoRole and Exceptions are only read to log details; the user always sees
                         // the same generic error.
-                        if (response.TryGetFieldFromResponse<bool>("NoRole", ref noRole))
+                        if (response.TryGetFieldFromResponse<bool>("NoRole", out noRole))
                         {
                             if (noRole)
                             {
@@ -379,7 +376,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                             else
                             {
                                 List<string> errors = null;
-                                if (response.TryGetFieldFromResponse<List<string>>("Exceptions", ref errors))
+                                if (response.TryGetFieldFromResponse<List<string>>("Exceptions", out errors))
                                 {
                                     Application.Current.Trace("Error", $"One or more errors occurred while adding plate to hotlist {SelectedRule?.Name} ({SelectedRule?.Id})", string.Join(Environment.NewLine, errors), this);
                                 }
@@ -430,7 +427,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
         {
             try
             {
-                await NavigationService.GoBackAsync(isModal: true);
+                await NavigationService.GoBackAsync(useModalNavigation: true);
             }
             catch (Exception e)
             {

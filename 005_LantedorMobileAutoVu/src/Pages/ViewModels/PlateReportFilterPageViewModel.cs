@@ -5,7 +5,6 @@ using Lantedor.Mobile.Core.Attributes;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Core.Services.Messages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.UI.Core.Extensions;
 using Lantedor.Mobile.Windows.Controls;
@@ -14,8 +13,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Forms;
 using Lantedor.Mobile.Core.Services.Logging;
+using static Lantedor.Mobile.AutoVu.Pages.Pages;
+using Xamarin.Forms;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Prism.Mvvm;
@@ -258,7 +258,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                     .UseDisplayNameConverter(new HitTypeToStringConverter())
                     .UseIconConverter(new HitTypeToIconConverter())
                     .SelectFromWithInitialSelection(EnumExtensions.GetValues<HitType>(), _plateFilters.HitTypes)
-                    .RunWithListResult());
+                    .RunWithListResult<HitType>());
                 // A null result means the dialog was dismissed, so the hit types are left
                 // unchanged.
                 if (names != null)
@@ -290,7 +290,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 _taskCompletion.SetResult(new PlateReportFilter.PlateReportFilterResults(_initialPlateFilters, _initialTimeFilter));
                 // The result is set before navigating back so the awaiting caller is released even
                 // if the back navigation is cancelled or fails.
-                NavigationService.GoBackAsync(allowCancel: true).FireAndForget();
+                NavigationService.GoBackAsync().FireAndForget();
             }
             catch (Exception e)
             {
@@ -309,7 +309,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 // Done hands back the live working filter instance, not a copy, together with
                 // whatever the time selection holds at this moment.
                 _taskCompletion.SetResult(new PlateReportFilter.PlateReportFilterResults(_plateFilters, TimeFilterSelection.Result));
-                NavigationService.GoBackAsync(allowCancel: true).FireAndForget();
+                NavigationService.GoBackAsync().FireAndForget();
             }
             catch (Exception e)
             {
@@ -380,7 +380,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 PlateReportType = await _valueSelectionService.Title(ResourcesProvider.GetString("STE_LABEL_TYPE"))//Type
                     .UseDisplayNameConverter(new PlateReportTypesToStringConverter())
                     .SelectFromWithInitialSelection(EnumExtensions.GetValues<PlateReportType>(), PlateReportType)
-                    .RunWithResult();
+                    .RunWithResult<PlateReportType>();
             }
             catch (Exception e)
             {

@@ -1,3 +1,4 @@
+using static Lantedor.Mobile.AutoVu.Pages.Pages;
 // ReSharper disable ArgumentsStyleNamedExpression
 
 using System;
@@ -14,7 +15,7 @@ using Lantedor.Mobile.Core.Data;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client;
@@ -509,7 +510,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                         {
                             Hit = plateHit
                         };
-                        await NavigationService.NavigateAsync(AutoVu.Pages.HitDetails.Id, parameters);
+                        await NavigationService.NavigateAsync(AutoVu.Pages.Pages.HitDetails.Id, parameters);
                     }
                     else
                     {
@@ -518,7 +519,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                         {
                             Read = plateRead
                         };
-                        await NavigationService.NavigateAsync(AutoVu.Pages.ReadDetails.Id, parameters);
+                        await NavigationService.NavigateAsync(AutoVu.Pages.Pages.ReadDetails.Id, parameters);
                     }
                 }
             }

@@ -9,8 +9,6 @@ using Environment = System.Environment;
 using Client = Lantedor.Sdk.Rest.Client.Client;
 
 using Lantedor.Mobile.AutoVu.Common;
-using Lantedor.Mobile.Client.Common;
-using Lantedor.Mobile.Client.Common.Interfaces;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Extensions;
@@ -18,7 +16,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Windows.Controls;
-using Lantedor.Mobile.Interfaces.Pages;
+using static Lantedor.Mobile.Interfaces.Pages;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace.Components.Maps;
@@ -166,12 +164,12 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
 
                 // Asks for the same read by id with full-size images, limited to the unit that
                 // produced it.
-                var report = new Client.Reports.ReadByIdReport();
+                var report = new Sdk.Rest.Client.Client.Reports.ReadByIdReport();
                 report.ReadId = _plateRead.Id;
                 report.RetrieveImagesOptions = "FullSize";
                 report.Sources.Add(_plateRead.SourceId);
 
-                var results = await _client.QueryAsync<Client.Reports.LprReadReportResult>(report);
+                var results = await _client.QueryAsync<Sdk.Rest.Client.Client.Reports.LprReadReportResult>(report);
 
                 if (results != null)
                 {
@@ -271,7 +269,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             {
                 if (_plateRead.SourceId != Guid.Empty)
                 {
-                    var unit = await _client.GetEntityAsync<Client.Model.Entity>(_plateRead.SourceId);
+                    var unit = await _client.GetEntityAsync<Sdk.Rest.Client.Client.Model.Entity>(_plateRead.SourceId);
                     if (unit != null)
                         UnitName = unit.Name;
                 }
@@ -287,7 +285,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             {
                 if (_plateRead.PatrollerId != Guid.Empty)
                 {
-                    var patroller = await _client.GetEntityAsync<Client.Model.Entity>(_plateRead.PatrollerId);
+                    var patroller = await _client.GetEntityAsync<Sdk.Rest.Client.Client.Model.Entity>(_plateRead.PatrollerId);
                     if (patroller != null)
                         PatrollerName = patroller.Name;
                 }
@@ -369,7 +367,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 {
                     // Centers a 200-metre view area on the read so the map zooms close around the
                     // pin.
-                    var viewArea = new GeoBounds(coordinates, viewSizeInMeters: 200);
+                    var viewArea = new GeoBounds(coordinates, meters: 200);
                     await _mapService.GoToAsync(viewArea);
 
                     // The pin is set after the map has moved, labelled with the plate text and

@@ -1,7 +1,5 @@
 using System.CodeDom.Compiler;
-using Lantedor.Mobile.AutoVu.Cells.Views;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.Styles;
 using Prism.Commands;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -20,6 +20,11 @@ using Lantedor.Resources;
 namespace Lantedor.Mobile.AutoVu.Pages.Views {
     public partial class HitRulesFilterPage : ExtendedContentPage
     {
+        private HitRulesFilterPage ctl;
+        private SearchView _searchBar;
+        private EntityBrowserCtl _entityBrowserCtl;
+        private ExtendedListView TypesList;
+
         [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent() {
             var resources = new ResourceDictionary();
@@ -56,7 +61,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views {
             cancelLabel.SetBinding(TapGesture.CommandProperty, new Binding("CancelCommand"));
             cancelLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new ResourceExtension { Source = "STR_CANCEL" }).ProvideValue(null));
             cancelLabel.SetDynamicResource(Label.TextColorProperty, "Accent");
-            navigationBar.Children.Add(cancelLabel);
+            ((ICollection<View>)navigationBar.Children).Add(cancelLabel);
 
             var applyLabel = new Label {
                 Margin = new Thickness(0, 10, 8, 0),
@@ -70,7 +75,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views {
             applyLabel.SetValue(RelativeLayout.XConstraintProperty, Constraint.RelativeToParent(parent => parent.Width * 0.83));
             applyLabel.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new ResourceExtension { Source = "STR_APPLY" }).ProvideValue(null));
             applyLabel.SetDynamicResource(Label.TextColorProperty, "Accent");
-            navigationBar.Children.Add(applyLabel);
+            ((ICollection<View>)navigationBar.Children).Add(applyLabel);
             rootGrid.Children.Add(navigationBar);
 
             _searchBar = new SearchView();
@@ -125,10 +130,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views {
             TypesList.SetBinding(ListView.ItemsSourceProperty, new Binding("HitRuleTypes"));
             TypesList.SetDynamicResource(ListView.SeparatorColorProperty, "SeparatorColor");
             TypesList.Behaviors.Add(new ListViewAutoSizeBehavior());
-            var typesTemplateLoader = new at { root = this };
-            var typesTemplate = new DataTemplate(typesTemplateLoader.LoadDataTemplate);
-            typesTemplateLoader.parentValues = new object[] { typesTemplate, TypesList, typesPane, rootGrid, this };
-            TypesList.ItemTemplate = typesTemplate;
+            TypesList.ItemTemplate = CreateHitRuleTypeTemplate();
             typesPane.Children.Add(TypesList);
             rootGrid.Children.Add(typesPane);
 

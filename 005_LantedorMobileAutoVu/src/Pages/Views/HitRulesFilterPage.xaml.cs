@@ -6,15 +6,8 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
     using Lantedor.Mobile.Core.Extensions;
     using Lantedor.Mobile.Interface;
     using Lantedor.Mobile.UI.Core.Components;
-    using Lantedor.Mobile.UI.Core.Constants;
     using Lantedor.Mobile.UI.Core.Extensions;
-    using Lantedor.Mobile.UI.Core.ViewModels;
-    using Lantedor.Mobile.Windows.Controls.EntityBrowser.Behavior.EntityProvider;
-    using Lantedor.Mobile.Windows.Controls.EntityBrowser.Behavior.ItemsCreator;
-    using Lantedor.Mobile.Windows.Controls.EntityBrowser.Behavior.SorterSource;
     using Lantedor.Mobile.Windows.Controls.EntityBrowser.Views;
-    using Lantedor.Sdk.Queries;
-    using Interfaces.Rest.Session;
 
     public partial class HitRulesFilterPage : ExtendedContentPage
     {

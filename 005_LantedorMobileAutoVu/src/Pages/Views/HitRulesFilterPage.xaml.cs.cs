@@ -6,7 +6,6 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath("Pages/HitRulesFilterPage.xaml")]
 
     public partial class HitRulesFilterPage : ExtendedContentPage
     {

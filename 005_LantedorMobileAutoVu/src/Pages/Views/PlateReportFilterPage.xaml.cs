@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.AutoVu.Pages.Views
 {
-    [XamlFilePath("Pages/PlateReportFilterPage.xaml")]
     public partial class PlateReportFilterPage : ExtendedContentPage
     {
         /// <summary>

@@ -44,7 +44,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
             var pageContextProxy = new BindingProxy();
             pageContextProxy.SetBinding(BindingProxy.DataProperty, new Binding("BindingContext", source: this));
 
-            var groupTemplate = new DataTemplate(LoadGroupTemplate);
+            var groupTemplate = CreateGroupHeaderTemplate();
 
             Resources = new ResourceDictionary
             {
@@ -110,7 +110,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
             listView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding(nameof(PlateReportPageViewModel.Results)));
             listView.SetBinding(ListView.RefreshCommandProperty, new Binding(nameof(PlateReportPageViewModel.RefreshCommand)));
             listView.SeparatorVisibility = SeparatorVisibility.None;
-            listView.ItemTemplate = new DataTemplate(LoadPlateItemTemplate);
+            listView.ItemTemplate = new DataTemplate(LoadPlateResultTemplate);
 
             var listFooter = new ExtendedGrid();
             listFooter.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -176,8 +176,11 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
                                                                    converter: notConverter));
             flowListView.SetBinding(ListView.RefreshCommandProperty, new Binding(nameof(PlateReportPageViewModel.RefreshCommand)));
             flowListView.SeparatorVisibility = SeparatorVisibility.None;
-            flowListView.GroupHeaderTemplate = new DataTemplate(LoadFlowGroupHeaderTemplate);
-            flowListView.SetValue(FlowListView.FlowColumnTemplateProperty, new DataTemplate(LoadFlowColumnTemplate));
+            flowListView.GroupHeaderTemplate = CreateGroupHeaderTemplate();
+            var flowColumnTemplateLoader = new ax();
+            var flowColumnTemplate = new DataTemplate(flowColumnTemplateLoader.LoadDataTemplate);
+            flowColumnTemplateLoader.parentValues = new object[] { flowColumnTemplate, flowListView, this };
+            flowListView.SetValue(FlowListView.FlowColumnTemplateProperty, flowColumnTemplate);
 
             var flowFooter = new ExtendedStackLayout();
 

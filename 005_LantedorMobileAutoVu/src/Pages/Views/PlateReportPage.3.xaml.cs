@@ -1,9 +1,7 @@
 using Lantedor.Mobile.AutoVu.Pages.ViewModels;
 using Lantedor.Mobile.Core.Commands;
-using Lantedor.Mobile.Core.Xaml.Converters;
 using Lantedor.Mobile.UI.Core;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.View;
 using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.AutoVu.Pages.Views

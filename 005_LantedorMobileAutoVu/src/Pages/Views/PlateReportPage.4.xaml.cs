@@ -1,11 +1,9 @@
-using Lantedor.Mobile.AutoVu.Localization;
 using Lantedor.Mobile.AutoVu.Pages;
 using Lantedor.Mobile.AutoVu.Pages.ViewModels;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Interface;
 using Lantedor.Mobile.UI.Core.Components;
 using Lantedor.Sdk;
-using Lantedor.Sdk.Media.Video;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

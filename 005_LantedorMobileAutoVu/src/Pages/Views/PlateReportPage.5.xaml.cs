@@ -8,29 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.AutoVu.Pages.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PlateReportPage : ExtendedContentPage
     {
-        /// <summary>
-        /// Default constructor.
-        /// </summary>
-        public PlateReportPage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Page resources win over application resources; a key missing from both makes the
-        /// application dictionary indexer throw rather than return null.
-        /// </summary>
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-
-            return Application.Current.Resources[key];
-        }
-
         private static string GetIconGlyph(Icons icon)
         {
             var extension = new IconExtension { Source = icon };

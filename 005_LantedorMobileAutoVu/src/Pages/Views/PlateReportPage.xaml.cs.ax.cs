@@ -9,10 +9,12 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
     {
         private sealed partial class ax
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var tile = new Tile();
-                tile.SetValue(Layout.PaddingProperty, new Thickness(8));
+                tile.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(8));
 
                 var icon = new IconExtension { Source = Lantedor.Enums.Icons.Search };
                 tile.Icon = (string)((IMarkupExtension)icon).ProvideValue(null);

@@ -1,22 +1,16 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Lantedor.Mobile.AutoVu.Client;
 using Lantedor.Mobile.AutoVu.Pages.ViewModels;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
-using Lantedor.Mobile.Interfaces.Client;
 using Lantedor.Mobile.UI.Core.Components;
-using Lantedor.Mobile.UI.Core.Platforms;
-using Lantedor.Mobile.UI.Core.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Prism.Events;
 using Prism.Ioc;
 using Lantedor.Resources;
-using Lantedor.Mobile.UI.Core.Controls;
 using Lantedor.Mobile.Windows.Controls;
-using Lantedor.Mobile.AutoVu.Controls;
 
 using MobileLib = Lantedor.Mobile;
 using System.Diagnostics.CodeAnalysis;

@@ -4,6 +4,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
+    using Lantedor.Mobile.Core;
     using Lantedor.Mobile.Interfaces.Data;
     using Lantedor.Mobile.Interfaces.Services;
     using Lantedor.Mobile.Video.Components.Widgets.ViewModels;

@@ -7,6 +7,7 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;
+using static Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -43,7 +44,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets
         #endregion
 
         #region Constructors
-        public VideoWidgetBuilder(DryIoc.IContainer container) : base(container, pluginGuid: 0)
+        public VideoWidgetBuilder(DryIoc.IContainer container) : base(container, priority: 0)
         {
         }
         #endregion

@@ -316,7 +316,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                 var filterResult = await _valueSelectionService.Title(ResourcesProvider.GetString("STR_EVENTS"))
                                                  .UseDisplayNameConverter(new CameraEventTypeToStringConverter())
                                                  .SelectFromWithInitialSelection(_availableCameraEventTypeFiltersForUser, CameraEventTypeFilters)
-                                                 .RunWithListResult();
+                                                 .RunWithListResult<CameraEventTypeFilter>();
                 // A null result means the selection was dismissed, so the current event types
                 // stay.
                 if (filterResult != null)

@@ -642,7 +642,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                     VideoPlaybackState = videoPlaybackState
                 };
 
-                await NavigationService.NavigateAsync(Pages.VideoPlayer.Id, videoPlayerPageParameters, modal: true);
+                await NavigationService.NavigateAsync(Pages.VideoPlayer.Id, videoPlayerPageParameters, useModalNavigation: true);
             }
             catch (Exception e)
             {

@@ -334,7 +334,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             IList<Guid> privilegesGuid = new List<Guid>();
             // Each entity adds its privilege Guids to the same list, so the privileges are fetched
             // with one request for all entities.
-            entities.ForEach(entity => PrivilegeHelper.TryGetPrivilegesGuids(entity.EntityType, ref privilegesGuid));
+            entities.ForEach(entity => { if (PrivilegeHelper.TryGetPrivilegesGuids(entity.EntityType, out var guids)) privilegesGuid = privilegesGuid.Union(guids).ToList(); });
             return await PrivilegeHelper.GetEntitiesPrivileges(entities.ToList<object>(), privilegesGuid.ToList());
         }
 

@@ -6,13 +6,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Mobile.AutoVu.Common;
 using Lantedor.Mobile.AutoVu.Pages;
-using Lantedor.Mobile.AutoVu.Pages.Pages;
+using static Lantedor.Mobile.AutoVu.Pages.Pages;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.General.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
@@ -274,7 +273,7 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
                 {
                     parentObj = parent;
                 }
-                if (parentObj is AlarmInstance alarm)
+                if (parentObj is Lantedor.Mobile.Interfaces.Services.IAlarmInstance alarm)
                 {
                     // An alarm-bound widget shows one fixed read or hit, so live events are
                     // detached and cannot replace it.
@@ -304,7 +303,7 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
 
         public override void PostSlide(DrawerState neededState)
         {
-            if (neededState != DrawerState.Close)
+            if (neededState != DrawerState.Hidden)
             {
                 StartMonitoring();
             }
@@ -681,7 +680,7 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
         {
             RuleColor = Color.Transparent;
             OnInvalidateLayout();
-            OnRequestDrawerState(DrawerState.Expanded);
+            OnRequestDrawerState(DrawerState.SlidedUp);
         }
 
         private bool OnCommandTappedCanExecute()

@@ -14,7 +14,6 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.Views
     /// <summary>
     /// Widget for the LPR module which shows the details of the latest detected plate data.
     /// </summary>
-    [XamlFilePath("Components/Widgets/LPRUnitWidget.xaml")]
     [AttachedViewModel(typeof(LPRUnitWidgetViewModel))]
     public partial class LPRUnitWidget
     {

@@ -25,6 +25,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using System.Collections.Concurrent;
 
 namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
@@ -204,7 +205,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
                         // Unlike the check above, this dereferences entitiesPrivileges without a
                         // null check. Here the privilege data is matched through the tile's own
                         // IsDisplaying rather than by equality with the camera.
-                        tile.Privileges = entitiesPrivileges.PrivilegeData.FirstOrDefault(entityPrivilegeData => tile.IsDisplaying(entityPrivilegeData.Entity));
+                        tile.Privileges = entitiesPrivileges.PrivilegeData.FirstOrDefault(entityPrivilegeData => tile.IsDisplaying(entityPrivilegeData.Entity as Entity));
                         tile.DisableLongPress = true;
 
                         DateTime? currentTime = default;
@@ -224,14 +225,14 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
 
                         switch (insertMode)
                         {
-                            case WidgetInsertMode.TailFilling:
+                            case WidgetInsertMode.Append:
                                 CameraTiles.Add(tile);
                                 // Tail filling keeps the first tile current. Priority insertion
                                 // puts the new tile first and makes it current.
                                 CurrentCameraTile = CameraTiles.FirstOrDefault();
                                 break;
 
-                            case WidgetInsertMode.Priority:
+                            case WidgetInsertMode.Insert:
                                 CameraTiles.Insert(0, tile);
                                 CurrentCameraTile = tile;
                                 break;
@@ -271,7 +272,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
                 // Failing to resolve the item is logged and treated as not contained rather than
                 // thrown.
                 var entity = item as Entity;
-                Xamarin.Forms.Application.Current.Trace("Debug", $"Error while retrieving camera {entity?.Name} ({entity?.Id})", e, source: this, memberName: nameof(Contains));
+                Xamarin.Forms.Application.Current.Trace("Debug", $"Error while retrieving camera {entity?.Name} ({entity?.Id})", e, caller: this, methodName: nameof(Contains));
             }
 
             if (camera != null)
@@ -291,12 +292,12 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
             {
                 if (HasMultipleCameras)
                 {
-                    LaunchMultiTilesAsync().OnException(e => Xamarin.Forms.Application.Current.Trace("An exception has occurred while launching multi tiles", e, source: null)).FireAndForget();
+                    LaunchMultiTilesAsync().OnException(e => Xamarin.Forms.Application.Current.Trace("An exception has occurred while launching multi tiles", e, caller: null)).FireAndForget();
                     result = true;
                 }
                 else
                 {
-                    LaunchVideoPlayerAsync().OnException(e => Xamarin.Forms.Application.Current.Trace("An exception has occurred while launching video player", e, source: null)).FireAndForget();
+                    LaunchVideoPlayerAsync().OnException(e => Xamarin.Forms.Application.Current.Trace("An exception has occurred while launching video player", e, caller: null)).FireAndForget();
                     result = true;
                 }
             }
@@ -309,7 +310,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
             var result = true;
             switch (neededState)
             {
-                case DrawerState.Fullscreen:
+                case DrawerState.FullScreen:
                     // Going full screen is refused while there is nothing to show.
                     if (CameraTiles.Count == 0)
                     {
@@ -333,7 +334,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
             // from the start.
             CameraTiles = new ObservableCollection<CameraTileViewModel>();
             CameraTiles.CollectionChanged += OnCameraTilesChanged;
-            await AddManagedItem(managedItem, entitiesPrivileges, WidgetInsertMode.TailFilling);
+            await AddManagedItem(managedItem, entitiesPrivileges, WidgetInsertMode.Append);
             // The base is given compact false whatever was passed. IsCompact and IsHeaderVisible
             // have already been set from the argument.
             await base.SetManagedItem(managedItem, entitiesPrivileges, false);
@@ -390,7 +391,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
                 Privileges = _entitiesPrivileges
             };
 
-            await _navigationService.NavigateAsync(Pages.MultiVideoPlayer.Id, multiTilePageParameters, animated: true);
+            await _navigationService.NavigateAsync(MultiVideoPlayer.Id, multiTilePageParameters, animated: true);
         }
 
         private async Task LaunchVideoPlayerAsync()
@@ -463,7 +464,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
             catch (Exception e)
             {
                 Xamarin.Forms.Application.Current.Trace("An error has occurred while launching multi tiles", e, this);
-                await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString(nameof(ResourcesProvider.STR_ERROR)), ResourcesProvider.GetString(nameof(ResourcesProvider.STR_ERROR_OPEN_PAGE)), ResourcesProvider.GetString(nameof(ResourcesProvider.STR_OK)));
+                await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString("STR_ERROR"), ResourcesProvider.GetString("STR_ERROR_OPEN_PAGE"), ResourcesProvider.GetString("STR_OK"));
             }
         }
 

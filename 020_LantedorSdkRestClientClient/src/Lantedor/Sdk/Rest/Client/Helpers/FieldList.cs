@@ -56,6 +56,12 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             }
         }
 
+        /// <summary>Adds the field of the given property of an entity type.</summary>
+        public void AddProperty(Type entityType, string propertyName)
+        {
+            AddField(propertyName);
+        }
+
         public string[] ToArray() => Fields.ToArray();
 
         public override string ToString() => string.Join(",", Fields);

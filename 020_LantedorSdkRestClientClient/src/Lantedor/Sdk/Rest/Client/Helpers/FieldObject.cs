@@ -16,7 +16,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
     /// An object whose properties are named fields of the JSON the server sends. Each field keeps its raw token
     /// until a property reads it as a type.
     /// </summary>
-    public class FieldObject : IFieldObject, INotifyPropertyChanged
+    public class FieldObject : IFieldObject, INotifyPropertyChanged, IDisposable
     {
         private readonly Dictionary<string, FieldValue> _fields = new Dictionary<string, FieldValue>();
 
@@ -71,6 +71,14 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
 
         public virtual void InitializeAllFields()
         {
+        }
+
+        /// <summary>Lets go of the field values and of the parent once the object is no longer used.</summary>
+        public virtual void Dispose()
+        {
+            lock (Lock)
+                _fields.Clear();
+            ROParent = null;
         }
 
         /// <summary>Called once fields were loaded from the server.</summary>
