@@ -8,7 +8,8 @@ namespace Lantedor.Sdk.Rest.Client.Connection
     {
         public CertificateValidationData(X509Certificate2 certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            Certificate = certificate;
+            // A copy: the connection disposes of its certificate once the handshake is over.
+            Certificate = certificate == null ? null : X509CertificateLoader.LoadCertificate(certificate.RawData);
             Chain = chain;
             Errors = sslPolicyErrors;
         }
