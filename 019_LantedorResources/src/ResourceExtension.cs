@@ -74,7 +74,7 @@ namespace Lantedor.Resources
         /// </summary>
         public object ProvideValue(IServiceProvider serviceProvider)
         {
-            IProvideValueTarget target = serviceProvider.GetService(typeof(IProvideValueTarget)) as IProvideValueTarget;
+            IProvideValueTarget target = serviceProvider?.GetService(typeof(IProvideValueTarget)) as IProvideValueTarget;
             BindableProperty bp = target?.TargetProperty as BindableProperty;
             if (bp != null)
             {
@@ -100,7 +100,7 @@ namespace Lantedor.Resources
 
             // Strings are looked up in the assembly of the XAML root object; without one, the
             // calling assembly is used.
-            IRootObjectProvider uriContext = serviceProvider.GetService(typeof(IRootObjectProvider)) as IRootObjectProvider;
+            IRootObjectProvider uriContext = serviceProvider?.GetService(typeof(IRootObjectProvider)) as IRootObjectProvider;
             object rootObject = uriContext?.RootObject;
             if (rootObject != null)
             {

@@ -281,6 +281,15 @@ namespace AndroidHost
                 case ItemsView itemsView:
                     AddRows(itemsView, items);
                     return;
+                case TableView table:
+                    var model = ((ITableViewController)table).Model;
+                    for (var section = 0; section < table.Root.Count; section++)
+                        for (var row = 0; row < table.Root[section].Count; row++)
+                        {
+                            var (s, r) = (section, row);
+                            AddRow(table.Root[s][r], () => model.RowSelected(s, r), items);
+                        }
+                    return;
             }
 
             if (element is View view && TapsOf(view) is Action tapView)

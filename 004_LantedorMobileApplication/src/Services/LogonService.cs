@@ -42,7 +42,7 @@ namespace Lantedor.Mobile.Application.Services
             await _navigationService.NavigateAsync(Interfaces.Pages.LoggingOffPopup.Id, logoffParameters);
             await _client.ManualLogoffAsync();
             SetState(LogonServiceState.LogedOff, null);
-            await _navigationService.NavigateAsync($"/{Interfaces.Pages.Navigation.Id}/{Interfaces.Pages.Startup.Id}",
+            await _navigationService.NavigateAsync($"/{Interfaces.Pages.MainFrame.Id}",
                 navigationParameters ?? new Interfaces.Pages.Startup.Parameters { Startup = false, AutoSignIn = false });
         }
 

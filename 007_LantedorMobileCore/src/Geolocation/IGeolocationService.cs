@@ -23,6 +23,8 @@ namespace Lantedor.Mobile.Core.Geolocation
         Position,
         PositionAndHeading,
         Center,
+        // The map shows reported positions rather than the device's.
+        Report,
 
         // The names the map controls use for the same modes.
         None = Disabled,

@@ -12,6 +12,7 @@ using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Maps;
+using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Workspace.Components.Maps;
 using Xamarin.Forms;
@@ -35,7 +36,7 @@ namespace Lantedor.Mobile.MissionControl.ExternalActions
         /// </summary>
         private bool _isExecuting;
 
-        public string DisplayText => StringIds.STE_LABEL_TRIGGER_INCIDENT;
+        public string DisplayText => "STE_LABEL_TRIGGER_INCIDENT";
 
         public Icons Icon => Icons.MenuIncidentInProgress;
 
@@ -108,10 +109,10 @@ namespace Lantedor.Mobile.MissionControl.ExternalActions
             var mapId = await _mapService.GetMapIdAsync();
             var mapArea = await _securityCenterClient.GetEntityAsync<MobileMapEntity>(mapId, nameof(MapEntity.AssociatedArea), nameof(MapEntity.ProviderId));
             var context = new MapObjectProviderContext(mapId, mapArea.ProviderId, viewArea);
-            var mapObjects = await _mapService.QueryMapObjectsAsync(context: context);
+            var mapObjects = await _mapService.QueryMapObjectsAsync(default, context: context);
             var incidentArea = mapArea.AssociatedArea;
             var associatedArea = await _securityCenterClient.GetEntityAsync<AreaEntity>(incidentArea);
-            var subAreas = await associatedArea.GetRecursiveMembers(new[] { nameof(AreaEntity.Areas) }.ToList());
+            var subAreas = await associatedArea.GetRecursiveMembers(new[] { nameof(EntityTypes.Areas) }.ToList());
             // With no sub-areas, the map's own associated area is kept.
             if (subAreas is not null)
             {

@@ -38,11 +38,23 @@ namespace Lantedor.Sdk.Rest.Client.Connection
             StatusCode = http?.StatusCode ?? HttpStatusCode.OK;
             Headers = webResponse.Headers;
             ContentType = webResponse.ContentType;
-            using (var reader = new StreamReader(webResponse.GetResponseStream()))
+            if (ContentType?.StartsWith("image/") == true)
             {
-                Body = reader.ReadToEnd();
+                // An image reply keeps its bytes.
+                using (var buffer = new MemoryStream())
+                {
+                    webResponse.GetResponseStream().CopyTo(buffer);
+                    ImageBuffer = buffer.ToArray();
+                }
             }
-            ContentLength = Body.Length;
+            else
+            {
+                using (var reader = new StreamReader(webResponse.GetResponseStream()))
+                {
+                    Body = reader.ReadToEnd();
+                }
+            }
+            ContentLength = ImageBuffer?.Length ?? Body.Length;
             LogonResult = Headers?["LogonResult"] ?? TryBody()?.SelectToken("LogonResult")?.ToString();
         }
 
@@ -54,6 +66,8 @@ namespace Lantedor.Sdk.Rest.Client.Connection
         public string LogonResult { get; set; }
         public IPasswordConstraints PasswordConstraints { get; set; }
         public HttpStatusCode StatusCode { get; set; }
+        /// <summary>The bytes of an image reply; null for any other reply.</summary>
+        public byte[] ImageBuffer { get; set; }
         public WebExceptionStatus WebExceptionStatus { get; set; } = WebExceptionStatus.Success;
 
         public bool IsSuccess => StatusCode == HttpStatusCode.OK || StatusCode == HttpStatusCode.Created || StatusCode == HttpStatusCode.NoContent;
