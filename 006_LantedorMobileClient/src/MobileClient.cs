@@ -577,6 +577,16 @@ namespace Lantedor.Mobile.Client
         }
 
         /// <summary>
+        /// Changes an expired password before logon, on a connection of its own to the directory
+        /// signed with the old password
+        /// </summary>
+        public Task<IRestResponse> ChangeExpiredPasswordAsync(string directory, string username, string oldPassword, string newPassword)
+        {
+            JObject jPayload = new JObject { { "New", newPassword }, { "Old", oldPassword } };
+            return BuildRestConnection(directory, username, oldPassword, null).ExecuteRequestAsync("/ChangeExpiredPassword", "POST", jPayload.ToString());
+        }
+
+        /// <summary>
         /// Register a video feed, this should be done before calling <see cref="UpdateCameraImageAsync(byte[])"/>
         /// and once the last image has been sent, <see cref="RegisterCameraFeedAsync(bool activate)"/>
         /// </summary>

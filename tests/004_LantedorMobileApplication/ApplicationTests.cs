@@ -146,6 +146,21 @@ namespace Lantedor.Tests.MobileApplication
             Assert.DoesNotContain("Signed on", exported);
         }
 
+        [Fact]
+        public void ChangePasswordIsRefusedWhileTheTwoNewPasswordEntriesDiffer()
+        {
+            FormsPlatform.Init();
+            var viewModel = new ChangePasswordPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>());
+            viewModel.OldPassword = "old";
+            viewModel.NewPassword = "New-pass1";
+            viewModel.ConfirmedNewPassword = "New-pass2";
+
+            Assert.False(viewModel.SendCommand.CanExecute());
+            Assert.Equal(Lantedor.Resources.ResourcesProvider.GetString("STR_PASSWORD_DONT_MATCH"), viewModel.PasswordComplexityHint);
+            viewModel.ConfirmedNewPassword = "New-pass1";
+            Assert.True(viewModel.SendCommand.CanExecute());
+        }
+
         private static async Task WaitUntilAsync(Func<bool> condition)
         {
             for (var i = 0; i < 200 && !condition(); i++)

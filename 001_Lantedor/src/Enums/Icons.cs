@@ -514,6 +514,7 @@ namespace Lantedor.Enums
 
         DissolveViewArchiveSearch,
 
+        [IconSource("sc-door-closed")]
         Door,
 
         Error,

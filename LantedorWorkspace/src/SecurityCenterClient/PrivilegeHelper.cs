@@ -115,6 +115,14 @@ namespace Lantedor.Workspace.SecurityCenterClient
             return entitiesPrivileges;
         }
 
+        /// <summary>
+        /// The given privileges, one a line.
+        /// </summary>
+        public static string GetPrivilegesToString(IList<Guid> privileges)
+        {
+            return privileges == null ? string.Empty : string.Concat(privileges.Select(privilege => privilege + "\r\n"));
+        }
+
         private static IWorkspaceSecurityCenterClient CurrentClient =>
             PrismApplicationBase.Current?.Container?.Resolve<IWorkspaceSecurityCenterClient>();
 
