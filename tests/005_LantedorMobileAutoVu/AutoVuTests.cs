@@ -21,11 +21,10 @@ using Lantedor.Tests.Workspace;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Widgets;
 using Lantedor.Workspace.Services;
-using TimeFilter = Lantedor.Workspace.Data.TimeFilter;
+using Lantedor.Workspace.Data;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Moq;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Lantedor.Tests.AutoVu
@@ -63,59 +62,49 @@ namespace Lantedor.Tests.AutoVu
         }
 
         /// <summary>
-        /// A reads report answer row: the columns the report result reads by position.
+        /// The plate report opened with the given filter and no time limit, once its list is filled.
         /// </summary>
-        private static JArray ReadRow(Guid id, string plate, DateTime timestampUtc)
+        private async Task<PlateReportPageViewModel> ReportAsync(PlateFilter filter)
         {
-            var row = new JArray(Enumerable.Range(0, 42).Select(_ => (object)"").ToArray());
-            row[0] = id.ToString();
-            row[2] = UnitId.ToString();
-            row[9] = timestampUtc.ToString("o");
-            row[13] = plate;
-            return row;
+            var sessionData = new SessionData(null);
+            var viewModel = new PlateReportPageViewModel(_client, Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>(), sessionData);
+            sessionData.Save(viewModel.PlateFilterId, filter);
+            sessionData.Save(viewModel.TimeFilterId, new TimeFilter { SelectedTimeRange = TimeRange.AnyTime });
+
+            await viewModel.InitializeAsync(null);
+            for (int i = 0; i < 100 && viewModel.IsBusy; i++)
+                await Task.Delay(100);
+            return viewModel;
         }
 
         [Fact]
-        public async Task TheReportListsTheReadsByDayNewestFirstForTheFilteredPlates()
+        public async Task TheReportListsTheReadsOfTheFilteredPlatesByDayNewestFirst()
         {
-            var day = DateTime.Today.AddHours(12).ToUniversalTime();
-            var answer = new JObject
-            {
-                ["Successful"] = true,
-                ["LastResult"] = true,
-                ["EntityLookup"] = new JObject { [UnitId.ToString()] = "Gate plate reader" },
-                ["Results"] = new JArray(new JObject
-                {
-                    ["Rows"] = new JArray(ReadRow(Guid.NewGuid(), "ABC123", day.AddDays(-1)),
-                                          ReadRow(Guid.NewGuid(), "ABC124", day),
-                                          ReadRow(Guid.NewGuid(), "XYZ999", day.AddHours(-1))),
-                }),
-            };
-            BaseReport sent = null;
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            client.SetupGet(c => c.IsLoggedOn).Returns(true);
-            client.Setup(c => c.QueryAsync<LprReadReportResult>(It.IsAny<BaseReport>(), It.IsAny<CancellationToken?>()))
-                  .Callback((BaseReport report, CancellationToken? _) => sent = report)
-                  .ReturnsAsync(new LprReadReportResult(answer));
-            var sessionData = new Mock<ISessionData>();
-            sessionData.Setup(s => s.Load(It.IsAny<Guid>(), It.IsAny<PlateFilter>()))
-                       .Returns(new PlateFilter { PlateReportType = PlateReportType.Read, QueriedPlate = "ABC;XYZ" });
-            sessionData.Setup(s => s.Load(It.IsAny<Guid>(), It.IsAny<TimeFilter>()))
-                       .Returns((Guid _, TimeFilter filter) => filter);
-            var viewModel = new PlateReportPageViewModel(client.Object, Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>(), sessionData.Object);
+            var viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Read, QueriedPlate = "ABC;XYZ" });
 
-            await viewModel.InitializeAsync(null);
-            for (int i = 0; i < 100 && viewModel.ResultsCount == 0; i++)
-                await Task.Delay(100);
-
-            var report = Assert.IsType<ReadReport>(sent);
-            Assert.Equal(new[] { "ABC", "XYZ" }, report.Plates);
-            Assert.True(report.PartialMatchPlates);
             var groups = viewModel.Results.Cast<PlateResultItemGroup>().ToList();
-            Assert.Equal(new[] { day.ToLocalTime().Date, day.AddDays(-1).ToLocalTime().Date }, groups.Select(g => g.Header));
+            var day = new DateTime(2026, 12, 13, 8, 0, 0, DateTimeKind.Utc).ToLocalTime().Date;
+            Assert.Equal(new[] { day, day.AddDays(-1) }, groups.Select(g => g.Header));
             Assert.Equal(new[] { "ABC124", "XYZ999" }, groups[0].Select(x => x.Plate));
-            Assert.Equal("Gate plate reader", groups[1].Single().UnitName);
+            Assert.Equal("ABC123", Assert.Single(groups[1]).Plate);
+            Assert.Equal("Gate plate reader", groups[1][0].UnitName);
             Assert.Equal(3, viewModel.ResultsCount);
+        }
+
+        [Fact]
+        public async Task TheReportListsTheHitsOfTheFilteredTypesWithTheirRule()
+        {
+            var viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitTypes = new[] { HitType.Hotlist }, SelectedLprUnits = new[] { UnitId } });
+
+            var hit = Assert.Single(viewModel.Results.Cast<PlateResultItemGroup>().SelectMany(g => g));
+            Assert.True(hit.IsHit);
+            Assert.Equal("ABC124", hit.Plate);
+            for (int i = 0; i < 100 && hit.RuleName == null; i++)
+                await Task.Delay(100);
+            Assert.Equal("Stolen vehicles", hit.RuleName);
+
+            viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitTypes = new[] { HitType.Permit } });
+            Assert.Equal(0, viewModel.ResultsCount);
         }
 
         [Fact]

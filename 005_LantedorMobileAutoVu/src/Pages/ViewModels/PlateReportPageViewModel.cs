@@ -258,6 +258,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 // and so are the tiles.
                 var itemWidth = (int)(PageWidth / ItemsPerRow);
                 var items = new List<PlateResultItem>();
+                var rules = new List<Guid>();
 
                 if (isHits)
                 {
@@ -265,7 +266,6 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
 
                     if (result != null)
                     {
-                        var rules = new List<Guid>();
                         // Keeps the newest 100. A hit that fails to parse is skipped rather than
                         // replaced, so fewer than 100 items can come back even when the server had
                         // more.
@@ -285,11 +285,6 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                                 Application.Current.Trace("error while parsing hit report result", e, null);
                             }
                         }
-
-                        // Rule names and colours load after the list is shown and are not awaited.
-                        // Items appear without rule info first and update in place later. Failures
-                        // there are only traced.
-                        if (rules.Any()) UpdateHotListAsync(rules).FireAndForget();
                     }
                 }
                 else
@@ -339,6 +334,11 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
 
                     this._results.Add(group);
                 }
+
+                // Rule names and colours load after the list is shown and are not awaited.
+                // Items appear without rule info first and update in place later. Failures
+                // there are only traced.
+                if (rules.Any()) UpdateHotListAsync(rules).FireAndForget();
 
                 ResultsCount = items.Count;
                 // Set only by the count after the Take(100) cap. Since the query asks for 101, an
