@@ -447,7 +447,7 @@ namespace Lantedor.Enums
         [IconSource("sc-window")]
         Window,
 
-        // Added at the end so the members above keep their values; each shares a glyph above.
+        // Added at the end so the members above keep their values; each takes the glyph nearest its name.
         [IconSource("sc-alarm")]
         ActiveAlarm,
 
@@ -472,121 +472,178 @@ namespace Lantedor.Enums
         [IconSource("sc-threat")]
         General_User2,
 
+        [IconSource("sc-cardholder")]
         Access,
 
+        [IconSource("sc-expand")]
         Add,
 
+        [IconSource("sc-plate")]
         AlarmHotlist,
 
+        [IconSource("sc-alarm")]
         Alarms,
 
+        [IconSource("sc-warning")]
         Alert,
 
+        [IconSource("sc-area")]
         Area,
 
+        [IconSource("sc-modal")]
         Blank,
 
+        [IconSource("sc-bookmark")]
         BookmarkFilled,
 
+        [IconSource("sc-camera-ghost")]
         CameraGhost,
 
+        [IconSource("sc-camera-multiple")]
         CameraGroup,
 
+        [IconSource("sc-camera")]
         CameraLocked,
 
+        [IconSource("sc-dome")]
         CameraPTZ,
 
+        [IconSource("sc-camera-sequence")]
         CamerasSequence,
 
+        [IconSource("sc-check")]
         Checkmark,
 
+        [IconSource("sc-caret-down")]
         ChevronDown,
 
+        [IconSource("sc-caret-right")]
         ChevronRight,
 
+        [IconSource("sc-caret-up")]
         ChevronUp,
 
+        [IconSource("sc-swap")]
         Cycle,
 
+        [IconSource("sc-modal")]
         Default,
 
+        [IconSource("sc-io-1")]
         Device,
 
+        [IconSource("sc-investigation")]
         DissolveViewArchiveSearch,
 
         [IconSource("sc-door-closed")]
         Door,
 
+        [IconSource("sc-error")]
         Error,
 
+        [IconSource("sc-role-gear")]
         I_SystemGeneric,
 
+        [IconSource("sc-close")]
         IconCancel,
 
+        [IconSource("sc-snapshot")]
         IconImage,
 
+        [IconSource("sc-flag")]
         Incident,
 
+        [IconSource("sc-info")]
         InfoFilled,
 
+        [IconSource("sc-info")]
         InfoOutline,
 
+        [IconSource("sc-intrusion")]
         IntrusionArea,
 
+        [IconSource("sc-tile2x2")]
         Layout,
 
+        [IconSource("sc-plate")]
         LicensePlate,
 
+        [IconSource("sc-plate")]
         LprReadAndHit,
 
+        [IconSource("sc-lpr-unit")]
         LprUnit,
 
+        [IconSource("sc-flag")]
         McIncident,
 
+        [IconSource("sc-burger")]
         Menu,
 
+        [IconSource("sc-burger")]
         MenuIncidentInProgress,
 
+        [IconSource("sc-sc-key")]
         MobileCredential,
 
+        [IconSource("sc-modal")]
         NONE,
 
+        [IconSource("sc-overtime")]
         Overtime,
 
+        [IconSource("sc-dome")]
         PTZCamera,
 
+        [IconSource("sc-permit")]
         Parkingpermit,
 
+        [IconSource("sc-parking-rule")]
         PermitRule,
 
+        [IconSource("sc-permit-restriction")]
         PermitSharedRestriction,
 
+        [IconSource("sc-user")]
         Person,
 
+        [IconSource("sc-timeline-record")]
         Recording,
 
+        [IconSource("sc-report-list")]
         Report,
 
+        [IconSource("sc-permit-restriction")]
         RestrictionRule,
 
+        [IconSource("sc-area-big")]
         SharedArea,
 
+        [IconSource("sc-window")]
         SideWindowArmed,
 
+        [IconSource("sc-tile2x2")]
         TileLayoutView,
 
+        [IconSource("sc-people")]
         UserGroup,
 
+        [IconSource("sc-check")]
         CHECK,
 
+        [IconSource("sc-remove")]
         REMOVED,
 
+        [IconSource("sc-home")]
         Site,
 
+        [IconSource("sc-filter")]
         Types,
 
+        [IconSource("sc-full-screen")]
         View_large,
 
+        [IconSource("sc-officer")]
         person_in_override,
 
         [IconSource("sc-warning")]
