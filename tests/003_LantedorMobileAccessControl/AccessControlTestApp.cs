@@ -4,9 +4,11 @@ using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Workspace;
 using Lantedor.Workspace.SecurityCenterClient;
+using Moq;
 using Prism.DryIoc;
 using Prism.Ioc;
 using Xamarin.Forms;
@@ -34,7 +36,7 @@ namespace Lantedor.Tests.AccessControl
 
     /// <summary>
     /// An app on ApplicationBase with the workspace, the given client and the doors module loaded
-    /// on demand, in the light theme.
+    /// on demand, in the light theme; times show as empty text.
     /// </summary>
     internal sealed class AccessControlTestApp : ApplicationBase
     {
@@ -54,6 +56,7 @@ namespace Lantedor.Tests.AccessControl
         {
             base.RegisterTypes(containerRegistry);
             containerRegistry.RegisterInstance(s_client);
+            containerRegistry.RegisterInstance(Mock.Of<ITimeFormatService>());
             containerRegistry.RegisterSingleton<IWorkspace, MobileWorkspace>();
             containerRegistry.RegisterForNavigation<NavigationPage>();
         }

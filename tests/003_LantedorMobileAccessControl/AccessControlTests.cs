@@ -112,5 +112,19 @@ namespace Lantedor.Tests.AccessControl
             Assert.Equal(new[] { "DoorForcedOpen", "DoorOpenedForTooLong", "AccessGranted" }, items.Select(x => x.Message));
             Assert.All(items, x => Assert.Equal("Main entrance", x.SourceName));
         }
+
+        [Fact]
+        public async Task TheAccessReportListsCardholderActivitiesNewestFirst()
+        {
+            string id = _app.Workspace.Pages.OfType<AccessReportPageDescriptor>().Single().UniqueId.ToString("B").ToUpper();
+            Assert.True((await _app.RootNavigation.NavigateAsync("/NavigationPage/" + id)).Success);
+            var viewModel = Assert.IsType<AccessReportPageViewModel>(((Xamarin.Forms.NavigationPage)_app.MainPage).CurrentPage.BindingContext);
+            for (int i = 0; i < 100 && viewModel.IsRefreshing; i++)
+                await Task.Delay(100);
+
+            var items = viewModel.Results.Cast<AccessItem>().ToList();
+            Assert.Equal(new[] { "AccessInsufficientPrivileges", "AccessGranted" }, items.Select(x => x.Message));
+            Assert.Equal(new[] { "Bruno Tessier", "Carla Reyes" }, items.Select(x => x.SourceName));
+        }
     }
 }
