@@ -10,6 +10,7 @@ using Lantedor.Mobile.AutoVu.Components.Widgets;
 using Lantedor.Mobile.AutoVu.Data;
 using Lantedor.Mobile.AutoVu.Pages;
 using Lantedor.Mobile.AutoVu.Pages.ViewModels;
+using Lantedor.Mobile.AutoVu.Pages.Views;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
@@ -105,6 +106,14 @@ namespace Lantedor.Tests.AutoVu
 
             viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitTypes = new[] { HitType.Permit } });
             Assert.Equal(0, viewModel.ResultsCount);
+        }
+
+        [Fact]
+        public void TheFilterPagesAndNewWantedLoadTheirViewAndViewModel()
+        {
+            Assert.IsType<PlateReportFilterPageViewModel>(new PlateReportFilterPage().BindingContext);
+            Assert.IsType<HitRulesFilterPageViewModel>(new HitRulesFilterPage().BindingContext);
+            Assert.IsType<NewWantedPageViewModel>(new NewWantedPage().BindingContext);
         }
 
         [Fact]

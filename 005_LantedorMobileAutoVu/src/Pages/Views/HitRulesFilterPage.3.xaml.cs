@@ -38,60 +38,6 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
         }
 
         /// <summary>
-        /// Creates the template of a hit rule type row.
-        /// </summary>
-        /// <returns>The data template for the hit rule types list.</returns>
-        private DataTemplate CreateHitRuleTypeTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                var cell = new SelectableDataCell();
-                cell.SetBinding(ExtendedViewCell.CommandProperty, "SelectItemCommand");
-                // The font size is derived from the length of Name, with "30" passed to the
-                // converter as its threshold.
-                cell.SetBinding(
-                    SelectableDataCell.FontSizeProperty,
-                    new Binding(
-                        "Name",
-                        converter: this.FindConverter("StringLengthGreaterThanToFontSizeConverter"),
-                        converterParameter: "30"));
-                cell.SetBinding(SelectableDataCell.IconProperty, "Icon");
-                cell.SetDynamicResource(SelectableDataCell.IconColorProperty, "ForegroundColor");
-                // Several rows can be selected at once, matching the multi-select hit rule type
-                // list.
-                cell.SetValue(SelectableDataCell.IsMultiSelectableProperty, true);
-                cell.SetBinding(SelectableDataCell.IsSelectedProperty, "IsSelected");
-                cell.SetValue(ExtendedViewCell.ShowSeparatorProperty, false);
-                cell.SetBinding(SelectableDataCell.TextProperty, "Name");
-                return cell;
-            });
-        }
-
-        /// <summary>
-        /// Finds a converter in the page or application resources.
-        /// </summary>
-        /// <param name="key">The resource key.</param>
-        /// <returns>The converter, or null if none is found.</returns>
-        private IValueConverter FindConverter(string key)
-        {
-            // Page resources take priority over application resources. If the page has the key but
-            // its value is not a converter, null is returned and application resources are not
-            // checked.
-            if (this.Resources != null && this.Resources.TryGetValue(key, out var pageValue))
-            {
-                return pageValue as IValueConverter;
-            }
-
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out var appValue))
-            {
-                return appValue as IValueConverter;
-            }
-
-            // If null is returned, the font size binding has no converter.
-            return null;
-        }
-
-        /// <summary>
         /// Change the search criteria.
         /// </summary>
         /// <returns>The <see cref="ValueTask"/> representing the asynchronous operation.</returns>
