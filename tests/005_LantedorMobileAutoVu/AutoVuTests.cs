@@ -120,14 +120,18 @@ namespace Lantedor.Tests.AutoVu
         public async Task HitDetailsShowTheRuleOfTheHit()
         {
             var hit = new LprHitReportResult.Hit { HitId = Guid.NewGuid(), LprRuleId = HotlistId, HitType = (int)HitType.Hotlist, Read1Plate = "ABC123", Read1TimestampUtc = DateTime.UtcNow };
-            var viewModel = new HitDetailsPageViewModel(_client, Mock.Of<INavigationService>(), null, Mock.Of<IToastMessageService>());
+            var page = new HitDetailsPage();
+            var viewModel = Assert.IsType<HitDetailsPageViewModel>(page.BindingContext);
+
+            var rule = (Xamarin.Forms.TextCell)((Xamarin.Forms.TableView)page.Content).Root[0][0];
+            var red = Xamarin.Forms.Color.FromHex("#FFFF0000");
 
             viewModel.PlateHit = new PlateHit(new PlateResultItem(hit, "", "Gate plate reader"));
-            for (int i = 0; i < 100 && viewModel.RuleName == null; i++)
+            for (int i = 0; i < 100 && rule.TextColor != red; i++)
                 await Task.Delay(100);
 
-            Assert.Equal("Stolen vehicles", viewModel.RuleName);
-            Assert.Equal(Xamarin.Forms.Color.FromHex("#FFFF0000"), viewModel.RuleColor);
+            Assert.Equal("Stolen vehicles", rule.Text);
+            Assert.Equal(red, rule.TextColor);
         }
         [Fact]
         public async Task ANewWantedPlateIsAddedToTheHotListOnceItsNumberIsGiven()

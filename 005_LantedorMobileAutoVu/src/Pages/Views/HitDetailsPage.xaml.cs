@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lantedor.Mobile.AutoVu.Pages.Views;
 
-[XamlFilePath("Pages/HitDetailsPage.xaml")]
 public partial class HitDetailsPage : ExtendedContentPage
 {
     [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
