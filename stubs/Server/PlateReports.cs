@@ -27,13 +27,13 @@ namespace Server
         {
             var query = context.Request.Query;
             List<string> List(string name) => ((string)query[name] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
-            DateTime? Time(string name) => DateTime.TryParse(query[name], null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var time) ? time : null;
+            DateTime? Time(string value) => DateTime.TryParse(value, null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var time) ? time : null;
 
             List<string> units = List("Units"), rules = List("HitRules"), types = List("HitTypes");
             bool partial = string.Equals(query["PartialMatchPlates"], "true", StringComparison.OrdinalIgnoreCase);
             // A plate matches a token it holds when partial; else the whole plate, * standing for any letters.
             var plates = List("Plates").Select(x => new Regex(partial ? Regex.Escape(x) : "^" + Regex.Escape(x).Replace("\\*", ".*") + "$", RegexOptions.IgnoreCase)).ToList();
-            DateTime? start = Time("TimeStart"), end = Time("TimeEnd");
+            DateTime? start = Time(query["TimeStart"]), end = Time(query["TimeEnd"]);
 
             var rows = new List<(DateTime Time, JsonArray Row)>();
             var names = new JsonObject();
@@ -48,7 +48,7 @@ namespace Server
                     : reads.Values.Select(x => (Hit: (JsonObject)null, Read: x));
                 foreach (var (hit, read) in found)
                 {
-                    var time = read["Timestamp"].GetValue<DateTime>().ToUniversalTime();
+                    var time = Time((string)read["Timestamp"]).Value;
                     if ((plates.Count > 0 && !plates.Any(x => x.IsMatch((string)read["Plate"]))) || time < start || time >= end)
                         continue;
                     var row = new JsonArray(Enumerable.Range(0, cells).Select(x => (JsonNode)null).ToArray());

@@ -109,8 +109,22 @@ namespace Lantedor.Tests.AutoVu
         }
 
         [Fact]
-        public void TheFilterPagesAndNewWantedLoadTheirViewAndViewModel()
+        public async Task MoreThanAHundredReadsShowAHundredAndSayThereAreMore()
         {
+            var start = new DateTime(2026, 11, 1, 0, 0, 0, DateTimeKind.Utc);
+            var reads = Enumerable.Range(0, 150).Select(i => (JsonNode)new JsonObject { ["Id"] = Guid.NewGuid().ToString(), ["Plate"] = $"P{i:000}", ["Timestamp"] = start.AddHours(i).ToString("o") });
+            _server.Services.GetRequiredService<global::Server.EntityStore>().Change(UnitId, new JsonObject { ["Reads"] = new JsonArray(reads.ToArray()) });
+
+            var viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Read });
+
+            Assert.Equal(100, viewModel.Results.Cast<PlateResultItemGroup>().SelectMany(g => g).Count());
+            Assert.True(viewModel.TooManyResults);
+        }
+
+        [Fact]
+        public void ThePlateReportFilterAndNewWantedPagesLoadTheirViewAndViewModel()
+        {
+            Assert.IsType<PlateReportPageViewModel>(new PlateReportPage().BindingContext);
             Assert.IsType<PlateReportFilterPageViewModel>(new PlateReportFilterPage().BindingContext);
             Assert.IsType<HitRulesFilterPageViewModel>(new HitRulesFilterPage().BindingContext);
             Assert.IsType<NewWantedPageViewModel>(new NewWantedPage().BindingContext);
