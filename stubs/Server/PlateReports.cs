@@ -19,6 +19,7 @@ namespace Server
         {
             // One row a read, with the cells the read report result takes by position.
             app.MapGet("/v2/reports/Reads", (HttpContext context) => Report(context, store, 42, false));
+            app.MapGet("/v2/reports/ReadById", (HttpContext context) => Report(context, store, 42, false));
             // One row a hit: the hit's cells, then those of the read the rule matched.
             app.MapGet("/v2/reports/Hits", (HttpContext context) => Report(context, store, 90, true));
         }
@@ -29,7 +30,7 @@ namespace Server
             List<string> List(string name) => ((string)query[name] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
             DateTime? Time(string value) => DateTime.TryParse(value, null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var time) ? time : null;
 
-            List<string> units = List("Units"), rules = List("HitRules"), types = List("HitTypes");
+            List<string> units = List("Units"), rules = List("HitRules"), types = List("HitTypes"), ids = List("ReadId");
             bool partial = string.Equals(query["PartialMatchPlates"], "true", StringComparison.OrdinalIgnoreCase);
             // A plate matches a token it holds when partial; else the whole plate, * standing for any letters.
             var plates = List("Plates").Select(x => new Regex(partial ? Regex.Escape(x) : "^" + Regex.Escape(x).Replace("\\*", ".*") + "$", RegexOptions.IgnoreCase)).ToList();
@@ -49,7 +50,7 @@ namespace Server
                 foreach (var (hit, read) in found)
                 {
                     var time = Time((string)read["Timestamp"]).Value;
-                    if ((plates.Count > 0 && !plates.Any(x => x.IsMatch((string)read["Plate"]))) || time < start || time >= end)
+                    if ((plates.Count > 0 && !plates.Any(x => x.IsMatch((string)read["Plate"]))) || (ids.Count > 0 && !ids.Contains((string)read["Id"])) || time < start || time >= end)
                         continue;
                     var row = new JsonArray(Enumerable.Range(0, cells).Select(x => (JsonNode)null).ToArray());
                     // The read's cells start at 13 in a hit row and at 0 in a read row; its unit comes first in a hit row.
