@@ -26,6 +26,7 @@ namespace Lantedor.Mobile.Client.Model
         /// <summary>
         /// Gets the map objects, all of them when the filter is empty or null.
         /// </summary>
+        [FieldValidFlags(0b000100)]
         public async Task<ReadOnlyCollection<IMobileMapObject>> GetMapObjectsAsync(bool minize, List<Guid> mapObjectFilter = null)
         {
             var path = $"mapobjects?minimize={minize}";

@@ -196,7 +196,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         public class MapObject : FieldObject, IMapObject
         {
             [Field("Guid")]
-            public Guid GuidValue { get => this.GetField<Guid>("GuidValue"); set => this.SetField(value); }
+            public Guid GuidValue { get => this.GetField<Guid>("Guid"); set => this.SetField(value, "Guid"); }
 
             [Field("Data")]
             public string Data { get => this.GetField("Data"); set => this.SetField(value); }
