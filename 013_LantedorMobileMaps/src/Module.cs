@@ -30,6 +30,8 @@ namespace Lantedor.Mobile.Maps
     {
         public Module(IWorkspace workspace, IWorkspaceSecurityCenterClient scClient) : base(workspace, scClient)
         {
+            // Maps are read as the mobile client's maps, whose map objects carry their names.
+            scClient.RegisterEntityTypeMapping(typeof(Sdk.Rest.Client.Client.Model.MapEntity), typeof(Client.Model.MobileMapEntity));
         }
 
         protected override void RegisterTypes()

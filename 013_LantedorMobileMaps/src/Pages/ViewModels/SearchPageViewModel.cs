@@ -194,8 +194,8 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                 SearchResults.Clear();
                 Errors.Clear();
 
-                // Count is used as the value for any search that is not the Cameras mode.
-                var searchType = MapSearchType.Count;
+                // The name mode searches the map objects, the location mode the geocoder.
+                var searchType = SelectedSearchMode == (int)SearchMode.Location ? MapSearchType.Locations : MapSearchType.MapObjects;
                 if (SelectedSearchMode == (int)SearchMode.Cameras)
                     searchType = MapSearchType.Camera;
 
