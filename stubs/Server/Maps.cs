@@ -1,0 +1,39 @@
+// Part of the server stand-in: the map objects of a map. A map holds its objects; one linked to an
+// entity bears that entity's name, and a shape carries its points and look in its XML data.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static class Maps
+    {
+        public static void Map(WebApplication app, EntityStore store)
+        {
+            // minimize=true leaves out the data; filter names the objects wanted (all when empty).
+            app.MapGet("/v2/Entities/{id:guid}/mapobjects", (HttpContext context, Guid id) =>
+            {
+                JsonObject map = store.Get(id, new[] { "MapObjects" });
+                if (map == null)
+                    return Results.NotFound();
+                bool minimize = !string.Equals(context.Request.Query["minimize"], "false", StringComparison.OrdinalIgnoreCase);
+                string[] filter = ((string)context.Request.Query["filter"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                var objects = new JsonArray();
+                foreach (JsonObject mapObject in map["MapObjects"]?.AsArray() ?? new JsonArray())
+                {
+                    if (filter.Length > 0 && !filter.Contains((string)mapObject["Guid"], StringComparer.OrdinalIgnoreCase))
+                        continue;
+                    var answer = (JsonObject)mapObject.DeepClone();
+                    if (minimize)
+                        answer.Remove("Data");
+                    if (Guid.TryParse((string)answer["Link"], out Guid link))
+                        answer["Name"] = store.Get(link, new[] { "Name" })?["Name"]?.DeepClone();
+                    objects.Add(answer);
+                }
+                return Results.Content(objects.ToJsonString(), "application/json");
+            });
+        }
+    }
+}
