@@ -30,6 +30,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             moduleCatalog.AddModule<Lantedor.Mobile.General.Module>("Lantedor.Mobile.General", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.AutoVu.Module>("Lantedor.Mobile.AutoVu", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.Video.Module>("Lantedor.Mobile.Video", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.Maps.Module>("Lantedor.Mobile.Maps", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.MissionControl.Module>("Lantedor.Mobile.MissionControl", InitializationMode.OnDemand);
         }
     }
