@@ -36,10 +36,18 @@ namespace Lantedor.Tests.Workspace
 
         public static WorkspaceTestApp Start(LicenseDetails licenseDetails, params Type[] modules)
         {
-            FormsPlatform.Init();
             var client = new Mock<IWorkspaceSecurityCenterClient>();
             client.Setup(c => c.LicenseDetails).Returns(licenseDetails);
-            s_client = client.Object;
+            return StartOn(client.Object, modules);
+        }
+
+        /// <summary>
+        /// The same app on the given client.
+        /// </summary>
+        public static WorkspaceTestApp StartOn(IWorkspaceSecurityCenterClient client, params Type[] modules)
+        {
+            FormsPlatform.Init();
+            s_client = client;
             s_modules = modules;
             return new WorkspaceTestApp();
         }

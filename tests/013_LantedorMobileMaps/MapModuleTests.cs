@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using DryIoc;
+using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Interfaces.Maps;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Maps;
+using Lantedor.Mobile.Maps.Pages.ViewModels;
+using Lantedor.Mobile.Maps.Services;
+using Lantedor.Sdk.Rest.Client.Client.Enumerations;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Tests.AutoVu;
+using Lantedor.Tests.MobileCore;
+using Lantedor.Tests.Workspace;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Maps;
+using Microsoft.AspNetCore.Builder;
+using Moq;
+using Prism.DryIoc;
+using Xamarin.Forms;
+using Xunit;
+using MapFilter = Lantedor.Mobile.Interfaces.Pages.MapFilter;
+
+namespace Lantedor.Tests.MobileMaps
+{
+    /// <summary>
+    /// The maps module against the server stand-in, signed on as the operator under a licence that
+    /// holds the plan manager, with the campus map on show.
+    /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
+    public sealed class MapModuleTests : IAsyncLifetime
+    {
+        private static readonly Guid MapId = new Guid("80000000-0000-4000-8000-000000000001");
+        private static readonly Guid LobbyCameraId = new Guid("c0000000-0000-4000-8000-000000000001");
+        private static readonly Guid GroundFloorId = new Guid("e0000000-0000-4000-8000-000000000001");
+        private WebApplication _server;
+        private AutoVuClient _client;
+        private WorkspaceTestApp _app;
+        private MapService _mapService;
+
+        public async Task InitializeAsync()
+        {
+            FormsPlatform.Init();
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await _server.StartAsync();
+            _client = new AutoVuClient(WorkspaceTestApp.Licence(new { PlanManagerBasic = true }));
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "operator", "operator"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            _app = WorkspaceTestApp.StartOn(_client, typeof(Lantedor.Mobile.Maps.Module));
+            await ((MobileWorkspace)_app.Workspace).LoadModulesAsync();
+
+            // The map page on show: the campus map, drawn by an engine of cameras, doors and shapes.
+            _mapService = (MapService)_app.Container.GetContainer().Resolve<IMapService>();
+            _mapService.SetMapControl(Mock.Of<IMapControl>(c => c.MapId == MapId && c.MapObjects == new List<IMapObject>()));
+            _mapService.CurrentContext = new MapContext(MapId, Guid.Empty, null, new HashSet<Guid> { EntityTypeId.Camera, EntityTypeId.Door, EntityTypeId.Polygon });
+        }
+
+        public async Task DisposeAsync()
+        {
+            _client.Dispose();
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task TheMapFilterHidesTheTypesTakenOutOfIt()
+        {
+            var context = new MapObjectProviderContext(MapId, Guid.Empty, null);
+            var shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, context);
+            Assert.Equal(new[] { "Cameras", "Cameras", "Doors", "Shapes" }, shown.Select(o => o.GetEntityTypeName()).OrderBy(x => x));
+            var floor = Assert.IsAssignableFrom<IPolygonMapObject>(shown.Single(o => o.Link == GroundFloorId));
+            Assert.Equal(4, floor.Points.Count);
+            Assert.Equal(Color.FromRgb(0, 128, 255), floor.Background);
+
+            var defaults = _mapService.GetSupportedMapObjectFromProviders().ToList();
+            var parameters = new MapFilter.Parameters { DefaultEntityTypes = defaults, InitialFilter = new MapPageFilter { SelectedEntityTypes = defaults } };
+            var filterPage = new MapFilterPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IValueSelectionService>());
+            await filterPage.InitializeAsync(parameters);
+            filterPage.SelectedEntityTypes = defaults.Where(x => x != "Cameras").ToList();
+            filterPage.DoneCommand.Execute();
+            var filter = await parameters.TaskCompletion.Task;
+
+            // As the map page hands the filter to the providers before querying again.
+            foreach (var provider in _app.Workspace.Components.Get<IMapObjectProvider>())
+                provider.UpdateAllowedEntityType(filter.SelectedEntityTypes);
+            shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, context);
+
+            Assert.Equal(new[] { "Doors", "Shapes" }, shown.Select(o => o.GetEntityTypeName()).OrderBy(x => x));
+        }
+
+        [Fact]
+        public async Task ASearchByNameFindsTheEntityAndWhereItIs()
+        {
+            var here = new GeoCoordinate(45.5, -73.57);
+            var search = new SearchPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _mapService,
+                                                 Mock.Of<IDeviceLocation>(d => d.GetGeoCoordinateAsync() == Task.FromResult(here)), _client);
+            await search.InitializeAsync(new Lantedor.Mobile.Maps.Pages.Pages.MapSearch.Parameters { IsGeolocalised = true });
+
+            // The page opens on every named object; the name typed then narrows it.
+            search.SearchString = "Lobby";
+            for (int i = 0; i < 100 && (search.IsBusy || search.SearchResults.Count != 1); i++)
+                await Task.Delay(100);
+
+            var found = Assert.Single(search.SearchResults);
+            var result = Assert.IsType<MapObjectMapSearcherResult>(found.InnerResult);
+            Assert.Equal(LobbyCameraId, result.Link);
+            Assert.Equal(new GeoCoordinate(45.5017, -73.5673), result.Location);
+            Assert.NotNull(found.Distance);
+        }
+    }
+}
