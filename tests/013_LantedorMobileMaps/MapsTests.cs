@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using Lantedor;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps.Services;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Workspace.Components.Maps;
 using Moq;
 using Xunit;
 
@@ -48,6 +50,20 @@ namespace Lantedor.Tests.MobileMaps
             // An answer with no route gives no directions.
             answer = @"{ ""status"": ""ZERO_RESULTS"", ""routes"": [] }";
             Assert.Null(await service.GetDirectionsAsync(new GeoCoordinate(0, 0), new GeoCoordinate(1, 1)));
+        }
+
+        [Fact]
+        public void ARectangleOrAnEllipseIsDrawnInTheBoundsOfItsTwoCorners()
+        {
+            var shape = Mock.Of<IMapObject>(o => o.Data == "<ShapeItem><Points><Point><Latitude>46</Latitude><Longitude>-74</Longitude></Point>"
+                                                         + "<Point><Latitude>45</Latitude><Longitude>-72</Longitude></Point></Points></ShapeItem>");
+
+            var rectangle = new RectangleMapObject(Guid.Empty, shape, null);
+            var ellipse = new EllipseMapObject(Guid.Empty, shape, null);
+
+            Assert.Equal(new[] { (46.0, -74.0), (46.0, -72.0), (45.0, -72.0), (45.0, -74.0) }, rectangle.Points.Select(p => (p.Latitude, p.Longitude)));
+            Assert.Equal((46, 45, -72, -74), (Math.Round(ellipse.Points.Max(p => p.Latitude), 6), Math.Round(ellipse.Points.Min(p => p.Latitude), 6),
+                                               Math.Round(ellipse.Points.Max(p => p.Longitude), 6), Math.Round(ellipse.Points.Min(p => p.Longitude), 6)));
         }
     }
 }
