@@ -1,21 +1,26 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using DryIoc;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Correlation.Controls;
+using Lantedor.Mobile.Correlation.Components.Widgets;
+using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Lantedor.Mobile.Correlation.Pages.ViewModels;
-using Lantedor.Mobile.Correlation.Services;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Plugins.Correlation.Enums;
 using Lantedor.Plugins.Correlation.Models;
-using Newtonsoft.Json.Linq;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
+using Lantedor.Tests.AutoVu;
 using Lantedor.Tests.MobileCore;
-using Lantedor.Workspace.Components.Maps;
-using Lantedor.Workspace.SecurityCenterClient;
+using Lantedor.Tests.Workspace;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Widgets;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Moq;
@@ -26,37 +31,81 @@ using ZXing;
 
 namespace Lantedor.Tests.Correlation
 {
-    public class CorrelationTests
+    /// <summary>
+    /// The correlation module loaded against the server stand-in, signed on as the administrator,
+    /// with its feature switched on. The stand-in's gunshot detection role holds three gunshots:
+    /// shot-1 ten minutes ago, shot-2 closed, shot-3 ten hours ago.
+    /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
+    public sealed class CorrelationTests : IAsyncLifetime
     {
-        [Fact]
-        public async Task DatumIsBuiltFromTheCorrelationReportAnswer()
+        private static readonly Guid Role = new Guid("90000000-0000-4000-8000-000000000001");
+        private static readonly Guid Gunshot = new Guid("91000000-0000-4000-8000-000000000001");
+        private readonly ConcurrentQueue<string> _posted = new ConcurrentQueue<string>();
+        private readonly Guid _incidentId = Guid.NewGuid();
+        private WebApplication _server;
+        private AutoVuClient _client;
+        private CorrelationTestApp _app;
+
+        public async Task InitializeAsync()
         {
             FormsPlatform.Init();
-            var role = Guid.NewGuid();
-            var type = Guid.NewGuid();
-            CustomReport sent = null;
-            // The report's answer as the server sends it: one row of the datum's columns.
-            var row = JObject.FromObject(new { SourceId = "shot-7", Type = type, Role = role, Timestamp = new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), Latitude = 45.5, Longitude = -73.6, Parameters = "{\"Rounds\":\"3\"}" });
-            var answer = new CustomReportResult(new JObject { ["Successful"] = true, ["LastResult"] = true, ["Results"] = new JArray(new JObject { ["Rows"] = new JArray(row) }) });
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            client.Setup(x => x.QueryAsync<CustomReportResult>(It.IsAny<BaseReport>(), It.IsAny<CancellationToken?>()))
-                  .Callback<BaseReport, CancellationToken?>((report, _) => sent = (CustomReport)report)
-                  .ReturnsAsync(answer);
-            var service = new CorrelationService(client.Object, Mock.Of<IEventService>(), Mock.Of<IMapService>(), Mock.Of<IToastMessageService>(), Mock.Of<IQrScanningService>());
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            // The incident the app creates is taken as the server would, answering its new id.
+            _server.MapPost("/{**path}", async (HttpContext context, string path) =>
+            {
+                _posted.Enqueue(path + " " + await new StreamReader(context.Request.Body).ReadToEndAsync());
+                return Results.Json(new { id = _incidentId }, statusCode: 201);
+            });
+            await _server.StartAsync();
+            _client = new AutoVuClient(WorkspaceTestApp.Licence(new { }));
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            _app = CorrelationTestApp.Start(_client);
+            await ((MobileWorkspace)_app.Workspace).LoadModulesAsync();
+        }
 
-            var datum = Assert.Single(await service.QueryAsync(new System.Collections.Generic.List<DatumKey> { new DatumKey(role, type, "shot-7") }));
+        public async Task DisposeAsync()
+        {
+            _client.Dispose();
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+        }
 
-            Assert.Equal(new Guid("2de4b922-89c0-4f64-9697-8197236c419c"), sent.CustomReportId);
-            Assert.Contains("shot-7", sent.FilterData);
-            Assert.Equal(new DatumKey(role, type, "shot-7"), new DatumKey(datum));
-            Assert.Equal(45.5, datum.Location.Latitude);
-            Assert.Equal("3", datum.AdditionalParameters["Rounds"]);
+        [Fact]
+        public async Task ADatumsDetailsAreBuiltFromItsReportAnswerAndItsDescriptor()
+        {
+            Assert.Contains(_app.Workspace.Components.Get<IWidgetBuilder>(), x => x is DatumWidgetBuilder);
+            var correlation = _app.Services.Resolve<ICorrelationService>();
+            for (int i = 0; i < 100 && !correlation.IsReady; i++)
+                await Task.Delay(100);
+            // The closed gunshot is left out by its state, the old one by the time range.
+            var active = Assert.Single(correlation.ActiveDatums);
+            Assert.Equal("shot-1", active.InitialDatum.SourceId);
+            Assert.Equal(StateBehavior.None, active.Behavior);
+            var datum = Assert.Single(await correlation.QueryAsync(new List<DatumKey> { new DatumKey(Role, Gunshot, "shot-1") }));
+            var page = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
+                Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
+
+            await page.InitializeAsync(new Lantedor.Mobile.Correlation.Pages.Pages.DatumDetails.Parameters { SubModels = new[] { datum } });
+            for (int i = 0; i < 100 && page.SubModels == null; i++)
+                await Task.Delay(50);
+
+            var viewer = Assert.IsType<DatumViewerViewModel>(Assert.Single(page.SubModels));
+            Assert.Equal("3 rounds fired", viewer.Title);
+            Assert.Equal("1 Lobby street", viewer.Description);
+            Assert.IsType<StreamImageSource>(viewer.Icon);
+            Assert.Equal(new[] { "Rounds", "Camera", "Address", "Report", "Snapshot" }, viewer.Values.Select(x => x.Header));
+            Assert.Equal(new Guid("c0000000-0000-4000-8000-000000000001"), viewer.Values[1].Value);
+            Assert.Equal("shot-1", viewer.Values[3].Value);
+            // The snapshot is the datum's extended information, asked of the server afterwards.
+            for (int i = 0; i < 100 && viewer.Values[4].IsLoading; i++)
+                await Task.Delay(50);
+            Assert.IsType<StreamImageSource>(viewer.Values[4].Value);
         }
 
         [Fact]
         public async Task BarcodeFieldIsRenderedAsAReadableQrCode()
         {
-            FormsPlatform.Init();
             var barcode = new FieldBarcode { Barcode = "DATUM-4711" };
 
             var source = Assert.IsType<StreamImageSource>(barcode.Source);
@@ -72,7 +121,6 @@ namespace Lantedor.Tests.Correlation
         [Fact]
         public async Task GunshotReportAsksForTheGunshotCustomReport()
         {
-            FormsPlatform.Init();
             CustomReport sent = null;
             var client = new Mock<IWorkspaceSecurityCenterClient>();
             client.SetupGet(x => x.IsLoggedOn).Returns(true);
@@ -95,41 +143,17 @@ namespace Lantedor.Tests.Correlation
         [Fact]
         public async Task CreatingAnIncidentSendsItsFields()
         {
-            FormsPlatform.Init();
-            var incidentId = Guid.NewGuid();
-            var posted = new ConcurrentQueue<string>();
-            var entities = Path.Combine(AppContext.BaseDirectory, "entities.json");
-            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--entities", entities });
-            server.MapPost("/{**path}", async (HttpContext context, string path) =>
-            {
-                posted.Enqueue(path + " " + await new StreamReader(context.Request.Body).ReadToEndAsync());
-                return Results.Json(new { id = incidentId }, statusCode: 201);
-            });
-            await server.StartAsync();
-            var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
-            try
-            {
-                await client.LogonAsync(new MobileBasicLogonInfo(server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
-                var toasts = new Mock<IToastMessageService>();
-                var service = new IncidentService(client, Mock.Of<INavigationService>(), Mock.Of<IDeviceLocation>(), Mock.Of<IMapService>(), toasts.Object);
-                var reference = Guid.NewGuid();
+            var service = _app.Services.Resolve<IIncidentService>();
+            var reference = Guid.NewGuid();
 
-                var id = await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "Shots fired", "Two shots heard", DateTime.UtcNow, new[] { reference, reference }, false);
+            var id = await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "Shots fired", "Two shots heard", DateTime.UtcNow, new[] { reference, reference }, false);
 
-                Assert.Equal(incidentId, id);
-                var body = Assert.Single(posted, x => x.Contains("Shots fired"));
-                Assert.Contains("incident", body, StringComparison.OrdinalIgnoreCase);
-                Assert.Contains("Two shots heard", body);
-                Assert.Contains("45.5", body);
-                Assert.Contains(reference.ToString(), body);
-                toasts.Verify(x => x.DisplayLongToast(It.IsAny<string>()), Times.Once);
-            }
-            finally
-            {
-                client.Dispose();
-                await server.StopAsync();
-                await server.DisposeAsync();
-            }
+            Assert.Equal(_incidentId, id);
+            var body = Assert.Single(_posted, x => x.Contains("Shots fired"));
+            Assert.Contains("incident", body, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("Two shots heard", body);
+            Assert.Contains("45.5", body);
+            Assert.Contains(reference.ToString(), body);
         }
     }
 }

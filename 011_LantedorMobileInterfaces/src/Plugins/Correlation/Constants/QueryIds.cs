@@ -16,5 +16,7 @@ namespace Lantedor.Plugins.Correlation.Constants
         public static readonly Guid GetDatumsByIdReportId = new Guid("2de4b922-89c0-4f64-9697-8197236c419c");
 
         public static readonly Guid DefaultTextSearchReportId = new Guid("6d1d2510-c956-4bbb-8bcd-9beb0685796e");
+
+        public static readonly Guid GetExtendedInformationQueryGuid = new Guid("5b3f0e6a-9c41-4d7e-a2b8-1f6d3c8e7a90");
     }
 }

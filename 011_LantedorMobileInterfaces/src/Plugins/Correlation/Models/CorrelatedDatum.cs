@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using Lantedor.Plugins.Correlation.Contracts;
 using Newtonsoft.Json;
 
@@ -37,6 +38,26 @@ namespace Lantedor.Plugins.Correlation.Models
             AdditionalParameters = loader.GetFieldCount() > 6 && !loader.IsNull(6)
                 ? JsonConvert.DeserializeObject<Dictionary<string, string>>(loader.GetString(6))
                 : new Dictionary<string, string>();
+        }
+
+        /// <summary>
+        /// The datum's values by name, as the templates of its descriptor read them: SourceId,
+        /// TimestampUtc, Latitude, Longitude and the additional parameters.
+        /// </summary>
+        public ExpandoObject ToExpando()
+        {
+            var result = new ExpandoObject();
+            IDictionary<string, object> items = result;
+            items[nameof(SourceId)] = SourceId;
+            items[nameof(TimestampUtc)] = TimestampUtc;
+            items[nameof(Location.Latitude)] = Location?.Latitude;
+            items[nameof(Location.Longitude)] = Location?.Longitude;
+            foreach (var parameter in AdditionalParameters ?? new Dictionary<string, string>())
+            {
+                items[parameter.Key] = parameter.Value;
+            }
+
+            return result;
         }
     }
 }

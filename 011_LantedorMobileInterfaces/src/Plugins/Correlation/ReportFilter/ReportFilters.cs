@@ -50,4 +50,12 @@ namespace Lantedor.Plugins.Correlation.ReportFilter
     {
         public List<DatumKey> Keys { get; set; }
     }
+
+    /// <summary>
+    /// Filter of the search of extended information of datums.
+    /// </summary>
+    public class GetExtendedInformationReportFilter
+    {
+        public List<ExtendedInformationQueryTerm> SearchTerms { get; set; }
+    }
 }
