@@ -11,6 +11,11 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Correlation.Controls;
 using Lantedor.Mobile.Correlation.Components.Widgets;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
+using Lantedor.Mobile.Correlation.Controls.Views;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Windows.Controls;
+using Lantedor.Mobile.Windows.Controls.Controls;
+using Plugin.Clipboard;
 using Lantedor.Mobile.Correlation.Pages.ViewModels;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.Enums;
@@ -82,18 +87,11 @@ namespace Lantedor.Tests.Correlation
             var active = Assert.Single(correlation.ActiveDatums);
             Assert.Equal("shot-1", active.InitialDatum.SourceId);
             Assert.Equal(StateBehavior.None, active.Behavior);
-            var datum = Assert.Single(await correlation.QueryAsync(new List<DatumKey> { new DatumKey(Role, Gunshot, "shot-1") }));
-            var page = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
-                Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
+            Assert.Equal(System.Drawing.ColorTranslator.FromHtml("#C81E1E"), _app.Services.Resolve<IDatumFormattingService>().GetIcon(active.InitialDatum).Background);
 
-            await page.InitializeAsync(new Lantedor.Mobile.Correlation.Pages.Pages.DatumDetails.Parameters { SubModels = new[] { datum } });
-            for (int i = 0; i < 100 && page.SubModels == null; i++)
-                await Task.Delay(50);
-
-            var viewer = Assert.IsType<DatumViewerViewModel>(Assert.Single(page.SubModels));
+            var viewer = await DetailsAsync(correlation);
             Assert.Equal("3 rounds fired", viewer.Title);
             Assert.Equal("1 Lobby street", viewer.Description);
-            Assert.IsType<StreamImageSource>(viewer.Icon);
             Assert.Equal(new[] { "Rounds", "Camera", "Address", "Report", "Snapshot" }, viewer.Values.Select(x => x.Header));
             Assert.Equal(new Guid("c0000000-0000-4000-8000-000000000001"), viewer.Values[1].Value);
             Assert.Equal("shot-1", viewer.Values[3].Value);
@@ -101,6 +99,34 @@ namespace Lantedor.Tests.Correlation
             for (int i = 0; i < 100 && viewer.Values[4].IsLoading; i++)
                 await Task.Delay(50);
             Assert.IsType<StreamImageSource>(viewer.Values[4].Value);
+        }
+
+        /// <summary>
+        /// The viewer of shot-1 on the datum details page, the datum read by its key.
+        /// </summary>
+        private async Task<DatumViewerViewModel> DetailsAsync(ICorrelationService correlation)
+        {
+            var datum = Assert.Single(await correlation.QueryAsync(new List<DatumKey> { new DatumKey(Role, Gunshot, "shot-1") }));
+            var page = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
+                Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
+
+            await page.InitializeAsync(new Lantedor.Mobile.Correlation.Pages.Pages.DatumDetails.Parameters { SubModels = new[] { datum } });
+            for (int i = 0; i < 100 && page.SubModels == null; i++)
+                await Task.Delay(50);
+            return Assert.IsType<DatumViewerViewModel>(Assert.Single(page.SubModels));
+        }
+
+        [Fact]
+        public async Task TappingACopyFieldOfTheDatumViewerPutsItsValueOnTheClipboard()
+        {
+            var view = new DatumViewer { BindingContext = await DetailsAsync(_app.Services.Resolve<ICorrelationService>()) };
+
+            var rows = ((ItemsControlStackLayout)((Grid)view.Content).Children[2]).Items;
+            var address = rows.Single(x => ((FieldValue)x.BindingContext).Header == "Address");
+            var button = ((Grid)address).Children.OfType<HyperlinkButton>().Single();
+            button.Command.Execute(button.CommandParameter);
+
+            Assert.Equal("1 Lobby street", CrossClipboard.Current.GetText());
         }
 
         [Fact]

@@ -85,7 +85,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
             }
         }
 
-        private sealed partial class TemplateContext
+        private sealed partial class FieldValueTemplate
         {
             internal object[] parentValues;
             internal DatumViewer root;

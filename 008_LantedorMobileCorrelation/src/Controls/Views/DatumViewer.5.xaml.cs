@@ -7,12 +7,12 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
 {
     public partial class DatumViewer : ExtendedContentView
     {
-        private DataTemplate CreateFieldValueTemplate()
+        private DataTemplate CreateLinkTemplate()
         {
-            return new DataTemplate(CreateFieldValueCell);
+            return new DataTemplate(CreateLinkCell);
         }
 
-        private object CreateFieldValueCell()
+        private object CreateLinkCell()
         {
             var grid = new ExtendedGrid
             {

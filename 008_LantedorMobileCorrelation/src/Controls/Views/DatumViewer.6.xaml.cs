@@ -74,7 +74,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
             }
         }
 
-        private sealed partial class DataTemplateScope
+        private sealed partial class FieldValueCellTemplate
         {
             internal object[] parentValues;
             internal DatumViewer root;

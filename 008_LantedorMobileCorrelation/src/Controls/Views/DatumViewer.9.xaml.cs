@@ -12,6 +12,8 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
     {
         private sealed partial class ay
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ExtendedViewCell();
@@ -21,7 +23,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
                 NameScope.SetNameScope(cell, nameScope);
 
                 var barcode = new FieldBarcode();
-                nameScope.RegisterName("barcodeViewer", barcode);
+                ((INameScope)nameScope).RegisterName("barcodeViewer", barcode);
                 // A StyleId set earlier is kept; the registered name is only a fallback.
                 if (barcode.StyleId == null)
                     barcode.StyleId = "barcodeViewer";
