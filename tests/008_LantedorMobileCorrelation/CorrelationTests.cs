@@ -8,14 +8,13 @@ using System.Threading.Tasks;
 using DryIoc;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Correlation.Controls;
 using Lantedor.Mobile.Correlation.Components.Widgets;
+using Lantedor.Mobile.Correlation.Controls;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Lantedor.Mobile.Correlation.Controls.Views;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Controls;
-using Plugin.Clipboard;
 using Lantedor.Mobile.Correlation.Pages.ViewModels;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.Enums;
@@ -29,6 +28,7 @@ using Lantedor.Workspace.Components.Widgets;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Moq;
+using Plugin.Clipboard;
 using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
@@ -116,23 +116,30 @@ namespace Lantedor.Tests.Correlation
             return Assert.IsType<DatumViewerViewModel>(Assert.Single(page.SubModels));
         }
 
+        /// <summary>
+        /// The row of the field of that header in the datum viewer of shot-1.
+        /// </summary>
+        private async Task<Grid> RowAsync(string header)
+        {
+            var view = new DatumViewer { BindingContext = await DetailsAsync(_app.Services.Resolve<ICorrelationService>()) };
+            var rows = ((ItemsControlStackLayout)((Grid)view.Content).Children[2]).Items;
+            return (Grid)rows.Single(x => ((FieldValue)x.BindingContext).Header == header);
+        }
+
         [Fact]
         public async Task TappingACopyFieldOfTheDatumViewerPutsItsValueOnTheClipboard()
         {
-            var view = new DatumViewer { BindingContext = await DetailsAsync(_app.Services.Resolve<ICorrelationService>()) };
+            var button = (await RowAsync("Address")).Children.OfType<HyperlinkButton>().Single();
 
-            var rows = ((ItemsControlStackLayout)((Grid)view.Content).Children[2]).Items;
-            var address = rows.Single(x => ((FieldValue)x.BindingContext).Header == "Address");
-            var button = ((Grid)address).Children.OfType<HyperlinkButton>().Single();
             button.Command.Execute(button.CommandParameter);
 
             Assert.Equal("1 Lobby street", CrossClipboard.Current.GetText());
         }
 
         [Fact]
-        public async Task BarcodeFieldIsRenderedAsAReadableQrCode()
+        public async Task ABarcodeFieldOfTheDatumViewerIsShownAsAReadableQrCode()
         {
-            var barcode = new FieldBarcode { Barcode = "DATUM-4711" };
+            var barcode = (await RowAsync("Report")).Children.OfType<Grid>().Single().Children.OfType<FieldBarcode>().Single();
 
             var source = Assert.IsType<StreamImageSource>(barcode.Source);
             using var stream = await source.Stream(CancellationToken.None);
@@ -140,7 +147,7 @@ namespace Lantedor.Tests.Correlation
             var luminance = new RGBLuminanceSource(bitmap.Bytes, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.RGBA32);
             var read = new BarcodeReaderGeneric().Decode(luminance);
 
-            Assert.Equal("DATUM-4711", read?.Text);
+            Assert.Equal("shot-1", read?.Text);
             Assert.Equal(bitmap.Width, barcode.WidthRequest);
         }
 
