@@ -4,7 +4,6 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Workspace;
-using Lantedor.Workspace.Components.Maps;
 using Moq;
 using Prism.DryIoc;
 using Prism.Ioc;
@@ -17,7 +16,7 @@ namespace Lantedor.Tests.Correlation
 {
     /// <summary>
     /// An app on ApplicationBase with the workspace, the given client and the correlation module
-    /// loaded on demand; the services of the modules it leans on (events, QR codes, map, toasts,
+    /// loaded on demand; the services of the modules it leans on (events, QR codes, toasts,
     /// device location) are the test's.
     /// </summary>
     internal sealed class CorrelationTestApp : ApplicationBase
@@ -42,7 +41,6 @@ namespace Lantedor.Tests.Correlation
             containerRegistry.RegisterInstance(s_client);
             containerRegistry.RegisterInstance(Mock.Of<IEventService>());
             containerRegistry.RegisterInstance(Mock.Of<IQrScanningService>());
-            containerRegistry.RegisterInstance(Mock.Of<IMapService>());
             containerRegistry.RegisterInstance(Mock.Of<IToastMessageService>());
             containerRegistry.RegisterInstance(Mock.Of<IDeviceLocation>());
             containerRegistry.RegisterSingleton<IWorkspace, MobileWorkspace>();
