@@ -32,6 +32,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             moduleCatalog.AddModule<Lantedor.Mobile.Video.Module>("Lantedor.Mobile.Video", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.Maps.Module>("Lantedor.Mobile.Maps", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.MissionControl.Module>("Lantedor.Mobile.MissionControl", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.Correlation.Module>("Lantedor.Mobile.Correlation", InitializationMode.OnDemand);
         }
     }
 }

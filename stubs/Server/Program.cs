@@ -69,6 +69,7 @@ namespace Server
             Doors.Map(app, store);
             Hotlists.Map(app, store);
             Maps.Map(app, store);
+            Correlation.Map(app, store);
             return app;
         }
 
