@@ -94,7 +94,8 @@ namespace Server
                 ["Features"] = Features(features),
             });
             app.MapGet("/MobileFeatures", () => Features(features));
-            // Registered features are kept, enabled as their descriptor says by default.
+            // Registered features are kept, enabled as their descriptor says by default or when the
+            // EnabledFeatures setting (ids, as an administrator switches them on) names them.
             app.MapPost("/MobileFeatures", async (HttpContext context) =>
             {
                 var descriptors = (await JsonNode.ParseAsync(context.Request.Body)).AsArray();
@@ -103,7 +104,7 @@ namespace Server
                     foreach (JsonNode descriptor in descriptors)
                     {
                         features.RemoveAll(x => (string)x["Descriptor"]["Id"] == (string)descriptor["Id"]);
-                        features.Add(new JsonObject { ["Descriptor"] = descriptor.DeepClone(), ["Enabled"] = (bool?)descriptor["EnabledByDefault"] ?? false });
+                        features.Add(new JsonObject { ["Descriptor"] = descriptor.DeepClone(), ["Enabled"] = ((bool?)descriptor["EnabledByDefault"] ?? false) || (app.Configuration["EnabledFeatures"] ?? "").Contains((string)descriptor["Id"], StringComparison.OrdinalIgnoreCase) });
                     }
                 }
                 return Results.Ok();
