@@ -1,6 +1,14 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.Views;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Mobile.Windows.Controls.Widgets.Views;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
+using Prism.Mvvm;
 using Xamarin.Forms;
 using Xunit;
 
@@ -28,6 +36,26 @@ namespace Lantedor.Tests.WindowsControls
             var widget = new InsufficientPrivilegesWidget();
 
             Assert.NotNull(widget.Content);
+        }
+
+        [Fact]
+        public async Task EntityBrowserViewListsWhatItsViewModelLoads()
+        {
+            Application.Current = new Application();
+            Application.Current.Resources.MergedDictionaries.Add(new ThemeLight());
+            var browser = WindowsControlsTests.Browser(new List<Entity> { WindowsControlsTests.Entity("Doors", "Main door", "Running", new DoorEntity()) });
+            // As the app's container does, the view model locator hands the control its view model.
+            ViewModelLocationProvider.SetDefaultViewModelFactory((v, type) => browser);
+            var view = new EntityBrowserCtl();
+
+            await browser.LoadEntitiesAsync();
+
+            var list = ((Grid)view.Content).Children.OfType<ExtendedListView>().Single();
+            var item = Assert.Single((IEnumerable<IEntityItem>)list.ItemsSource);
+            Assert.Equal("Main door", item.Entity.Name);
+            var cell = (Cell)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
+            // Binding the row runs its converters (name, icon).
+            cell.BindingContext = item;
         }
     }
 }

@@ -32,18 +32,9 @@ namespace Lantedor.Tests.WindowsControls
         {
             var doors = new List<Entity> { Entity("Doors", "Main door", "Running"), Entity("Doors", "Side door", "NotRunning"), Entity("Doors", "Garage", "Running") };
             IEntityQuery asked = null;
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            client.Setup(c => c.GetEntitiesAsync<Entity>(It.IsAny<IEntityQuery>(), It.IsAny<System.Threading.CancellationToken?>()))
-                .Callback<IEntityQuery, System.Threading.CancellationToken?>((q, t) => asked = q)
-                .ReturnsAsync(doors);
-            var builder = new Mock<IEntityItemBuilder>();
-            builder.Setup(b => b.CreateEntityItems(It.IsAny<IEnumerable<Entity>>()))
-                .ReturnsAsync((IEnumerable<Entity> entities) => entities.Select(Item).ToList());
-            var browser = new EntityBrowserCtlViewModel(client.Object, builder.Object, Mock.Of<INavigationService>())
-            {
-                DefaultEntityTypes = new List<string> { "Doors", "Cameras" },
-                SelectedEntityTypes = new List<string> { "Doors" }
-            };
+            var browser = Browser(doors, q => asked = q);
+            browser.DefaultEntityTypes = new List<string> { "Doors", "Cameras" };
+            browser.SelectedEntityTypes = new List<string> { "Doors" };
 
             await browser.LoadEntitiesAsync();
             Assert.Equal(new[] { "Doors" }, ((Lantedor.Sdk.Rest.Client.Queries.EntityQuery)asked).EntityTypes);
@@ -114,9 +105,24 @@ namespace Lantedor.Tests.WindowsControls
             Assert.False(settings.AutomaticLockEnforced);
         }
 
-        private static Entity Entity(string entityType, string name, string runningState)
+        /// <summary>
+        /// An entity browser on a client that answers with the given entities.
+        /// </summary>
+        internal static EntityBrowserCtlViewModel Browser(List<Entity> entities, Action<IEntityQuery> asked = null)
         {
-            var entity = new Entity();
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            client.Setup(c => c.GetEntitiesAsync<Entity>(It.IsAny<IEntityQuery>(), It.IsAny<System.Threading.CancellationToken?>()))
+                .Callback<IEntityQuery, System.Threading.CancellationToken?>((q, t) => asked?.Invoke(q))
+                .ReturnsAsync(entities);
+            var builder = new Mock<IEntityItemBuilder>();
+            builder.Setup(b => b.CreateEntityItems(It.IsAny<IEnumerable<Entity>>()))
+                .ReturnsAsync((IEnumerable<Entity> items) => items.Select(Item).ToList());
+            return new EntityBrowserCtlViewModel(client.Object, builder.Object, Mock.Of<INavigationService>());
+        }
+
+        internal static Entity Entity(string entityType, string name, string runningState, Entity entity = null)
+        {
+            entity ??= new Entity();
             entity.LoadFields(JObject.FromObject(new { Id = Guid.NewGuid(), EntityType = entityType, Name = name, RunningState = runningState }));
             return entity;
         }

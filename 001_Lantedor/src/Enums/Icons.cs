@@ -500,10 +500,13 @@ namespace Lantedor.Enums
 
         Checkmark,
 
+        [IconSource("sc-caret-down")]
         ChevronDown,
 
+        [IconSource("sc-caret-right")]
         ChevronRight,
 
+        [IconSource("sc-caret-up")]
         ChevronUp,
 
         Cycle,

@@ -64,5 +64,22 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Takes the focus from the search field, which hides the keyboard.
+        /// </summary>
+        public void UnFocus()
+        {
+            _searchBar.Unfocus();
+        }
+
+        /// <summary>
+        /// Closes the search: the field loses the focus and the bar hides.
+        /// </summary>
+        public void ForceClose()
+        {
+            UnFocus();
+            IsVisible = false;
+        }
     }
 }

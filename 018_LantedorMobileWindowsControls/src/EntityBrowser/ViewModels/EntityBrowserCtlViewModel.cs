@@ -68,6 +68,8 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
             StartedMultiSelectionCommand = new ActionCommand<IEntityItem>(OnStartedMultiSelection);
             PlaySelectionCommand = new ActionCommand(() => DrawerRequested?.Invoke(this, SelectedItems.Select(x => x.Entity).ToList()));
             MoreActionsCommand = new ActionCommand(SelectAll);
+            ClearSelectionCommand = new ActionCommand(UnselectAll);
+            ResetSortingCommand = new ActionCommand(() => { foreach (var group in GroupItems) group.IsSelected = false; });
         }
 
         #region Events
@@ -91,6 +93,39 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
         public ActionCommand<IEntityItem> StartedMultiSelectionCommand { get; }
         public ActionCommand PlaySelectionCommand { get; }
         public ActionCommand MoreActionsCommand { get; }
+        public ActionCommand ClearSelectionCommand { get; }
+
+        /// <summary>
+        /// Unselects every group the list is sorted by.
+        /// </summary>
+        public ActionCommand ResetSortingCommand { get; }
+
+        /// <summary>
+        /// Shared by every browser; set by the view model that picks the date interval.
+        /// </summary>
+        public static ActionCommand SetDateIntervalStaticCommand { get; set; }
+
+        /// <summary>
+        /// The favourite entities, shared by every browser.
+        /// </summary>
+        public static EntityIconGroup FavoriteEntityGroup { get; } = new EntityIconGroup();
+
+        public IList<EntityIconData> FavoriteItems { get; } = new List<EntityIconData>();
+
+        /// <summary>
+        /// The groups the list is sorted by; a selected group is in use.
+        /// </summary>
+        public IList<EntityItemGroup> GroupItems { get; } = new List<EntityItemGroup>();
+
+        public EntityBrowserMode Mode => IsFlat ? EntityBrowserMode.Flat : EntityBrowserMode.Default;
+
+        public EntityBrowserFiltering Filtering { get; set; }
+
+        public Color HeaderColor { get; set; }
+        public Color ItemNameColor { get; set; }
+        public Color ItemTimestampColor { get; set; }
+        public Color ItemDurationColor { get; set; }
+        public bool ItemSubLayoutIsVisible { get; set; }
 
         /// <summary>
         /// Called with the tapped item instead of the drawer request, when set.

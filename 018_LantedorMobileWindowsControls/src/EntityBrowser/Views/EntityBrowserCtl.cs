@@ -53,32 +53,32 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views {
         }
 
         /// <summary>
-        /// QueryText is assigned before either branch so that the commands run next read the new
+        /// SearchText is assigned before either branch so that the commands run next read the new
         /// filter.
         /// </summary>
         void QuerySearch( string filter ) {
-            Data.QueryText = filter;
+            Data.SearchText = filter;
 
             // In text-filter mode the search bar closes and the selection is cleared; otherwise a
             // search runs, sorting resets and the bar only loses focus.
             if ( Data.Filtering == EntityBrowserFiltering.TextFilter ) {
-                searchBar.ForceClose();
-                CommandCenter.ClearSelectionCommand.Execute();
+                _searchBar.ForceClose();
+                Data.ClearSelectionCommand.Execute();
             }
             else {
-                CommandCenter.SearchCommand.Execute();
-                CommandCenter.ResetSortingCommand.Execute();
-                searchBar.UnFocus();
+                Data.SearchCommand.Execute();
+                Data.ResetSortingCommand.Execute();
+                _searchBar.UnFocus();
             }
         }
 
         /// <summary>
-        /// This writes straight to entityListView rather than going through Data.
+        /// This writes straight to _entityListView rather than going through Data.
         /// </summary>
         public static BindableProperty ItemsBackgroundColorProperty = BindableProperty.Create( "ItemsBackgroundColor", typeof( Color ), typeof( EntityBrowserCtl ), Color.Default,
             propertyChanged: ( bindable, oldValue, newValue ) => {
                 var owner = bindable as EntityBrowserCtl;
-                owner.entityListView.BackgroundColor = (Color)newValue;
+                owner._entityListView.BackgroundColor = (Color)newValue;
             } );
 
         [Obsolete("Use EntityItem.BackgroundColor instead ")]
@@ -102,7 +102,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views {
         }
 
         /// <summary>
-        /// The default of 286 is also pushed to entityListView.HeightRequest, but only when the
+        /// The default of 286 is also pushed to _entityListView.HeightRequest, but only when the
         /// value changes.
         /// </summary>
         public static BindableProperty ItemsHeightRequestProperty = BindableProperty.Create("ItemsHeightRequest",
@@ -111,7 +111,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views {
             286d,
             propertyChanged: (bindable, oldValue, newValue) => {
                 var owner = bindable as EntityBrowserCtl;
-                owner.entityListView.HeightRequest = (double)newValue;
+                owner._entityListView.HeightRequest = (double)newValue;
             });
 
         [Obsolete("Use EntityItem.HeightRequest instead ")]

@@ -19,6 +19,11 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.Views
         private ExtendedListView _entityListView;
 
         /// <summary>
+        /// The control's view model, once it is bound.
+        /// </summary>
+        private EntityBrowserCtlViewModel Data => BindingContext as EntityBrowserCtlViewModel;
+
+        /// <summary>
         /// Holds no logic itself; behaviour comes from the view model named in AttachedViewModel.
         /// </summary>
         public EntityBrowserCtl()
