@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Geolocation;
+using Lantedor.Mobile.Core.Permissions;
+using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Maps;
+using Lantedor.Mobile.Windows.Controls.Maps.Javascript;
+using Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders;
+using Lantedor.Mobile.Windows.Controls.Maps.Javascript.MapProviders.Image;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace.Components.Maps;
+using Moq;
+using Xunit;
+
+namespace Lantedor.Tests.WindowsControls
+{
+    public class MapControlTests
+    {
+        [Fact]
+        public async Task AnImageMapLoadsFromItsServerWithTheSessionsToken()
+        {
+            FormsPlatform.Init();
+            var mapId = Guid.NewGuid();
+            var map = Mock.Of<IMapEntity>(m => m.ProviderId == Guid.Empty && m.MaxZoom == 5 && m.ServerUris == new List<string> { "https://maps.local/map1" });
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            client.Setup(c => c.CurrentToken).Returns("session-token");
+            client.Setup(c => c.GetEntityAsync<IMapEntity>(mapId, It.IsAny<string[]>())).ReturnsAsync(map);
+            var js = new Mock<ILeafletMapJSHandler>();
+            var loaded = new TaskCompletionSource<IMapProviderOptions>();
+            js.Setup(j => j.LoadProviderAsync(MapProviderType.Image, It.IsAny<IMapProviderOptions>()))
+                .Callback<MapProviderType, IMapProviderOptions>((t, o) => loaded.TrySetResult(o))
+                .Returns(Task.CompletedTask);
+            var control = new LeafletMapControlViewModel(client.Object, Mock.Of<ILoginHistory>(), Mock.Of<IMapService>(), Mock.Of<IToastMessageService>(),
+                Mock.Of<IPermissionsService>(), js.Object, Mock.Of<IGeolocationService>(), Mock.Of<IAlarmService>(), Mock.Of<IEventAggregator>(), Mock.Of<IPersistentSettingsService>());
+            control.SetHandler(Mock.Of<IJSHandler>());
+
+            control.SetMapId(mapId);
+
+            var options = Assert.IsType<ImageMapProviderOptions>(await loaded.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal("https://maps.local/map1", options.Url);
+            Assert.Equal("session-token", options.Token);
+        }
+    }
+}
