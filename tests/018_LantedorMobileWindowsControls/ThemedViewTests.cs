@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.UI.Core.Components;
+using Lantedor.Mobile.Windows.Controls.Builders;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.Views;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Mobile.Windows.Controls.Widgets.Views;
@@ -43,7 +44,11 @@ namespace Lantedor.Tests.WindowsControls
         {
             Application.Current = new Application();
             Application.Current.Resources.MergedDictionaries.Add(new ThemeLight());
-            var browser = WindowsControlsTests.Browser(new List<Entity> { WindowsControlsTests.Entity("Doors", "Main door", "Running", new DoorEntity()) });
+            var browser = WindowsControlsTests.Browser(new List<Entity>
+            {
+                WindowsControlsTests.Entity("Doors", "Main door", "Running", new DoorEntity()),
+                WindowsControlsTests.Entity("Areas", "Lobby", "Running", new AreaEntity())
+            }, itemBuilder: new EntityItemBuilder());
             // As the app's container does, the view model locator hands the control its view model.
             ViewModelLocationProvider.SetDefaultViewModelFactory((v, type) => browser);
             var view = new EntityBrowserCtl();
@@ -51,11 +56,14 @@ namespace Lantedor.Tests.WindowsControls
             await browser.LoadEntitiesAsync();
 
             var list = ((Grid)view.Content).Children.OfType<ExtendedListView>().Single();
-            var item = Assert.Single((IEnumerable<IEntityItem>)list.ItemsSource);
-            Assert.Equal("Main door", item.Entity.Name);
-            var cell = (Cell)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
-            // Binding the row runs its converters (name, icon).
-            cell.BindingContext = item;
+            var items = ((IEnumerable<IEntityItem>)list.ItemsSource).ToList();
+            Assert.Equal(new[] { "Lobby", "Main door" }, items.Select(x => x.Entity.Name));
+            foreach (var item in items)
+            {
+                var cell = (Cell)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
+                // Binding the row runs its converters (name, icon).
+                cell.BindingContext = item;
+            }
         }
     }
 }

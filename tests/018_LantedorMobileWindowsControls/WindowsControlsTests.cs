@@ -106,9 +106,10 @@ namespace Lantedor.Tests.WindowsControls
         }
 
         /// <summary>
-        /// An entity browser on a client that answers with the given entities.
+        /// An entity browser on a client that answers with the given entities, listed as items by
+        /// the given builder (by default, one item per entity).
         /// </summary>
-        internal static EntityBrowserCtlViewModel Browser(List<Entity> entities, Action<IEntityQuery> asked = null)
+        internal static EntityBrowserCtlViewModel Browser(List<Entity> entities, Action<IEntityQuery> asked = null, IEntityItemBuilder itemBuilder = null)
         {
             var client = new Mock<IWorkspaceSecurityCenterClient>();
             client.Setup(c => c.GetEntitiesAsync<Entity>(It.IsAny<IEntityQuery>(), It.IsAny<System.Threading.CancellationToken?>()))
@@ -117,7 +118,7 @@ namespace Lantedor.Tests.WindowsControls
             var builder = new Mock<IEntityItemBuilder>();
             builder.Setup(b => b.CreateEntityItems(It.IsAny<IEnumerable<Entity>>()))
                 .ReturnsAsync((IEnumerable<Entity> items) => items.Select(Item).ToList());
-            return new EntityBrowserCtlViewModel(client.Object, builder.Object, Mock.Of<INavigationService>());
+            return new EntityBrowserCtlViewModel(client.Object, itemBuilder ?? builder.Object, Mock.Of<INavigationService>());
         }
 
         internal static Entity Entity(string entityType, string name, string runningState, Entity entity = null)

@@ -482,12 +482,14 @@ namespace Lantedor.Enums
 
         Alert,
 
+        [IconSource("sc-area")]
         Area,
 
         Blank,
 
         BookmarkFilled,
 
+        [IconSource("sc-camera-ghost")]
         CameraGhost,
 
         CameraGroup,
@@ -534,6 +536,7 @@ namespace Lantedor.Enums
 
         InfoOutline,
 
+        [IconSource("sc-intrusion")]
         IntrusionArea,
 
         Layout,
@@ -542,6 +545,7 @@ namespace Lantedor.Enums
 
         LprReadAndHit,
 
+        [IconSource("sc-lpr-unit")]
         LprUnit,
 
         McIncident,
