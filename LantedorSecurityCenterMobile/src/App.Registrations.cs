@@ -1,6 +1,7 @@
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Container;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Builders;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace;
@@ -34,6 +35,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             containerRegistry.RegisterSingleton<IThumbnailManager, ThumbnailManager>();
             containerRegistry.RegisterSingleton<ITilesService, TilesService>();
             containerRegistry.Register<ICameraExtractorService, CameraExtractorService>();
+            containerRegistry.RegisterSingleton<IEntityItemBuilder, EntityItemBuilder>();
         }
     }
 }
