@@ -31,6 +31,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             moduleCatalog.AddModule<Lantedor.Mobile.AutoVu.Module>("Lantedor.Mobile.AutoVu", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.Video.Module>("Lantedor.Mobile.Video", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.MissionControl.Module>("Lantedor.Mobile.MissionControl", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.IntrusionDetection.Module>("Lantedor.Mobile.IntrusionDetection", InitializationMode.OnDemand);
         }
     }
 }

@@ -408,7 +408,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Maps
 		/// <returns></returns>
 		private List<IMapObject> CreateMapObjects(IEnumerable<IMapObject> newMapObjects)
 		{
-			return newMapObjects.Select(mapObject =>
+			return newMapObjects.Select<IMapObject, IMapObject>(mapObject =>
 			{
 				// Shapes become polygon objects, devices become device objects, and everything
 				// else becomes a generic entity object linked through Link.
