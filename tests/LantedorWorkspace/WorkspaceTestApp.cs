@@ -36,10 +36,18 @@ namespace Lantedor.Tests.Workspace
 
         public static WorkspaceTestApp Start(LicenseDetails licenseDetails, params Type[] modules)
         {
-            FormsPlatform.Init();
             var client = new Mock<IWorkspaceSecurityCenterClient>();
             client.Setup(c => c.LicenseDetails).Returns(licenseDetails);
-            s_client = client.Object;
+            return StartWith(client.Object, modules);
+        }
+
+        /// <summary>
+        /// The app with the given client, signed on or not, and modules.
+        /// </summary>
+        public static WorkspaceTestApp StartWith(IWorkspaceSecurityCenterClient client, params Type[] modules)
+        {
+            FormsPlatform.Init();
+            s_client = client;
             s_modules = modules;
             return new WorkspaceTestApp();
         }

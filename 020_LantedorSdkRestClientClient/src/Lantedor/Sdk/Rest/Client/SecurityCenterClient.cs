@@ -286,7 +286,13 @@ namespace Lantedor.Sdk.Rest.Client.Client
                 _entityTypeMapping[interfaceType] = modelType;
         }
 
-        public IEntity CreateEntityModel(JObject value)
+        public IEntity CreateEntityModel(JObject value) => CreateEntityModel(value, typeof(IEntity));
+
+        /// <summary>
+        /// The model of the class the EntityType names, or of the class that stands for the type asked for when that
+        /// class is a kind of it (a device asked for as an output).
+        /// </summary>
+        private IEntity CreateEntityModel(JObject value, Type asked)
         {
             string entityType = value?.SelectToken("EntityType")?.ToString();
             Type type = entityType != null && EntityClasses.TryGetValue(entityType, out Type found) ? found : typeof(Entity);
@@ -295,10 +301,37 @@ namespace Lantedor.Sdk.Rest.Client.Client
                 if (_entityTypeMapping.TryGetValue(type, out Type mapped))
                     type = mapped;
             }
+            Type model = ModelOf(asked);
+            if (type.IsAssignableFrom(model) && !model.IsInterface && !model.IsAbstract)
+                type = model;
 
             var entity = (Entity)Activator.CreateInstance(type);
             entity.Load(this, value);
             return entity;
+        }
+
+        /// <summary>The class that stands for the interface or class asked for.</summary>
+        private Type ModelOf(Type asked)
+        {
+            lock (_entityTypeMapping)
+            {
+                if (!_entityTypeMapping.TryGetValue(asked, out Type model) && !InterfaceClasses.TryGetValue(asked, out model))
+                    model = asked;
+                return model;
+            }
+        }
+
+        /// <summary>
+        /// The fields every entity is read with, and those of the class that stands for the type asked for, from its own
+        /// down to the first below Entity.
+        /// </summary>
+        private FieldList FieldsOf(Type asked)
+        {
+            var fields = new FieldList(DefaultFields);
+            for (Type type = ModelOf(asked); type != null && type != typeof(Entity) && typeof(Entity).IsAssignableFrom(type); type = type.BaseType)
+                fields.AddField(type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                    .Select(property => property.GetCustomAttribute<FieldAttribute>()?.Name).ToArray());
+            return fields;
         }
 
         public T CreateLocalEntity<T>(Guid id) where T : class, IEntity
@@ -327,7 +360,7 @@ namespace Lantedor.Sdk.Rest.Client.Client
         {
             var query = new EntityQuery();
             query.Guids.AddRange(ids);
-            query.SetFields(fields == null || fields.Length == 0 ? DefaultFields : new FieldList(DefaultFields.Fields.Concat(fields).ToArray()));
+            query.SetFields(fields == null || fields.Length == 0 ? FieldsOf(typeof(T)) : new FieldList(DefaultFields.Fields.Concat(fields).ToArray()));
             return GetEntitiesAsync<T>(query);
         }
 
@@ -345,7 +378,7 @@ namespace Lantedor.Sdk.Rest.Client.Client
             if (response.StatusCode != HttpStatusCode.OK)
                 throw new RestResponseException(response);
 
-            return response.GetList().Select(CreateEntityModel).OfType<T>().ToList();
+            return response.GetList().Select(value => CreateEntityModel(value, typeof(T))).OfType<T>().ToList();
         }
 
         /// <summary>Sends an entity query: GET v2/Entities?Guids=..&amp;EntityTypes=..&amp;Fields=..</summary>
