@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.IntrusionDetection;
 using Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel;
+using Lantedor.Mobile.IntrusionDetection.Maps;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
@@ -18,34 +22,34 @@ using Lantedor.Tests.AutoVu;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Tests.Workspace;
 using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Maps;
+using Lantedor.Workspace.Components.Maps.Views;
+using Lantedor.Workspace.Events;
 using Lantedor.Workspace.RestWrappers.Enumerations;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Moq;
 using Prism.DryIoc;
 using Xunit;
 
 namespace Lantedor.Tests.IntrusionDetection
 {
     /// <summary>
-    /// The intrusion widgets as the drawer builds them for a selected entity, against the server
-    /// stand-in, signed on as the administrator, with the module loaded on a system whose
-    /// features are all on.
+    /// The intrusion widgets as the drawer builds them for a selected entity, and the intrusion
+    /// views on the map, against the server stand-in, signed on as the administrator, with the
+    /// module loaded on a system whose features are all on.
     /// </summary>
     [Collection(nameof(ApplicationBaseTests))]
-    public sealed class WidgetTests : IAsyncLifetime
+    public sealed class IntrusionTests : IAsyncLifetime
     {
-        internal static readonly Guid AreaId = new Guid("f0000000-0000-4000-8000-000000000001");
-        internal static readonly Guid InputId = new Guid("10000000-0000-4000-8000-000000000001");
+        private static readonly Guid AreaId = new Guid("f0000000-0000-4000-8000-000000000001");
+        private static readonly Guid InputId = new Guid("10000000-0000-4000-8000-000000000001");
         private static readonly Guid OutputId = new Guid("20000000-0000-4000-8000-000000000001");
         private WebApplication _server;
         private AutoVuClient _client;
         private WorkspaceTestApp _app;
 
-        internal global::Server.EntityStore Store => _server.Services.GetRequiredService<global::Server.EntityStore>();
-
-        internal AutoVuClient Client => _client;
-
-        internal WorkspaceTestApp App => _app;
+        private global::Server.EntityStore Store => _server.Services.GetRequiredService<global::Server.EntityStore>();
 
         public async Task InitializeAsync()
         {
@@ -69,7 +73,7 @@ namespace Lantedor.Tests.IntrusionDetection
         /// <summary>
         /// Waits up to ten seconds for the condition.
         /// </summary>
-        internal static async Task<bool> Until(Func<bool> condition)
+        private static async Task<bool> Until(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
                 await Task.Delay(100);
@@ -128,6 +132,26 @@ namespace Lantedor.Tests.IntrusionDetection
             Assert.True(await Until(() => widget.OutputStateId == OutputStateId.On));
             Assert.False(widget.IsBusy);
             Assert.Equal("On", (string)Store.Get(OutputId)["OutputState"]);
+        }
+
+        [Fact]
+        public async Task AnInputsAlarmReachesItsViewOnTheMap()
+        {
+            // The platform draws the icons.
+            _app.Container.GetContainer().RegisterInstance(Mock.Of<IScFontIconService>());
+            var provider = Assert.Single(_app.Workspace.Components.Get<IMapObjectProvider>());
+            var mapObject = new DeviceMapObject(provider.UniqueId, Mock.Of<IMapObject>(m => m.Type == EntityTypeId.Device && m.Link == InputId), InputId);
+            var views = await Assert.Single(_app.Workspace.Components.Get<IMapObjectViewBuilder>()).CreateViewsAsync(new[] { mapObject });
+            var view = Assert.IsAssignableFrom<IHaloMapObjectView>(Assert.Single(views));
+            Assert.False(view.HaloVisible);
+            StateUiPayload published = null;
+            _app.Container.GetContainer().Resolve<IEventAggregator>().GetEvent<StateUiUpdateEvent>().Subscribe(payload => published = payload, true);
+
+            Store.Change(InputId, new JsonObject { ["AlarmState"] = "Alarm" });
+
+            Assert.True(await Until(() => published != null));
+            published.Data.ApplyToAffectedViews(published.FilterViews(views.Cast<IEntityMapObjectView>()));
+            Assert.True(view.HaloVisible);
         }
     }
 }
