@@ -33,6 +33,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             moduleCatalog.AddModule<Lantedor.Mobile.Maps.Module>("Lantedor.Mobile.Maps", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.MissionControl.Module>("Lantedor.Mobile.MissionControl", InitializationMode.OnDemand);
             moduleCatalog.AddModule<Lantedor.Mobile.Correlation.Module>("Lantedor.Mobile.Correlation", InitializationMode.OnDemand);
+            moduleCatalog.AddModule<Lantedor.Mobile.IntrusionDetection.Module>("Lantedor.Mobile.IntrusionDetection", InitializationMode.OnDemand);
         }
     }
 }

@@ -70,6 +70,7 @@ namespace Server
             Hotlists.Map(app, store);
             Maps.Map(app, store);
             Correlation.Map(app, store);
+            Privileges.Map(app, store);
             return app;
         }
 
