@@ -110,6 +110,7 @@ namespace AndroidHost
                 containerRegistry.RegisterSingleton<IToastMessageService, ToastMessageService>();
                 containerRegistry.RegisterSingleton<INativeUtilsService, NativeUtilsService>();
                 containerRegistry.RegisterSingleton<IKeyboardService, KeyboardService>();
+                containerRegistry.RegisterSingleton<IScFontIconService, ScFontIconService>();
                 containerRegistry.Register<ISecureBackgroundService, SecureBackgroundService>();
                 containerRegistry.Register<IRootCheckService, RootCheckService>();
                 containerRegistry.Register<IBrowser, DesktopBrowser>();
