@@ -69,6 +69,9 @@ namespace Server
             Doors.Map(app, store);
             Hotlists.Map(app, store);
             PlateReports.Map(app, store);
+            Maps.Map(app, store);
+            Correlation.Map(app, store);
+            Privileges.Map(app, store);
             return app;
         }
 
