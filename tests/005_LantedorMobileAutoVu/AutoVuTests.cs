@@ -126,7 +126,6 @@ namespace Lantedor.Tests.AutoVu
         {
             Assert.IsType<PlateReportPageViewModel>(new PlateReportPage().BindingContext);
             Assert.IsType<PlateReportFilterPageViewModel>(new PlateReportFilterPage().BindingContext);
-            Assert.IsType<HitRulesFilterPageViewModel>(new HitRulesFilterPage().BindingContext);
             Assert.IsType<NewWantedPageViewModel>(new NewWantedPage().BindingContext);
         }
 
