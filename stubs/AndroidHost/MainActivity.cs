@@ -36,6 +36,8 @@ namespace AndroidHost
             screen.Attach();
             screen.BackPressed = activity.OnBackPressed;
             CrossCurrentActivity.Current.Activity = activity;
+            // The pages that follow the soft keyboard look it up in Forms' DependencyService.
+            Xamarin.Forms.DependencyService.Register<IKeyboardService, KeyboardService>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());

@@ -2,6 +2,7 @@ using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.UI.Core.Components;
 using System;
+using DependencyService = Xamarin.Forms.DependencyService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
