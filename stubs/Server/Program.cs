@@ -68,6 +68,7 @@ namespace Server
             MediaGateway.Map(app, store);
             Doors.Map(app, store);
             Hotlists.Map(app, store);
+            Incidents.Map(app, store);
             return app;
         }
 

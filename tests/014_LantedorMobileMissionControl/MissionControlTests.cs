@@ -1,26 +1,26 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Cache;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
-using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Data;
 using Lantedor.Mobile.MissionControl.Enums;
 using Lantedor.Mobile.MissionControl.Models;
-using Lantedor.Mobile.MissionControl.Models.Commands;
-using Lantedor.Mobile.MissionControl.Pages;
 using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Standard.Connection;
+using Lantedor.Tests.AccessControl;
 using Lantedor.Tests.MobileCore;
-using Lantedor.Workspace;
 using Lantedor.Workspace.Data;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Caching.Memory;
 using Moq;
 using Xunit;
@@ -29,112 +29,125 @@ using MissionPages = Lantedor.Mobile.MissionControl.Pages.Pages;
 namespace Lantedor.Tests.MissionControl
 {
     /// <summary>
-    /// The incident pages' view models over the incident services, the server's answers and
-    /// events played by mocks.
+    /// The incident pages' view models over the incident services against the server stand-in,
+    /// signed on as the administrator, with the incident event stream open.
     /// </summary>
-    public sealed class MissionControlTests
+    public sealed class MissionControlTests : IAsyncLifetime
     {
-        private static readonly Guid IncidentId = Guid.NewGuid();
+        private static readonly Guid FireType = new Guid("b0000000-0000-4000-8000-000000000020");
+        private static readonly Guid FireIncident = new Guid("b0000000-0000-4000-8000-000000000030");
+        private static readonly Guid Parked = new Guid("F397A502-3707-4454-AC50-A86155E7E89F");
         private readonly Mock<INavigationService> _navigation = new Mock<INavigationService>();
-        private readonly Mock<IMCIncidentApiService> _incidentApi = new Mock<IMCIncidentApiService>();
+        private readonly IToastMessageService _toast = Mock.Of<IToastMessageService>();
+        private WebApplication _server;
+        private LicensedClient _client;
+        private IncidentApiService _api;
+        private IncidentEventsReceiver _receiver;
+        private IncidentProvider _provider;
 
-        public MissionControlTests() => FormsPlatform.Init();
+        public async Task InitializeAsync()
+        {
+            FormsPlatform.Init();
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await _server.StartAsync();
+            _client = new LicensedClient(null);
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            _api = new IncidentApiService(_client, _toast);
+            _receiver = new IncidentEventsReceiver(_client);
+            var cache = new InMemoryCache(new MemoryCache(new MemoryCacheOptions()));
+            _provider = new IncidentProvider(_api, _client, _receiver, new IncidentIconApiService(_client, cache, _toast),
+                new IncidentPriorityService(_client, _toast), new IncidentStateService(_client, _toast), cache);
+            // The incident event stream opens.
+            await Task.Delay(1000);
+        }
 
-        private static Incident NewIncident(Guid typeId, Guid? stepId = null, Guid? procedureId = null) =>
-            new Incident(IncidentId, "Fire", typeId, string.Empty, "INC-1", StateGuids.New, Guid.Empty, null,
-                DateTime.UtcNow, Guid.Empty, "#FF0000", null, stepId, procedureId, procedureId == null ? null : 1, null);
+        public async Task DisposeAsync()
+        {
+            _client.Dispose();
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+        }
 
         private static async Task Until(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
-                await Task.Delay(50);
+                await Task.Delay(100);
             Assert.True(condition());
         }
 
         [Fact]
         public async Task TriggeringAnIncidentOfATypeSendsItAndItAppearsInTheLatestActivity()
         {
-            var typeId = Guid.NewGuid();
-            var receiver = new Mock<IIncidentEventsReceiver>();
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            var activities = new ActivitiesBuilderService(client.Object, Mock.Of<IIncidentStateService>(),
-                new InMemoryCache(new MemoryCache(new MemoryCacheOptions())), Mock.Of<IIncidentPriorityService>(),
-                Mock.Of<IIncidentProceduresService>(), _incidentApi.Object);
-            var latest = new LatestActivityPageViewModel(_navigation.Object, Mock.Of<IIncidentEventsService>(), activities, receiver.Object);
-            // The server answers the trigger with the new incident and then sends its creation event.
-            _incidentApi.Setup(a => a.SendCommand(It.IsAny<IMCCommandBase>()))
-                .ReturnsAsync(NewIncident(typeId))
-                .Callback(() => receiver.Raise(r => r.IncidentEventReceived += null, receiver.Object,
-                    new IncidentCreatedEvent(IncidentEventType.Created, IncidentId, DateTime.UtcNow, Guid.Empty, null)));
-            var trigger = new IncidentTriggerPageViewModel(_navigation.Object, Mock.Of<IAllowedEntityTypeService>(), _incidentApi.Object,
-                Mock.Of<IGeolocationService>(), Mock.Of<IToastMessageService>(), client.Object, Mock.Of<IPersistentSettingsService>());
+            var types = await new IncidentTypeApiService(_client, _toast).GetIncidentTypes();
+            // A type raised by the system alone is not offered.
+            Assert.Equal(new[] { "Fire", "Intrusion" }, types.Select(x => x.Name).OrderBy(x => x));
+            var cache = new InMemoryCache(new MemoryCache(new MemoryCacheOptions()));
+            var activities = new ActivitiesBuilderService(_client, new IncidentStateService(_client, _toast), cache,
+                new IncidentPriorityService(_client, _toast), new IncidentProceduresService(_client, _toast), _api);
+            var latest = new LatestActivityPageViewModel(_navigation.Object, new IncidentEventsService(_client, _toast), activities, _receiver);
+            var trigger = new IncidentTriggerPageViewModel(_navigation.Object, Mock.Of<IAllowedEntityTypeService>(), _api,
+                Mock.Of<IGeolocationService>(), _toast, _client, Mock.Of<IPersistentSettingsService>());
             await trigger.OnNavigatedTo(new MissionPages.IncidentTrigger.Parameters());
 
-            trigger.SelectedIncidentType = new IncidentTypeItem(typeId, "Fire", null, null, false);
+            trigger.SelectedIncidentType = new IncidentTypeItem(FireType, "Fire", null, null, false);
             trigger.Comment = "  ";
             trigger.TriggerCommand.Execute();
 
             await Until(() => latest.ActivityGroups.SelectMany(g => g).Any());
-            _incidentApi.Verify(a => a.SendCommand(It.Is<TriggerIncidentCommand>(c => c.IncidentTypeId == typeId && c.Location == null)));
-            // A blank comment is not sent.
-            _incidentApi.Verify(a => a.SendIncidentCommand(It.IsAny<SpecificIncidentCommand>()), Times.Never);
             Assert.Equal(ActivityType.IncidentCreated, latest.ActivityGroups.SelectMany(g => g).Single().ActivityType);
+            var (_, incidents) = await _api.GetIncidents(new[] { StateGuids.New }, 10);
+            var triggered = Assert.Single(incidents, x => x.Id != FireIncident);
+            Assert.Equal(FireType, triggered.TypeId);
+            // A blank comment is not sent: the incident holds its creation alone.
+            var (_, events) = await new IncidentEventsService(_client, _toast).GetEvents(triggered.Id, 0, 10);
+            Assert.Equal(IncidentEventType.Created, Assert.Single(events).Type);
         }
 
         [Fact]
         public async Task AProcedureIsWalkedStepByStepWithAChoice()
         {
-            Guid procedureId = Guid.NewGuid(), firstStep = Guid.NewGuid(), secondStep = Guid.NewGuid();
-            var options = new[] { new ProcedureStepOption(Guid.NewGuid(), "Police"), new ProcedureStepOption(Guid.NewGuid(), "Fire brigade"), new ProcedureStepOption(Guid.NewGuid(), "Ambulance") };
-            var procedure = new Procedure(procedureId, 1, new[]
-            {
-                new ProcedureStep(firstStep, "Call", "Call the services", options, false, false, true),
-                new ProcedureStep(secondStep, "Report", "Write the report", new[] { new ProcedureStepOption(ProcedureChoiceGuids.OptionDoneId, "Done") }, false, true),
-            });
-            var incident = new IncidentItem(NewIncident(Guid.NewGuid(), firstStep, procedureId));
-            var provider = new Mock<IIncidentProvider>();
-            provider.Setup(p => p.Get(IncidentId)).ReturnsAsync(incident);
-            provider.Setup(p => p.Incidents).Returns(new ObservableRangeCollection<IncidentItem> { incident });
-            var procedures = new Mock<IIncidentProceduresService>();
-            procedures.Setup(p => p.Get(procedureId, 1)).ReturnsAsync(procedure);
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            client.Setup(c => c.IdentityClaims).Returns(new Lantedor.Sdk.Rest.Client.Client.SecurityCenterClient.TokenIdentityClaims { UserId = Guid.NewGuid() });
-            var viewModel = new ProceduresPageViewModel(_navigation.Object, procedures.Object, provider.Object, _incidentApi.Object,
-                Mock.Of<IPageDialogService>(), client.Object);
+            var viewModel = new ProceduresPageViewModel(_navigation.Object, new IncidentProceduresService(_client, _toast), _provider, _api,
+                Mock.Of<IPageDialogService>(), _client);
 
-            await viewModel.OnNavigatedTo(new MissionPages.Procedures.Parameters(IncidentId));
-            Assert.Equal("Call", viewModel.Name);
+            await viewModel.OnNavigatedTo(new MissionPages.Procedures.Parameters(FireIncident));
+            Assert.Equal("Call the services", viewModel.Name);
             Assert.Equal(ProcedureChoiceMode.DoneList, viewModel.ProcedureChoiceMode);
             Assert.False(viewModel.CanConfirmChoice);
 
             viewModel.SelectOptionCommand.Execute(viewModel.Options[1]);
             viewModel.Comment = "Called at once";
             viewModel.DoneChoiceCommand.Execute();
-            await Until(() => _incidentApi.Invocations.Count > 0);
-            _incidentApi.Verify(a => a.SendIncidentCommand(It.Is<AnswerProcedureStepCommand>(c =>
-                c.IncidentId == IncidentId && c.ActionType == ProcedureStepActionType.Complete && c.OptionId == options[1].Id && c.Comment == "Called at once")));
-
             // The server moves the incident to its next step, and the page follows.
-            incident.CurrentStepId = secondStep;
-            await Until(() => viewModel.Name == "Report");
+            await Until(() => viewModel.Name == "Check the area");
+            Assert.Equal(ProcedureChoiceMode.YesNo, viewModel.ProcedureChoiceMode);
+
+            viewModel.YesChoiceCommand.Execute();
+            await Until(() => viewModel.Name == "Write the report");
             Assert.Equal(ProcedureChoiceMode.DoneAlone, viewModel.ProcedureChoiceMode);
             Assert.True(viewModel.IsCommentRequired);
+
+            // Without its required comment the step is not answered.
+            viewModel.DoneChoiceCommand.Execute();
+            await Task.Delay(500);
+            Assert.Equal(new Guid("b0000000-0000-4000-8000-000000000016"), (await _api.GetIncident(FireIncident)).CurrentStepId);
         }
 
         [Fact]
         public async Task AnIncidentIsPlacedOnHoldForTheChosenTime()
         {
-            var viewModel = new PlaceOnHoldPageViewModel(_navigation.Object, _incidentApi.Object);
-            await viewModel.OnNavigatedTo(new PlaceOnHoldParameters(IncidentId));
+            var wentBack = new TaskCompletionSource<bool>();
+            _navigation.Setup(n => n.GoBackAsync(null, null, true)).Callback(() => wentBack.TrySetResult(true)).ReturnsAsync((INavigationResult)null);
+            var viewModel = new PlaceOnHoldPageViewModel(_navigation.Object, _api);
+            await viewModel.OnNavigatedTo(new PlaceOnHoldParameters(FireIncident));
             // No time chosen: the command cannot run.
             Assert.False(viewModel.PlaceOnHoldCommand.CanExecute());
 
             viewModel.SelectedTimeUnit = DurationUnit.Hours;
             viewModel.Value = 2;
             viewModel.PlaceOnHoldCommand.Execute();
+            await wentBack.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
-            await Until(() => _incidentApi.Invocations.Count > 0);
-            _incidentApi.Verify(a => a.SendIncidentCommand(It.Is<PlaceOnHoldCommand>(c => c.IncidentId == IncidentId && c.DelayInSeconds == 7200)));
+            Assert.Equal(Parked, (await _api.GetIncident(FireIncident)).StateId);
         }
     }
 }
