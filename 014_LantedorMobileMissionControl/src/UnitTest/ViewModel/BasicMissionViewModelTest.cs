@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Lantedor.Mobile.General.Interfaces;
-using Lantedor.Mobile.Maps.Module;
+using Lantedor.Mobile.Maps.Interfaces;
 using Lantedor.Mobile.MissionControl.ViewModels;
-using Lantedor.Mobile.Windows.Controls.Extensions;
-using Lantedor.Mobile.Windows.Controls.XF;
+using Prism.Navigation;
 using Moq;
 using Xunit;
 
