@@ -474,12 +474,14 @@ namespace Lantedor.Enums
 
         Access,
 
+        [IconSource("sc-ptz-zoom-in")]
         Add,
 
         AlarmHotlist,
 
         Alarms,
 
+        [IconSource("sc-warning")]
         Alert,
 
         Area,
@@ -502,6 +504,7 @@ namespace Lantedor.Enums
 
         ChevronDown,
 
+        [IconSource("sc-caret-right")]
         ChevronRight,
 
         ChevronUp,
@@ -541,10 +544,13 @@ namespace Lantedor.Enums
 
         LprUnit,
 
+        [IconSource("sc-warning")]
         McIncident,
 
+        [IconSource("sc-menu")]
         Menu,
 
+        [IconSource("sc-warning")]
         MenuIncidentInProgress,
 
         MobileCredential,
@@ -583,10 +589,12 @@ namespace Lantedor.Enums
 
         Site,
 
+        [IconSource("sc-folder")]
         Types,
 
         View_large,
 
+        [IconSource("sc-user")]
         person_in_override,
 
         [IconSource("sc-warning")]
