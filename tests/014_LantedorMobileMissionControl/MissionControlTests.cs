@@ -11,11 +11,13 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Data;
 using Lantedor.Mobile.MissionControl.Enums;
 using Lantedor.Mobile.MissionControl.Models;
+using Lantedor.Mobile.MissionControl.Models.Commands;
 using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Lantedor.Tests.AccessControl;
 using Lantedor.Tests.MobileCore;
@@ -148,6 +150,18 @@ namespace Lantedor.Tests.MissionControl
             await wentBack.Task.WaitAsync(TimeSpan.FromSeconds(10));
 
             Assert.Equal(Parked, (await _api.GetIncident(FireIncident)).StateId);
+        }
+
+        [Fact]
+        public async Task ACommandTheServerRefusesGivesNoIncidentAndTellsWhy()
+        {
+            var toast = new Mock<IToastMessageService>();
+            var api = new IncidentApiService(_client, toast.Object);
+
+            // The incident stands at the first step of its procedure: there is none to go back to.
+            Assert.Null(await api.SendIncidentCommand(new AnswerProcedureStepCommand(FireIncident, ProcedureStepActionType.Previous, Guid.Empty, "")));
+
+            toast.Verify(t => t.DisplayLongToast(It.Is<string>(m => m.EndsWith(ResourcesProvider.GetString("STE_MESSAGE_ERROR_INCIDENT_COMMAND_BAD_REQUEST")))));
         }
     }
 }
