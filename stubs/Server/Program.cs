@@ -72,6 +72,7 @@ namespace Server
             Maps.Map(app, store);
             Correlation.Map(app, store);
             Privileges.Map(app, store);
+            Incidents.Map(app, store);
             return app;
         }
 

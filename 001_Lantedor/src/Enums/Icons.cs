@@ -475,7 +475,7 @@ namespace Lantedor.Enums
         [IconSource("sc-cardholder")]
         Access,
 
-        [IconSource("sc-expand")]
+        [IconSource("sc-ptz-zoom-in")]
         Add,
 
         [IconSource("sc-plate")]
@@ -574,13 +574,13 @@ namespace Lantedor.Enums
         [IconSource("sc-lpr-unit")]
         LprUnit,
 
-        [IconSource("sc-flag")]
+        [IconSource("sc-warning")]
         McIncident,
 
-        [IconSource("sc-burger")]
+        [IconSource("sc-menu")]
         Menu,
 
-        [IconSource("sc-burger")]
+        [IconSource("sc-warning")]
         MenuIncidentInProgress,
 
         [IconSource("sc-sc-key")]
@@ -637,13 +637,13 @@ namespace Lantedor.Enums
         [IconSource("sc-home")]
         Site,
 
-        [IconSource("sc-filter")]
+        [IconSource("sc-folder")]
         Types,
 
         [IconSource("sc-full-screen")]
         View_large,
 
-        [IconSource("sc-officer")]
+        [IconSource("sc-user")]
         person_in_override,
 
         [IconSource("sc-warning")]
