@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
+using Lantedor.Sdk.Rest.Client.Attributes;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
 {
@@ -53,6 +54,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Interfaces
         string Password { get; set; }
         int PasswordExpiration { get; set; }
         DateTime PasswordLastModified { get; }
+        [FieldValidFlags((uint)ClassFlags.Identity)]
         Guid ThumbnailId { get; set; }
         string LastName { get; set; }
         string LastMobileApplicationId { get; set; }
