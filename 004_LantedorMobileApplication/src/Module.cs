@@ -13,6 +13,7 @@ using Lantedor.Workspace;
 using Lantedor.Workspace.Modules;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Services.Views;
+using Lantedor.Mobile.Windows.Controls.Tiles;
 
 namespace Lantedor.Mobile.Application
 {
@@ -76,6 +77,7 @@ namespace Lantedor.Mobile.Application
             RegisterPage<DevModeAdvancedSettingsPage>(Pages.Pages.DevModeAdvancedSettings.Id);
             RegisterPage<ServerPage>(Pages.Pages.Server.Id);
             RegisterPage<Pages.Settings.DevModeMainPage>(Pages.Pages.DevMode.Id);
+            RegisterPageDescriptor(new TilesPageDescriptor(PageContexts.MainMenu));
         }
 
 

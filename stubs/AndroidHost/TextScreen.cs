@@ -133,9 +133,12 @@ namespace AndroidHost
             }
 
             var items = Items().Where(i => i.Tap != null).ToList();
-            var target = items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
-                ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
-            if (target == null)
+            // "#N" is the N-th line printed under the title and toolbar, for rows whose text is empty.
+            var target = text.StartsWith("#") && int.TryParse(text.Substring(1), out var line) && DisplayedPage() is Page page
+                ? Items(page, withToolbar: false).ElementAtOrDefault(line - 1)
+                : items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
+                    ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
+            if (target?.Tap == null)
                 WriteLine($"(nothing to tap named {text})");
             else
                 target.Tap();

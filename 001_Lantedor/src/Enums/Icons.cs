@@ -502,6 +502,7 @@ namespace Lantedor.Enums
 
         ChevronDown,
 
+        [IconSource("sc-caret-right")]
         ChevronRight,
 
         ChevronUp,
@@ -517,6 +518,7 @@ namespace Lantedor.Enums
         [IconSource("sc-door-closed")]
         Door,
 
+        [IconSource("sc-error")]
         Error,
 
         I_SystemGeneric,
@@ -527,8 +529,10 @@ namespace Lantedor.Enums
 
         Incident,
 
+        [IconSource("sc-info")]
         InfoFilled,
 
+        [IconSource("sc-info")]
         InfoOutline,
 
         IntrusionArea,
@@ -591,5 +595,11 @@ namespace Lantedor.Enums
 
         [IconSource("sc-warning")]
         WarningAlert,
+
+        [IconSource("sc-heart-rate")]
+        Diagnostics,
+
+        [IconSource("sc-caret-down")]
+        Down,
     }
 }

@@ -14,7 +14,7 @@ namespace Lantedor.Mobile.UI.Core.Components
         /// Hold values assigned while ParentPage was null; OnParentSet replays and clears them.
         /// </summary>
         private string _delayedText = null;
-        private FileImageSource _delayedIcon = null;
+        private ImageSource _delayedIcon = null;
 
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible),
             typeof(bool), typeof(ExtendedToolbarItem), true, BindingMode.TwoWay, null,
@@ -38,7 +38,7 @@ namespace Lantedor.Mobile.UI.Core.Components
 
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(
             "IconImageSource",
-            typeof(FileImageSource),
+            typeof(ImageSource),
             typeof(ExtendedToolbarItem),
             null,
             BindingMode.TwoWay,
@@ -58,9 +58,9 @@ namespace Lantedor.Mobile.UI.Core.Components
             set => SetValue(IsVisibleProperty, value);
         }
 
-        public FileImageSource IconImageSource
+        public ImageSource IconImageSource
         {
-            get => (FileImageSource) GetValue(IconImageSourceProperty);
+            get => (ImageSource) GetValue(IconImageSourceProperty);
             set => SetValue(IconImageSourceProperty, value);
         }
 
@@ -114,7 +114,7 @@ namespace Lantedor.Mobile.UI.Core.Components
         {
             if (bindable is ExtendedToolbarItem item && item.ParentPage == null)
             {
-                item._delayedIcon = (FileImageSource) value;
+                item._delayedIcon = (ImageSource) value;
                 return null;
             }
             return value;
@@ -140,7 +140,7 @@ namespace Lantedor.Mobile.UI.Core.Components
             var item = bindable as ExtendedToolbarItem;
             if (item != null)
             {
-                ((MenuItem) item).IconImageSource = (FileImageSource) newvalue;
+                ((MenuItem) item).IconImageSource = (ImageSource) newvalue;
             }
         }
 

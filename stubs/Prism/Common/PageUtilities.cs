@@ -48,6 +48,10 @@ namespace Prism.Common
         {
             if (page != null)
                 InvokeViewAndViewModelAction<INavigatedAware>(page, v => v.OnNavigatedTo(parameters));
+
+            // The selected tab of a tabbed page is told too, when it has a view model of its own.
+            if (page is TabbedPage tabbedPage && tabbedPage.CurrentPage?.BindingContext != tabbedPage.BindingContext)
+                OnNavigatedTo(GetDisplayedPage(tabbedPage.CurrentPage), parameters);
         }
 
         /// <summary>
