@@ -133,12 +133,9 @@ namespace AndroidHost
             }
 
             var items = Items().Where(i => i.Tap != null).ToList();
-            // "#N" is the N-th line printed under the title and toolbar, for rows whose text is empty.
-            var target = text.StartsWith("#") && int.TryParse(text.Substring(1), out var line) && DisplayedPage() is Page page
-                ? Items(page, withToolbar: false).ElementAtOrDefault(line - 1)
-                : items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
-                    ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
-            if (target?.Tap == null)
+            var target = items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
+                ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
+            if (target == null)
                 WriteLine($"(nothing to tap named {text})");
             else
                 target.Tap();
@@ -236,7 +233,11 @@ namespace AndroidHost
         private static List<Item> Items(Page page, bool withToolbar)
         {
             var items = withToolbar ? ToolbarItems(page) : new List<Item>();
-            Walk(page, items);
+            var lines = new List<Item>();
+            Walk(page, lines);
+            // Each line under the title and toolbar is also named by its number, for the rows and
+            // fields whose text is empty: "#1" is the first.
+            items.AddRange(lines.Select((item, i) => item.Also("#" + (i + 1))));
             return items;
         }
 
@@ -436,7 +437,13 @@ namespace AndroidHost
 
             public Action<string> Type { get; private set; }
 
-            public string[] Names { get; }
+            public string[] Names { get; private set; }
+
+            public Item Also(string name)
+            {
+                Names = Names.Append(name).ToArray();
+                return this;
+            }
         }
     }
 

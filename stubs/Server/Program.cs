@@ -68,6 +68,7 @@ namespace Server
             MediaGateway.Map(app, store);
             Doors.Map(app, store);
             Hotlists.Map(app, store);
+            Passwords.Map(app, store);
             return app;
         }
 

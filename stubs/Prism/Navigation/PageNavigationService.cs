@@ -185,7 +185,7 @@ namespace Prism.Navigation
                     await ProcessNavigationForMasterDetailPage(masterDetailPage, nextSegment, segments, parameters, animated);
                     break;
                 case NavigationPage navigationPage when useModalNavigation != true:
-                    await ProcessNavigationForNavigationPage(navigationPage, nextSegment, segments, parameters, animated, clearNavigationStack: false);
+                    await ProcessNavigationForNavigationPage(navigationPage, nextSegment, segments, parameters, animated, clearNavigationStack: true);
                     break;
                 default:
                     await ProcessNavigationForContentPage(currentPage, nextSegment, segments, parameters, useModalNavigation, animated);

@@ -56,6 +56,7 @@ namespace Lantedor.Sdk.Rest.Client.Connection
             }
             ContentLength = ImageBuffer?.Length ?? Body.Length;
             LogonResult = Headers?["LogonResult"] ?? TryBody()?.SelectToken("LogonResult")?.ToString();
+            PasswordConstraints = TryBody()?["PasswordConstraints"]?.ToObject<Client.Model.PasswordConstraints>();
         }
 
         public string Body { get; set; }

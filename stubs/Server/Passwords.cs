@@ -1,0 +1,47 @@
+// Part of the server stand-in: an expired password. A user whose password expired is refused
+// every call with the logon result and the system's password constraints, but the change of the
+// expired password, signed with the old one.
+using System;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static class Passwords
+    {
+        public static void Map(WebApplication app, EntityStore store)
+        {
+            app.Use(async (context, next) =>
+            {
+                if (context.Items["User"] is JsonObject user && (bool?)user["PasswordExpired"] == true
+                    && !context.Request.Path.Equals("/ChangeExpiredPassword", StringComparison.OrdinalIgnoreCase))
+                {
+                    context.Response.StatusCode = StatusCodes.Status401Unauthorized;
+                    await context.Response.WriteAsJsonAsync(new JsonObject
+                    {
+                        ["LogonResult"] = "PasswordExpired",
+                        ["PasswordConstraints"] = store.Get(Ids.SystemConfiguration, new[] { "PasswordConstraints" })?["PasswordConstraints"]?.DeepClone(),
+                    });
+                    return;
+                }
+                await next();
+            });
+
+            // The new password replaces the old one, which the call is signed with.
+            app.MapPost("/ChangeExpiredPassword", async (HttpContext context) =>
+            {
+                var request = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                var user = (JsonObject)context.Items["User"];
+                string password = (string)request["New"];
+                if (string.IsNullOrEmpty(password) || (string)request["Old"] != (string)user["Password"])
+                {
+                    return Results.BadRequest(new JsonObject { ["Message"] = "The password was not changed" });
+                }
+                store.Change(Guid.Parse((string)user["Id"]), new JsonObject { ["Password"] = password, ["PasswordExpired"] = false });
+                return Results.Ok(new JsonObject());
+            });
+        }
+    }
+}
