@@ -1062,6 +1062,7 @@ namespace Lantedor.Mobile.Client
             if (exception is TimeoutException || first30SecondToken.IsCancellationRequested)
             {
                 // Retry if we timed out but the first token hasn't cancel yet
+                await Task.Delay(retryTimeSpan, cancelToken).ConfigureAwait(false);
                 return await GetLoadBalancingServersAsync(url, knownLoadBalancedServers, cancelToken, attempt + 1).ConfigureAwait(false);
             }
             else

@@ -18,12 +18,14 @@ namespace Lantedor.Mobile.Application.Services
         private readonly IWorkspaceSecurityCenterClient _client;
         private readonly INavigationService _navigationService;
         private readonly ILoginHistory _loginHistory;
+        private readonly ICertificateValidatorService _certificateValidator;
 
-        public LogonService(IWorkspaceSecurityCenterClient client, INavigationService navigationService, ILoginHistory loginHistory)
+        public LogonService(IWorkspaceSecurityCenterClient client, INavigationService navigationService, ILoginHistory loginHistory, ICertificateValidatorService certificateValidator)
         {
             _client = client;
             _navigationService = navigationService;
             _loginHistory = loginHistory;
+            _certificateValidator = certificateValidator;
             _client.Connected += OnClientConnected;
             _client.Disconnected += OnClientDisconnected;
         }
@@ -87,8 +89,12 @@ namespace Lantedor.Mobile.Application.Services
                 return result;
             }
 
+            // As for a sign-in, the certificate is only judged once the server answered, in the
+            // login's certificate context, which asks the user about a certificate not yet trusted.
+            _certificateValidator.DelayValidation = true;
             try
             {
+                using var certificateContext = loginData.CertificateContext;
                 result.IsDirectoryTrusted = await _client.IsDirectoryTrusted(new MobileBasicLogonInfo(loginData.Directory, loginData.Username, loginData.Password), cancellationToken.Token);
                 result.IsDirectoryReachable = true;
             }
