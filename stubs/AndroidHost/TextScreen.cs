@@ -82,11 +82,28 @@ namespace AndroidHost
             if (page == _shown)
                 return;
 
-            (_shown as Page)?.SendDisappearing();
-            Application.Current?.MainPage?.SendAppearing();
-            page?.SendAppearing();
+            // Opening or closing the side menu neither hides nor shows the page under it, as on the
+            // phone; the app tells the menu itself.
+            if (!MenuToggled(_shown as Page, page))
+            {
+                (_shown as Page)?.SendDisappearing();
+                Application.Current?.MainPage?.SendAppearing();
+                page?.SendAppearing();
+            }
             _shown = page;
             PrintPage();
+        }
+
+        private static bool MenuToggled(Page from, Page to) =>
+            (from?.Parent as MasterDetailPage ?? to?.Parent as MasterDetailPage) is MasterDetailPage menu
+            && (menu.Master == from && Under(to, menu.Detail) || menu.Master == to && Under(from, menu.Detail));
+
+        private static bool Under(Element element, Element root)
+        {
+            for (; element != null; element = element.Parent)
+                if (element == root)
+                    return true;
+            return false;
         }
 
         /// <summary>

@@ -59,6 +59,23 @@ namespace Prism.Plugin.Popups
             return result;
         }
 
+        /// <summary>
+        /// A path from the root starts the pages anew: the popups over them close first.
+        /// </summary>
+        protected override async Task<INavigationResult> NavigateInternal(string name, INavigationParameters parameters, bool? useModalNavigation, bool animated)
+        {
+            if (name.StartsWith("/"))
+            {
+                foreach (var popupPage in _popupNavigation.PopupStack.Reverse().ToList())
+                {
+                    await _popupNavigation.RemovePageAsync(popupPage, animated);
+                    PageUtilities.DestroyPage(popupPage);
+                }
+            }
+
+            return await base.NavigateInternal(name, parameters, useModalNavigation, animated);
+        }
+
         protected override Task DoPush(Page currentPage, Page page, bool useModalNavigation, bool animated)
         {
             return page is PopupPage popupPage
