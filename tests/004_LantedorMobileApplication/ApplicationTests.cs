@@ -161,6 +161,33 @@ namespace Lantedor.Tests.MobileApplication
             Assert.True(viewModel.SendCommand.CanExecute());
         }
 
+        [Fact]
+        public async Task AnExpiredPasswordIsChangedBeforeSigningOnWithTheNewOne()
+        {
+            FormsPlatform.Init();
+            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            var directory = server.Urls.First();
+
+            var refused = await client.LogonAsync(new MobileBasicLogonInfo(directory, "guard", "guard"), default);
+            var viewModel = new ChangePasswordPageViewModel(Mock.Of<INavigationService>(), client);
+            var parameters = new ChangePassword.Parameters { Username = "guard", Directory = directory, PasswordConstraints = refused.PasswordConstraints };
+            await viewModel.OnNavigatedTo(parameters);
+            viewModel.OldPassword = "guard";
+            viewModel.NewPassword = viewModel.ConfirmedNewPassword = "Guard2026";
+            viewModel.SendCommand.Execute();
+            var changed = await parameters.TaskCompletion.Task;
+            var signedOn = await client.LogonAsync(new MobileBasicLogonInfo(directory, "guard", changed), default);
+
+            Assert.Equal("PasswordExpired", refused.LogonResult);
+            Assert.Equal(8, refused.PasswordConstraints.MinCharacters);
+            Assert.Equal(System.Net.HttpStatusCode.OK, signedOn.StatusCode);
+            client.Dispose();
+            await server.StopAsync();
+            await server.DisposeAsync();
+        }
+
         private static async Task WaitUntilAsync(Func<bool> condition)
         {
             for (var i = 0; i < 200 && !condition(); i++)
