@@ -82,11 +82,28 @@ namespace AndroidHost
             if (page == _shown)
                 return;
 
-            (_shown as Page)?.SendDisappearing();
-            Application.Current?.MainPage?.SendAppearing();
-            page?.SendAppearing();
+            // Opening or closing the side menu neither hides nor shows the page under it, as on the
+            // phone; the app tells the menu itself.
+            if (!MenuToggled(_shown as Page, page))
+            {
+                (_shown as Page)?.SendDisappearing();
+                Application.Current?.MainPage?.SendAppearing();
+                page?.SendAppearing();
+            }
             _shown = page;
             PrintPage();
+        }
+
+        private static bool MenuToggled(Page from, Page to) =>
+            (from?.Parent as MasterDetailPage ?? to?.Parent as MasterDetailPage) is MasterDetailPage menu
+            && (menu.Master == from && Under(to, menu.Detail) || menu.Master == to && Under(from, menu.Detail));
+
+        private static bool Under(Element element, Element root)
+        {
+            for (; element != null; element = element.Parent)
+                if (element == root)
+                    return true;
+            return false;
         }
 
         /// <summary>
@@ -233,7 +250,11 @@ namespace AndroidHost
         private static List<Item> Items(Page page, bool withToolbar)
         {
             var items = withToolbar ? ToolbarItems(page) : new List<Item>();
-            Walk(page, items);
+            var lines = new List<Item>();
+            Walk(page, lines);
+            // Each line under the title and toolbar is also named by its number, for the rows and
+            // fields whose text is empty: "#1" is the first.
+            items.AddRange(lines.Select((item, i) => item.Also("#" + (i + 1))));
             return items;
         }
 
@@ -433,7 +454,13 @@ namespace AndroidHost
 
             public Action<string> Type { get; private set; }
 
-            public string[] Names { get; }
+            public string[] Names { get; private set; }
+
+            public Item Also(string name)
+            {
+                Names = Names.Append(name).ToArray();
+                return this;
+            }
         }
     }
 

@@ -73,6 +73,7 @@ namespace Server
             Correlation.Map(app, store);
             Privileges.Map(app, store);
             Incidents.Map(app, store);
+            Passwords.Map(app, store);
             return app;
         }
 

@@ -648,5 +648,11 @@ namespace Lantedor.Enums
 
         [IconSource("sc-warning")]
         WarningAlert,
+
+        [IconSource("sc-heart-rate")]
+        Diagnostics,
+
+        [IconSource("sc-caret-down")]
+        Down,
     }
 }
