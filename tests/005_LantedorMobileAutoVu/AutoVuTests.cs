@@ -122,10 +122,11 @@ namespace Lantedor.Tests.AutoVu
         }
 
         [Fact]
-        public void ThePlateReportFilterAndNewWantedPagesLoadTheirViewAndViewModel()
+        public void ThePlateReportFilterHitRulesAndNewWantedPagesLoadTheirViewAndViewModel()
         {
             Assert.IsType<PlateReportPageViewModel>(new PlateReportPage().BindingContext);
             Assert.IsType<PlateReportFilterPageViewModel>(new PlateReportFilterPage().BindingContext);
+            Assert.IsType<HitRulesFilterPageViewModel>(new HitRulesFilterPage().BindingContext);
             Assert.IsType<NewWantedPageViewModel>(new NewWantedPage().BindingContext);
         }
 

@@ -79,8 +79,16 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
             if (newvalue is ICommand commandValue)
             {
-                // A view that already has a single-tap recognizer would end up with two, so the
-                // command is rejected rather than added.
+                // A command that replaces one (a new binding context) goes to the recognizer this
+                // property added.
+                if (oldvalue is ICommand && gestureTap is TapGestureRecognizer ownTap)
+                {
+                    ownTap.Command = commandValue;
+                    return;
+                }
+
+                // A view that already has a single-tap recognizer of another would end up with
+                // two, so the command is rejected rather than added.
                 if (gestureTap != null && ((TapGestureRecognizer) gestureTap).NumberOfTapsRequired == 1)
                     throw new System.ArgumentException(
                         "Set TapGesture.Command attached property on view with TapGestureRecognizer already set ! DO NOT DO THAT !");
