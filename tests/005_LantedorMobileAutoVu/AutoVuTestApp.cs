@@ -4,6 +4,7 @@ using Lantedor.Mobile.Interface;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Workspace;
 using Lantedor.Workspace.SecurityCenterClient;
@@ -59,6 +60,7 @@ namespace Lantedor.Tests.AutoVu
         {
             base.RegisterTypes(containerRegistry);
             containerRegistry.RegisterInstance(s_client);
+            containerRegistry.RegisterInstance(Mock.Of<IPersistentSettingsService>());
             containerRegistry.RegisterSingleton<IWorkspace, MobileWorkspace>();
             containerRegistry.RegisterForNavigation<NavigationPage>();
         }

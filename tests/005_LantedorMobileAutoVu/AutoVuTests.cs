@@ -15,6 +15,9 @@ using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls;
+using Lantedor.Mobile.Windows.Controls.Controls;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.Domain;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.Views;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Lantedor.Tests.MobileCore;
@@ -128,6 +131,36 @@ namespace Lantedor.Tests.AutoVu
             Assert.IsType<PlateReportFilterPageViewModel>(new PlateReportFilterPage().BindingContext);
             Assert.IsType<HitRulesFilterPageViewModel>(new HitRulesFilterPage().BindingContext);
             Assert.IsType<NewWantedPageViewModel>(new NewWantedPage().BindingContext);
+        }
+
+        [Fact]
+        public async Task TheHitRulesSearchLooksInThePropertiesOfTheDomainShown()
+        {
+            var page = new HitRulesFilterPage();
+            var browser = (EntityBrowserCtl)page.FindByName("_entityBrowserCtl");
+            var searchBar = (SearchView)page.FindByName("_searchBar");
+            var domain = new Domain { SearchableProperties = new[] { "Name", "Description" } };
+
+            await browser.SetNewDomainAsync(domain, "");
+            for (int i = 0; i < 100 && searchBar.SearchableProperties == null; i++)
+                await Task.Delay(100);
+
+            Assert.Same(domain, browser.CurrentDomain);
+            Assert.Equal(domain.SearchableProperties, searchBar.SearchableProperties);
+        }
+
+        [Fact]
+        public async Task ClosingTheHitRulesCriteriaListsTheRuleTypesLeftChosen()
+        {
+            var viewModel = (HitRulesFilterPageViewModel)new HitRulesFilterPage().BindingContext;
+            await viewModel.OnNavigatedTo(new Lantedor.Mobile.AutoVu.Pages.Pages.HitRulesFilter.Parameters());
+
+            await viewModel.ShowSearchCriteriaAsync();
+            viewModel.HitRuleTypes[0].SelectItemCommand.Execute();
+            await viewModel.HideSearchCriteriaAsync();
+
+            Assert.False(viewModel.IsFiltersPaneVisible);
+            Assert.Equal(new[] { "OvertimeRules", "Permits", "PermitRules" }, viewModel.EntityBrowser.SelectedEntityTypes);
         }
 
         [Fact]

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows.Input;
 using Lantedor.Mobile.Core.Commands;
 using Lantedor.Mobile.UI.Core.Behaviors;
 using Lantedor.Mobile.UI.Core.Components;
@@ -58,6 +61,28 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         }
 
         /// <summary>
+        /// The text searched: the one in the search field.
+        /// </summary>
+        public string SearchText
+        {
+            get => SearchString;
+            set => SearchString = value;
+        }
+
+        /// <summary>
+        /// The properties of the entities that the text is searched in.
+        /// </summary>
+        public IList<string> SearchableProperties { get; set; }
+
+        public bool AllPropertiesCheckBoxIsChecked { get; set; }
+
+        public bool IsChecked { get; set; }
+
+        public ICommand OnChangePropertiesCommand { get; set; }
+
+        public ICommand OnBackCommand { get; set; }
+
+        /// <summary>
         /// InitializeComponent must run first so the x:Reference bindings to this control resolve.
         /// </summary>
         public SearchView()
@@ -80,6 +105,20 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         {
             UnFocus();
             IsVisible = false;
+        }
+
+        /// <summary>
+        /// Hides the search bar, faded out when animated, its text cleared when asked.
+        /// </summary>
+        public async Task HideAsync(bool animated, bool clearText)
+        {
+            if (clearText)
+                SearchString = string.Empty;
+            UnFocus();
+            if (animated)
+                await this.FadeTo(0);
+            IsVisible = false;
+            Opacity = 1;
         }
     }
 }

@@ -9,6 +9,7 @@ using Lantedor.Mobile.Core.Extensions;
 using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.Domain;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Prism.Commands;
@@ -40,6 +41,8 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
         private bool _isFiltersPaneVisible;
         private string _searchString;
         private string _selectedHitTypes;
+        private DomainObject _selectedDomain;
+        private DomainObject _selectedFilterDomain;
 
         public EntityBrowserCtlViewModel EntityBrowser { get => _entityBrowser; set => SetProperty(ref _entityBrowser, value); }
 
@@ -53,6 +56,16 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
         public string SearchString { get => _searchString; set => SetProperty(ref _searchString, value, DebouncedSearch); }
 
         public string SelectedHitTypes { get => _selectedHitTypes; set => SetProperty(ref _selectedHitTypes, value); }
+
+        /// <summary>
+        /// The domain the browser lists.
+        /// </summary>
+        public DomainObject SelectedDomain { get => _selectedDomain; set => SetProperty(ref _selectedDomain, value); }
+
+        /// <summary>
+        /// The domain picked in the search criteria to narrow the list.
+        /// </summary>
+        public DomainObject SelectedFilterDomain { get => _selectedFilterDomain; set => SetProperty(ref _selectedFilterDomain, value); }
 
         public ActionCommand ApplyCommand { get; }
 
@@ -233,6 +246,31 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 Refresh();
 
             UpdateSelectedHitTypesText();
+        }
+
+        /// <summary>
+        /// The search criteria are the rule types: their pane opens, from the search field as
+        /// from the types header.
+        /// </summary>
+        public void ShowSearchCriteria(bool fromSearchField = false)
+        {
+            IsFiltersPaneVisible = true;
+        }
+
+        public Task ShowSearchCriteriaAsync()
+        {
+            ShowSearchCriteria();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Closes the rule types pane, which applies the types chosen, as the types header does.
+        /// </summary>
+        public Task HideSearchCriteriaAsync()
+        {
+            if (IsFiltersPaneVisible)
+                ExecuteEditHitRulesTypesFiltersCommand();
+            return Task.CompletedTask;
         }
 
         private void UpdateSelectedHitTypesText()

@@ -20,6 +20,11 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
         public string EntityType { get; }
 
         /// <summary>
+        /// What the row stands for, when it is more than a type (a filter domain)
+        /// </summary>
+        public object Entity { get; set; }
+
+        /// <summary>
         /// The icon
         /// </summary>
         public string Icon

@@ -4,7 +4,10 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
     using System.Linq;
     using System.Threading.Tasks;
     using Lantedor.Mobile.UI.Core.Components;
+    using UI.Core.Helpers;
     using Lantedor.Mobile.Windows.Controls.Controls;
+    using Lantedor.Mobile.Windows.Controls.EntityBrowser.Domain;
+    using Lantedor.Sdk.Entities.FluentSearch;
     using ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
