@@ -153,6 +153,20 @@ namespace Lantedor.Tests.MissionControl
         }
 
         [Fact]
+        public async Task TheEventStreamOpensAgainOnceSignedOffAndOnAgain()
+        {
+            await _client.LogoffAsync();
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            await Task.Delay(1000);
+            var received = new TaskCompletionSource<IncidentEvent>();
+            _receiver.IncidentEventReceived += (sender, incidentEvent) => received.TrySetResult(incidentEvent);
+
+            await _api.SendIncidentCommand(new AddCommentCommand(FireIncident, "Back on"));
+
+            Assert.Equal(IncidentEventType.CommentAdded, (await received.Task.WaitAsync(TimeSpan.FromSeconds(10))).Type);
+        }
+
+        [Fact]
         public async Task ACommandTheServerRefusesGivesNoIncidentAndTellsWhy()
         {
             var toast = new Mock<IToastMessageService>();

@@ -178,12 +178,10 @@ namespace Lantedor.Mobile.MissionControl.Services
 
         private void OnLogonStateChanged(object sender, LogonStateChangedArgs e)
         {
-            // The mapping from each logon state to starting or stopping the stream is exactly as
-            // coded here; any change in the mapping changes when the stream opens.
-            if (e.State == Lantedor.Sdk.Rest.Client.Client.Args.LogonState.LoggedOn && _isStreamStarted)
-                StopStream();
-            else if (e.State == Lantedor.Sdk.Rest.Client.Client.Args.LogonState.Undefined ||
-                e.State == Lantedor.Sdk.Rest.Client.Client.Args.LogonState.LoggingOff)
+            // The stream runs while logged on (StartStreamAsync returns at once when it runs
+            // already) and stops in every other state.
+            if (e.State == Lantedor.Sdk.Rest.Client.Client.Args.LogonState.LoggedOn ||
+                e.State == Lantedor.Sdk.Rest.Client.Client.Args.LogonState.ReloggedOn)
                 StartStreamAsync().FireAndForget();
             else
                 StopStream();
