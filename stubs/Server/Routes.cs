@@ -84,7 +84,8 @@ namespace Server
                 };
             });
 
-            var features = new List<JsonObject>();
+            // The features the mobile server role holds itself, then those the client registers.
+            var features = (store.Get(Ids.MobileRole, new[] { "Features" })?["Features"]?.AsArray() ?? new JsonArray()).Select(x => x.DeepClone().AsObject()).ToList();
             app.MapGet("/Mobile/roleConfig", () => new JsonObject
             {
                 ["Version"] = new JsonObject { ["Major"] = 1, ["Minor"] = 0, ["Build"] = 0, ["Revision"] = 0 },
@@ -123,12 +124,17 @@ namespace Server
                 bool active = Guid.TryParse((string)behavior["OutputBehaviorId"], out Guid behaviorId) && behaviorId == new Guid("00000000-0000-0000-0000-00000000000e");
                 return store.Change(id, new JsonObject { ["OutputState"] = active ? "On" : "Off" }) ? Results.Ok(new JsonObject()) : Results.NotFound();
             });
-            app.MapPost("/v2/entities/Alarms/ackalarm", async (HttpContext context) =>
-            {
-                var alarm = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
-                return Guid.TryParse((string)alarm["AlarmId"], out Guid id) && store.Change(id, new JsonObject { ["State"] = "Acknowledged" })
-                    ? Results.Ok(new JsonObject()) : Results.NotFound();
-            });
+            // The alternate acknowledgement (nack) closes an instance as the plain one does; the
+            // event tells the recipients.
+            foreach (string ack in new[] { "ackalarm", "nackalarm" })
+                app.MapPost("/v2/entities/Alarms/" + ack, async (HttpContext context) =>
+                {
+                    var alarm = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                    if (!Guid.TryParse((string)alarm["AlarmId"], out Guid id) || !store.Change(id, new JsonObject { ["State"] = "Acknowledged" }))
+                        return Results.NotFound();
+                    stream.Broadcast("eventReceived", new JsonObject { ["EventType"] = "AlarmAcknowledged", ["SourceEntity"] = id.ToString(), ["InstanceId"] = alarm["InstanceId"]?.DeepClone(), ["AckBy"] = (string)((JsonObject)context.Items["User"])["Id"] });
+                    return Results.Ok(new JsonObject());
+                });
         }
 
         /// <summary>

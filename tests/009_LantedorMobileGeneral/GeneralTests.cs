@@ -1,6 +1,4 @@
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
@@ -11,9 +9,12 @@ using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.General.Components.Notifications;
 using Lantedor.Mobile.General.Components.Widgets.ViewModels;
+using Lantedor.Mobile.General.Components.Widgets.Views;
+using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.General.Pages.ViewModels;
 using Lantedor.Mobile.General.Pages;
 using Lantedor.Mobile.General.Services;
+using Lantedor.Resources;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Action;
@@ -23,7 +24,6 @@ using Lantedor.Tests.MobileCore;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Workspace.Services;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Moq;
 using Xamarin.Forms;
@@ -34,45 +34,27 @@ using MessagePage = Lantedor.Mobile.Interfaces.Pages.Message;
 namespace Lantedor.Tests.General
 {
     /// <summary>
-    /// The module's jobs with a signed-on client against the server stand-in, started in-process
-    /// with two threat levels added to its entities.
+    /// The module's jobs with a signed-on client against the server stand-in, started in-process.
     /// </summary>
     public class GeneralTests : IAsyncLifetime
     {
+        private static readonly Guid AdminId = new Guid("a0000000-0000-4000-8000-000000000001");
         private static readonly Guid OperatorId = new Guid("a0000000-0000-4000-8000-000000000002");
+        private static readonly Guid MainEntranceId = new Guid("d0000000-0000-4000-8000-000000000001");
         private static readonly Guid MacroId = new Guid("40000000-0000-4000-8000-000000000001");
         private static readonly Guid AlarmId = new Guid("30000000-0000-4000-8000-000000000001");
         private static readonly Guid IntrusionAlarmId = new Guid("30000000-0000-4000-8000-000000000002");
-        private static readonly Guid AcknowledgePrivilege = new Guid("44a227bb-7bda-4719-9969-7703f0056241");
-        private static readonly Guid ElevatedLevelId = new Guid("b0000000-0000-4000-8000-000000000002");
+        private static readonly Guid ElevatedLevelId = new Guid("e1000000-0000-4000-8000-000000000002");
 
-        private readonly ConcurrentQueue<string> _calls = new ConcurrentQueue<string>();
         private WebApplication _server;
-        private string _entities;
+        private global::Server.EntityStore _store;
         private WorkspaceSecurityCenterClient _client;
 
         public async Task InitializeAsync()
         {
             FormsPlatform.Init();
-            // The stand-in's entities with two threat levels added.
-            var entities = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "entities.json"))).AsArray();
-            entities.Add(new JsonObject { ["Id"] = "b0000000-0000-4000-8000-000000000001", ["EntityType"] = "ThreatLevels", ["Name"] = "Normal", ["Level"] = 1, ["Color"] = "#FF00FF00" });
-            entities.Add(new JsonObject { ["Id"] = ElevatedLevelId.ToString(), ["EntityType"] = "ThreatLevels", ["Name"] = "Elevated", ["Level"] = 2, ["Color"] = "#FFFF0000" });
-            _entities = Path.GetTempFileName();
-            File.WriteAllText(_entities, entities.ToJsonString());
-            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--entities", _entities });
-            // The calls the stand-in does not answer yet: an entity's update (kept in its store), an
-            // entity's action (noted), and the privileges granted on an entity.
-            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
-            _server.MapPut("/v2/Entities/{id:guid}", async (HttpContext context, Guid id) =>
-                store.Change(id, (await JsonNode.ParseAsync(context.Request.Body)).AsObject()) ? Results.Ok(new JsonObject()) : Results.NotFound());
-            _server.MapPost("/v2/Entities/{id:guid}/{action}", async (HttpContext context, Guid id, string action) =>
-            {
-                var body = await new StreamReader(context.Request.Body).ReadToEndAsync();
-                _calls.Enqueue($"{action} {id} {body}");
-                return Results.Ok(new JsonObject());
-            });
-            _server.MapGet("/v2/Entities/{id:guid}/entityPrivileges", () => new JsonArray(AcknowledgePrivilege.ToString()));
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            _store = _server.Services.GetRequiredService<global::Server.EntityStore>();
             await _server.StartAsync();
             _client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
             await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
@@ -83,19 +65,18 @@ namespace Lantedor.Tests.General
             _client.Dispose();
             await _server.StopAsync();
             await _server.DisposeAsync();
-            File.Delete(_entities);
         }
 
-        private async Task<string> CallAsync(string prefix)
+        /// <summary>
+        /// A field of an entity of the stand-in once it holds the value the check wants, or as it
+        /// stands after five seconds.
+        /// </summary>
+        private async Task<JsonNode> FieldAsync(Guid id, string field, Func<JsonNode, bool> done)
         {
-            for (int i = 0; i < 100; i++)
-            {
-                var call = _calls.FirstOrDefault(x => x.StartsWith(prefix));
-                if (call != null)
-                    return call;
+            JsonNode value = null;
+            for (int i = 0; i < 100 && !done(value = _store.Get(id, new[] { field })[field]); i++)
                 await Task.Delay(50);
-            }
-            return null;
+            return value;
         }
 
         [Fact]
@@ -113,6 +94,59 @@ namespace Lantedor.Tests.General
             Assert.True(await closed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             var alarm = await _client.GetEntityAsync<AlarmEntity>(AlarmId, "State");
             Assert.Equal("Acknowledged", alarm.GetField("State"));
+        }
+
+        [Fact]
+        public async Task TheAlarmServiceLoadsTheActiveAlarmsOfTheUser()
+        {
+            using var service = new AlarmService(_client, null, null);
+            for (int i = 0; i < 100 && !service.IsLoaded; i++)
+                await Task.Delay(50);
+
+            Assert.Equal(new[] { 1, 2 }, service.ActiveAlarms.Select(x => x.InstanceId).OrderBy(x => x));
+            Assert.Equal(AlarmId, Assert.Single(service.GetEntityActiveAlarms(MainEntranceId)).AlarmId);
+        }
+
+        [Fact]
+        public async Task InvestigatingAnAlarmInstanceMarksItSo()
+        {
+            var instance = new AlarmInstance(1, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",
+                Guid.Empty, DateTime.MinValue, string.Empty, Guid.Empty, DateTime.MinValue, string.Empty, new List<Guid>(), "#FF0000");
+            var dialogs = new Mock<IPageDialogService>();
+            dialogs.Setup(x => x.DisplayActionSheetAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string[]>()))
+                .ReturnsAsync(ResourcesProvider.GetString("Str_Investigate"));
+            var viewModel = new AlarmInstanceWidgetViewModel(_client, dialogs.Object, Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), null);
+            await viewModel.SetManagedItem(instance, null);
+
+            viewModel.MoreCommand.Execute();
+
+            Assert.Equal("SourceConditionInvestigating", (string)await FieldAsync(AlarmId, "State", x => (string)x == "SourceConditionInvestigating"));
+            Assert.Equal(AdminId.ToString(), (string)_store.Get(AlarmId, new[] { "InvestigatedBy" })["InvestigatedBy"]);
+        }
+
+        [Fact]
+        public void TheAlarmInstanceWidgetOffersTheFurtherActions()
+        {
+            if (Application.Current == null)
+                Application.Current = new Application();
+            new ThemeService(Mock.Of<IPersistentSettingsService>()).Init();
+            var viewModel = new AlarmInstanceWidgetViewModel(_client, Mock.Of<IPageDialogService>(), Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), null);
+
+            var widget = new AlarmInstanceWidget { BindingContext = viewModel };
+
+            Assert.Contains(viewModel.MoreCommand, ((IElementController)widget.QuickTaskContent).LogicalChildren.OfType<IconLabelButton>().Select(x => x.Command));
+        }
+
+        [Fact]
+        public async Task AHotActionOfTheUserRunsItsMacro()
+        {
+            var user = await _client.GetEntityAsync<UserEntity>(AdminId);
+            var action = Assert.Single(await user.GetHotActionsAsync());
+
+            var response = await _client.UserManager.ExecuteHotActionAsync(action.Id);
+
+            Assert.Equal(System.Net.HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal(1, (int)_store.Get(MacroId, new[] { "Runs" })["Runs"]);
         }
 
         [Fact]
@@ -197,7 +231,7 @@ namespace Lantedor.Tests.General
 
             viewModel.RunMacroCommand.Execute();
 
-            Assert.NotNull(await CallAsync($"Execute {MacroId}"));
+            Assert.Equal(1, (int)await FieldAsync(MacroId, "Runs", x => x != null));
             Assert.Equal("Lock all doors", viewModel.Header);
         }
 
@@ -217,9 +251,7 @@ namespace Lantedor.Tests.General
             Assert.True(viewModel.QuickReplyCommand.CanExecute());
             viewModel.QuickReplyCommand.Execute();
 
-            string call = await CallAsync($"SendMessage {OperatorId}");
-            Assert.NotNull(call);
-            Assert.Contains("On my way", call);
+            Assert.Contains("On my way", (await FieldAsync(OperatorId, "Messages", x => x != null))?.ToJsonString());
         }
     }
 }

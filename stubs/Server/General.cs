@@ -1,0 +1,118 @@
+// Part of the server stand-in: alarms (the alarms of a user, their attached entities and
+// recipients, the alarm report, investigating an instance), hot actions, macros,
+// messages to a user and an entity's update (the threat level of the system).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static class General
+    {
+        public static void Map(WebApplication app, EntityStore store, EventStream stream)
+        {
+            string[] Fields(HttpContext context) => ((string)context.Request.Query["Fields"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            Guid UserId(HttpContext context) => Guid.Parse((string)((JsonObject)context.Items["User"])["Id"]);
+
+            // The alarms that name the user among their recipients.
+            app.MapGet("/v2/Entities/{id:guid}/RelatedAlarms", (HttpContext context, Guid id) =>
+                store.Query(x => (string)x["EntityType"] == "Alarms" && Recipients(x).Any(r => (Guid)r["Id"] == id), Fields(context)));
+            app.MapGet("/v2/Entities/{id:guid}/AttachedEntities", (HttpContext context, Guid id) =>
+            {
+                var ids = (store.Get(id, new[] { "AttachedEntities" })?["AttachedEntities"]?.AsArray() ?? new JsonArray()).Select(x => (string)x).ToList();
+                return store.Query(x => ids.Contains((string)x["Id"]), Fields(context));
+            });
+            app.MapGet("/v2/Entities/{id:guid}/Recipients/{user:guid}", (Guid id, Guid user) =>
+                new JsonArray(Recipients(store.Get(id, new[] { "Recipients" }) ?? new JsonObject()).Where(r => (Guid)r["Id"] == user).Select(r => r.DeepClone()).ToArray()));
+            app.MapGet("/v2/Entities/{id:guid}/HotActions", (Guid id) => store.Get(id, new[] { "HotActions" })?["HotActions"] ?? new JsonArray());
+
+            // One row an alarm with an instance, with the cells the alarm report result takes by position.
+            app.MapGet("/v2/reports/Alarms", (HttpContext context) =>
+            {
+                var query = context.Request.Query;
+                string[] List(string name) => ((string)query[name] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                string[] alarms = List("Alarms"), states = List("States");
+                var rows = new JsonArray();
+                var names = new JsonObject();
+                foreach (JsonObject alarm in store.Query(x => (string)x["EntityType"] == "Alarms" && x["InstanceId"] != null
+                    && (alarms.Length == 0 || alarms.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
+                    && (states.Length == 0 || states.Contains((string)x["State"]))
+                    && (query["InstanceId"].Count == 0 || (string)query["InstanceId"] == x["InstanceId"].ToString())))
+                {
+                    var row = new JsonArray(Enumerable.Range(0, 21).Select(x => (JsonNode)null).ToArray());
+                    row[0] = (int)alarm["InstanceId"];
+                    row[1] = (string)alarm["Id"];
+                    row[2] = (string)alarm["TriggerTime"];
+                    row[3] = (string)alarm["TriggerEntity"];
+                    row[4] = (string)alarm["TriggerEvent"];
+                    row[7] = (string)alarm["AckTime"];
+                    row[8] = (string)alarm["AckBy"];
+                    row[13] = (string)alarm["State"];
+                    row[14] = (string)alarm["InvestigatedBy"];
+                    row[15] = (string)alarm["InvestigatedTime"];
+                    row[18] = (int?)alarm["Priority"] ?? 0;
+                    row[19] = (double?)alarm["Latitude"] ?? 0;
+                    row[20] = (double?)alarm["Longitude"] ?? 0;
+                    rows.Add(row);
+                    foreach (string id in new[] { "Id", "TriggerEntity", "AckBy", "InvestigatedBy" }.Select(x => (string)alarm[x]).Where(x => x != null))
+                        names[id] = (string)store.Get(Guid.Parse(id), new[] { "Name" })?["Name"];
+                }
+                var answer = new JsonObject { ["Successful"] = true, ["LastResult"] = true, ["Results"] = new JsonArray(new JsonObject { ["Rows"] = rows }) };
+                if (string.Equals(query["EntityLookup"], "true", StringComparison.OrdinalIgnoreCase))
+                    answer["EntityLookup"] = names;
+                return answer;
+            });
+            app.MapPost("/v2/entities/Alarms/investigatealarm", async (HttpContext context) =>
+            {
+                var body = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                var alarm = Instance(store, (int?)body["InstanceId"]);
+                if (alarm == null)
+                    return Results.NotFound();
+                string time = DateTime.UtcNow.ToString("o");
+                store.Change(Guid.Parse((string)alarm["Id"]), new JsonObject { ["State"] = "SourceConditionInvestigating", ["InvestigatedBy"] = UserId(context).ToString(), ["InvestigatedTime"] = time });
+                stream.Broadcast("eventReceived", new JsonObject { ["EventType"] = "AlarmInvestigating", ["SourceEntity"] = (string)alarm["Id"], ["InstanceId"] = (int)alarm["InstanceId"], ["InvestigatedBy"] = UserId(context).ToString(), ["Timestamp"] = time });
+                return Results.Ok(new JsonObject());
+            });
+            // A hot action of the user runs the macro it names.
+            app.MapPost("/v2/entities/Users/executehotaction", async (HttpContext context) =>
+            {
+                var body = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                var action = (((JsonObject)context.Items["User"])["HotActions"]?.AsArray() ?? new JsonArray()).FirstOrDefault(x => (string)x["Id"] == (string)body["Id"]);
+                return action != null && Run(store, Guid.Parse((string)action["MacroId"])) ? Results.Ok(new JsonObject()) : Results.NotFound();
+            });
+            app.MapPost("/v2/Entities/{id:guid}/Execute", (Guid id) => Run(store, id) ? Results.Ok(new JsonObject()) : Results.NotFound());
+            // A message joins the messages the user holds.
+            app.MapPost("/v2/Entities/{id:guid}/SendMessage", async (HttpContext context, Guid id) =>
+            {
+                var user = store.Get(id, new[] { "Messages" });
+                if (user == null || (string)user["EntityType"] != "Users")
+                    return Results.NotFound();
+                var messages = user["Messages"]?.AsArray() ?? new JsonArray();
+                messages.Add(new JsonObject { ["From"] = UserId(context).ToString(), ["Body"] = await new StreamReader(context.Request.Body).ReadToEndAsync() });
+                store.Change(id, new JsonObject { ["Messages"] = messages });
+                return Results.Ok(new JsonObject());
+            });
+            app.MapPut("/v2/Entities/{id:guid}", async (HttpContext context, Guid id) =>
+                store.Change(id, (await JsonNode.ParseAsync(context.Request.Body)).AsObject()) ? Results.Ok(new JsonObject()) : Results.NotFound());
+        }
+
+        private static IEnumerable<JsonNode> Recipients(JsonObject alarm) => alarm["Recipients"]?.AsArray() ?? new JsonArray();
+
+        private static JsonObject Instance(EntityStore store, int? instance) =>
+            store.Query(x => (string)x["EntityType"] == "Alarms" && (int?)x["InstanceId"] == instance).Select(x => x.AsObject()).FirstOrDefault();
+
+        /// <summary>
+        /// A macro's run: it counts its runs and keeps the time of the last.
+        /// </summary>
+        private static bool Run(EntityStore store, Guid id)
+        {
+            var macro = store.Get(id, new[] { "Runs" });
+            return macro != null && (string)macro["EntityType"] == "Macros"
+                && store.Change(id, new JsonObject { ["Runs"] = ((int?)macro["Runs"] ?? 0) + 1, ["LastRunTime"] = DateTime.UtcNow.ToString("o") });
+        }
+    }
+}
