@@ -18,6 +18,7 @@ namespace AndroidHost
         private readonly TextWriter _output;
         private readonly List<Dialog> _dialogs = new List<Dialog>();
         private object _shown = s_nothingShown;
+        private Page _underMenu;
         private string _printed;
 
         public TextScreen(TextWriter output)
@@ -84,12 +85,17 @@ namespace AndroidHost
 
             // Opening or closing the side menu neither hides nor shows the page under it, as on the
             // phone; the app tells the menu itself.
-            if (!MenuToggled(_shown as Page, page))
+            // A page chosen in the side menu takes the place of the one the menu opened over.
+            var from = _shown as Page;
+            if (from?.Parent is MasterDetailPage master && master.Master == from && page != _underMenu)
+                from = _underMenu;
+            if (!MenuToggled(from, page))
             {
-                (_shown as Page)?.SendDisappearing();
+                from?.SendDisappearing();
                 Application.Current?.MainPage?.SendAppearing();
                 page?.SendAppearing();
             }
+            _underMenu = from;
             _shown = page;
             PrintPage();
         }
@@ -399,6 +405,8 @@ namespace AndroidHost
         {
             var inner = new List<Item>();
             var text = CellText(cell, inner);
+            // A cell whose view takes taps itself gets them before the list does, as on the phone.
+            tap = (cell as ViewCell)?.View is View view && TapsOf(view) is Action viewTap ? viewTap : tap;
             items.Add(new Item("- " + text, cell.IsEnabled ? tap : null, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
             items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
         }
