@@ -108,6 +108,22 @@ namespace Lantedor.Tests.General
         }
 
         [Fact]
+        public async Task AnAcknowledgedAlarmLeavesTheActiveAlarmsOfTheService()
+        {
+            var events = new Lantedor.Mobile.Core.Events.EventAggregator();
+            using var eventService = new EventService(_client, events);
+            using var service = new AlarmService(_client, events, null);
+            for (int i = 0; i < 100 && !service.IsLoaded; i++)
+                await Task.Delay(50);
+
+            await _client.AlarmManager.AckAlarmAsync(AlarmId, 1);
+
+            for (int i = 0; i < 100 && service.ActiveAlarms.Count > 1; i++)
+                await Task.Delay(50);
+            Assert.Equal(2, Assert.Single(service.ActiveAlarms).InstanceId);
+        }
+
+        [Fact]
         public async Task InvestigatingAnAlarmInstanceMarksItSo()
         {
             var instance = new AlarmInstance(1, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",

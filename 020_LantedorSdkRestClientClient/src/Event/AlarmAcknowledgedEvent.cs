@@ -4,6 +4,9 @@ using System;
 
 namespace Lantedor.Sdk.Rest.Client.Client.Event
 {
+    [Event("AlarmAcknowledged")]
+    [Event("AlarmAcknowledgedAlternate")]
+    [Event("AlarmForciblyAcked")]
     public class AlarmAcknowledgedEvent : AlarmEvent, IAlarmAcknowledgedEvent
     {
         #region Properties
