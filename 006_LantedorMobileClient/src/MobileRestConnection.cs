@@ -156,7 +156,7 @@ namespace Lantedor.Mobile.Client
 
             do
             {
-                lastResponse = await base.ExecuteWebRequestWithRetryAsync(uri, method, body, modifyRequest, cancelToken);
+                lastResponse = await base.ExecuteWebRequestWithRetryAsync(uri, method, body, modifyRequest, cancelToken).ConfigureAwait(false);
                 var converted = lastResponse.ExtractHttpStatusCode();
                 if (converted == StatusCode.Conflict)
                 {

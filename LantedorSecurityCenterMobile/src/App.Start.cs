@@ -1,6 +1,8 @@
 using Lantedor.Mobile.Core.Container;
+using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Mobile.Windows.Controls.Template;
 
 namespace Lantedor.SecurityCenterMobile.Common
 {
@@ -8,7 +10,9 @@ namespace Lantedor.SecurityCenterMobile.Common
     {
         /// <summary>
         /// Puts the theme's resources in place, then opens on the main frame, which goes on to
-        /// sign-in and shows once signed on.
+        /// sign-in and shows once signed on; then puts in place the views the drawer and the
+        /// widgets show each view model through (the view whose AttachedViewModel names it, in
+        /// the catalog's assemblies).
         /// </summary>
         protected override async void OnInitialized()
         {
@@ -17,6 +21,12 @@ namespace Lantedor.SecurityCenterMobile.Common
             await NavigationService.NavigateAsync(
                 $"/{Pages.MainFrame.Id}",
                 new Pages.Startup.Parameters { Startup = true, AutoSignIn = true });
+            var locator = Container.Resolve<IViewLocatorService>();
+            await locator.RefreshViews();
+            var views = new ViewLocatorTemplateSelector();
+            foreach (var view in locator.Views)
+                views.AddMapping(view.ViewModelType, view.ViewType);
+            Resources["ViewLocatorTemplateSelector"] = views;
         }
     }
 }

@@ -43,38 +43,67 @@ namespace Lantedor.Tests.AndroidHost
             var data = Directory.CreateTempSubdirectory("androidhost");
             try
             {
-                var start = HostStart();
-                // A new device: no saved servers or settings.
-                start.Environment["XDG_DATA_HOME"] = data.FullName;
-                start.Environment["XDG_CACHE_HOME"] = data.FullName;
-                using (var host = Process.Start(start))
-                {
-                    var output = host.StandardOutput.ReadToEndAsync();
-                    void Send(int seconds, string command)
-                    {
-                        Thread.Sleep(TimeSpan.FromSeconds(seconds));
-                        host.StandardInput.WriteLine(command);
-                    }
-
-                    Send(8, "tap STR_OK");
-                    Send(0, "type Directory " + new Uri(server.Urls.First()).Authority);
-                    Send(6, "type Username admin");
-                    Send(0, "type Password admin");
-                    Send(0, "tap SignIn");
-                    Send(8, "tap menu");
-                    Send(2, "show");
-                    host.StandardInput.Close();
-                    Assert.True(host.WaitForExit(60000));
-
-                    var text = await output;
-                    Assert.Contains("toolbar: [menu]", text);
-                    Assert.Contains("Ada Admin", text);
-                }
+                var text = Run(data, (8, "tap STR_OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
+                    (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap menu"), (2, "show"));
+                Assert.Contains("toolbar: [menu]", text);
+                Assert.Contains("Ada Admin", text);
             }
             finally
             {
                 await server.StopAsync();
                 data.Delete(true);
+            }
+        }
+
+        /// <summary>
+        /// The intrusion feature the device registered at its first sign-on is on at the next
+        /// start: the dashboard lists the intrusion areas, and tapping one opens its widget in the
+        /// drawer, with the arming it allows.
+        /// </summary>
+        [Fact]
+        public async Task TheDashboardListsTheEntitiesAndShowsTheWidgetOfTheOneTapped()
+        {
+            var server = global::Server.Program.Build(new[] { "--urls", "https://127.0.0.1:0", "--EnabledFeatures", "{F6314195-56FA-43A7-AE0E-375FCCC1172D}" });
+            await server.StartAsync();
+            var data = Directory.CreateTempSubdirectory("androidhost");
+            try
+            {
+                Run(data, (8, "tap STR_OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
+                    (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "show"));
+                var text = Run(data, (8, "tap STR_OK"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap Warehouse zone"), (5, "show"));
+
+                Assert.Contains("- Warehouse zone", text);
+                Assert.Contains("Disarmed | Normal", text);
+                Assert.Contains("STE_BUTTON_ARM", text);
+            }
+            finally
+            {
+                await server.StopAsync();
+                data.Delete(true);
+            }
+        }
+
+        /// <summary>
+        /// Starts the host on the device folder, sends each command after its wait in seconds,
+        /// and gives what the host printed.
+        /// </summary>
+        private static string Run(DirectoryInfo data, params (int Seconds, string Command)[] commands)
+        {
+            var start = HostStart();
+            start.Environment["XDG_DATA_HOME"] = data.FullName;
+            start.Environment["XDG_CACHE_HOME"] = data.FullName;
+            using (var host = Process.Start(start))
+            {
+                var output = host.StandardOutput.ReadToEndAsync();
+                foreach (var (seconds, command) in commands)
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                    host.StandardInput.WriteLine(command);
+                }
+
+                host.StandardInput.Close();
+                Assert.True(host.WaitForExit(60000));
+                return output.Result;
             }
         }
 

@@ -174,6 +174,7 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
                     EntityBrowser.MultiSelectableEntityTypes = _multiselectableEntityTypes;
                     EntityBrowser.CanPlaySelection = true;
                     EntityBrowser.CanFavorite = true;
+                    EntityBrowser.RefreshCommand.Execute();
                 }
 
                 // Assigning a new browser does not unsubscribe the previous one; only Destroy
