@@ -74,6 +74,7 @@ namespace Server
             Privileges.Map(app, store);
             Incidents.Map(app, store);
             Passwords.Map(app, store);
+            Relations.Map(app, store);
             return app;
         }
 

@@ -1,0 +1,30 @@
+// Part of the server stand-in: an intrusion area's inputs and members, the entities whose ids it
+// lists under the relation's name in entities.json (none when it lists none), with the fields
+// asked for.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Server
+{
+    public static class Relations
+    {
+        public static void Map(WebApplication app, EntityStore store)
+        {
+            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(Inputs|Members)$)}", (HttpContext context, Guid id, string relation) =>
+            {
+                JsonObject entity = store.Get(id, new[] { relation });
+                if (entity == null)
+                {
+                    return Results.NotFound();
+                }
+                var ids = (entity[relation] as JsonArray ?? new JsonArray()).Select(x => (string)x).ToList();
+                string fields = context.Request.Query["Fields"];
+                return Results.Content(store.Query(x => ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase),
+                    (fields ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)).ToJsonString(), "application/json");
+            });
+        }
+    }
+}
