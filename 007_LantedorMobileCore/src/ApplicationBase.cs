@@ -236,8 +236,14 @@ namespace Lantedor.Mobile.Core
 
         protected override void ConfigureViewModelLocator()
         {
-            ViewModelLocationProvider.SetDefaultViewModelFactory(
-              (view, type) => ((IContainerExtension)Container).ResolveViewModelForView(view, type));
+            // Each view is kept with the view model made for it, so a view inside a page finds
+            // the page's view model and navigates from that page.
+            ViewModelLocationProvider.SetDefaultViewModelFactory((view, type) =>
+            {
+                var viewModel = ((IContainerExtension)Container).ResolveViewModelForView(view, type);
+                ViewModelHelper.RegisterView(viewModel as ViewModelBase, view as Element);
+                return viewModel;
+            });
         }
 
 

@@ -5,6 +5,7 @@ using Lantedor.Mobile.Core.Cache;
 using Lantedor.Mobile.Core.Container;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Modules;
+using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Core.Permissions;
 using Microsoft.Extensions.Caching.Memory;
 using Xamarin.Forms;
@@ -40,6 +41,18 @@ namespace Lantedor.Tests.MobileCore
             Assert.IsType<FirstPage>(navigationPage.CurrentPage);
             Assert.Equal(new[] { "to", "from", "to (back)" }, first.Calls);
             Assert.Equal(new[] { "to", "from" }, second.Calls);
+        }
+
+        [Fact]
+        public async Task AViewInsideAPageFindsTheViewModelOfThePage()
+        {
+            var app = CoreTestApp.Start();
+            Assert.True((await app.AppNavigation.NavigateAsync("NavigationPage/FirstPage")).Success);
+            var page = (ContentPage)((NavigationPage)app.MainPage).CurrentPage;
+            var view = new Label();
+            page.Content = new StackLayout { Children = { view } };
+
+            Assert.Same(page.BindingContext, view.GetParentPageViewModel());
         }
 
         [Fact]
