@@ -44,11 +44,11 @@ namespace Lantedor.Tests.MobileCore
         }
 
         [Fact]
-        public async Task AViewInsideAPageFindsTheViewModelOfThePage()
+        public void AViewInsideAPageFindsTheViewModelOfThePage()
         {
-            var app = CoreTestApp.Start();
-            Assert.True((await app.AppNavigation.NavigateAsync("NavigationPage/FirstPage")).Success);
-            var page = (ContentPage)((NavigationPage)app.MainPage).CurrentPage;
+            CoreTestApp.Start();
+            var page = new FirstPage();
+            Prism.Mvvm.ViewModelLocator.SetAutowireViewModel(page, true);
             var view = new Label();
             page.Content = new StackLayout { Children = { view } };
 
