@@ -91,7 +91,11 @@ namespace Lantedor.Tests.MissionControl
                 Mock.Of<IGeolocationService>(), _toast, _client, Mock.Of<IPersistentSettingsService>());
             await trigger.OnNavigatedTo(new MissionPages.IncidentTrigger.Parameters());
 
+            // The trigger button comes on as the type is picked.
+            bool enabled = false;
+            trigger.TriggerCommand.CanExecuteChanged += delegate { enabled = ((System.Windows.Input.ICommand)trigger.TriggerCommand).CanExecute(null); };
             trigger.SelectedIncidentType = new IncidentTypeItem(FireType, "Fire", null, null, false);
+            Assert.True(enabled);
             trigger.Comment = "  ";
             trigger.TriggerCommand.Execute();
 

@@ -121,7 +121,8 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             ChooseEntityCommand = new ActionCommand(async () => await ExecuteChooseEntityCommand());
             // Trigger stays disabled until a real incident type is picked and no submission is
             // running, so repeated taps cannot create duplicate incidents while one is in flight.
-            TriggerCommand = new ActionCommand(async () => await ExecuteTriggerCommand(), () => IsSelectedIncidentTypeChosen && !IsBusy);
+            TriggerCommand = new ActionCommand(async () => await ExecuteTriggerCommand(), () => IsSelectedIncidentTypeChosen && !IsBusy)
+                .ObservesProperty(() => IsSelectedIncidentTypeChosen).ObservesProperty(() => IsBusy);
             CancelCommand = new ActionCommand(async () => await navigationService.GoBackAsync());
         }
 
