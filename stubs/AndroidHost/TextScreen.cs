@@ -1,5 +1,5 @@
 // A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
-// printed as text (title, toolbar, labels, buttons, entries, list rows; toasts and dialogs as
+// printed as text (title, toolbar, labels, buttons, entries, pickers, list rows; toasts and dialogs as
 // lines), and the commands tap, type and back act on it as a finger would.
 using System;
 using System.Collections;
@@ -295,6 +295,10 @@ namespace AndroidHost
                     var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as SearchBar)?.Placeholder;
                     var value = input is Entry entry && entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : input.Text;
                     items.Add(Item.Field($"<{placeholder ?? input.AutomationId}: {value}>", v => input.Text = v, placeholder, input.AutomationId));
+                    return;
+                case Picker picker:
+                    // Typing one of the choices picks it.
+                    items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
                     return;
                 case ListView list:
                     AddRows(list, items);
