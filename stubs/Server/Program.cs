@@ -75,6 +75,7 @@ namespace Server
             Incidents.Map(app, store);
             Passwords.Map(app, store);
             General.Map(app, store, stream);
+            Relations.Map(app, store);
             return app;
         }
 
