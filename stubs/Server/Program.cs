@@ -2,7 +2,9 @@
 // 127.0.0.1 at the address given by --urls and answers the calls the phone client makes, from
 // the entities it loads from entities.json: sign-on, the help probe, entity fetch and query,
 // licence details (every flag off), the event stream (server-sent events) and video frames it
-// draws itself (MJPEG over the WebSocket transport). An https address is served with a
+// draws itself (MJPEG over the WebSocket transport); the modules' own calls stand in a file each
+// (doors, hot lists, plate reports, maps, correlation, privileges, incidents, passwords, the
+// General module's, an entity's relations). An https address is served with a
 // self-signed certificate made at start.
 using System;
 using System.IO;
