@@ -2,13 +2,16 @@ using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Container;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Builders;
+using Lantedor.Mobile.Windows.Controls.Pages.Views;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Workspace;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Workspace.Components.Tiles;
 using Lantedor.Workspace.Services;
+using Prism.Ioc;
 using Plugin.DeviceInfo;
+using IContainerRegistry = Lantedor.Mobile.Core.Container.IContainerRegistry;
 
 namespace Lantedor.SecurityCenterMobile.Common
 {
@@ -36,6 +39,8 @@ namespace Lantedor.SecurityCenterMobile.Common
             containerRegistry.RegisterSingleton<ITilesService, TilesService>();
             containerRegistry.Register<ICameraExtractorService, CameraExtractorService>();
             containerRegistry.RegisterSingleton<IEntityItemBuilder, EntityItemBuilder>();
+            containerRegistry.Register<IValueSelectionService, ValueSelectionService>();
+            containerRegistry.RegisterForNavigation<ValueSelectionPage>(Mobile.Interfaces.Pages.ValueSelection.Id);
         }
     }
 }

@@ -203,7 +203,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                 .RunWithResult<string>();
                 
                 // Matches by title only, so if two pages share a title the first in priority order
-                // wins; a cancelled or unmatched selection sets Value to null.
+                // wins; an unmatched selection sets Value to null, and a cancelled one keeps it.
                 item.Value = _homePages.FirstOrDefault(home => home.Title == homePageTitle);
             }
             catch
