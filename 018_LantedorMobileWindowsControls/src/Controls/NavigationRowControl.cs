@@ -18,6 +18,9 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(NavigationRowControl));
 
+        public static readonly BindableProperty CommandParameterProperty =
+            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(NavigationRowControl));
+
         public static readonly BindableProperty CanNavigateProperty =
             BindableProperty.Create(nameof(CanNavigate), typeof(bool), typeof(NavigationRowControl), true);
 
@@ -44,9 +47,9 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             var tap = new TapGestureRecognizer();
             tap.Tapped += (sender, args) =>
             {
-                if (IsEnabled && CanNavigate && Command?.CanExecute(null) == true)
+                if (IsEnabled && CanNavigate && Command?.CanExecute(CommandParameter) == true)
                 {
-                    Command.Execute(null);
+                    Command.Execute(CommandParameter);
                 }
             };
             GestureRecognizers.Add(tap);
@@ -68,6 +71,12 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
+        }
+
+        public object CommandParameter
+        {
+            get => GetValue(CommandParameterProperty);
+            set => SetValue(CommandParameterProperty, value);
         }
 
         public bool CanNavigate
