@@ -28,9 +28,9 @@ namespace Lantedor.Mobile.Application.Pages.Views
                     FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
                     TextColor = Color.Yellow
                 };
-                // An empty Binding binds to the whole BindingContext, so each item in the list
-                // must itself be the message text, such as a string.
-                label.SetBinding(Label.TextProperty, new Binding());
+                // Binds the whole BindingContext, so each item in the list must itself be the
+                // message text, such as a string.
+                label.SetBinding(Label.TextProperty, new Binding("."));
 
                 var cell = new ExtendedViewCell();
                 // Disabling the cell stops rows being tapped or selected.
