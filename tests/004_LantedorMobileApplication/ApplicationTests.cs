@@ -44,7 +44,7 @@ namespace Lantedor.Tests.MobileApplication
             var certificates = Mock.Of<ICertificateValidatorService>(c => c.AskForCertificateValidation(It.IsAny<string>()) == Task.FromResult(true));
             var viewModel = new LoginPageViewModel(navigation, Mock.Of<IPageDialogService>(), client, history.Object,
                 Mock.Of<IToastMessageService>(), certificates, Mock.Of<IWorkspace>(), Mock.Of<IBiometricsService>(),
-                Mock.Of<IOidcClientSignInService>(), new LogonService(client, navigation, history.Object, certificates), Mock.Of<IAnalyticsService>(),
+                Mock.Of<IOidcClientSignInService>(), new LogonService(client, navigation, history.Object, certificates, new EventAggregator()), Mock.Of<IAnalyticsService>(),
                 Mock.Of<IPersistentSettingsService>(), new EventAggregator());
 
             viewModel.Directory = server.Urls.First();

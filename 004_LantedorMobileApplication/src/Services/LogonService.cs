@@ -3,6 +3,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
@@ -19,9 +20,12 @@ namespace Lantedor.Mobile.Application.Services
         private readonly INavigationService _navigationService;
         private readonly ILoginHistory _loginHistory;
         private readonly ICertificateValidatorService _certificateValidator;
+        private readonly IEventAggregator _eventAggregator;
 
-        public LogonService(IWorkspaceSecurityCenterClient client, INavigationService navigationService, ILoginHistory loginHistory, ICertificateValidatorService certificateValidator)
+        public LogonService(IWorkspaceSecurityCenterClient client, INavigationService navigationService, ILoginHistory loginHistory, ICertificateValidatorService certificateValidator,
+            IEventAggregator eventAggregator)
         {
+            _eventAggregator = eventAggregator;
             _client = client;
             _navigationService = navigationService;
             _loginHistory = loginHistory;
@@ -42,6 +46,8 @@ namespace Lantedor.Mobile.Application.Services
         {
             var logoffParameters = new Interfaces.Pages.LoggingOffPopup.LoggingOffPopupParameters();
             await _navigationService.NavigateAsync(Interfaces.Pages.LoggingOffPopup.Id, logoffParameters);
+            // Published while still signed on, so its handlers can still reach the server.
+            _eventAggregator.GetEvent<UserLoggedOffEvent>().Publish();
             await _client.ManualLogoffAsync();
             SetState(LogonServiceState.LogedOff, null);
             await _navigationService.NavigateAsync($"/{Interfaces.Pages.MainFrame.Id}",
