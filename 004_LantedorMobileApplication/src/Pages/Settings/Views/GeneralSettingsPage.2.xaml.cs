@@ -100,6 +100,11 @@ namespace Lantedor.Mobile.Application.Pages.Settings.Views
             var notificationsSwitch = new Switch { StyleId = "switchEnableNotificationsGeneralSettingsPage" };
             notificationsSwitch.SetBinding(Switch.IsToggledProperty, new Binding("NotificationsEnabled", BindingMode.TwoWay));
             featuresSection.Add(CreateSwitchCell("Str_Notifications", notificationsSwitch));
+            featuresSection.Add(CreateNavigationCell("Str_Notifications", "ShowNotificationSettingsCommand"));
+
+            var darkModeSwitch = new Switch { StyleId = "switchDarkModeGeneralSettingsPage" };
+            darkModeSwitch.SetBinding(Switch.IsToggledProperty, new Binding("IsDarkMode", BindingMode.TwoWay));
+            featuresSection.Add(CreateSwitchCell("STR_DARK_MODE", darkModeSwitch));
 
             var helpSection = new TableSection();
             helpSection.SetBinding(TableSectionBase.TitleProperty, Localized("STE_LABEL_HELP"));
