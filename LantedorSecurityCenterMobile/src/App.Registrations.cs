@@ -40,6 +40,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             containerRegistry.Register<ICameraExtractorService, CameraExtractorService>();
             containerRegistry.RegisterSingleton<IEntityItemBuilder, EntityItemBuilder>();
             containerRegistry.Register<IValueSelectionService, ValueSelectionService>();
+            containerRegistry.Register<IPictureService, PictureService>();
             containerRegistry.RegisterForNavigation<ValueSelectionPage>(Mobile.Interfaces.Pages.ValueSelection.Id);
         }
     }

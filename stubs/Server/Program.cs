@@ -77,6 +77,7 @@ namespace Server
             Incidents.Map(app, store);
             Passwords.Map(app, store);
             General.Map(app, store, stream);
+            Pictures.Map(app, store);
             Relations.Map(app, store);
             return app;
         }
