@@ -13,7 +13,10 @@ using Lantedor.Mobile.Core.Diagnostics;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Data;
+using Lantedor.Mobile.Windows.Controls.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Workspace;
@@ -84,6 +87,80 @@ namespace Lantedor.Tests.MobileApplication
 
             Assert.Equal(changed, restarted.DistanceUnit);
             restarted.DistanceUnit = original;
+        }
+
+        [Fact]
+        public async Task TheDistanceUnitIsChosenOnTheValueSelectionPageAndCancellingKeepsIt()
+        {
+            FormsPlatform.Init();
+            var settings = new PersistentSettingsService();
+            var original = settings.DistanceUnit;
+            settings.DistanceUnit = DistanceUnits.Metric;
+            Action<ValueSelectionPageViewModel> user = null;
+            var navigation = ValueSelectionNavigation(page => user(page));
+            var workspace = Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>());
+            var viewModel = new GeneralSettingsPageViewModel(navigation, Mock.Of<IWorkspaceSecurityCenterClient>(),
+                new ValueSelectionService(navigation), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
+                Mock.Of<INotificationService>(), workspace, Mock.Of<IPageDialogService>(), settings, Mock.Of<IBrowserService>());
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            user = page => ((ValueSelectionItem)page.Values.Last()).SelectValueCommand.Execute();
+            viewModel.SelectDistanceUnitCommand.Execute();
+            await WaitUntilAsync(() => viewModel.DistanceUnit == DistanceUnits.Imperial);
+            user = page => page.CancelCommand.Execute();
+            viewModel.SelectDistanceUnitCommand.Execute();
+            await Task.Delay(200);
+
+            Assert.Equal(DistanceUnits.Imperial, new PersistentSettingsService().DistanceUnit);
+            settings.DistanceUnit = original;
+        }
+
+        [Fact]
+        public async Task AListAsInitialSelectionChoosesSeveralValuesAndCancellingHandsBackNothing()
+        {
+            FormsPlatform.Init();
+            Action<ValueSelectionPageViewModel> user = page => { ((ValueSelectionItem)page.Values[1]).SelectValueCommand.Execute(); page.DoneCommand.Execute(); };
+            var service = new ValueSelectionService(ValueSelectionNavigation(page => user(page)));
+
+            var chosen = await service.SelectFromWithInitialSelection(new List<string> { "a", "b", "c" }, new List<string> { "a" }).RunWithListResult<string>();
+            user = page => page.CancelCommand.Execute();
+            var cancelled = await service.SelectFromWithInitialSelection(new List<string> { "a", "b" }, new List<string> { "a" }).RunWithListResult<string>();
+
+            Assert.Equal(new[] { "a", "b" }, chosen);
+            Assert.Null(cancelled);
+        }
+
+        [Fact]
+        public async Task SigningOffTellsThoseWaitingThatTheUserSignedOff()
+        {
+            var events = new EventAggregator();
+            var signedOff = false;
+            events.GetEvent<UserLoggedOffEvent>().Subscribe(() => signedOff = true);
+            var logon = new LogonService(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<INavigationService>(), Mock.Of<ILoginHistory>(),
+                Mock.Of<ICertificateValidatorService>(), events);
+
+            await logon.LogoffManuallyAsync();
+
+            Assert.True(signedOff);
+            Assert.Equal(LogonServiceState.LogedOff, logon.State);
+        }
+
+        /// <summary>
+        /// Navigation whose value selection page is shown to a user who acts on it.
+        /// </summary>
+        private static INavigationService ValueSelectionNavigation(Action<ValueSelectionPageViewModel> user)
+        {
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsyncWithResult(Mobile.Interfaces.Pages.ValueSelection.Id, It.IsAny<TaskCompletionNavigationParameters<IList<IValueSelection>>>(), It.IsAny<bool>()))
+                .Returns(async (string id, TaskCompletionNavigationParameters<IList<IValueSelection>> parameters, bool animated) =>
+                {
+                    var page = new ValueSelectionPageViewModel(navigation.Object, Mock.Of<IToastMessageService>());
+                    await page.InitializeAsync(parameters);
+                    user(page);
+                    var result = await parameters.TaskCompletion.Task;
+                    return Mock.Of<INavigationResult<IList<IValueSelection>>>(r => r.Result == result);
+                });
+            return navigation.Object;
         }
 
         [Fact]

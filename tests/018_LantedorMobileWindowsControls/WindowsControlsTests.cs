@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Core.Services.DevicePhotoMedia;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Builders;
+using Lantedor.Mobile.Windows.Controls.Cells;
+using Lantedor.Mobile.Windows.Controls.Controls;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
@@ -15,6 +18,7 @@ using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Tiles;
 using Moq;
 using Newtonsoft.Json.Linq;
+using SkiaSharp;
 using Xunit;
 using static Lantedor.Mobile.Interfaces.Pages;
 
@@ -25,6 +29,45 @@ namespace Lantedor.Tests.WindowsControls
         public WindowsControlsTests()
         {
             FormsPlatform.Init();
+        }
+
+        [Fact]
+        public void ANavigationRowTappedRunsItsCellsCommandWithTheCellsParameter()
+        {
+            object ran = null;
+            var cell = new NavigationCell { Command = new Xamarin.Forms.Command<object>(parameter => ran = parameter), CommandParameter = "home" };
+            var row = (NavigationRowControl)cell.View;
+
+            row.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().Single().SendTapped(row);
+
+            Assert.Equal("home", ran);
+        }
+
+        [Fact]
+        public async Task APictureChosenFromTheGalleryIsScaledToFitAsAJpegAndCancellingTakesNone()
+        {
+            var path = System.IO.Path.GetTempFileName();
+            using (var bitmap = new SKBitmap(1600, 1200))
+            using (var file = System.IO.File.Create(path))
+                SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100).SaveTo(file);
+            var media = new Mock<IDevicePhotoMediaService>();
+            media.Setup(m => m.SelectPhotoAsync(It.IsAny<DevicePhotoMediaSelectionOptions>())).ReturnsAsync(() =>
+                (DevicePhotoMediaFile)Activator.CreateInstance(typeof(DevicePhotoMediaFile), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
+                    null, new object[] { new Plugin.Media.Abstractions.MediaFile(path) }, null));
+            string choice = null;
+            var dialogs = new Mock<IPageDialogService>();
+            dialogs.Setup(d => d.DisplayActionSheetAsync(It.IsAny<string>(), It.IsAny<string>(), null, It.IsAny<string[]>()))
+                .Returns((string title, string cancel, string destroy, string[] buttons) => Task.FromResult(choice ?? buttons[1]));
+            var pictures = new PictureService(media.Object, dialogs.Object);
+
+            using var picture = SKBitmap.Decode(await pictures.GetPictureAsync(CaptureMethod.CHOICE));
+            choice = "cancel";
+            var cancelled = await pictures.GetPictureAsync(CaptureMethod.CHOICE);
+
+            Assert.Equal((720, 540), (picture.Width, picture.Height));
+            Assert.Null(cancelled);
+            media.Verify(m => m.SelectPhotoAsync(It.IsAny<DevicePhotoMediaSelectionOptions>()), Times.Once);
+            System.IO.File.Delete(path);
         }
 
         [Fact]
