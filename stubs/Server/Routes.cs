@@ -69,7 +69,7 @@ namespace Server
                 {
                     ["UserId"] = (string)user["Id"],
                     ["UserName"] = (string)user["Name"],
-                    ["GrantedPrivileges"] = user["Privileges"]?.DeepClone() ?? new JsonArray(),
+                    ["GrantedPrivileges"] = Privileges.Granted(store, user),
                 };
             });
             app.MapPost("/v2/entities/Users/currentuserinfo", (HttpContext context) =>

@@ -96,10 +96,9 @@ namespace Lantedor.Tests.IntrusionDetection
         {
             var widget = await OpenAsync<IntrusionAreaWidgetViewModel>(await _client.GetEntityAsync<IntrusionAreaEntity>(AreaId));
             Assert.False(widget.IsAreaArmed);
-            Assert.True(await Until(() => widget.PrimaryAction != null));
-            Assert.Same(widget.ArmAreaCommand, widget.PrimaryAction);
+            Assert.True(await Until(() => widget.SecondaryActions.Contains(widget.ArmAreaCommand)));
 
-            widget.PrimaryAction.Execute();
+            widget.ArmAreaCommand.Execute();
 
             Assert.True(await Until(() => widget.IsAreaArmed));
             Assert.Equal(ArmingStateId.FullyArmed, widget.ArmingStateId);

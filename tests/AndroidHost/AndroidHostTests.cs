@@ -74,7 +74,7 @@ namespace Lantedor.Tests.AndroidHost
 
                 Assert.Contains("- Warehouse zone", text);
                 Assert.Contains("Disarmed | Normal", text);
-                Assert.Contains("STE_BUTTON_ARM", text);
+                Assert.Contains("STE_BUTTON_ACKNOWLEDGE", text);
             }
             finally
             {

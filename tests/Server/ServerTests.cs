@@ -7,6 +7,7 @@ using Lantedor.Media.Gateway.Client;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Transport;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Model;
@@ -106,6 +107,35 @@ namespace Lantedor.Tests.Server
             Assert.False(client.LicenseDetails.AutoVuEnabled);
             Assert.False(client.LicenseDetails.MissionControlEnabled);
             Assert.False(client.LicenseDetails.PlanManagerBasic);
+            client.Dispose();
+        }
+
+        [Fact]
+        public async Task AnAdministratorHoldsEveryPrivilegeAndAnOperatorOnlyItsOwn()
+        {
+            var admin = await SignOnAsync("admin", "admin");
+            var operatorClient = await SignOnAsync("operator", "operator");
+            var addIncidentComment = new Guid("{269B79D9-003D-4647-BA58-605D03B1CAD3}");
+
+            var adminsDoor = await admin.GetEntityAsync<DoorEntity>(DoorId, "Name");
+            var operatorsDoor = await operatorClient.GetEntityAsync<DoorEntity>(DoorId, "Name");
+
+            Assert.True(await adminsDoor.HasPrivilegesAsync(PrivilegeHelper.DoorPrivileges.ToList()));
+            Assert.False(await operatorsDoor.HasPrivilegesAsync(PrivilegeHelper.DoorPrivileges.ToList()));
+            Assert.Contains(addIncidentComment, admin.IdentityClaims.GrantedPrivileges);
+            Assert.DoesNotContain(addIncidentComment, operatorClient.IdentityClaims.GrantedPrivileges);
+            admin.Dispose();
+            operatorClient.Dispose();
+        }
+
+        [Fact]
+        public async Task TheMobileServerHoldsTheMapsAndVideoFeaturesSwitchedOn()
+        {
+            var client = await SignOnAsync("operator", "operator");
+
+            Assert.True(client.FeatureManager.IsEnabled(KnownFeatures.MapsId));
+            Assert.True(client.FeatureManager.IsEnabled(KnownFeatures.MobileVideoId));
+            Assert.True(client.FeatureManager.IsEnabled(KnownFeatures.MobileVideoStreamingId));
             client.Dispose();
         }
 
