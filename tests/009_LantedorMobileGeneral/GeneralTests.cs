@@ -10,6 +10,7 @@ using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.General.Components.Notifications;
 using Lantedor.Mobile.General.Components.Widgets.ViewModels;
 using Lantedor.Mobile.General.Components.Widgets.Views;
+using Lantedor.Mobile.General.Data;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.General.Pages.ViewModels;
 using Lantedor.Mobile.General.Pages;
@@ -93,7 +94,7 @@ namespace Lantedor.Tests.General
 
             Assert.True(await closed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             var alarm = await _client.GetEntityAsync<AlarmEntity>(AlarmId, "State");
-            Assert.Equal("Acknowledged", alarm.GetField("State"));
+            Assert.Equal(nameof(AlarmStates.Acked), alarm.GetField("State"));
         }
 
         [Fact]
@@ -230,12 +231,12 @@ namespace Lantedor.Tests.General
             foreach (var id in new[] { AlarmId, IntrusionAlarmId })
             {
                 string state = null;
-                for (int i = 0; i < 100 && state != "Acknowledged"; i++)
+                for (int i = 0; i < 100 && state != nameof(AlarmStates.Acked); i++)
                 {
                     await Task.Delay(50);
                     state = (await _client.GetEntityAsync<AlarmEntity>(id, "State")).GetField("State");
                 }
-                Assert.Equal("Acknowledged", state);
+                Assert.Equal(nameof(AlarmStates.Acked), state);
             }
         }
 
