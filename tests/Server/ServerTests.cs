@@ -24,6 +24,7 @@ namespace Lantedor.Tests.Server
     public class ServerTests : IAsyncLifetime
     {
         private static readonly Guid DoorId = new Guid("d0000000-0000-4000-8000-000000000001");
+        private static readonly Guid OperatorId = new Guid("a0000000-0000-4000-8000-000000000002");
         private WebApplication _server;
         private string _url;
 
@@ -137,6 +138,24 @@ namespace Lantedor.Tests.Server
             Assert.True(client.FeatureManager.IsEnabled(KnownFeatures.MobileVideoId));
             Assert.True(client.FeatureManager.IsEnabled(KnownFeatures.MobileVideoStreamingId));
             client.Dispose();
+        }
+
+        [Fact]
+        public async Task ASignedOnUserChangesItsPasswordWhenTheOldOneMatches()
+        {
+            var client = await SignOnAsync("operator", "operator");
+            var user = await client.GetEntityAsync<UserEntity>(OperatorId, "Name");
+
+            var wrongOld = await user.SafeUpdatePasswordAsync("Changed1", "wrong");
+            var changed = await user.SafeUpdatePasswordAsync("Changed1", "operator");
+            var again = NewClient();
+            var response = await again.LogonAsync(new MobileBasicLogonInfo(_url, "operator", "Changed1"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+
+            Assert.Equal(HttpStatusCode.BadRequest, wrongOld.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, changed.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            client.Dispose();
+            again.Dispose();
         }
 
         [Fact]
