@@ -89,7 +89,7 @@ namespace Lantedor.Mobile.Client
             }
             if (logonInfo is MobileTokenLogonInfo mobileTokenLogonInfo)
             {
-                return new MobileTokenLogonInfo(server, mobileTokenLogonInfo.AuthorizationHeader, mobileTokenLogonInfo.KnownLoadBalancedServers);
+                return new MobileTokenLogonInfo(server, mobileTokenLogonInfo.Token, mobileTokenLogonInfo.KnownLoadBalancedServers);
             }
             // Plain LogonInfo types cannot be retargeted here because they carry no server list.
             throw new System.ArgumentException("LogonInfo should be of type MobileBasicLogonInfo or MobileTokenLogonInfo");

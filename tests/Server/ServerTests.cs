@@ -159,6 +159,23 @@ namespace Lantedor.Tests.Server
         }
 
         [Fact]
+        public async Task AClientSignsOnAgainWithTheTokenItWasGiven()
+        {
+            var first = NewClient();
+            var token = new TaskCompletionSource<string>();
+            first.TokenApplied += (sender, data) => token.TrySetResult(data.Token);
+            await first.LogonAsync(new MobileBasicLogonInfo(_url, "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            var again = NewClient();
+
+            var response = await again.LogonAsync(new MobileTokenLogonInfo(_url, await token.Task.WaitAsync(TimeSpan.FromSeconds(10))), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("admin", again.IdentityClaims.UserName);
+            first.Dispose();
+            again.Dispose();
+        }
+
+        [Fact]
         public async Task VideoClientReceivesDrawnJpegFrames()
         {
             var video = new VideoClient(new WebSocketTransportClient(_url, RestConnection.BuildBasicAuthorizationHeader("admin", "admin")));

@@ -32,17 +32,17 @@ namespace Lantedor.Sdk.Rest.Client.Standard.Connection
         public override string AuthorizationHeader => Lantedor.Sdk.Rest.Client.Connection.RestConnection.BuildBasicAuthorizationHeader(Username, Password);
     }
 
-    /// <summary>Logs on with an authorization header already made (a token).</summary>
+    /// <summary>Logs on with a token the server gave.</summary>
     public class TokenLogonInfo : LogonInfo
     {
-        private readonly string _authorizationHeader;
-
-        public TokenLogonInfo(string directory, string authorizationHeader)
+        public TokenLogonInfo(string directory, string token)
             : base(directory)
         {
-            _authorizationHeader = authorizationHeader;
+            Token = token;
         }
 
-        public override string AuthorizationHeader => _authorizationHeader;
+        public string Token { get; }
+
+        public override string AuthorizationHeader => Lantedor.Sdk.Rest.Client.Connection.RestConnection.BuildTokenAuthorizationHeader(Token);
     }
 }
