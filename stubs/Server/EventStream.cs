@@ -16,6 +16,7 @@ namespace Server
         private class Session
         {
             public Guid ApplicationId = Guid.NewGuid();
+            public Guid User;
             public Channel<string> Messages = Channel.CreateUnbounded<string>();
         }
 
@@ -32,11 +33,17 @@ namespace Server
             store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = uint.MaxValue });
         }
 
-        public void Broadcast(string type, JsonObject payload)
+        /// <summary>
+        /// Sends to every session, or to the sessions of the one user given.
+        /// </summary>
+        public void Broadcast(string type, JsonObject payload, Guid? user = null)
         {
             foreach (var session in _sessions.Values)
             {
-                Send(session, type, payload.DeepClone().AsObject());
+                if (user == null || session.User == user)
+                {
+                    Send(session, type, payload.DeepClone().AsObject());
+                }
             }
         }
 
@@ -57,7 +64,7 @@ namespace Server
         public async Task ServeAsync(HttpContext context)
         {
             string id = Guid.NewGuid().ToString();
-            var session = new Session();
+            var session = new Session { User = Guid.Parse((string)((JsonObject)context.Items["User"])["Id"]) };
             _sessions[id] = session;
             context.Response.Headers["SessionId"] = id;
             context.Response.ContentType = "text/event-stream";

@@ -85,15 +85,26 @@ namespace Server
                 return action != null && Run(store, Guid.Parse((string)action["MacroId"])) ? Results.Ok(new JsonObject()) : Results.NotFound();
             });
             app.MapPost("/v2/Entities/{id:guid}/Execute", (Guid id) => Run(store, id) ? Results.Ok(new JsonObject()) : Results.NotFound());
-            // A message joins the messages the user holds.
+            // A message joins the messages the user holds, and reaches the user's devices as a
+            // notification kept in their inbox, whose payload is the message action.
             app.MapPost("/v2/Entities/{id:guid}/SendMessage", async (HttpContext context, Guid id) =>
             {
                 var user = store.Get(id, new[] { "Messages" });
                 if (user == null || (string)user["EntityType"] != "Users")
                     return Results.NotFound();
-                var messages = user["Messages"]?.AsArray() ?? new JsonArray();
-                messages.Add(new JsonObject { ["From"] = UserId(context).ToString(), ["Body"] = await new StreamReader(context.Request.Body).ReadToEndAsync() });
+                string body = await new StreamReader(context.Request.Body).ReadToEndAsync();
+                var messages = user["Messages"]?.DeepClone().AsArray() ?? new JsonArray();
+                messages.Add(new JsonObject { ["From"] = UserId(context).ToString(), ["Body"] = body });
                 store.Change(id, new JsonObject { ["Messages"] = messages });
+                var action = new JsonObject { ["Timestamp"] = DateTime.UtcNow.ToString("o"), ["Message"] = (string)JsonNode.Parse(body)?["Message"] };
+                stream.Broadcast("eventReceived", new JsonObject
+                {
+                    ["UniqueId"] = Guid.NewGuid().ToString(),
+                    ["SourceEntity"] = UserId(context).ToString(),
+                    ["IsInMailbox"] = true,
+                    ["PayloadType"] = "SendMessageAction",
+                    ["Payload"] = action.ToJsonString(),
+                }, id);
                 return Results.Ok(new JsonObject());
             });
             app.MapPut("/v2/Entities/{id:guid}", async (HttpContext context, Guid id) =>

@@ -7,8 +7,10 @@ using Lantedor.Media.Gateway.Client;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Transport;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Client.Model.Notifications;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Workspace.SecurityCenterClient;
+using Lantedor.Sdk.Rest.Client.Client.Action;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Connection;
@@ -173,6 +175,32 @@ namespace Lantedor.Tests.Server
             Assert.Equal("admin", again.IdentityClaims.UserName);
             first.Dispose();
             again.Dispose();
+        }
+
+        [Fact]
+        public async Task AMessageReachesTheInboxOfItsRecipientOnly()
+        {
+            var sender = await SignOnAsync("admin", "admin");
+            var recipient = await SignOnAsync("operator", "operator");
+            var received = new TaskCompletionSource<Notification>();
+            recipient.NotificationReceived += (source, notification) => received.TrySetResult(notification);
+            bool senderNotified = false;
+            sender.NotificationReceived += (source, notification) => senderNotified = true;
+            var user = await sender.GetEntityAsync<UserEntity>(OperatorId, "Name");
+
+            var first = await user.SendMessageAsync("On my way", null);
+            var second = await user.SendMessageAsync("Almost there", null);
+            var notification = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.Equal(HttpStatusCode.OK, first.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, second.StatusCode);
+            Assert.True(notification.IsInMailbox);
+            Assert.Equal(sender.IdentityClaims.UserId, notification.SourceEntity);
+            Assert.True(recipient.TryGetActionFromNotification(notification, out ActionBase action));
+            Assert.IsType<SendMessageAction>(action);
+            Assert.False(senderNotified);
+            sender.Dispose();
+            recipient.Dispose();
         }
 
         [Fact]
