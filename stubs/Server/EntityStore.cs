@@ -109,6 +109,17 @@ namespace Server
         }
 
         /// <summary>
+        /// Adds an entity, unless one with its id is held already.
+        /// </summary>
+        public void Add(JsonObject entity)
+        {
+            lock (_lock)
+            {
+                _entities.TryAdd(Guid.Parse((string)entity["Id"]), entity);
+            }
+        }
+
+        /// <summary>
         /// Sets fields of an entity and tells the event stream; false when there is no such entity.
         /// </summary>
         public bool Change(Guid id, JsonObject values)

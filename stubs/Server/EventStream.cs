@@ -25,9 +25,11 @@ namespace Server
         /// </summary>
         private static readonly TimeSpan IdleDelay = TimeSpan.FromSeconds(5);
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
+        private readonly EntityStore _store;
 
         public EventStream(EntityStore store)
         {
+            _store = store;
             // The store does not know which groups of fields a change touched, so every group is
             // named and the client reloads whichever fields it watches.
             store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = uint.MaxValue });
@@ -126,7 +128,16 @@ namespace Server
                 case "GetApplicationId":
                     result = JsonValue.Create(session.ApplicationId.ToString());
                     break;
+                // The device's application is an entity of the system, which holds the position
+                // the device shares.
                 case "RegisterMobileDevice":
+                    var device = JsonNode.Parse((string)call["Params"]?[0] ?? "{}");
+                    _store.Add(new JsonObject
+                    {
+                        ["Id"] = session.ApplicationId.ToString(),
+                        ["EntityType"] = "Applications",
+                        ["Name"] = (string)device?["DeviceName"] ?? "Mobile application",
+                    });
                     Send(session, "mobileRegistered", new JsonObject
                     {
                         ["ApplicationId"] = session.ApplicationId.ToString(),

@@ -6,8 +6,10 @@ using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Transport;
+using Lantedor.Mobile.Application.Services;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Client.Model.Notifications;
+using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Sdk.Rest.Client.Client.Action;
@@ -201,6 +203,23 @@ namespace Lantedor.Tests.Server
             Assert.False(senderNotified);
             sender.Dispose();
             recipient.Dispose();
+        }
+
+        [Fact]
+        public async Task TheDevicesApplicationTakesThePositionItShares()
+        {
+            var client = await SignOnAsync("operator", "operator");
+            var application = new CachedMobileApplication(client);
+
+            bool updated = await application.UpdatePosition(new GeolocationPosition { Latitude = 45.5, Longitude = -73.6 });
+            var response = await client.UpdateAsync(await application.GetApplicationAsync());
+            var stored = await client.GetEntityAsync<MobileApplicationEntity>(client.MobileApplicationId, "Latitude", "Longitude");
+
+            Assert.True(updated);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal(45.5, stored.Latitude);
+            Assert.Equal(-73.6, stored.Longitude);
+            client.Dispose();
         }
 
         [Fact]
