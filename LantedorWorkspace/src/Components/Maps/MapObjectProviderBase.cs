@@ -50,7 +50,8 @@ namespace Lantedor.Workspace.Components.Maps
             if (entityTypes == null)
                 return new List<string>();
 
-            return _allowedEntityTypeService?.RetrieveFrom(entityTypes) ?? entityTypes;
+            // The service takes the types it filters out of the list it is given, so it gets a copy.
+            return _allowedEntityTypeService?.RetrieveFrom(entityTypes.ToList()) ?? entityTypes;
         }
     }
 }
