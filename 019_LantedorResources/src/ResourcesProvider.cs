@@ -412,7 +412,9 @@ namespace Lantedor.Resources
                     var resourceSet = resourceManager?.GetResourceSet(CurrentCulture, true, true);
                     if (resourceSet != null)
                     {
-                        value = resourceSet.GetString(key);
+                        // Keys are matched ignoring case: the code names some keys in two cases
+                        // (STR_SETTINGS, Str_Settings), and a table holds a name only once.
+                        value = resourceSet.GetString(key, true);
                         // Misses are cached as null only when a resource set exists; with no set
                         // nothing is cached and each call searches again.
                         buffer.Add(key, value);

@@ -15,6 +15,13 @@ namespace Lantedor.Tests.Resources
         }
 
         [Fact]
+        public void AKeyOfTheTableComesBackAsItsTextInEitherCase()
+        {
+            Assert.Equal("Sign in", ResourcesProvider.GetString("STR_SIGN_IN", useDefaultValue: false));
+            Assert.Equal("Settings", ResourcesProvider.GetString("Str_Settings", useDefaultValue: false));
+        }
+
+        [Fact]
         public void ChangingTheCultureRaisesModifiedOnce()
         {
             int raised = 0;

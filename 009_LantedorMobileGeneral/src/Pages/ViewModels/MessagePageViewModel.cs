@@ -505,7 +505,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
 
                     if (messageSize > FormattedMessagePackage.MaximumMessageLength)
                     {
-                        await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString("STR_ERROR"), ResourcesProvider.GetString("STR_MESSAGE_TOO_BIG"), ResourcesProvider.GetString("ST_OK"));
+                        await _pageDialogService.DisplayAlertAsync(ResourcesProvider.GetString("STR_ERROR"), ResourcesProvider.GetString("STR_MESSAGE_TOO_BIG"), ResourcesProvider.GetString("STR_OK"));
                         return;
                     }
 
