@@ -147,6 +147,12 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public void TheBuildDateIsTheDayTheModuleWasBuilt()
+        {
+            Assert.InRange(new BuildDateService().BuildDate, new DateTime(2020, 1, 1), DateTime.UtcNow.Date);
+        }
+
+        [Fact]
         public void ChangePasswordIsRefusedWhileTheTwoNewPasswordEntriesDiffer()
         {
             FormsPlatform.Init();

@@ -22,7 +22,7 @@ namespace Lantedor.Mobile.Application.Services
                     using (var stream = assembly.GetManifestResourceStream(resourceName))
                     using (var streamReader = new StreamReader(stream))
                     {
-                        var resultDate = streamReader.ReadToEnd();
+                        var resultDate = streamReader.ReadLine();
                         DateTime.TryParseExact(resultDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
                     }
                 }
