@@ -43,7 +43,7 @@ namespace Lantedor.Tests.AndroidHost
             var data = Directory.CreateTempSubdirectory("androidhost");
             try
             {
-                var text = Run(data, (8, "tap STR_OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
+                var text = Run(data, (8, "tap OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
                     (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap menu"), (2, "show"));
                 Assert.Contains("toolbar: [menu]", text);
                 Assert.Contains("Ada Admin", text);
@@ -68,13 +68,13 @@ namespace Lantedor.Tests.AndroidHost
             var data = Directory.CreateTempSubdirectory("androidhost");
             try
             {
-                Run(data, (8, "tap STR_OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
+                Run(data, (8, "tap OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
                     (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "show"));
-                var text = Run(data, (8, "tap STR_OK"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap Warehouse zone"), (5, "show"));
+                var text = Run(data, (8, "tap OK"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap Warehouse zone"), (5, "show"));
 
                 Assert.Contains("- Warehouse zone", text);
                 Assert.Contains("Disarmed | Normal", text);
-                Assert.Contains("STE_BUTTON_ARM", text);
+                Assert.Contains("[Arm]", text);
             }
             finally
             {
