@@ -74,7 +74,7 @@ namespace Lantedor.Tests.AndroidHost
 
                 Assert.Contains("- Warehouse zone", text);
                 Assert.Contains("Disarmed | Normal", text);
-                Assert.Contains("[Arm]", text);
+                Assert.Contains("| Arm", text);
             }
             finally
             {
