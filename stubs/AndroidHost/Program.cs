@@ -1,6 +1,7 @@
 // A stand-in for the Android activity and the Forms renderer on this machine: a console program
 // that starts the app as 021's MainActivity does, prints the page on show as text and reads
-// commands from standard input: show, tap TEXT, type FIELD TEXT, back, quit.
+// commands from standard input: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down,
+// doubletap, back, quit.
 using System;
 using System.IO;
 using System.Threading;
@@ -65,11 +66,20 @@ namespace AndroidHost
                 case "type":
                     action = () => screen.Type(arguments);
                     break;
+                case "hold":
+                    action = () => screen.Hold(arguments);
+                    break;
+                case "swipe":
+                    action = () => screen.Swipe(arguments);
+                    break;
+                case "doubletap":
+                    action = () => screen.DoubleTap(arguments);
+                    break;
                 case "back":
                     action = screen.Back;
                     break;
                 default:
-                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, back, quit)");
+                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down [TEXT], doubletap [TEXT], back, quit)");
                     return true;
             }
 

@@ -1,18 +1,21 @@
 // A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
-// printed as text (title, toolbar, labels, buttons, entries, pickers, list rows; toasts and dialogs as
-// lines), and the commands tap, type and back act on it as a finger would.
+// printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, list rows;
+// toasts and dialogs as lines), and the commands tap, type, hold, swipe, doubletap and back act on
+// it as a finger would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Input;
+using Lantedor.Mobile.UI.Core.Effects;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
 namespace AndroidHost
 {
-    public sealed class TextScreen
+    public sealed partial class TextScreen
     {
         private static readonly object s_nothingShown = new object();
         private readonly TextWriter _output;
@@ -140,7 +143,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Taps the dialog button, toolbar item, button, list row or tappable text named text.
+        /// Taps the dialog button, toolbar item, tab, button, switch, list row or tappable text named
+        /// text.
         /// </summary>
         public void Tap(string text)
         {
@@ -183,6 +187,82 @@ namespace AndroidHost
                 WriteLine($"(no field named at the start of \"{arguments}\")");
             else
                 match.Field.Type(arguments.Substring(match.Name.Length).Trim());
+        }
+
+        /// <summary>
+        /// Long-presses the view whose name starts the arguments; the rest goes to the view (the
+        /// map reads a position from it).
+        /// </summary>
+        public void Hold(string arguments)
+        {
+            var match = Items().Where(i => i.Hold != null)
+                .SelectMany(i => i.Names.Select(n => (Item: i, Name: n)))
+                .Where(m => arguments.StartsWith(m.Name, StringComparison.OrdinalIgnoreCase)
+                    && (arguments.Length == m.Name.Length || arguments[m.Name.Length] == ' '))
+                .OrderByDescending(m => m.Name.Length)
+                .FirstOrDefault();
+            if (match.Item == null)
+                WriteLine($"(nothing to hold named at the start of \"{arguments}\")");
+            else
+                match.Item.Hold(arguments.Substring(match.Name.Length).Trim());
+        }
+
+        /// <summary>
+        /// Drags a finger up or down the view on show that follows pans (the widget drawer's grip),
+        /// or the one whose text holds the rest of the arguments.
+        /// </summary>
+        public void Swipe(string arguments)
+        {
+            var space = arguments.IndexOf(' ');
+            var direction = space < 0 ? arguments : arguments.Substring(0, space);
+            var step = direction == "up" ? -60 : direction == "down" ? 60 : 0;
+            var command = step == 0 ? null : GestureTarget(arguments.Substring(direction.Length).Trim(), PanEffect.PanUpdatedCommandProperty);
+            if (command == null)
+            {
+                WriteLine($"(nothing to swipe {arguments})");
+                return;
+            }
+
+            command.Execute(new PanUpdatedEventArgs(GestureStatus.Started, 0));
+            for (var moved = 1; moved <= 4; moved++)
+                command.Execute(new PanUpdatedEventArgs(GestureStatus.Running, 0, 0, moved * step));
+            command.Execute(new PanUpdatedEventArgs(GestureStatus.Completed, 0));
+        }
+
+        /// <summary>
+        /// Taps twice on the view on show that takes double taps, or the one whose text holds text.
+        /// </summary>
+        public void DoubleTap(string text)
+        {
+            var command = GestureTarget(text, MultiTapEffect.DoubleTapCommandProperty);
+            if (command == null)
+                WriteLine($"(nothing to double-tap {text})");
+            else
+                command.Execute(new TouchArgs(Point.Zero));
+        }
+
+        private static ICommand GestureTarget(string text, BindableProperty gesture)
+        {
+            var views = new List<View>();
+            void Find(Element element)
+            {
+                if (element is VisualElement visual && !visual.IsVisible)
+                    return;
+                if (element is View view && view.GetValue(gesture) != null)
+                    views.Add(view);
+                foreach (var child in ((IElementController)element).LogicalChildren)
+                    Find(child);
+            }
+
+            if (DisplayedPage() is Page page)
+                Find(page);
+            var target = text.Length == 0 ? views.FirstOrDefault() : views.FirstOrDefault(v =>
+            {
+                var inner = new List<Item>();
+                WalkChildren(v, inner);
+                return Same(v.AutomationId, text) || inner.Any(i => i.Names.Any(n => n.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
+            });
+            return (ICommand)target?.GetValue(gesture);
         }
 
         public void Back()
@@ -244,9 +324,12 @@ namespace AndroidHost
                 return "(no page)";
 
             var lines = new List<string> { $"== {(string.IsNullOrEmpty(page.Title) ? "(untitled)" : page.Title)} ==" };
-            var toolbar = ToolbarItems(page).Where(i => i.Tap != null).Select(i => i.Text).ToList();
+            var toolbar = ToolbarItems(page).Select(i => i.Text).ToList();
             if (toolbar.Count > 0)
                 lines.Add("toolbar: " + string.Join(" ", toolbar));
+            var tabs = Tabs(page).Select(i => i.Text).ToList();
+            if (tabs.Count > 0)
+                lines.Add("tabs: " + string.Join(" ", tabs));
             lines.AddRange(Items(page, withToolbar: false).Select(i => i.Text));
             return string.Join(Environment.NewLine, lines);
         }
@@ -255,7 +338,7 @@ namespace AndroidHost
 
         private static List<Item> Items(Page page, bool withToolbar)
         {
-            var items = withToolbar ? ToolbarItems(page) : new List<Item>();
+            var items = withToolbar ? ToolbarItems(page).Concat(Tabs(page)).ToList() : new List<Item>();
             var lines = new List<Item>();
             Walk(page, lines);
             // Each line under the title and toolbar is also named by its number, for the rows and
@@ -266,7 +349,8 @@ namespace AndroidHost
 
         /// <summary>
         /// The toolbar of the page and of the pages holding it, with the menu button of a
-        /// master-detail page whose menu is closed.
+        /// master-detail page whose menu is closed; "toolbar 2" is the second, for items whose text
+        /// is empty (an icon).
         /// </summary>
         private static List<Item> ToolbarItems(Page page)
         {
@@ -276,31 +360,54 @@ namespace AndroidHost
                 if (element is MasterDetailPage masterDetail && !masterDetail.IsPresented && masterDetail.Detail != null)
                     items.Insert(0, new Item("[menu]", () => masterDetail.IsPresented = true, "menu"));
                 if (element is Page holder)
-                    items.AddRange(holder.ToolbarItems.Select(t => new Item($"[{t.Text}]", t.IsEnabled ? () => ((IMenuItemController)t).Activate() : (Action)null, t.Text, t.AutomationId)));
+                    items.AddRange(holder.ToolbarItems.Select(t => t.IsEnabled
+                        ? new Item($"[{t.Text}]", () => ((IMenuItemController)t).Activate(), t.Text, t.AutomationId)
+                        : new Item($"[{t.Text}] (disabled)", null, t.Text, t.AutomationId)));
             }
 
-            return items;
+            return items.Select((item, i) => item.Also("toolbar " + (i + 1))).ToList();
+        }
+
+        /// <summary>
+        /// The tabs of the tabbed page holding the page, the one on show marked with *; a tap
+        /// chooses one; "tab 2" is the second.
+        /// </summary>
+        private static List<Item> Tabs(Page page)
+        {
+            for (Element element = page; element != null; element = element.Parent)
+                if (element.Parent is TabbedPage tabbed)
+                    return tabbed.Children.Select((tab, i) => new Item(tab == tabbed.CurrentPage ? $"[{tab.Title}]*" : $"[{tab.Title}]",
+                        () => tabbed.CurrentPage = tab, tab.Title, tab.AutomationId, "tab " + (i + 1))).ToList();
+            return new List<Item>();
         }
 
         private static void Walk(Element element, List<Item> items)
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
+            if (element is ScrollView scroll)
+                AnswerScrolls(scroll);
 
             switch (element)
             {
                 case Label label:
                     var text = label.FormattedText?.ToString() ?? label.Text;
-                    if (!string.IsNullOrWhiteSpace(text))
-                        items.Add(TapsOf(label) is Action tapLabel ? new Item("> " + text, tapLabel, text) : new Item(text, null, text));
+                    if (TapsOf(label) is Action tapLabel)
+                        items.Add(new Item("> " + text, tapLabel, text));
+                    else if (!string.IsNullOrWhiteSpace(text))
+                        items.Add(new Item(text, null, text));
                     return;
                 case Button button:
                     items.Add(new Item(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)", button.IsEnabled ? button.SendClicked : (Action)null, button.Text, button.AutomationId));
                     return;
+                case Switch toggle:
+                    var state = $"[{toggle.AutomationId ?? "switch"}: {(toggle.IsToggled ? "on" : "off")}]";
+                    items.Add(toggle.IsEnabled ? new Item(state, () => toggle.IsToggled = !toggle.IsToggled, "switch", toggle.AutomationId) : new Item(state + " (disabled)", null));
+                    return;
                 case InputView input:
                     var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as SearchBar)?.Placeholder;
                     var value = input is Entry entry && entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : input.Text;
-                    items.Add(Item.Field($"<{placeholder ?? input.AutomationId}: {value}>", v => input.Text = v, placeholder, input.AutomationId));
+                    items.Add(Item.Field($"<{placeholder ?? input.AutomationId}: {value}>", v => TypeInto(input, v), placeholder, input.AutomationId));
                     return;
                 case Picker picker:
                     // Typing one of the choices picks it.
@@ -323,17 +430,36 @@ namespace AndroidHost
                     return;
             }
 
-            if (element is View view && TapsOf(view) is Action tapView)
+            if (element is View view && (TapsOf(view) != null || HoldOf(view) != null))
             {
                 var inner = new List<Item>();
                 WalkChildren(view, inner);
                 var text = string.Join(" | ", inner.Select(i => i.Text));
-                items.Add(new Item("> " + text, tapView, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
+                items.Add(new Item("> " + text, TapsOf(view), new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()) { Hold = HoldOf(view) });
                 items.AddRange(inner.Where(i => i.Tap != null || i.Type != null));
                 return;
             }
 
             WalkChildren(element, items);
+        }
+
+        /// <summary>
+        /// Scrolls a scroll view when the app asks, as its renderer does, so that ScrollToAsync ends.
+        /// </summary>
+        private static void AnswerScrolls(ScrollView scroll)
+        {
+            scroll.ScrollToRequested -= OnScrollToRequested;
+            scroll.ScrollToRequested += OnScrollToRequested;
+        }
+
+        private static void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)
+        {
+            var scroll = (ScrollView)sender;
+            var position = e.Mode == ScrollToMode.Element
+                ? scroll.GetScrollPositionForElement((VisualElement)e.Element, e.Position)
+                : new Point(e.ScrollX, e.ScrollY);
+            scroll.SetScrolledPosition(position.X, position.Y);
+            scroll.SendScrollFinished();
         }
 
         private static void WalkChildren(Element element, List<Item> items)
@@ -344,8 +470,29 @@ namespace AndroidHost
 
         private static Action TapsOf(View view)
         {
-            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
-            return taps.Count == 0 ? null : () => taps.ForEach(t => t.SendTapped(view));
+            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().Select(t => (Action)(() => t.SendTapped(view))).ToList();
+            if (MultiTapEffect.GetSingleTapCommand(view) is ICommand tap)
+                taps.Add(() => tap.Execute(new TouchArgs(Centre(view))));
+            return taps.Count == 0 ? null : () => taps.ForEach(t => t());
+        }
+
+        /// <summary>
+        /// A long press on the view, as the tap effect reports it, at the view's centre.
+        /// </summary>
+        private static Action<string> HoldOf(View view) =>
+            MultiTapEffect.GetLongPressCommand(view) is ICommand hold ? _ => hold.Execute(new TouchArgs(Centre(view))) : null;
+
+        private static Point Centre(View view) => new Point(Math.Max(view.Width, 0) / 2, Math.Max(view.Height, 0) / 2);
+
+        /// <summary>
+        /// Typing as with the soft keyboard: the field takes the focus, gets the text and loses the
+        /// focus when the keyboard closes.
+        /// </summary>
+        private static void TypeInto(InputView input, string text)
+        {
+            input.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            input.Text = text;
+            input.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
         private static void AddRows(ListView list, List<Item> items)
@@ -465,6 +612,11 @@ namespace AndroidHost
             public Action Tap { get; }
 
             public Action<string> Type { get; private set; }
+
+            /// <summary>
+            /// A long press, given what follows the name in the hold command.
+            /// </summary>
+            public Action<string> Hold { get; set; }
 
             public string[] Names { get; private set; }
 
