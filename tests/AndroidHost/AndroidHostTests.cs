@@ -84,6 +84,40 @@ namespace Lantedor.Tests.AndroidHost
         }
 
         /// <summary>
+        /// The alarm report's filter opens from its toolbar icon; its switch shows whether only the
+        /// active alarms are listed, and its Apply text, empty without the string table, applies it:
+        /// an acknowledged alarm is listed only while the switch is off.
+        /// </summary>
+        [Fact]
+        public async Task TheAlarmReportFilterIsOpenedFromTheToolbarToggledAndApplied()
+        {
+            var server = global::Server.Program.Build(new[] { "--urls", "https://127.0.0.1:0" });
+            await server.StartAsync();
+            var data = Directory.CreateTempSubdirectory("androidhost");
+            try
+            {
+                // #7 is the alarm widget's acknowledge button; on the filter page #2 is Apply and #5
+                // the switch.
+                var text = Run(data, (8, "tap STR_OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
+                    (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap menu"), (0, "tap Str_Alarms"),
+                    (4, "tap Door forced"), (4, "tap #7"), (3, "back"), (0, "tap toolbar 2"), (2, "show"), (0, "tap #5"), (0, "tap #2"),
+                    (4, "show"), (0, "tap toolbar 2"), (2, "tap #5"), (0, "tap #2"), (4, "show"));
+                var screens = text.Split("== ");
+
+                Assert.Contains(screens, s => s.Contains("[switch: on]"));
+                Assert.Contains(screens, s => s.Contains("[switch: off]"));
+                Assert.Contains(screens, s => s.Contains("Door forced (1)") && s.Contains("Acknowledged") && s.Contains("Intrusion (2)"));
+                Assert.Contains("Intrusion (2)", screens.Last());
+                Assert.DoesNotContain("Door forced (1)", screens.Last());
+            }
+            finally
+            {
+                await server.StopAsync();
+                data.Delete(true);
+            }
+        }
+
+        /// <summary>
         /// Starts the host on the device folder, sends each command after its wait in seconds,
         /// and gives what the host printed.
         /// </summary>
