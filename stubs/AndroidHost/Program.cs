@@ -65,11 +65,14 @@ namespace AndroidHost
                 case "type":
                     action = () => screen.Type(arguments);
                     break;
+                case "hold":
+                    action = () => screen.Hold(arguments);
+                    break;
                 case "back":
                     action = screen.Back;
                     break;
                 default:
-                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, back, quit)");
+                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold LATITUDE,LONGITUDE, back, quit)");
                     return true;
             }
 

@@ -185,6 +185,15 @@ namespace AndroidHost
                 match.Field.Type(arguments.Substring(match.Name.Length).Trim());
         }
 
+        /// <summary>
+        /// A long press on the map on show at "latitude,longitude".
+        /// </summary>
+        public void Hold(string arguments)
+        {
+            if (!MapScreen.Hold(arguments))
+                WriteLine($"(nothing to hold at {arguments})");
+        }
+
         public void Back()
         {
             var dialog = _dialogs.LastOrDefault();
@@ -305,6 +314,9 @@ namespace AndroidHost
                 case Picker picker:
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
+                    return;
+                case Xamarin.Forms.Maps.Map map:
+                    items.AddRange(MapScreen.Lines(map).Select(line => new Item(line.Text, line.Tap, line.Name)));
                     return;
                 case ListView list:
                     AddRows(list, items);

@@ -1,5 +1,6 @@
-// Part of the server stand-in: the map objects of a map. A map holds its objects; one linked to an
-// entity bears that entity's name, and a shape carries its points and look in its XML data.
+// Part of the server stand-in: the map objects of a map, its default view and the system's default
+// map. A map holds its objects; one linked to an entity bears that entity's name, and a shape
+// carries its points and look in its XML data.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -34,6 +35,10 @@ namespace Server
                 }
                 return Results.Content(objects.ToJsonString(), "application/json");
             });
+            // The system's default map and a map's default view are kept in the entity under the
+            // relation's name.
+            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(DefaultSystemMap|DefaultView)$)}", (Guid id, string relation) =>
+                store.Get(id, new[] { relation })?[relation] is JsonObject value ? Results.Content(value.ToJsonString(), "application/json") : Results.NotFound());
         }
     }
 }

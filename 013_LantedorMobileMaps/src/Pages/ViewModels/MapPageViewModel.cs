@@ -66,8 +66,10 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
         private readonly Stopwatch _stopwatch = new Stopwatch();
         private IBounds _initialViewArea;
         private TaskCompletionSource<Lantedor.Mobile.Interfaces.Pages.Map.Results> _taskCompletion;
-        private int _viewEntityDistanceInKm;
-        private int _viewEntityMaxCount;
+        // Without the advanced settings, the objects are shown at any width of the view, at most
+        // as many as the settings may allow.
+        private int _viewEntityDistanceInKm = -1;
+        private int _viewEntityMaxCount = 5_000;
 
         /// <summary>
         /// Gets the definition of the default map view.

@@ -50,7 +50,9 @@ namespace Lantedor.Workspace.Components.Maps
             if (entityTypes == null)
                 return new List<string>();
 
-            return _allowedEntityTypeService?.RetrieveFrom(entityTypes) ?? entityTypes;
+            // The service removes from the list it is given, so it gets a copy and the
+            // provider's own list stays whole.
+            return _allowedEntityTypeService?.RetrieveFrom(entityTypes.ToList()) ?? entityTypes;
         }
     }
 }
