@@ -50,8 +50,7 @@ namespace Lantedor.Workspace.Components.Maps
             if (entityTypes == null)
                 return new List<string>();
 
-            // The service removes from the list it is given, so it gets a copy and the
-            // provider's own list stays whole.
+            // The service takes the types it filters out of the list it is given, so it gets a copy.
             return _allowedEntityTypeService?.RetrieveFrom(entityTypes.ToList()) ?? entityTypes;
         }
     }
