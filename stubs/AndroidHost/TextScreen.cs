@@ -190,8 +190,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Long-presses the view whose name starts the arguments; the rest goes to the view (the
-        /// map reads a position from it).
+        /// Long-presses the view whose name starts the arguments, the rest going to the view, or
+        /// else the map on show at the "latitude,longitude" the arguments give.
         /// </summary>
         public void Hold(string arguments)
         {
@@ -201,10 +201,10 @@ namespace AndroidHost
                     && (arguments.Length == m.Name.Length || arguments[m.Name.Length] == ' '))
                 .OrderByDescending(m => m.Name.Length)
                 .FirstOrDefault();
-            if (match.Item == null)
-                WriteLine($"(nothing to hold named at the start of \"{arguments}\")");
-            else
+            if (match.Item != null)
                 match.Item.Hold(arguments.Substring(match.Name.Length).Trim());
+            else if (!MapScreen.Hold(arguments))
+                WriteLine($"(nothing to hold named at the start of \"{arguments}\", nor a map at it)");
         }
 
         /// <summary>
@@ -412,6 +412,9 @@ namespace AndroidHost
                 case Picker picker:
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
+                    return;
+                case Xamarin.Forms.Maps.Map map:
+                    items.AddRange(MapScreen.Lines(map).Select(line => new Item(line.Text, line.Tap, line.Name)));
                     return;
                 case ListView list:
                     AddRows(list, items);
