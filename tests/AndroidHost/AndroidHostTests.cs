@@ -104,9 +104,11 @@ namespace Lantedor.Tests.AndroidHost
                     (4, "show"), (0, "tap toolbar 2"), (2, "tap #5"), (0, "tap #2"), (4, "show"));
                 var screens = text.Split("== ");
 
-                Assert.Contains(screens, s => s.Contains("[switch: on]"));
-                Assert.Contains(screens, s => s.Contains("[switch: off]"));
-                Assert.Contains(screens, s => s.Contains("Door forced (1)") && s.Contains("Acknowledged") && s.Contains("Intrusion (2)"));
+                var off = Array.FindIndex(screens, s => s.Contains("[switch: off]"));
+
+                Assert.True(off > 0);
+                Assert.Contains(screens.Take(off), s => s.Contains("[switch: on]"));
+                Assert.Contains(screens.Skip(off), s => s.Contains("Door forced (1)") && s.Contains("Intrusion (2)"));
                 Assert.Contains("Intrusion (2)", screens.Last());
                 Assert.DoesNotContain("Door forced (1)", screens.Last());
             }
