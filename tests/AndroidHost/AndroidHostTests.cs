@@ -96,12 +96,11 @@ namespace Lantedor.Tests.AndroidHost
             var data = Directory.CreateTempSubdirectory("androidhost");
             try
             {
-                // #7 is the alarm widget's acknowledge button; on the filter page #2 is Apply and #5
-                // the switch.
+                // #7 is the alarm widget's acknowledge button; on the filter page #6 is the switch.
                 var text = Run(data, (8, "tap OK"), (0, "type Directory " + new Uri(server.Urls.First()).Authority),
                     (6, "type Username admin"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap menu"), (0, "tap Alarms"),
-                    (4, "tap Door forced"), (4, "tap #7"), (3, "back"), (0, "tap toolbar 2"), (2, "show"), (0, "tap #5"), (0, "tap #2"),
-                    (4, "show"), (0, "tap toolbar 2"), (2, "tap #5"), (0, "tap #2"), (4, "show"));
+                    (4, "tap Door forced"), (4, "tap #7"), (3, "back"), (0, "tap toolbar 2"), (2, "show"), (0, "tap #6"), (0, "tap Apply"),
+                    (4, "show"), (0, "tap toolbar 2"), (2, "tap #6"), (0, "tap Apply"), (4, "show"));
                 var screens = text.Split("== ");
 
                 var off = Array.FindIndex(screens, s => s.Contains("[switch: off]"));
