@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,6 +19,7 @@ using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
+using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Lantedor.Tests.AccessControl;
 using Lantedor.Tests.MobileCore;
@@ -159,7 +161,11 @@ namespace Lantedor.Tests.MissionControl
         [Fact]
         public async Task TheEventStreamOpensAgainOnceSignedOffAndOnAgain()
         {
+            // The stream stops once: the handlers after it still hear that the user signed off.
+            var states = new List<LogonState>();
+            _client.LogonStateChanged += (sender, args) => states.Add(args.State);
             await _client.LogoffAsync();
+            Assert.Equal(new[] { LogonState.LoggingOff, LogonState.LoggedOff }, states);
             await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
             await Task.Delay(1000);
             var received = new TaskCompletionSource<IncidentEvent>();

@@ -144,8 +144,10 @@ namespace Lantedor.Mobile.MissionControl.Services
         /// </summary>
         private void StopStream()
         {
-            // The source is disposed after being cancelled; StartStreamAsync creates a fresh one,
-            // so a disposed source is never reused.
+            // The source is disposed after being cancelled, so only a running stream is stopped:
+            // StartStreamAsync creates a fresh one.
+            if (!_isStreamStarted)
+                return;
             _isStreamStarted = false;
             _cancellationToken?.Cancel();
             _cancellationToken?.Dispose();
