@@ -17,16 +17,21 @@ using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
+using Lantedor.Mobile.MissionControl.Widgets;
+using Lantedor.Mobile.MissionControl.Widgets.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Lantedor.Tests.AccessControl;
 using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Data;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Caching.Memory;
 using Moq;
+using Xamarin.Forms;
 using Xunit;
 using MissionPages = Lantedor.Mobile.MissionControl.Pages.Pages;
 
@@ -36,6 +41,7 @@ namespace Lantedor.Tests.MissionControl
     /// The incident pages' view models over the incident services against the server stand-in,
     /// signed on as the administrator, with the incident event stream open.
     /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
     public sealed class MissionControlTests : IAsyncLifetime
     {
         private static readonly Guid FireType = new Guid("b0000000-0000-4000-8000-000000000020");
@@ -109,6 +115,29 @@ namespace Lantedor.Tests.MissionControl
             // A blank comment is not sent: the incident holds its creation alone.
             var (_, events) = await new IncidentEventsService(_client, _toast).GetEvents(triggered.Id, 0, 10);
             Assert.Equal(IncidentEventType.Created, Assert.Single(events).Type);
+        }
+
+        [Fact]
+        public async Task TheIncidentWidgetShowsTheLatestActivityAndOpensItsPage()
+        {
+            // An app with the theme and the time format that the activity's view reads.
+            AccessControlTestApp.Start(_client);
+            var activities = new ActivitiesBuilderService(_client, new IncidentStateService(_client, _toast), new InMemoryCache(new MemoryCache(new MemoryCacheOptions())),
+                new IncidentPriorityService(_client, _toast), new IncidentProceduresService(_client, _toast), _api);
+            var viewModel = new IncidentOverviewWidgetViewModel(_client, Mock.Of<IAlarmService>(), Mock.Of<IIncidentActionsService>(), Mock.Of<IPageDialogService>(),
+                _provider, _navigation.Object, Mock.Of<IMapService>(), Mock.Of<IWorkspace>(), null, _api, new IncidentEventsService(_client, _toast), activities, _receiver);
+            var widget = new IncidentOverviewWidget { BindingContext = viewModel };
+            await viewModel.SetManagedItem(new IncidentItem(await _api.GetIncident(FireIncident)), null);
+
+            await _api.SendIncidentCommand(new AddCommentCommand(FireIncident, "Smoke is gone"));
+
+            // The latest activity is the last part of the widget: its title and the activity.
+            var latest = (StackLayout)((StackLayout)widget.QuickTaskContent).Children.Last();
+            var items = (StackLayout)latest.Children[1];
+            await Until(() => items.Children.Count == 1);
+            Assert.Equal(ActivityType.CommentAdded, ((ActivityItem)items.Children[0].BindingContext).ActivityType);
+            ((TapGestureRecognizer)latest.GestureRecognizers.Single()).SendTapped(latest);
+            _navigation.Verify(n => n.NavigateAsync(MissionPages.LatestActivity.Id, It.Is<MissionPages.LatestActivity.Parameters>(p => p.IncidentId == FireIncident), null, true));
         }
 
         [Fact]

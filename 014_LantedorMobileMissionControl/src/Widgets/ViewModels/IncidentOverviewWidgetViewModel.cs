@@ -156,6 +156,8 @@ namespace Lantedor.Mobile.MissionControl.Widgets.ViewModels
             NavigateToMapCommand = new ActionCommand(OnNavigateToMapCommandExecute, () => CanNavigateToMap).ObservesProperty(() => CanNavigateToMap);
             StartContinueProcedureCmd = new ActionCommand(OnStartContinueProcedureCmdExecute, () => CanStartContinueProcedure).ObservesProperty(() => CanStartContinueProcedure);
             EditProcedureCommand = new ActionCommand(OnEditProcedureCmdExecute);
+            // The incident's actions are the widget's secondary actions.
+            ShowIncidentActionsCommand = ShowActionsCommand;
             // Incident is read when the command runs, not when it is created, so the command needs
             // SetManagedItem to have loaded an incident first.
             ExpandLatestActivityCmd = new ActionCommand(async () => await _navigationService.NavigateAsync(LatestActivity.Id, new LatestActivity.Parameters(Incident.Id)));
