@@ -16,6 +16,7 @@ namespace Server
         private class Session
         {
             public Guid ApplicationId = Guid.NewGuid();
+            public Guid User;
             public Channel<string> Messages = Channel.CreateUnbounded<string>();
         }
 
@@ -24,19 +25,27 @@ namespace Server
         /// </summary>
         private static readonly TimeSpan IdleDelay = TimeSpan.FromSeconds(5);
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
+        private readonly EntityStore _store;
 
         public EventStream(EntityStore store)
         {
+            _store = store;
             // The store does not know which groups of fields a change touched, so every group is
             // named and the client reloads whichever fields it watches.
             store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = uint.MaxValue });
         }
 
-        public void Broadcast(string type, JsonObject payload)
+        /// <summary>
+        /// Sends to every session, or to the sessions of the one user given.
+        /// </summary>
+        public void Broadcast(string type, JsonObject payload, Guid? user = null)
         {
             foreach (var session in _sessions.Values)
             {
-                Send(session, type, payload.DeepClone().AsObject());
+                if (user == null || session.User == user)
+                {
+                    Send(session, type, payload.DeepClone().AsObject());
+                }
             }
         }
 
@@ -57,7 +66,7 @@ namespace Server
         public async Task ServeAsync(HttpContext context)
         {
             string id = Guid.NewGuid().ToString();
-            var session = new Session();
+            var session = new Session { User = Guid.Parse((string)((JsonObject)context.Items["User"])["Id"]) };
             _sessions[id] = session;
             context.Response.Headers["SessionId"] = id;
             context.Response.ContentType = "text/event-stream";
@@ -119,7 +128,16 @@ namespace Server
                 case "GetApplicationId":
                     result = JsonValue.Create(session.ApplicationId.ToString());
                     break;
+                // The device's application is an entity of the system, which holds the position
+                // the device shares.
                 case "RegisterMobileDevice":
+                    var device = JsonNode.Parse((string)call["Params"]?[0] ?? "{}");
+                    _store.Add(new JsonObject
+                    {
+                        ["Id"] = session.ApplicationId.ToString(),
+                        ["EntityType"] = "Applications",
+                        ["Name"] = (string)device?["DeviceName"] ?? "Mobile application",
+                    });
                     Send(session, "mobileRegistered", new JsonObject
                     {
                         ["ApplicationId"] = session.ApplicationId.ToString(),
