@@ -8,6 +8,7 @@ using Lantedor.Mobile.Core.Cache;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Data;
 using Lantedor.Mobile.MissionControl.Enums;
@@ -33,6 +34,7 @@ using Microsoft.Extensions.Caching.Memory;
 using Moq;
 using Xamarin.Forms;
 using Xunit;
+using InterfacePages = Lantedor.Mobile.Interfaces.Pages;
 using MissionPages = Lantedor.Mobile.MissionControl.Pages.Pages;
 
 namespace Lantedor.Tests.MissionControl
@@ -138,6 +140,32 @@ namespace Lantedor.Tests.MissionControl
             Assert.Equal(ActivityType.CommentAdded, ((ActivityItem)items.Children[0].BindingContext).ActivityType);
             ((TapGestureRecognizer)latest.GestureRecognizers.Single()).SendTapped(latest);
             _navigation.Verify(n => n.NavigateAsync(MissionPages.LatestActivity.Id, It.Is<MissionPages.LatestActivity.Parameters>(p => p.IncidentId == FireIncident), null, true));
+        }
+
+        [Fact]
+        public async Task TheStateAndThePriorityChangeToTheValuesPicked()
+        {
+            // The value picker answers with the value of the name asked for.
+            string pick = null;
+            _navigation.Setup(n => n.NavigateAsyncWithResult(InterfacePages.ValueSelection.Id, It.IsAny<TaskCompletionNavigationParameters<IList<IValueSelection>>>(), true))
+                .Returns<string, TaskCompletionNavigationParameters<IList<IValueSelection>>, bool>((id, parameters, animated) =>
+                {
+                    var values = ((InterfacePages.ValueSelection.Parameters)parameters).PossibleValues;
+                    foreach (var value in values)
+                        value.IsSelected = value.DisplayName == pick;
+                    return Task.FromResult(Mock.Of<INavigationResult<IList<IValueSelection>>>(r => r.Result == values));
+                });
+            var service = new IncidentActionsService(_navigation.Object, _api, _client, new ValueSelectionService(_navigation.Object), Mock.Of<IPageDialogService>(),
+                new IncidentPriorityService(_client, _toast), new IncidentStateService(_client, _toast));
+            await _provider.Initialize();
+            var actions = await service.GetActions(await _provider.Get(FireIncident));
+
+            pick = "Solved";
+            actions.Single(a => a.DisplayName == "STE_LABEL_CHANGE_STATE").Execute();
+            await Until(() => _provider.Incidents.Single().StateName == "Solved");
+            pick = "Low";
+            actions.Single(a => a.DisplayName == "STE_LABEL_CHANGE_PRIORITY").Execute();
+            await Until(() => _provider.Incidents.Single().PriorityName == "Low");
         }
 
         [Fact]
