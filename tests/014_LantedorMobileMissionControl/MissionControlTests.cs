@@ -131,13 +131,15 @@ namespace Lantedor.Tests.MissionControl
             var widget = new IncidentOverviewWidget { BindingContext = viewModel };
             await viewModel.SetManagedItem(new IncidentItem(await _api.GetIncident(FireIncident)), null);
 
-            await _api.SendIncidentCommand(new AddCommentCommand(FireIncident, "Smoke is gone"));
+            await _api.SendIncidentCommand(new ReleaseOwnershipCommand(FireIncident));
 
-            // The latest activity is the last part of the widget: its title and the activity.
+            // The latest activity is the last part of the widget: its title and the activity,
+            // shown as a release of the ownership.
             var latest = (StackLayout)((StackLayout)widget.QuickTaskContent).Children.Last();
             var items = (StackLayout)latest.Children[1];
             await Until(() => items.Children.Count == 1);
-            Assert.Equal(ActivityType.CommentAdded, ((ActivityItem)items.Children[0].BindingContext).ActivityType);
+            Assert.Equal(ActivityType.OwnershipChanged, ((ActivityItem)items.Children[0].BindingContext).ActivityType);
+            Assert.Equal(new[] { false, true }, ((Layout<View>)items.Children[0]).Children.Select(x => x.IsVisible));
             ((TapGestureRecognizer)latest.GestureRecognizers.Single()).SendTapped(latest);
             _navigation.Verify(n => n.NavigateAsync(MissionPages.LatestActivity.Id, It.Is<MissionPages.LatestActivity.Parameters>(p => p.IncidentId == FireIncident), null, true));
         }

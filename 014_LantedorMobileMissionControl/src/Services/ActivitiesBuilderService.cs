@@ -111,11 +111,11 @@ namespace Lantedor.Mobile.MissionControl.Services
                 case IncidentEventType.OwnershipChanged:
                     var ownershipChangedEvent = incidentEvent as OwnershipChangedEvent;
                     // An owner counts only when the event is an OwnershipChangedEvent and Owner
-                    // has a value. Without an owner, the name is empty. With an owner that cannot
-                    // be resolved, the name is "unknown".
+                    // has a value. Without an owner, the name is null, which the view shows as a
+                    // release. With an owner that cannot be resolved, the name is "unknown".
                     var newOwnerName = ownershipChangedEvent?.Owner.HasValue == true
                         ? (await _cache.GetOrCreate(ownershipChangedEvent.Owner.Value, () => _client.GetEntityAsync<IEntity>(ownershipChangedEvent.Owner.Value)))?.Name ?? ResourcesProvider.GetString("STR_UNKNOWN")
-                        : string.Empty;
+                        : null;
 
                     activityItem = new ActivityItem(ActivityType.OwnershipChanged, ownershipChangedEvent.ProcessTimeUtc, userName, newOwnerName, padding, isSingleItem);
                     break;
