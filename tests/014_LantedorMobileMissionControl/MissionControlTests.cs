@@ -117,6 +117,19 @@ namespace Lantedor.Tests.MissionControl
             // A blank comment is not sent: the incident holds its creation alone.
             var (_, events) = await new IncidentEventsService(_client, _toast).GetEvents(triggered.Id, 0, 10);
             Assert.Equal(IncidentEventType.Created, Assert.Single(events).Type);
+
+            // A comment goes with the next one.
+            var commented = new TaskCompletionSource<CommentAddedEvent>();
+            _receiver.IncidentEventReceived += (sender, incidentEvent) =>
+            {
+                if (incidentEvent is CommentAddedEvent added)
+                    commented.TrySetResult(added);
+            };
+            trigger.Comment = "Smoke on the stairs";
+            trigger.TriggerCommand.Execute();
+            var comment = await commented.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal("Smoke on the stairs", comment.Comment);
+            Assert.DoesNotContain(comment.IncidentId, new[] { FireIncident, triggered.Id });
         }
 
         [Fact]
@@ -163,10 +176,10 @@ namespace Lantedor.Tests.MissionControl
             var actions = await service.GetActions(await _provider.Get(FireIncident));
 
             pick = "Solved";
-            actions.Single(a => a.DisplayName == "STE_LABEL_CHANGE_STATE").Execute();
+            actions.Single(a => a.DisplayName == ResourcesProvider.GetString("STE_LABEL_CHANGE_STATE")).Execute();
             await Until(() => _provider.Incidents.Single().StateName == "Solved");
             pick = "Low";
-            actions.Single(a => a.DisplayName == "STE_LABEL_CHANGE_PRIORITY").Execute();
+            actions.Single(a => a.DisplayName == ResourcesProvider.GetString("STE_LABEL_CHANGE_PRIORITY")).Execute();
             await Until(() => _provider.Incidents.Single().PriorityName == "Low");
         }
 
