@@ -23,7 +23,7 @@ namespace Server
         /// <summary>
         /// The client counts a stream silent for 15 seconds as lost, so idle messages come sooner.
         /// </summary>
-        private static readonly TimeSpan IdleDelay = TimeSpan.FromSeconds(5);
+        internal static readonly TimeSpan IdleDelay = TimeSpan.FromSeconds(5);
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
         private readonly EntityStore _store;
 

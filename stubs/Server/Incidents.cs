@@ -283,9 +283,24 @@ namespace Server
             try
             {
                 await context.Response.Body.FlushAsync(context.RequestAborted);
-                await foreach (var message in channel.Reader.ReadAllAsync(context.RequestAborted))
+                while (true)
                 {
-                    await context.Response.WriteAsync(message.ToJsonString() + "\n", context.RequestAborted);
+                    // A quiet stream gets an empty line now and then, so the client's read
+                    // doesn't time out between events.
+                    string text;
+                    using (var idle = CancellationTokenSource.CreateLinkedTokenSource(context.RequestAborted))
+                    {
+                        idle.CancelAfter(EventStream.IdleDelay);
+                        try
+                        {
+                            text = (await channel.Reader.ReadAsync(idle.Token)).ToJsonString();
+                        }
+                        catch (OperationCanceledException) when (!context.RequestAborted.IsCancellationRequested)
+                        {
+                            text = "";
+                        }
+                    }
+                    await context.Response.WriteAsync(text + "\n", context.RequestAborted);
                     await context.Response.Body.FlushAsync(context.RequestAborted);
                 }
             }
