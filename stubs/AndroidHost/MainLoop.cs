@@ -9,6 +9,7 @@ namespace AndroidHost
 {
     public sealed class MainLoop : SynchronizationContext
     {
+        private static readonly TimeSpan s_longestWait = TimeSpan.FromSeconds(5);
         private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private readonly Stopwatch _idleSince = Stopwatch.StartNew();
         private Thread _thread;
@@ -99,13 +100,16 @@ namespace AndroidHost
 
         /// <summary>
         /// Waits until nothing has been posted or run for the settle time, so the work a command
-        /// started (awaits coming back to the loop included) is done before the next one.
+        /// started (awaits coming back to the loop included) is done before the next one; work
+        /// that comes back without end (a state refreshed again and again) holds the next command
+        /// back for a few seconds at most.
         /// </summary>
         public void WaitIdle(TimeSpan settle)
         {
+            var waiting = Stopwatch.StartNew();
             while (!_queue.IsAddingCompleted)
             {
-                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle)
+                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle || waiting.Elapsed >= s_longestWait)
                     return;
                 Thread.Sleep(20);
             }

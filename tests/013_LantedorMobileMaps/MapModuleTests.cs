@@ -66,6 +66,26 @@ namespace Lantedor.Tests.MobileMaps
             await _server.DisposeAsync();
         }
 
+        /// <summary>
+        /// With no map of the user's own, the map page opens the system's default map at its
+        /// default view, which holds the map's objects.
+        /// </summary>
+        [Fact]
+        public async Task TheMapOpensOnTheSystemsDefaultMapAtItsDefaultView()
+        {
+            var onShow = _mapService.CurrentContext;
+            _mapService.CurrentContext = null;
+
+            var map = await _mapService.GetLastOrDefaultMapAsync();
+            var view = await _mapService.GetMapDefaultViewAsync(Guid.Empty);
+            _mapService.CurrentContext = onShow;
+
+            Assert.Equal(MapId, map.Id);
+            var shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, new MapObjectProviderContext(MapId, Guid.Empty, view));
+            Assert.NotEmpty(shown);
+            Assert.All(shown, o => Assert.True(GeoMath.Contains(view, new GeoCoordinate(o.Latitude, o.Longitude))));
+        }
+
         [Fact]
         public async Task TheMapFilterHidesTheTypesTakenOutOfIt()
         {
