@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +8,7 @@ using Lantedor.Mobile.Core.Cache;
 using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Data;
 using Lantedor.Mobile.MissionControl.Enums;
@@ -16,16 +18,23 @@ using Lantedor.Mobile.MissionControl.Pages.ViewModels;
 using Lantedor.Mobile.MissionControl.Pages.Views;
 using Lantedor.Mobile.MissionControl.Services;
 using Lantedor.Mobile.MissionControl.Services.Api;
+using Lantedor.Mobile.MissionControl.Widgets;
+using Lantedor.Mobile.MissionControl.Widgets.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Resources;
+using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Lantedor.Tests.AccessControl;
 using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Data;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Caching.Memory;
 using Moq;
+using Xamarin.Forms;
 using Xunit;
+using InterfacePages = Lantedor.Mobile.Interfaces.Pages;
 using MissionPages = Lantedor.Mobile.MissionControl.Pages.Pages;
 
 namespace Lantedor.Tests.MissionControl
@@ -34,6 +43,7 @@ namespace Lantedor.Tests.MissionControl
     /// The incident pages' view models over the incident services against the server stand-in,
     /// signed on as the administrator, with the incident event stream open.
     /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
     public sealed class MissionControlTests : IAsyncLifetime
     {
         private static readonly Guid FireType = new Guid("b0000000-0000-4000-8000-000000000020");
@@ -107,6 +117,70 @@ namespace Lantedor.Tests.MissionControl
             // A blank comment is not sent: the incident holds its creation alone.
             var (_, events) = await new IncidentEventsService(_client, _toast).GetEvents(triggered.Id, 0, 10);
             Assert.Equal(IncidentEventType.Created, Assert.Single(events).Type);
+
+            // A comment goes with the next one.
+            var commented = new TaskCompletionSource<CommentAddedEvent>();
+            _receiver.IncidentEventReceived += (sender, incidentEvent) =>
+            {
+                if (incidentEvent is CommentAddedEvent added)
+                    commented.TrySetResult(added);
+            };
+            trigger.Comment = "Smoke on the stairs";
+            trigger.TriggerCommand.Execute();
+            var comment = await commented.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal("Smoke on the stairs", comment.Comment);
+            Assert.DoesNotContain(comment.IncidentId, new[] { FireIncident, triggered.Id });
+        }
+
+        [Fact]
+        public async Task TheIncidentWidgetShowsTheLatestActivityAndOpensItsPage()
+        {
+            // An app with the theme and the time format that the activity's view reads.
+            AccessControlTestApp.Start(_client);
+            var activities = new ActivitiesBuilderService(_client, new IncidentStateService(_client, _toast), new InMemoryCache(new MemoryCache(new MemoryCacheOptions())),
+                new IncidentPriorityService(_client, _toast), new IncidentProceduresService(_client, _toast), _api);
+            var viewModel = new IncidentOverviewWidgetViewModel(_client, Mock.Of<IAlarmService>(), Mock.Of<IIncidentActionsService>(), Mock.Of<IPageDialogService>(),
+                _provider, _navigation.Object, Mock.Of<IMapService>(), Mock.Of<IWorkspace>(), null, _api, new IncidentEventsService(_client, _toast), activities, _receiver);
+            var widget = new IncidentOverviewWidget { BindingContext = viewModel };
+            await viewModel.SetManagedItem(new IncidentItem(await _api.GetIncident(FireIncident)), null);
+
+            await _api.SendIncidentCommand(new ReleaseOwnershipCommand(FireIncident));
+
+            // The latest activity is the last part of the widget: its title and the activity,
+            // shown as a release of the ownership.
+            var latest = (StackLayout)((StackLayout)widget.QuickTaskContent).Children.Last();
+            var items = (StackLayout)latest.Children[1];
+            await Until(() => items.Children.Count == 1);
+            Assert.Equal(ActivityType.OwnershipChanged, ((ActivityItem)items.Children[0].BindingContext).ActivityType);
+            Assert.Equal(new[] { false, true }, ((Layout<View>)items.Children[0]).Children.Select(x => x.IsVisible));
+            ((TapGestureRecognizer)latest.GestureRecognizers.Single()).SendTapped(latest);
+            _navigation.Verify(n => n.NavigateAsync(MissionPages.LatestActivity.Id, It.Is<MissionPages.LatestActivity.Parameters>(p => p.IncidentId == FireIncident), null, true));
+        }
+
+        [Fact]
+        public async Task TheStateAndThePriorityChangeToTheValuesPicked()
+        {
+            // The value picker answers with the value of the name asked for.
+            string pick = null;
+            _navigation.Setup(n => n.NavigateAsyncWithResult(InterfacePages.ValueSelection.Id, It.IsAny<TaskCompletionNavigationParameters<IList<IValueSelection>>>(), true))
+                .Returns<string, TaskCompletionNavigationParameters<IList<IValueSelection>>, bool>((id, parameters, animated) =>
+                {
+                    var values = ((InterfacePages.ValueSelection.Parameters)parameters).PossibleValues;
+                    foreach (var value in values)
+                        value.IsSelected = value.DisplayName == pick;
+                    return Task.FromResult(Mock.Of<INavigationResult<IList<IValueSelection>>>(r => r.Result == values));
+                });
+            var service = new IncidentActionsService(_navigation.Object, _api, _client, new ValueSelectionService(_navigation.Object), Mock.Of<IPageDialogService>(),
+                new IncidentPriorityService(_client, _toast), new IncidentStateService(_client, _toast));
+            await _provider.Initialize();
+            var actions = await service.GetActions(await _provider.Get(FireIncident));
+
+            pick = "Solved";
+            actions.Single(a => a.DisplayName == ResourcesProvider.GetString("STE_LABEL_CHANGE_STATE")).Execute();
+            await Until(() => _provider.Incidents.Single().StateName == "Solved");
+            pick = "Low";
+            actions.Single(a => a.DisplayName == ResourcesProvider.GetString("STE_LABEL_CHANGE_PRIORITY")).Execute();
+            await Until(() => _provider.Incidents.Single().PriorityName == "Low");
         }
 
         [Fact]
@@ -159,7 +233,11 @@ namespace Lantedor.Tests.MissionControl
         [Fact]
         public async Task TheEventStreamOpensAgainOnceSignedOffAndOnAgain()
         {
+            // The stream stops once: the handlers after it still hear that the user signed off.
+            var states = new List<LogonState>();
+            _client.LogonStateChanged += (sender, args) => states.Add(args.State);
             await _client.LogoffAsync();
+            Assert.Equal(new[] { LogonState.LoggingOff, LogonState.LoggedOff }, states);
             await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
             await Task.Delay(1000);
             var received = new TaskCompletionSource<IncidentEvent>();
