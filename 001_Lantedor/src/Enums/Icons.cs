@@ -541,6 +541,12 @@ namespace Lantedor.Enums
         [IconSource("sc-error")]
         Error,
 
+        [IconSource("sc-collapse")]
+        ExitFullscreen,
+
+        [IconSource("sc-full-screen")]
+        Fullscreen,
+
         [IconSource("sc-role-gear")]
         I_SystemGeneric,
 
@@ -627,6 +633,9 @@ namespace Lantedor.Enums
 
         [IconSource("sc-people")]
         UserGroup,
+
+        [IconSource("sc-camera-wall")]
+        ViewAll,
 
         [IconSource("sc-check")]
         CHECK,
