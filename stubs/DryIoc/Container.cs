@@ -252,7 +252,10 @@ namespace DryIoc
                             ? made
                             : throw new ContainerException($"Unable to resolve the arguments that make {serviceType}.");
                     default:
-                        return Construct(factory.ImplementationType, scope);
+                        bool concrete;
+                        lock (_lock)
+                            concrete = _concreteTypes.ContainsValue(factory);
+                        return Construct(factory.ImplementationType, scope, concrete);
                 }
             }
             finally
@@ -261,9 +264,12 @@ namespace DryIoc
             }
         }
 
-        private object Construct(Type implementationType, Scope scope)
+        /// <summary>
+        /// A concrete type that is not registered is made through its internal constructors too.
+        /// </summary>
+        private object Construct(Type implementationType, Scope scope, bool concrete = false)
         {
-            var constructor = implementationType.GetConstructors()
+            var constructor = Constructors(implementationType, concrete)
                 .OrderByDescending(c => c.GetParameters().Length)
                 .FirstOrDefault(c => c.GetParameters().All(p => p.HasDefaultValue || CanResolve(p.ParameterType, scope)));
             if (constructor == null)
@@ -410,7 +416,11 @@ namespace DryIoc
 
         private bool IsAutoConcrete(Type type) =>
             Rules.AutoConcreteTypeResolution && type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters
-            && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructors().Length > 0;
+            && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type) && Constructors(type, true).Length > 0;
+
+        private static ConstructorInfo[] Constructors(Type type, bool nonPublic) =>
+            type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | (nonPublic ? BindingFlags.NonPublic : 0))
+                .Where(c => c.IsPublic || c.IsAssembly || c.IsFamilyOrAssembly).ToArray();
 
         private Factory ConcreteFactory(Type type)
         {
