@@ -10,7 +10,8 @@ namespace Lantedor.Sdk.Rest.Client.Client
 {
     /// <summary>
     /// Calls grouped together. Requests added to it are sent as one REST transaction when it executes, each reply going to
-    /// its handler; calls queued to it are awaited then, each result going to its callback.
+    /// its handler; a call queued to it is already made, and its result goes to its callback as soon as it is in, so the
+    /// caller that awaits the queuing has it.
     /// </summary>
     public class Transaction : IDisposable
     {
@@ -27,19 +28,16 @@ namespace Lantedor.Sdk.Rest.Client.Client
         public static Transaction CurrentTransaction => null;
 
         /// <summary>Queues a call already made; the callback gets its result.</summary>
-        public Task QueueAsync<T>(Task<T> call, Action<T> callback = null)
+        public async Task QueueAsync<T>(Task<T> call, Action<T> callback = null)
         {
-            lock (_queued)
-                _queued.Add(async () => callback?.Invoke(await call.ConfigureAwait(false)));
-            return Task.CompletedTask;
+            T result = await call.ConfigureAwait(false);
+            callback?.Invoke(result);
         }
 
         /// <summary>Queues a call already made; the callback gets its result and is awaited.</summary>
-        public Task QueueAsync<T>(Task<T> call, Func<T, Task> callback)
+        public async Task QueueAsync<T>(Task<T> call, Func<T, Task> callback)
         {
-            lock (_queued)
-                _queued.Add(async () => await callback(await call.ConfigureAwait(false)).ConfigureAwait(false));
-            return Task.CompletedTask;
+            await callback(await call.ConfigureAwait(false)).ConfigureAwait(false);
         }
 
         /// <summary>Adds a request; the handler gets its reply. Without a path, no request is sent and the handler gets an empty reply.</summary>
