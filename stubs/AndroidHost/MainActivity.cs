@@ -38,6 +38,8 @@ namespace AndroidHost
             CrossCurrentActivity.Current.Activity = activity;
             // The pages that follow the soft keyboard look it up in Forms' DependencyService.
             Xamarin.Forms.DependencyService.Register<IKeyboardService, KeyboardService>();
+            // The video players find their decoders there too.
+            Xamarin.Forms.DependencyService.Register<Lantedor.Mobile.UI.Core.Video.IVideoDecoderFactory, VideoDecoderFactoryStandIn>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());

@@ -99,13 +99,15 @@ namespace AndroidHost
 
         /// <summary>
         /// Waits until nothing has been posted or run for the settle time, so the work a command
-        /// started (awaits coming back to the loop included) is done before the next one.
+        /// started (awaits coming back to the loop included) is done before the next one. A video
+        /// on show keeps the loop busy with its frames, so the wait ends after a few seconds anyway.
         /// </summary>
         public void WaitIdle(TimeSpan settle)
         {
+            var waiting = Stopwatch.StartNew();
             while (!_queue.IsAddingCompleted)
             {
-                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle)
+                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle || waiting.Elapsed >= TimeSpan.FromSeconds(3))
                     return;
                 Thread.Sleep(20);
             }

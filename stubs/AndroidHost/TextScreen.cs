@@ -306,6 +306,9 @@ namespace AndroidHost
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
                     return;
+                case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
+                    items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
+                    return;
                 case ListView list:
                     AddRows(list, items);
                     return;

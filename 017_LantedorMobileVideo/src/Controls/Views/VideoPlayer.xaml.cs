@@ -38,6 +38,12 @@ namespace Lantedor.Mobile.Video.Controls.Views
             // This creates the VideoRenderer element named in XAML, so that field is null until it
             // runs.
             this.InitializeComponent();
+            // Where the XAML is loaded at run time, its view model is set before that field is, so
+            // the view model gets the renderer here.
+            if (this.BindingContext is VideoPlayerViewModel vm)
+            {
+                vm.VideoRenderer = this.VideoRenderer;
+            }
         }
 
         /// <summary>
