@@ -67,7 +67,7 @@ namespace Server
             });
 
             Routes.Map(app, store, stream);
-            MediaGateway.Map(app, store);
+            MediaGateway.Map(app, store, stream);
             Doors.Map(app, store);
             Hotlists.Map(app, store);
             PlateReports.Map(app, store);
@@ -78,6 +78,7 @@ namespace Server
             Passwords.Map(app, store);
             General.Map(app, store, stream);
             Relations.Map(app, store);
+            CameraReports.Map(app, store);
             return app;
         }
 
