@@ -173,7 +173,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             _timeFormatService = timeFormatService;
 
             VideoControlCommand = new ActionCommand<VideoCommand?>(ExecuteVideoControlCommand,
-                CanExecuteVideoCommand);
+                CanExecuteVideoCommand).ObservesProperty(() => IsBusy);
             GoToSpecificTimeCommand = new ActionCommand(ExecuteGoToSpecificTimeCommand);
             ShowPtzCommand = new ActionCommand(ExecuteShowPtzCommand);
             ToggleExtraBarVisibilityCommand = new ActionCommand(ExecuteToggleExtraBarVisibilityCommand);
