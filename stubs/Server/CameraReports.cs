@@ -1,6 +1,7 @@
 // Part of the server stand-in: the camera events and bookmarks. A camera holds its events (a type
-// and how many minutes ago) and its bookmarks (a time, a description, and whether it was added
-// while playing back); a bookmark is reported as the event of its adding.
+// and how many minutes ago), its bookmarks (a time, a description, and whether it was added while
+// playing back) and its feature capabilities (playback for a recording camera); a bookmark is
+// reported as the event of its adding.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,10 @@ namespace Server
         {
             app.MapGet("/v2/reports/CameraEvents", (HttpContext context) => Report(context, store, false));
             app.MapGet("/v2/reports/Bookmarks", (HttpContext context) => Report(context, store, true));
+            app.MapGet("/v2/Entities/{id:guid}/FeatureCapabilities", (Guid id) =>
+                store.Get(id, new[] { "FeatureCapabilities" }) is JsonObject camera
+                    ? Results.Content((camera["FeatureCapabilities"] ?? new JsonArray()).ToJsonString(), "application/json")
+                    : Results.NotFound());
             app.MapPost("/v2/Entities/{id:guid}/AddBookmark", (Guid id, HttpContext context) => AddBookmarkAsync(context, store, id));
         }
 
