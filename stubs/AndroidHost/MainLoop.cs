@@ -107,7 +107,8 @@ namespace AndroidHost
             var waiting = Stopwatch.StartNew();
             while (!_queue.IsAddingCompleted)
             {
-                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle || waiting.Elapsed >= TimeSpan.FromSeconds(3))
+                if (Volatile.Read(ref _pending) == 0 && _idleSince.Elapsed >= settle
+                    || waiting.Elapsed >= TimeSpan.FromSeconds(3) && VideoDecoderFactoryStandIn.IsPlaying)
                     return;
                 Thread.Sleep(20);
             }

@@ -22,6 +22,13 @@ namespace AndroidHost
             throw new NotImplementedException();
         }
 
+        private static long s_lastFrameShown;
+
+        /// <summary>
+        /// Whether a video showed a frame within the last second.
+        /// </summary>
+        public static bool IsPlaying => DateTime.UtcNow.Ticks - Interlocked.Read(ref s_lastFrameShown) < TimeSpan.TicksPerSecond;
+
         /// <summary>
         /// The line a video player prints as: the size of its frames and how many were shown.
         /// </summary>
@@ -50,6 +57,7 @@ namespace AndroidHost
                         return;
                     Interlocked.Exchange(ref _frame, frame)?.Dispose();
                     Interlocked.Increment(ref _framesShown);
+                    Interlocked.Exchange(ref s_lastFrameShown, DateTime.UtcNow.Ticks);
                 });
             }
 
