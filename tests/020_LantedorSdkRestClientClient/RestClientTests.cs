@@ -7,10 +7,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Client.Event;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
+using Moq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -22,6 +24,25 @@ namespace Lantedor.Tests.SdkRestClient
         private static readonly Guid AlarmId = new Guid("2c9d4e1a-7b3f-4f0e-8a61-5d2b9c0e4f37");
 
         private static JObject DoorJson() => new JObject { ["Id"] = DoorId, ["Name"] = "Main door", ["EntityType"] = "Doors", ["RunningState"] = "Running" };
+
+        [Fact]
+        public async Task AQueuedCallsResultIsInOnceItsQueuingIsAwaited()
+        {
+            var connection = new Mock<IRestConnection>();
+            connection.Setup(c => c.CreateTransaction()).Returns(Mock.Of<IRestTransaction>());
+            using (var transaction = new Transaction(connection.Object))
+            {
+                var call = new TaskCompletionSource<bool>();
+                bool granted = false;
+
+                Task queued = transaction.QueueAsync(call.Task, result => granted = result);
+                Assert.False(queued.IsCompleted);
+                call.SetResult(true);
+                await queued;
+
+                Assert.True(granted);
+            }
+        }
 
         [Fact]
         public void EntityModelIsFilledFromServerJson()
