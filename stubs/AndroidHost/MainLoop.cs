@@ -102,7 +102,7 @@ namespace AndroidHost
         /// Waits until nothing has been posted or run for the settle time, so the work a command
         /// started (awaits coming back to the loop included) is done before the next one; work
         /// that comes back without end (a state refreshed again and again) holds the next command
-        /// back for a few seconds at most.
+        /// back for a few seconds at most, as a video on show does with its frames.
         /// </summary>
         public void WaitIdle(TimeSpan settle)
         {

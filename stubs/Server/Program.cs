@@ -67,7 +67,7 @@ namespace Server
             });
 
             Routes.Map(app, store, stream);
-            MediaGateway.Map(app, store);
+            MediaGateway.Map(app, store, stream);
             Doors.Map(app, store);
             Hotlists.Map(app, store);
             PlateReports.Map(app, store);
@@ -79,6 +79,7 @@ namespace Server
             General.Map(app, store, stream);
             Pictures.Map(app, store);
             Relations.Map(app, store);
+            CameraReports.Map(app, store);
             return app;
         }
 
