@@ -66,6 +66,7 @@ namespace Lantedor.Mobile.Correlation
             // resolve to these pages; a mismatched Id leaves navigation unresolved.
             RegisterPage<DatumDetailsPage>(Pages.Pages.DatumDetails.Id);
             RegisterPage<CreateIncidentPage>(Pages.Pages.CreateIncident.Id);
+            RegisterPageDescriptor(new Pages.GunshotReportPageDescriptor(Mobile.Interfaces.PageContexts.MainMenu));
 
             #endregion
         }

@@ -1,10 +1,12 @@
 // Part of the server stand-in: the correlation reports. A correlation role holds its data types
 // (with their descriptors and state management) and its datums, each with its age in minutes at
-// the stand-in's start, its place, its parameters and its extended information.
+// the stand-in's start, its place, its parameters and its extended information; a gunshot
+// detection role holds its gunshots for the gunshot report, each with its age in minutes too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -18,6 +20,7 @@ namespace Server
         private static readonly Guid GetDatumsById = new Guid("2de4b922-89c0-4f64-9697-8197236c419c");
         private static readonly Guid DefaultTextSearch = new Guid("6d1d2510-c956-4bbb-8bcd-9beb0685796e");
         private static readonly Guid GetExtendedInformation = new Guid("5b3f0e6a-9c41-4d7e-a2b8-1f6d3c8e7a90");
+        private static readonly Guid GunshotReport = new Guid("86598872-97ef-412c-87ad-03bcb338deb2");
 
         public static void Map(WebApplication app, EntityStore store)
         {
@@ -26,7 +29,7 @@ namespace Server
             {
                 Guid.TryParse(context.Request.Query["CustomReportId"], out Guid report);
                 string filterData = context.Request.Query["FilterData"];
-                JsonObject filter = string.IsNullOrEmpty(filterData) ? new JsonObject() : JsonNode.Parse(filterData).AsObject();
+                JsonObject filter = string.IsNullOrEmpty(filterData) || report == GunshotReport ? new JsonObject() : JsonNode.Parse(filterData).AsObject();
                 var roles = store.Query(x => (string)x["EntityType"] == "Roles" && x["DataTypes"] != null).Select(x => x.AsObject()).ToList();
                 var datums = roles.SelectMany(role => role["Datums"]?.AsArray().Select(x => x.AsObject()) ?? Enumerable.Empty<JsonObject>(),
                     (role, datum) => (Role: (string)role["Id"], Datum: datum));
@@ -73,6 +76,10 @@ namespace Server
                         ["Value"] = x.Datum["Extended"]?[(string)term["Key"]]?.ToString(),
                     }).Where(x => x["Value"] != null);
                 }
+                else if (report == GunshotReport)
+                {
+                    rows = Gunshots(store, filterData, started);
+                }
                 else
                 {
                     return Results.NotFound();
@@ -86,6 +93,27 @@ namespace Server
                     ["Results"] = new JsonArray(new JsonObject { ["Rows"] = new JsonArray((max > 0 ? rows.Take(max) : rows).ToArray<JsonNode>()) }),
                 });
             });
+        }
+
+        /// <summary>
+        /// The gunshots the roles hold, as the gunshot report gives them, for its XML filter: the
+        /// archived (inactive) ones only when asked, one alone when its event id is named.
+        /// </summary>
+        private static IEnumerable<JsonObject> Gunshots(EntityStore store, string filterData, DateTime started)
+        {
+            XElement filter = string.IsNullOrEmpty(filterData) ? new XElement("GunshotXmlReportFilter") : XElement.Parse(filterData);
+            bool archived = (bool?)filter.Element("IncludeArchived") ?? false;
+            string eventId = filter.Element("EventId")?.Value;
+            return store.Query(x => (string)x["EntityType"] == "Roles" && x["Gunshots"] != null).Select(x => x.AsObject())
+                .SelectMany(role => role["Gunshots"].AsArray().Select(x => x.AsObject()), (role, shot) =>
+                {
+                    var row = JsonNode.Parse(shot.ToJsonString()).AsObject();
+                    row.Remove("AgeMinutes");
+                    row["SourceRole"] = (string)role["Id"];
+                    row["Timestamp"] = Timestamp(shot, started);
+                    return row;
+                })
+                .Where(x => (archived || (bool)x["IsActive"]) && (string.IsNullOrEmpty(eventId) || x["Id"].ToString() == eventId));
         }
 
         /// <summary>

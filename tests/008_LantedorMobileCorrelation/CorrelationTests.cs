@@ -15,11 +15,11 @@ using Lantedor.Mobile.Correlation.Controls.Views;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Controls;
+using Lantedor.Mobile.Correlation.Pages;
 using Lantedor.Mobile.Correlation.Pages.ViewModels;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.Enums;
 using Lantedor.Plugins.Correlation.Models;
-using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Tests.AutoVu;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Tests.Workspace;
@@ -39,7 +39,8 @@ namespace Lantedor.Tests.Correlation
     /// <summary>
     /// The correlation module loaded against the server stand-in, signed on as the administrator,
     /// with its feature switched on. The stand-in's gunshot detection role holds three gunshots:
-    /// shot-1 ten minutes ago, shot-2 closed, shot-3 ten hours ago.
+    /// shot-1 ten minutes ago, shot-2 closed, shot-3 ten hours ago; and for the gunshot report,
+    /// gunshot 1002 ten minutes ago, 1003 archived twenty minutes ago, 1001 ten hours ago.
     /// </summary>
     [Collection(nameof(ApplicationBaseTests))]
     public sealed class CorrelationTests : IAsyncLifetime
@@ -152,25 +153,19 @@ namespace Lantedor.Tests.Correlation
         }
 
         [Fact]
-        public async Task GunshotReportAsksForTheGunshotCustomReport()
+        public async Task TheGunshotReportListsTheServersGunshotsNewestFirst()
         {
-            CustomReport sent = null;
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
-            client.SetupGet(x => x.IsLoggedOn).Returns(true);
-            client.Setup(x => x.QueryAsync<CustomReportResult>(It.IsAny<BaseReport>(), It.IsAny<CancellationToken?>()))
-                  .Callback<BaseReport, CancellationToken?>((report, _) => sent = (CustomReport)report)
-                  .ReturnsAsync(new CustomReportResult());
-            var viewModel = new GunshotReportPageViewModel(Mock.Of<INavigationService>(), client.Object);
-
-            await viewModel.OnNavigatedTo(null);
+            string id = _app.Workspace.Pages.OfType<GunshotReportPageDescriptor>().Single().UniqueId.ToString("B").ToUpper();
+            Assert.True((await _app.RootNavigation.NavigateAsync("/NavigationPage/" + id)).Success);
+            var viewModel = Assert.IsType<GunshotReportPageViewModel>(((NavigationPage)_app.MainPage).CurrentPage.BindingContext);
             for (int i = 0; i < 100 && viewModel.IsRefreshing; i++)
-                await Task.Delay(20);
+                await Task.Delay(100);
 
-            Assert.NotNull(sent);
-            Assert.Equal(new Guid("86598872-97EF-412C-87AD-03BCB338DEB2"), sent.CustomReportId);
-            Assert.Contains("<IncludeArchived>true</IncludeArchived>", sent.FilterData);
-            Assert.False(viewModel.IsRefreshing);
-            Assert.Empty(viewModel.Results);
+            // The archived gunshot 1003 is asked for too.
+            var gunshots = viewModel.Results.Cast<IGunshot>().ToList();
+            Assert.Equal(new[] { "Gunshot 1002", "Gunshot 1003", "Gunshot 1001" }, gunshots.Select(x => x.Name));
+            Assert.Equal(3, gunshots[0].RoundsCount);
+            Assert.Equal(Role, gunshots[0].SourceRole);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
   using System.Collections;
   using System.Collections.ObjectModel;
   using System.IO;
+  using System.Linq;
   using System.Threading.Tasks;
 
   using Lantedor.Mobile.Core;
@@ -11,6 +12,7 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
   using Lantedor.Mobile.Core.Mvvm;
   using Lantedor.Mobile.Core.Navigation;
   using Lantedor.Mobile.Core.Services;
+  using Lantedor.Mobile.Correlation.Common;
   using Lantedor.Mobile.Interfaces.Data;
   using Lantedor.Mobile.Interfaces.Services;
   using Lantedor.Sdk.Rest.Client.Client.Reports;
@@ -89,6 +91,10 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
 
         if (result != null)
         {
+          var gunshots = result.Results.Select(row => (IGunshot)row.ToObject<Gunshot>()).ToList();
+          gunshots.Sort(SortByTimestamp);
+          foreach (var gunshot in gunshots)
+            _results.Add(gunshot);
         }
 
       }
