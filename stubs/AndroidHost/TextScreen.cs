@@ -306,6 +306,10 @@ namespace AndroidHost
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
                     return;
+                case WebView web:
+                    // The page is not drawn here; its address stands for it.
+                    items.Add(new Item("web: " + (web.Source as UrlWebViewSource)?.Url, null));
+                    return;
                 case ListView list:
                     AddRows(list, items);
                     return;

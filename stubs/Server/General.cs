@@ -117,13 +117,16 @@ namespace Server
             store.Query(x => (string)x["EntityType"] == "Alarms" && (int?)x["InstanceId"] == instance).Select(x => x.AsObject()).FirstOrDefault();
 
         /// <summary>
-        /// A macro's run: it counts its runs and keeps the time of the last.
+        /// A macro's run: it counts its runs, keeps the time of the last and prints the run.
         /// </summary>
         private static bool Run(EntityStore store, Guid id)
         {
-            var macro = store.Get(id, new[] { "Runs" });
-            return macro != null && (string)macro["EntityType"] == "Macros"
-                && store.Change(id, new JsonObject { ["Runs"] = ((int?)macro["Runs"] ?? 0) + 1, ["LastRunTime"] = DateTime.UtcNow.ToString("o") });
+            var macro = store.Get(id, new[] { "Name", "Runs" });
+            if (macro == null || (string)macro["EntityType"] != "Macros")
+                return false;
+            int runs = ((int?)macro["Runs"] ?? 0) + 1;
+            Console.WriteLine($"macro ran: {macro["Name"]} (run {runs})");
+            return store.Change(id, new JsonObject { ["Runs"] = runs, ["LastRunTime"] = DateTime.UtcNow.ToString("o") });
         }
     }
 }

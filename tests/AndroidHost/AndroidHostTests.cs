@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Lantedor.Tests.AndroidHost
 {
-    public sealed class AndroidHostTests
+    public sealed partial class AndroidHostTests
     {
         /// <summary>
         /// The host runs as its own program, from its own build output: the app it starts keeps
