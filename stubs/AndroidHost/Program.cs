@@ -79,7 +79,7 @@ namespace AndroidHost
                     action = screen.Back;
                     break;
                 default:
-                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down [TEXT], doubletap [TEXT], back, quit)");
+                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT|LATITUDE,LONGITUDE, swipe up|down [TEXT], doubletap [TEXT], back, quit)");
                     return true;
             }
 
