@@ -40,6 +40,7 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
                                                                                                     "Cameras",
                                                                                                     "Doors",
                                                                                                     "LprUnits",
+                                                                                                    "Macros",
                                                                                                     "Sequences",
                                                                                                     "TileLayouts",
                                                                                                     "TilePlugins",
