@@ -415,6 +415,9 @@ namespace AndroidHost
                     return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
+                case WebView web:
+                    // The page is not drawn here; its address stands for it.
+                    items.Add(new Item("web: " + (web.Source as UrlWebViewSource)?.Url, null));
                     return;
                 case Xamarin.Forms.Maps.Map map:
                     items.AddRange(MapScreen.Lines(map).Select(line => new Item(line.Text, line.Tap, line.Name)));
