@@ -415,6 +415,7 @@ namespace AndroidHost
                     return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
+                    return;
                 case WebView web:
                     // The page is not drawn here; its address stands for it.
                     items.Add(new Item("web: " + (web.Source as UrlWebViewSource)?.Url, null));
