@@ -1,6 +1,6 @@
-// Part of the server stand-in: an intrusion area's inputs and members: the entities whose ids it
-// lists under the relation's name in entities.json (none when it lists none), with the fields
-// asked for.
+// Part of the server stand-in: an intrusion area's inputs and members, and a plate reader's
+// devices: the entities whose ids it lists under the relation's name in entities.json (none when
+// it lists none), with the fields asked for.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -13,7 +13,7 @@ namespace Server
     {
         public static void Map(WebApplication app, EntityStore store)
         {
-            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(Inputs|Members)$)}", (HttpContext context, Guid id, string relation) =>
+            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(Inputs|Members|Devices)$)}", (HttpContext context, Guid id, string relation) =>
             {
                 JsonObject entity = store.Get(id, new[] { relation });
                 if (entity == null)

@@ -7,11 +7,13 @@ using System.Windows.Input;
 using Lantedor.Mobile.AutoVu;
 using Lantedor.Mobile.AutoVu.Common;
 using Lantedor.Mobile.AutoVu.Components.Widgets;
+using Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels;
 using Lantedor.Mobile.AutoVu.Data;
 using Lantedor.Mobile.AutoVu.Pages;
 using Lantedor.Mobile.AutoVu.Pages.ViewModels;
 using Lantedor.Mobile.AutoVu.Pages.Views;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls;
@@ -66,16 +68,17 @@ namespace Lantedor.Tests.AutoVu
         }
 
         /// <summary>
-        /// The plate report opened with the given filter and no time limit, once its list is filled.
+        /// The plate report opened with the given filter and no time limit, and the given
+        /// parameters, once its list is filled.
         /// </summary>
-        private async Task<PlateReportPageViewModel> ReportAsync(PlateFilter filter)
+        private async Task<PlateReportPageViewModel> ReportAsync(PlateFilter filter, NavigationParameters parameters = null)
         {
             var sessionData = new SessionData(null);
             var viewModel = new PlateReportPageViewModel(_client, Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>(), sessionData);
             sessionData.Save(viewModel.PlateFilterId, filter);
             sessionData.Save(viewModel.TimeFilterId, new TimeFilter { SelectedTimeRange = TimeRange.AnyTime });
 
-            await viewModel.InitializeAsync(null);
+            await viewModel.InitializeAsync(parameters);
             for (int i = 0; i < 100 && viewModel.IsBusy; i++)
                 await Task.Delay(100);
             return viewModel;
@@ -109,6 +112,28 @@ namespace Lantedor.Tests.AutoVu
 
             viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitTypes = new[] { HitType.Permit } });
             Assert.Equal(0, viewModel.ResultsCount);
+        }
+
+        [Fact]
+        public async Task AUnitsPreviousEventsOpenThePlateReportOfThatUnit()
+        {
+            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
+            var patrolHit = new JsonObject { ["Id"] = Guid.NewGuid().ToString(), ["ReadId"] = "80000000-0000-4000-8000-000000000004", ["RuleId"] = HotlistId.ToString(), ["HitType"] = "Hotlist" };
+            store.Change(new Guid("50000000-0000-4000-8000-000000000002"), new JsonObject { ["Hits"] = new JsonArray(patrolHit) });
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Lantedor.Mobile.AutoVu.Pages.Pages.PlateReport.Id, It.IsAny<NavigationParameters>(), null, true))
+                      .Callback<string, NavigationParameters, bool?, bool>((_, parameters, _, _) => opened.TrySetResult(parameters)).ReturnsAsync((INavigationResult)null);
+            var unit = await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.LprUnitEntity>(UnitId);
+            var widget = new LPRUnitWidgetViewModel(_client, navigation.Object, Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null);
+            await widget.SetManagedItem(unit, null);
+            Assert.Equal("Gate plate camera", Assert.Single(await unit.GetDevicesAsync()).Name);
+
+            widget.LatestEventsCommand.Execute();
+            var viewModel = await ReportAsync(new PlateFilter(), await opened.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+
+            var hit = Assert.Single(viewModel.Results.Cast<PlateResultItemGroup>().SelectMany(g => g));
+            Assert.Equal("ABC124", hit.Plate);
         }
 
         [Fact]

@@ -413,6 +413,12 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             // existing instances, because the filter page receives these same objects.
             _plateReportFilter.Copy(_sessionData.Load(PlateFilterId, new PlateFilter()));
             _timeFilter.Copy(_sessionData.Load(TimeFilterId, new TimeFilter()));
+            // Opened from a unit's previous events, the report shows that unit's reads or hits.
+            if (parameters is PlateReport.Parameters reportParameters)
+            {
+                _plateReportFilter.SelectedLprUnits = reportParameters.Units;
+                _plateReportFilter.PlateReportType = reportParameters.ReportType;
+            }
             // Runs through the command so the not-busy check applies. It is not awaited, so
             // initialization finishes before the results arrive.
             RefreshCommand.Execute();
