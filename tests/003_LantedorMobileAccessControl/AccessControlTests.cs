@@ -76,6 +76,23 @@ namespace Lantedor.Tests.AccessControl
         }
 
         [Fact]
+        public async Task TheWidgetsActionsOpenTheDoorsActivities()
+        {
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Pages.DoorActivitiesPage.Id, It.IsAny<NavigationParameters>(), null, true))
+                      .Callback<string, NavigationParameters, bool?, bool>((_, parameters, _, _) => opened.TrySetResult(parameters)).ReturnsAsync((INavigationResult)null);
+            var viewModel = new DoorWidgetViewModel(_client, navigation.Object, Mock.Of<IPageDialogService>(), Mock.Of<IToastMessageService>(), null);
+            await viewModel.SetManagedItem(_door, null);
+
+            Assert.True(viewModel.AreActionsAvailable);
+            Assert.Single(viewModel.SecondaryActions).Execute();
+
+            var parameters = Assert.IsType<Pages.DoorActivitiesPage.Parameters>(await opened.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal(DoorId, parameters.Door.Id);
+        }
+
+        [Fact]
         public async Task AnOverrideForADurationIsSentWithItsEndTime()
         {
             var wentBack = new TaskCompletionSource<bool>();

@@ -212,12 +212,13 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
 
             _toastService = toastService;
 
-            // The commands go into the base list of commands, which the base class presumably uses
-            // to present the widget's actions.
+            // The commands go into the base list of commands. The view binds the first three; the
+            // door's activities are offered among the widget's actions.
             _commands.Add(UnlockCommand = new ActionCommand(ExecuteUnlockCommand, "", false, true));
             _commands.Add(MaintenanceModeCommand = new ActionCommand<string>(ExecuteMaintenanceModeCommand, "", false, true));
             _commands.Add(OverrideUnlockScheduleCommand = new ActionCommand(ExecuteOverrideUnlockScheduleCommand, "", false, true));
             _commands.Add(ViewLatestActivitiesCommand = new ActionCommand(ExecuteViewLatestActivitiesCommand, "", false, true));
+            SecondaryActions.Add(new ExtendedCommand("STE_LABEL_LATEST_ACTIVITY", () => ViewLatestActivitiesCommand.Execute()));
         }
 
         /// <inheritdoc/>
