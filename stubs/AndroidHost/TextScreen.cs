@@ -419,6 +419,9 @@ namespace AndroidHost
                 case Xamarin.Forms.Maps.Map map:
                     items.AddRange(MapScreen.Lines(map).Select(line => new Item(line.Text, line.Tap, line.Name)));
                     return;
+                case Lantedor.Mobile.Windows.Controls.Extended.ExtendedStreetView streetView:
+                    items.Add(new Item(string.Format(System.Globalization.CultureInfo.InvariantCulture, "street view: {0:0.#####},{1:0.#####}", streetView.Location?.Latitude, streetView.Location?.Longitude), null));
+                    return;
                 case ListView list:
                     AddRows(list, items);
                     return;

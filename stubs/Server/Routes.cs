@@ -91,7 +91,7 @@ namespace Server
                 ["Version"] = new JsonObject { ["Major"] = 1, ["Minor"] = 0, ["Build"] = 0, ["Revision"] = 0 },
                 ["TokenDuration"] = (long)TimeSpan.FromDays(1).TotalMilliseconds,
                 ["MaxNotificationsPerUser"] = 100,
-                ["AdvancedSettings"] = new JsonArray(),
+                ["AdvancedSettings"] = store.Get(Ids.MobileRole, new[] { "AdvancedSettings" })?["AdvancedSettings"]?.DeepClone() ?? new JsonArray(),
                 ["Features"] = Features(features),
             });
             app.MapGet("/MobileFeatures", () => Features(features));

@@ -12,6 +12,10 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Maps.Services;
+using Lantedor.Mobile.Windows.Controls.Extended;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Tests.AutoVu;
@@ -84,6 +88,30 @@ namespace Lantedor.Tests.MobileMaps
             var shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, new MapObjectProviderContext(MapId, Guid.Empty, view));
             Assert.NotEmpty(shown);
             Assert.All(shown, o => Assert.True(GeoMath.Contains(view, new GeoCoordinate(o.Latitude, o.Longitude))));
+        }
+
+        /// <summary>
+        /// The mobile role offers street view, so a long press on the map offers it and it opens
+        /// at the place held.
+        /// </summary>
+        [Fact]
+        public async Task ALongPressOnTheMapOpensStreetViewThere()
+        {
+            var held = new GeoCoordinate(45.5018, -73.5671);
+            var dialogs = new Mock<Lantedor.Mobile.Core.Services.IPageDialogService>();
+            dialogs.Setup(d => d.DisplayActionSheetAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string[]>()))
+                   .ReturnsAsync((string title, string cancel, string destroy, string[] actions) => actions.Last());
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Lantedor.Mobile.Maps.Pages.Pages.StreetView.Id, It.IsAny<NavigationParameters>(), It.IsAny<bool?>(), It.IsAny<bool>()))
+                      .Callback<string, NavigationParameters, bool?, bool>((page, parameters, modal, animated) => opened.TrySetResult(parameters));
+            var map = new ExtendedMapControlViewModel(_client, _mapService, navigation.Object, dialogs.Object, null, null, null, new EventAggregator(), null,
+                                                      Mock.Of<IPersistentSettingsService>(), null, null);
+
+            map.RaiseMapLongClick(held);
+
+            var streetView = Assert.IsType<Lantedor.Mobile.Maps.Pages.Pages.StreetView.Parameters>(await opened.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal(held, streetView.Location);
         }
 
         [Fact]
