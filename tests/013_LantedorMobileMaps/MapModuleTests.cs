@@ -12,6 +12,8 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Maps.Services;
+using Lantedor.Mobile.AutoVu.Components.MapObjectProviders;
+using Lantedor.Mobile.AutoVu.Maps;
 using Lantedor.Mobile.Windows.Controls.Extended;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Core.Events;
@@ -112,6 +114,22 @@ namespace Lantedor.Tests.MobileMaps
 
             var streetView = Assert.IsType<Lantedor.Mobile.Maps.Pages.Pages.StreetView.Parameters>(await opened.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal(held, streetView.Location);
+        }
+
+        /// <summary>
+        /// The patrollers stand on the map where the server places them.
+        /// </summary>
+        [Fact]
+        public async Task ThePatrollersStandOnTheMapWhereTheServerPlacesThem()
+        {
+            var patrollers = new PatrollersMapObjectProvider(_client, _mapService, new AllowedEntityTypeService(_client));
+
+            var shown = await patrollers.QueryAsync(new MapObjectProviderContext(MapId, Guid.Empty, null));
+            patrollers.Dispose();
+
+            var patroller = Assert.IsType<PatrollerMapObject>(Assert.Single(shown));
+            Assert.Equal(("Patrol car", new Guid("41000000-0000-4000-8000-000000000004"), 45.503, -73.569),
+                         (patroller.Name, patroller.EntityId, patroller.Latitude, patroller.Longitude));
         }
 
         [Fact]
