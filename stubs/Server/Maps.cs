@@ -1,6 +1,6 @@
-// Part of the server stand-in: the map objects of a map, the mobile applications on it, its default
-// view and the system's default map. A map holds its objects; one linked to an entity bears that entity's name, and a shape
-// carries its points and look in its XML data.
+// Part of the server stand-in: the map objects of a map, the patrollers and mobile applications on
+// it, its default view and the system's default map. A map holds its objects; one linked to an
+// entity bears that entity's name, and a shape carries its points and look in its XML data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace Server
     public static class Maps
     {
         // The map object type of each entity type placed by its own position.
-        private static readonly Dictionary<string, string> DynamicTypes = new() { ["Applications"] = "7FAE4449-E93C-4A5A-82DA-3B1DFF04F7A7" };
+        private static readonly Dictionary<string, string> DynamicTypes = new() { ["Applications"] = "7FAE4449-E93C-4A5A-82DA-3B1DFF04F7A7", ["Patrollers"] = "741C22C8-3E1C-4E0C-932B-5610ABF0B96C" };
 
         public static void Map(WebApplication app, EntityStore store)
         {
@@ -39,8 +39,8 @@ namespace Server
                 }
                 return Results.Content(objects.ToJsonString(), "application/json");
             });
-            // The entities of the types asked that stand on the map by their own position (a mobile
-            // application where its device is), each as a map object bearing the entity's id.
+            // The entities of the types asked that stand on the map by their own position (a
+            // patroller, a mobile application where its device is), each as a map object bearing the entity's id.
             app.MapGet("/v2/Entities/{id:guid}/dynamicmapobjects", (HttpContext context, Guid id) =>
             {
                 if (store.Get(id, new[] { "Name" }) == null)

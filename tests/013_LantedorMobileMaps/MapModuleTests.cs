@@ -12,6 +12,12 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Maps;
 using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Maps.Services;
+using Lantedor.Mobile.AutoVu.Components.MapObjectProviders;
+using Lantedor.Mobile.AutoVu.Maps;
+using Lantedor.Mobile.Windows.Controls.Extended;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Tests.AutoVu;
@@ -84,6 +90,46 @@ namespace Lantedor.Tests.MobileMaps
             var shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, new MapObjectProviderContext(MapId, Guid.Empty, view));
             Assert.NotEmpty(shown);
             Assert.All(shown, o => Assert.True(GeoMath.Contains(view, new GeoCoordinate(o.Latitude, o.Longitude))));
+        }
+
+        /// <summary>
+        /// The mobile role offers street view, so a long press on the map offers it and it opens
+        /// at the place held.
+        /// </summary>
+        [Fact]
+        public async Task ALongPressOnTheMapOpensStreetViewThere()
+        {
+            var held = new GeoCoordinate(45.5018, -73.5671);
+            var dialogs = new Mock<Lantedor.Mobile.Core.Services.IPageDialogService>();
+            dialogs.Setup(d => d.DisplayActionSheetAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string[]>()))
+                   .ReturnsAsync((string title, string cancel, string destroy, string[] actions) => actions.Last());
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Lantedor.Mobile.Maps.Pages.Pages.StreetView.Id, It.IsAny<NavigationParameters>(), It.IsAny<bool?>(), It.IsAny<bool>()))
+                      .Callback<string, NavigationParameters, bool?, bool>((page, parameters, modal, animated) => opened.TrySetResult(parameters));
+            var map = new ExtendedMapControlViewModel(_client, _mapService, navigation.Object, dialogs.Object, null, null, null, new EventAggregator(), null,
+                                                      Mock.Of<IPersistentSettingsService>(), null, null);
+
+            map.RaiseMapLongClick(held);
+
+            var streetView = Assert.IsType<Lantedor.Mobile.Maps.Pages.Pages.StreetView.Parameters>(await opened.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal(held, streetView.Location);
+        }
+
+        /// <summary>
+        /// The patrollers stand on the map where the server places them.
+        /// </summary>
+        [Fact]
+        public async Task ThePatrollersStandOnTheMapWhereTheServerPlacesThem()
+        {
+            var patrollers = new PatrollersMapObjectProvider(_client, _mapService, new AllowedEntityTypeService(_client));
+
+            var shown = await patrollers.QueryAsync(new MapObjectProviderContext(MapId, Guid.Empty, null));
+            patrollers.Dispose();
+
+            var patroller = Assert.IsType<PatrollerMapObject>(Assert.Single(shown));
+            Assert.Equal(("Patrol car", new Guid("41000000-0000-4000-8000-000000000004"), 45.503, -73.569),
+                         (patroller.Name, patroller.EntityId, patroller.Latitude, patroller.Longitude));
         }
 
         [Fact]
