@@ -1,7 +1,8 @@
 // Part of the server stand-in: the correlation reports. A correlation role holds its data types
 // (with their descriptors and state management) and its datums, each with its age in minutes at
 // the stand-in's start, its place, its parameters and its extended information; a gunshot
-// detection role holds its gunshots for the gunshot report, each with its age in minutes too.
+// detection role holds its gunshots for the gunshot report, each with its age in minutes too; the
+// incident report gives the "Incident" entities, each with its age in minutes as well.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,7 @@ namespace Server
         public static void Map(WebApplication app, EntityStore store)
         {
             DateTime started = DateTime.UtcNow;
+            MapIncidents(app, store, started);
             app.MapGet("/v2/reports/CustomReport", (HttpContext context) =>
             {
                 Guid.TryParse(context.Request.Query["CustomReportId"], out Guid report);
@@ -92,6 +94,43 @@ namespace Server
                     ["LastResult"] = true,
                     ["Results"] = new JsonArray(new JsonObject { ["Rows"] = new JsonArray((max > 0 ? rows.Take(max) : rows).ToArray<JsonNode>()) }),
                 });
+            });
+        }
+
+        /// <summary>
+        /// The incident report: one row an "Incident" entity created within the bounds asked, with
+        /// the cells the incident report result takes by position.
+        /// </summary>
+        private static void MapIncidents(WebApplication app, EntityStore store, DateTime started)
+        {
+            app.MapGet("/v2/reports/Incidents", (HttpContext context) =>
+            {
+                var query = context.Request.Query;
+                DateTime Bound(string name, DateTime otherwise) => query[name].Count == 0 ? otherwise
+                    : DateTime.Parse(query[name], null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+                DateTime start = Bound("CreationTimeStart", DateTime.MinValue), end = Bound("CreationTimeEnd", DateTime.MaxValue);
+                var rows = new List<JsonNode>();
+                foreach (JsonObject incident in store.Query(x => (string)x["EntityType"] == "Incident"))
+                {
+                    DateTime created = Timestamp(incident, started);
+                    if (created < start || created > end)
+                        continue;
+                    var row = new JsonArray(Enumerable.Range(0, 17).Select(x => (JsonNode)null).ToArray());
+                    row[0] = (string)incident["Id"];
+                    row[7] = created;
+                    row[11] = created;
+                    row[14] = (string)incident["Name"];
+                    row[15] = (double?)incident["Latitude"] ?? 0;
+                    row[16] = (double?)incident["Longitude"] ?? 0;
+                    rows.Add(row);
+                }
+                int.TryParse(query["MaxResultsCount"], out int max);
+                return new JsonObject
+                {
+                    ["Successful"] = true,
+                    ["LastResult"] = true,
+                    ["Results"] = new JsonArray(new JsonObject { ["Rows"] = new JsonArray((max > 0 ? rows.Take(max) : rows).ToArray()) }),
+                };
             });
         }
 

@@ -8,7 +8,9 @@ using System.Threading.Tasks;
 using DryIoc;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Correlation.Components;
 using Lantedor.Mobile.Correlation.Components.Widgets;
+using Lantedor.Mobile.Correlation.Maps;
 using Lantedor.Mobile.Correlation.Controls;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
 using Lantedor.Mobile.Correlation.Controls.Views;
@@ -24,6 +26,7 @@ using Lantedor.Tests.AutoVu;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Tests.Workspace;
 using Lantedor.Workspace;
+using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -166,6 +169,18 @@ namespace Lantedor.Tests.Correlation
             Assert.Equal(new[] { "Gunshot 1002", "Gunshot 1003", "Gunshot 1001" }, gunshots.Select(x => x.Name));
             Assert.Equal(3, gunshots[0].RoundsCount);
             Assert.Equal(Role, gunshots[0].SourceRole);
+        }
+
+        [Fact]
+        public async Task TheIncidentsOfTheServerAreOnTheMap()
+        {
+            var provider = _app.Workspace.Components.Get<IMapObjectProvider>().OfType<IncidentMapObjectProvider>().Single();
+
+            var incidents = (await provider.QueryAsync(new MapObjectProviderContext(Guid.Empty, Guid.Empty, null))).Cast<IncidentMapObject>().ToList();
+
+            Assert.Equal(new[] { "Unattended bag", "Fire alarm test" }, incidents.Select(x => x.Incident.Title));
+            Assert.Equal(new Guid("60000000-0000-4000-8000-000000000001"), incidents[0].Incident.Guid);
+            Assert.Equal((45.5017, -73.5673), (incidents[0].Latitude, incidents[0].Longitude));
         }
 
         [Fact]

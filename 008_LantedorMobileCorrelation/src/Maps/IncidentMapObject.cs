@@ -89,6 +89,7 @@ namespace Lantedor.Mobile.Correlation.Maps
         {
             Latitude = incident.Latitude;
             Longitude = incident.Longitude;
+            GuidValue = incident.Guid;
 
             Incident = incident;
         }
