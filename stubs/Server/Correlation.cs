@@ -2,7 +2,8 @@
 // (with their descriptors and state management) and its datums, each with its age in minutes at
 // the stand-in's start, its place, its parameters and its extended information; a gunshot
 // detection role holds its gunshots for the gunshot report, each with its age in minutes too; the
-// incident report gives the "Incident" entities, each with its age in minutes as well.
+// incident report gives the "Incident" entities, each with its age in minutes as well, and a new
+// incident is added to them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,13 +113,14 @@ namespace Server
                 var rows = new List<JsonNode>();
                 foreach (JsonObject incident in store.Query(x => (string)x["EntityType"] == "Incident"))
                 {
-                    DateTime created = Timestamp(incident, started);
+                    DateTime created = (DateTime?)incident["Created"] ?? Timestamp(incident, started);
                     if (created < start || created > end)
                         continue;
                     var row = new JsonArray(Enumerable.Range(0, 17).Select(x => (JsonNode)null).ToArray());
                     row[0] = (string)incident["Id"];
                     row[7] = created;
                     row[11] = created;
+                    row[3] = (string)incident["Notes"];
                     row[14] = (string)incident["Name"];
                     row[15] = (double?)incident["Latitude"] ?? 0;
                     row[16] = (double?)incident["Longitude"] ?? 0;
@@ -131,6 +133,26 @@ namespace Server
                     ["LastResult"] = true,
                     ["Results"] = new JsonArray(new JsonObject { ["Rows"] = new JsonArray((max > 0 ? rows.Take(max) : rows).ToArray()) }),
                 };
+            });
+            // A new incident, stored as an "Incident" entity created now; refused without a title.
+            app.MapPost("/v2/entities/SystemConfigurations/incident", async (HttpContext context) =>
+            {
+                var body = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                if (string.IsNullOrWhiteSpace((string)body["Title"]))
+                    return Results.BadRequest();
+                var id = Guid.NewGuid();
+                store.Add(new JsonObject
+                {
+                    ["Id"] = id.ToString(),
+                    ["EntityType"] = "Incident",
+                    ["Name"] = (string)body["Title"],
+                    ["Notes"] = (string)body["Notes"],
+                    ["Created"] = DateTime.UtcNow,
+                    ["Latitude"] = (double?)body["Latitude"] ?? 0,
+                    ["Longitude"] = (double?)body["Longitude"] ?? 0,
+                    ["References"] = body["References"]?.DeepClone(),
+                });
+                return Results.Json(new { id }, statusCode: 201);
             });
         }
 

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -29,7 +27,7 @@ using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.Components.Widgets;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Moq;
 using Plugin.Clipboard;
 using SkiaSharp;
@@ -50,8 +48,6 @@ namespace Lantedor.Tests.Correlation
     {
         private static readonly Guid Role = new Guid("90000000-0000-4000-8000-000000000001");
         private static readonly Guid Gunshot = new Guid("91000000-0000-4000-8000-000000000001");
-        private readonly ConcurrentQueue<string> _posted = new ConcurrentQueue<string>();
-        private readonly Guid _incidentId = Guid.NewGuid();
         private WebApplication _server;
         private AutoVuClient _client;
         private CorrelationTestApp _app;
@@ -60,12 +56,6 @@ namespace Lantedor.Tests.Correlation
         {
             FormsPlatform.Init();
             _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
-            // The incident the app creates is taken as the server would, answering its new id.
-            _server.MapPost("/{**path}", async (HttpContext context, string path) =>
-            {
-                _posted.Enqueue(path + " " + await new StreamReader(context.Request.Body).ReadToEndAsync());
-                return Results.Json(new { id = _incidentId }, statusCode: 201);
-            });
             await _server.StartAsync();
             _client = new AutoVuClient(WorkspaceTestApp.Licence(new { }));
             await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
@@ -174,29 +164,32 @@ namespace Lantedor.Tests.Correlation
         [Fact]
         public async Task TheIncidentsOfTheServerAreOnTheMap()
         {
-            var provider = _app.Workspace.Components.Get<IMapObjectProvider>().OfType<IncidentMapObjectProvider>().Single();
-
-            var incidents = (await provider.QueryAsync(new MapObjectProviderContext(Guid.Empty, Guid.Empty, null))).Cast<IncidentMapObject>().ToList();
+            var incidents = await IncidentsOnTheMapAsync();
 
             Assert.Equal(new[] { "Unattended bag", "Fire alarm test" }, incidents.Select(x => x.Incident.Title));
-            Assert.Equal(new Guid("60000000-0000-4000-8000-000000000001"), incidents[0].Incident.Guid);
+            Assert.Equal(new Guid("60000000-0000-4000-8000-000000000001"), incidents[0].GuidValue);
             Assert.Equal((45.5017, -73.5673), (incidents[0].Latitude, incidents[0].Longitude));
         }
 
         [Fact]
-        public async Task CreatingAnIncidentSendsItsFields()
+        public async Task ACreatedIncidentIsKeptWithItsFieldsAndOneWithoutTitleIsRefused()
         {
             var service = _app.Services.Resolve<IIncidentService>();
             var reference = Guid.NewGuid();
 
-            var id = await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "Shots fired", "Two shots heard", DateTime.UtcNow, new[] { reference, reference }, false);
+            var id = await service.CreateIncident(new GeoCoordinate(45.502, -73.5675), "Shots fired", "Two shots heard", DateTime.UtcNow, new[] { reference, reference }, false);
 
-            Assert.Equal(_incidentId, id);
-            var body = Assert.Single(_posted, x => x.Contains("Shots fired"));
-            Assert.Contains("incident", body, StringComparison.OrdinalIgnoreCase);
-            Assert.Contains("Two shots heard", body);
-            Assert.Contains("45.5", body);
-            Assert.Contains(reference.ToString(), body);
+            var stored = _server.Services.GetRequiredService<global::Server.EntityStore>().Get(id);
+            Assert.Equal(new[] { reference.ToString() }, stored["References"].AsArray().Select(x => (string)x));
+            var incident = Assert.Single(await IncidentsOnTheMapAsync(), x => x.GuidValue == id);
+            Assert.Equal(("Shots fired", "Two shots heard", 45.502, -73.5675), (incident.Incident.Title, incident.Incident.Note, incident.Latitude, incident.Longitude));
+            Assert.Equal(Guid.Empty, await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "", "", DateTime.UtcNow, null, false));
+        }
+
+        private async Task<List<IncidentMapObject>> IncidentsOnTheMapAsync()
+        {
+            var provider = _app.Workspace.Components.Get<IMapObjectProvider>().OfType<IncidentMapObjectProvider>().Single();
+            return (await provider.QueryAsync(new MapObjectProviderContext(Guid.Empty, Guid.Empty, null))).Cast<IncidentMapObject>().ToList();
         }
     }
 }
