@@ -16,7 +16,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
     /// <summary>
     /// The view-model for the time selector view.
     /// </summary>
-    internal class TimeSelectorPageViewModel : ViewModelBase
+    internal class TimeSelectorPageViewModel : PageViewModelBase
     {
         private readonly INavigationService _navigationService;
         private TaskCompletionSource<DateTime?> _taskCompletionSource;
@@ -84,7 +84,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         /// </summary>
         public ICommand SelectionCanceledCommand { get; }
 
-        public TimeSelectorPageViewModel(INavigationService navigationService, ITimeFormatService timeFormatService)
+        public TimeSelectorPageViewModel(INavigationService navigationService, ITimeFormatService timeFormatService) : base(navigationService)
         {
             _navigationService = navigationService;
 
@@ -152,10 +152,9 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                 var newSelection = GetSelectedDateTime();
                 var newSelectionUtc = newSelection.ToUniversalTime();
 
-                // The result is set before navigating back, so the caller gets it even if
-                // navigation throws. TrySetResult does not throw if the task is already completed.
+                // The caller closes the page once it has the result. TrySetResult does not throw
+                // if the task is already completed.
                 _taskCompletionSource.TrySetResult(newSelectionUtc);
-                await _navigationService.GoBackAsync();
             }
             catch (Exception ex)
             {
@@ -179,7 +178,6 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             {
                 IsBusy = true;
                 _taskCompletionSource.TrySetResult(null);
-                await _navigationService.GoBackAsync();
             }
             catch (Exception ex)
             {
