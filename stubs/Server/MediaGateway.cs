@@ -112,6 +112,28 @@ namespace Server
                 }
             });
 
+            // A PTZ camera's capabilities: the commands the PTZ calls below take (zoom 1-2, pan and
+            // tilt 3-4, iris 8-9, focus 10-11 in the client's numbering) each set their bit in
+            // SupportedCommands, a hex digit for four commands, the first command's bit highest.
+            app.MapGet("/v2/Entities/{id:guid}/PtzCapabilities", (Guid id) =>
+            {
+                if (store.Get(id, new[] { "CameraSubType" }) is not JsonObject camera || (string)camera["CameraSubType"] != "PTZCamera")
+                {
+                    return Results.NotFound();
+                }
+                var digits = new int[3];
+                foreach (int command in new[] { 1, 2, 3, 4, 8, 9, 10, 11 })
+                {
+                    digits[command / 4] |= 8 >> (command % 4);
+                }
+                return Results.Json(new JsonObject
+                {
+                    ["PtzControlEnabled"] = true,
+                    ["SupportedCommands"] = string.Concat(Array.ConvertAll(digits, d => d.ToString("X"))),
+                    ["PresetBase"] = 0,
+                });
+            });
+
             foreach (string prefix in new[] { "", "/media" })
             {
                 MapStreams(app.MapGroup(prefix + "/api/v1"), store, events, prefix != "");
