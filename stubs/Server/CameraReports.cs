@@ -43,7 +43,7 @@ namespace Server
                 {
                     return Results.NotFound();
                 }
-                var bookmarks = camera["Bookmarks"]?.AsArray() ?? new JsonArray();
+                var bookmarks = camera["Bookmarks"]?.DeepClone().AsArray() ?? new JsonArray();
                 bookmarks.Add(bookmark);
                 store.Change(id, new JsonObject { ["Bookmarks"] = bookmarks });
             }
