@@ -134,6 +134,20 @@ namespace Lantedor.Tests.IntrusionDetection
         }
 
         [Fact]
+        public async Task AnOutputsObjectOnTheMapOpensTheOutputsWidget()
+        {
+            // The map prefetches the object's entity with the default fields alone, its device
+            // type left out.
+            var mapObject = new DeviceMapObject(Guid.NewGuid(), Mock.Of<IMapObject>(m => m.Type == EntityTypeId.Device && m.Link == OutputId), OutputId);
+            mapObject.SetEntity(await _client.GetEntityAsync<Entity>(OutputId));
+
+            var widget = await OpenAsync<OutputWidgetViewModel>(mapObject);
+
+            Assert.Equal("AlarmPanelOutput", ((IDeviceEntity)mapObject.Entity).DeviceType);
+            Assert.True(widget.IsTriggerCommandEnabled);
+        }
+
+        [Fact]
         public async Task AnInputsAlarmReachesItsViewOnTheMap()
         {
             // The platform draws the icons.

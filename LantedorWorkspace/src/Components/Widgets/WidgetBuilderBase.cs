@@ -5,6 +5,7 @@ using DryIoc;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 
@@ -66,14 +67,16 @@ namespace Lantedor.Workspace.Components.Widgets
 
         /// <summary>
         /// The entity type of the entity the map object stands for, or null when it is not known.
+        /// The entity is read through the context's cache, with the fields the builders ask for, and
+        /// handed to the map object, so a builder then reads those fields on it (a device's type).
         /// </summary>
         protected async Task<string> GetMapObjectTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject)
         {
-            var entity = mapObject.Entity as IEntity;
-            if (entity == null && context?.EntityCache != null)
-                entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId);
+            var entity = context?.EntityCache != null ? await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId) : null;
+            if (entity is Entity loaded)
+                mapObject.SetEntity(loaded);
 
-            return entity?.EntityType;
+            return (entity ?? mapObject.Entity as IEntity)?.EntityType;
         }
     }
 }
