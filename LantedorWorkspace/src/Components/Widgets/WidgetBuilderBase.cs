@@ -67,16 +67,18 @@ namespace Lantedor.Workspace.Components.Widgets
 
         /// <summary>
         /// The entity type of the entity the map object stands for, or null when it is not known.
-        /// The entity is read through the context's cache, with the fields the builders ask for, and
-        /// handed to the map object, so a builder then reads those fields on it (a device's type).
+        /// An entity's object is read through the context's cache, with the fields the builders ask
+        /// for, and handed that entity, so a builder then reads those fields on it (a device's type).
         /// </summary>
         protected async Task<string> GetMapObjectTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject)
         {
-            var entity = context?.EntityCache != null ? await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId) : null;
-            if (entity is Entity loaded)
+            var entity = mapObject.Entity as IEntity;
+            if ((entity == null || mapObject is EntityMapObject) && context?.EntityCache != null)
+                entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId) ?? entity;
+            if (entity is Entity loaded && mapObject is EntityMapObject)
                 mapObject.SetEntity(loaded);
 
-            return (entity ?? mapObject.Entity as IEntity)?.EntityType;
+            return entity?.EntityType;
         }
     }
 }
