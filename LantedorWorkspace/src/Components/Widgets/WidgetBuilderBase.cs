@@ -5,6 +5,7 @@ using DryIoc;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Workspace.Components.Maps;
 
@@ -66,12 +67,16 @@ namespace Lantedor.Workspace.Components.Widgets
 
         /// <summary>
         /// The entity type of the entity the map object stands for, or null when it is not known.
+        /// An entity's object is read through the context's cache, with the fields the builders ask
+        /// for, and handed that entity, so a builder then reads those fields on it (a device's type).
         /// </summary>
         protected async Task<string> GetMapObjectTypeAsync(IWidgetViewContext context, IEntityMapObject mapObject)
         {
             var entity = mapObject.Entity as IEntity;
-            if (entity == null && context?.EntityCache != null)
-                entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId);
+            if ((entity == null || mapObject is EntityMapObject) && context?.EntityCache != null)
+                entity = await context.EntityCache.GetEntityAsync<IEntity>(mapObject.EntityId) ?? entity;
+            if (entity is Entity loaded && mapObject is EntityMapObject)
+                mapObject.SetEntity(loaded);
 
             return entity?.EntityType;
         }
