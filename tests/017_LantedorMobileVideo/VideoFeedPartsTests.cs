@@ -12,7 +12,9 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.UI.Core.Video;
 using Lantedor.Mobile.Video;
 using Lantedor.Mobile.Video.BroadcastEvents;
+using Lantedor.Mobile.Core.Mvvm;
 using Lantedor.Mobile.Video.Controls.ViewModels;
+using Lantedor.Mobile.Video.Controls.Views;
 using Lantedor.Mobile.Video.Data.TimelineEvents;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
@@ -24,6 +26,7 @@ using Lantedor.Tests.MediaGateway;
 using Lantedor.Tests.MobileCore;
 using Moq;
 using Prism.DryIoc;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Lantedor.Tests.Video
@@ -74,21 +77,80 @@ namespace Lantedor.Tests.Video
             }
         }
 
-        [Fact]
-        public async Task APanCommandForAPtzCameraReachesTheGateway()
+        /// <summary>
+        /// The player's controls as the player page builds them, their timeline and PTZ control
+        /// handing their view models on.
+        /// </summary>
+        private VideoPlayerControls ShowPlayerControls()
         {
+            var container = _app.Services.GetContainer();
+            container.Register<IVideoPlayerControlsModel, VideoPlayerControlsModel>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
+            container.Register<ITimelineModel, TimelineModel>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
+            container.Register<IPtzControlModel, PtzControlModel>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
+            container.RegisterInstance(Mock.Of<ITimeFormatService>(), IfAlreadyRegistered.Replace);
+            var controls = new VideoPlayerControls();
+            ViewModelHelper.SetAutowireViewModel(controls, true);
+            return controls;
+        }
+
+        private static Button FindButton(Element element, string text)
+        {
+            return element is Button button && button.Text == text ? button
+                : ((IElementController)element).LogicalChildren.Select(child => FindButton(child, text)).FirstOrDefault(found => found != null);
+        }
+
+        [Fact]
+        public async Task ThePlayersPtzButtonMovesAPtzCameraThroughTheGatewayWhilePressed()
+        {
+            var controls = ShowPlayerControls();
+            var viewModel = (VideoPlayerControlsViewModel)controls.BindingContext;
             var ptz = new VideoClientPTZControlImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = new VideoClientTaskSynchronizer() };
+            viewModel.SetPtzSupport(Mock.Of<IPTZSupport>(support => support.CanUsePanTilt));
+            viewModel.SetPtzControllable(ptz);
 
             using (var peer = new GatewayPeer())
             using (var client = new VideoStreamer(new WebSocketTransportClient(peer.Address, null), null, StreamUsage.Live, VideoQuality.High))
             {
                 await client.SetupAsync(Guid.NewGuid());
                 Hand(client);
+                Assert.True(viewModel.CanUsePtzControls);
+                FindButton(controls, "PTZ").SendClicked();
+                Button left = FindButton(controls, "Left");
+                Assert.True(viewModel.IsInPtzMode && left.Parent.Parent.Parent is PtzControl { IsVisible: true });
 
-                await ptz.HandlePTZCommand(PTZCommand.PanLeft);
-
-                Assert.Equal(-50, (int)peer.StreamRequest["Pan"]);
+                left.SendPressed();
+                await WaitForAsync(() => (int?)peer.StreamRequest?["Pan"] == -50);
                 Assert.Equal(0, (int)peer.StreamRequest["Tilt"]);
+                left.SendReleased();
+                await WaitForAsync(() => (int?)peer.StreamRequest["Pan"] == 0);
+            }
+        }
+
+        [Fact]
+        public async Task ThePlayersTimelineFollowsPlaybackAndPreviousGoesBackOneTimelineSpan()
+        {
+            var controls = ShowPlayerControls();
+            var viewModel = (VideoPlayerControlsViewModel)controls.BindingContext;
+            DateTime playing = DateTime.UtcNow.AddMinutes(-10);
+            var time = new Mock<IVideoTimeControl>();
+            time.Setup(t => t.CanPlayback).Returns(true);
+            time.Setup(t => t.Time).Returns(playing);
+            viewModel.SetVideoTimeControl(time.Object);
+
+            time.Raise(t => t.TimeChanged += null, time.Object, playing);
+            viewModel.VideoControlCommand.Execute(VideoCommand.PreviousSegment);
+
+            Assert.Equal(playing, viewModel.TimelineCtl.Time);
+            await WaitForAsync(() => time.Invocations.Any(i => i.Method.Name == nameof(IVideoTimeControl.Seek)));
+            time.Verify(t => t.Seek(playing.AddMinutes(-5)));
+        }
+
+        private static async Task WaitForAsync(Func<bool> condition)
+        {
+            for (int waited = 0; !condition(); waited += 20)
+            {
+                Assert.True(waited < 5000, "not reached in 5 s");
+                await Task.Delay(20);
             }
         }
 

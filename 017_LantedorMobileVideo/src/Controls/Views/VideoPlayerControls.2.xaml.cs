@@ -9,8 +9,10 @@ namespace Lantedor.Mobile.Video.Controls.Views
 	public partial class VideoPlayerControls : ExtendedContentView
 	{
 		/// <summary>
-		/// Builds the control in code: play and pause, the playback buttons, go live, the time, the
-		/// recording switch, the PTZ and extra options buttons, and the bar of extra options.
+		/// Builds the control in code: the timeline, play and pause, the playback buttons, go live,
+		/// the time, the recording switch, the PTZ and extra options buttons, the PTZ control and
+		/// the bar of extra options. The timeline and the PTZ control hand their own view models to
+		/// this one's TimelineCtl and PtzControlViewModel.
 		/// </summary>
 		private void InitializeComponent()
 		{
@@ -61,18 +63,33 @@ namespace Lantedor.Mobile.Video.Controls.Views
 			extraBar.SetBinding(BindableLayout.ItemsSourceProperty, CreateExtraOptionsBinding());
 			extraBar.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.IsExtraBarVisible));
 
+			var timeline = CreateChildControl(new TimelineControl(), nameof(VideoPlayerControlsViewModel.TimelineCtl));
+			timeline.SetBinding(IsVisibleProperty, CreateCanPlaybackBinding());
+
+			var controlBar = new StackLayout
+			{
+				Orientation = StackOrientation.Horizontal,
+				Children = { playButton, pauseButton, playbackButtons, goLiveButton, timeLabel, relativeTimeLabel, recordingSwitch, ptzButton, extraButton }
+			};
+			controlBar.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.AreControlsVisible));
+
+			var ptzControl = CreateChildControl(new PtzControl(), nameof(VideoPlayerControlsViewModel.PtzControlViewModel));
+
 			Content = new StackLayout
 			{
-				Children =
-				{
-					new StackLayout
-					{
-						Orientation = StackOrientation.Horizontal,
-						Children = { playButton, pauseButton, playbackButtons, goLiveButton, timeLabel, relativeTimeLabel, recordingSwitch, ptzButton, extraButton }
-					},
-					extraBar
-				}
+				Children = { timeline, controlBar, ptzControl, extraBar }
 			};
+		}
+
+		/// <summary>
+		/// Gives the control its own view model and hands that view model to the property named of
+		/// this control's view model, as the player page does with these controls.
+		/// </summary>
+		private View CreateChildControl(View control, string propertyName)
+		{
+			ViewModelHelper.SetAutowireViewModel(control, true);
+			ViewModelHelper.SetViewModelBinding(control, new ViewModelBinding { PropertyName = propertyName, BindingContext = this });
+			return control;
 		}
 
 		/// <summary>
