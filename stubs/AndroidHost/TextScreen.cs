@@ -398,7 +398,8 @@ namespace AndroidHost
                         items.Add(new Item(text, null, text));
                     return;
                 case Button button:
-                    items.Add(new Item(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)", button.IsEnabled ? button.SendClicked : (Action)null, button.Text, button.AutomationId));
+                    items.Add(new Item(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)", button.IsEnabled ? button.SendClicked : (Action)null, button.Text, button.AutomationId)
+                        { Hold = button.IsEnabled ? seconds => Press(button, seconds) : null });
                     return;
                 case Switch toggle:
                     var state = $"[{toggle.AutomationId ?? "switch"}: {(toggle.IsToggled ? "on" : "off")}]";
@@ -494,6 +495,20 @@ namespace AndroidHost
         /// </summary>
         private static Action<string> HoldOf(View view) =>
             MultiTapEffect.GetLongPressCommand(view) is ICommand hold ? _ => hold.Execute(new TouchArgs(Centre(view))) : null;
+
+        /// <summary>
+        /// Holds the button down for the seconds given (one if none), as a finger pressing it and
+        /// letting go, without the click.
+        /// </summary>
+        private static void Press(Button button, string seconds)
+        {
+            button.SendPressed();
+            Device.StartTimer(TimeSpan.FromSeconds(double.TryParse(seconds, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var s) ? s : 1), () =>
+            {
+                button.SendReleased();
+                return false;
+            });
+        }
 
         private static Point Centre(View view) => new Point(Math.Max(view.Width, 0) / 2, Math.Max(view.Height, 0) / 2);
 

@@ -326,6 +326,7 @@ namespace Server
                         default:
                             return Results.NotFound();
                     }
+                    Console.WriteLine($"ptz {command}: {state.Name}, Pan {head.Pan:0} Tilt {head.Tilt:0} Zoom {head.Zoom:0.0}x");
                 }
                 return Results.Ok();
             });
