@@ -783,6 +783,7 @@ namespace Lantedor.Mobile.Client
             SystemConfigurationEntity systemConfig = await GetEntityAsync<SystemConfigurationEntity>(Guids.SystemConfiguration, new[] { "PasswordExpiryNotificationPeriod" }).ConfigureAwait(false);
             PasswordExpiryNotificationPeriod = systemConfig.PasswordExpiryNotificationPeriod;
             ServerInformation = await GetAsync<MobileServiceInfo>().ConfigureAwait(false);
+            SecurityCenterVersion = ServerInformation.SecurityCenterVersion;
 
             // LoadRoleConfigAsync swallows its own errors, so RoleConfig can still be null here.
             // In that case the next line throws.
