@@ -93,6 +93,24 @@ namespace Lantedor.Tests.AccessControl
         }
 
         [Fact]
+        public async Task SwitchingOnMaintenanceModeAfterTheWarningPutsTheDoorInMaintenance()
+        {
+            var dialogs = new Mock<IPageDialogService>();
+            dialogs.Setup(d => d.DisplayAlertAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>())).ReturnsAsync(true);
+            var viewModel = new DoorWidgetViewModel(_client, Mock.Of<INavigationService>(), dialogs.Object, Mock.Of<IToastMessageService>(), null);
+            await viewModel.SetManagedItem(_door, null);
+
+            viewModel.IsMaintenanceRequested = true;
+            viewModel.MaintenanceModeCommand.Execute("Switch");
+            for (int i = 0; i < 100 && !viewModel.IsInMaintenanceMode; i++)
+                await Task.Delay(100);
+
+            Assert.True(viewModel.IsInMaintenanceMode);
+            Assert.False(viewModel.CanModifyUnlockSchedule);
+            Assert.True((bool)_server.Services.GetRequiredService<global::Server.EntityStore>().Get(DoorId)["MaintenanceModeActive"]);
+        }
+
+        [Fact]
         public async Task AnOverrideForADurationIsSentWithItsEndTime()
         {
             var wentBack = new TaskCompletionSource<bool>();
