@@ -68,15 +68,15 @@ namespace Lantedor.Tests.AutoVu
         }
 
         /// <summary>
-        /// The plate report opened with the given filter and no time limit, and the given
-        /// parameters, once its list is filled.
+        /// The plate report opened with the given filter and time filter (no time limit when none
+        /// is given), and the given parameters, once its list is filled.
         /// </summary>
-        private async Task<PlateReportPageViewModel> ReportAsync(PlateFilter filter, NavigationParameters parameters = null)
+        private async Task<PlateReportPageViewModel> ReportAsync(PlateFilter filter, NavigationParameters parameters = null, TimeFilter time = null, INavigationService navigation = null)
         {
             var sessionData = new SessionData(null);
-            var viewModel = new PlateReportPageViewModel(_client, Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>(), sessionData);
+            var viewModel = new PlateReportPageViewModel(_client, navigation ?? Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>(), sessionData);
             sessionData.Save(viewModel.PlateFilterId, filter);
-            sessionData.Save(viewModel.TimeFilterId, new TimeFilter { SelectedTimeRange = TimeRange.AnyTime });
+            sessionData.Save(viewModel.TimeFilterId, time ?? new TimeFilter { SelectedTimeRange = TimeRange.AnyTime });
 
             await viewModel.InitializeAsync(parameters);
             for (int i = 0; i < 100 && viewModel.IsBusy; i++)
@@ -96,6 +96,34 @@ namespace Lantedor.Tests.AutoVu
             Assert.Equal("ABC123", Assert.Single(groups[1]).Plate);
             Assert.Equal("Gate plate reader", groups[1][0].UnitName);
             Assert.Equal(3, viewModel.ResultsCount);
+        }
+
+        [Fact]
+        public async Task TheReportListsOnlyTheReadsOfTheChosenTimeRange()
+        {
+            var day = new DateTime(2026, 12, 12, 0, 0, 0, DateTimeKind.Utc).ToLocalTime();
+            var time = new TimeFilter { SelectedTimeRange = TimeRange.Custom, CustomStartDate = day, CustomEndDate = day.AddDays(1) };
+
+            var viewModel = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Read }, time: time);
+
+            Assert.Equal("ABC123", Assert.Single(viewModel.Results.Cast<PlateResultItemGroup>().SelectMany(g => g)).Plate);
+        }
+
+        [Fact]
+        public async Task TappingAReadInTheReportShowsItsDetails()
+        {
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Lantedor.Mobile.AutoVu.Pages.Pages.ReadDetails.Id, It.IsAny<NavigationParameters>(), null, true))
+                      .Callback<string, NavigationParameters, bool?, bool>((_, parameters, _, _) => opened.TrySetResult(parameters)).ReturnsAsync((INavigationResult)null);
+            var report = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Read, QueriedPlate = "ABC123" }, navigation: navigation.Object);
+
+            report.TappedCommand.Execute(report.Results.Cast<PlateResultItemGroup>().Single().Single());
+            var viewModel = new ReadDetailsPageViewModel(_client, Mock.Of<INavigationService>(), null, Mock.Of<IToastMessageService>());
+            await viewModel.InitializeAsync(await opened.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+
+            Assert.Equal("ABC123", viewModel.PlateRead.Plate);
+            Assert.Equal("Gate plate reader", viewModel.UnitName);
         }
 
         [Fact]
