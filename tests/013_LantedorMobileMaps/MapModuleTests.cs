@@ -14,6 +14,8 @@ using Lantedor.Mobile.Maps.Pages.ViewModels;
 using Lantedor.Mobile.Maps.Services;
 using Lantedor.Mobile.AutoVu.Components.MapObjectProviders;
 using Lantedor.Mobile.AutoVu.Maps;
+using Lantedor.Mobile.Windows.Controls.Builders;
+using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Extended;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Core.Events;
@@ -156,6 +158,32 @@ namespace Lantedor.Tests.MobileMaps
             shown = await _mapService.QueryMapObjectsAsync(CancellationToken.None, context);
 
             Assert.Equal(new[] { "Doors", "Shapes" }, shown.Select(o => o.GetEntityTypeName()).OrderBy(x => x));
+        }
+
+        /// <summary>
+        /// Selecting a map browses the areas from the system down: an area without a map is
+        /// entered, and choosing one that holds a map answers that map.
+        /// </summary>
+        [Fact]
+        public async Task SelectingAMapBrowsesTheAreasDownToTheMapChosen()
+        {
+            var navigation = Mock.Of<INavigationService>();
+            var browser = new MapBrowserPageViewModel(navigation, _client, new AllowedEntityTypeService(_client), null, Mock.Of<IPersistentSettingsService>(), _mapService);
+            browser.EntityBrowser = new EntityBrowserCtlViewModel(_client, new EntityItemBuilder(), navigation) { BreadcrumbEntity = new BreadcrumbEntityViewModel(_client) };
+            var parameters = new Lantedor.Mobile.Maps.Pages.Pages.MapBrowser.Parameters();
+            async Task<IEntityItem> Listed(params string[] names)
+            {
+                for (int i = 0; i < 100 && !browser.EntityBrowser.Entities.Select(x => x.Entity.Name).SequenceEqual(names); i++)
+                    await Task.Delay(100);
+                Assert.Equal(names, browser.EntityBrowser.Entities.Select(x => x.Entity.Name));
+                return browser.EntityBrowser.Entities.Last();
+            }
+
+            await browser.OnNavigatedTo(parameters);
+            browser.EntityBrowser.SelectItemCommand.Execute(await Listed("Campus", "Old Port"));
+            browser.EntityBrowser.SelectItemCommand.Execute(await Listed("Harbour"));
+
+            Assert.Equal(new Guid("80000000-0000-4000-8000-000000000002"), await parameters.TaskCompletion.Task.WaitAsync(TimeSpan.FromSeconds(5)));
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
             if (parameters is Pages.MapBrowser.Parameters pageParameters)
             {
                 _taskCompletion = pageParameters.TaskCompletion;
+                EntityBrowser?.Configure(pageParameters);
             }
         }
 

@@ -12,16 +12,20 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Builders;
 using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Resources;
+using Lantedor.Sdk.Rest.Client.Client.Enumerations;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Sdk.Rest.Client.Client.Queries;
 using Lantedor.Sdk.Rest.Client.Queries;
 using Xamarin.Forms;
 using static Lantedor.Mobile.Interfaces.Pages.EntityBrowserFilter;
+using static Lantedor.Mobile.Windows.Controls.Pages.Pages.EntityBrowser;
 
 namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
 {
     /// <summary>
-    /// The entity browser: lists the entities of the selected types from the client, narrowed by
-    /// the search text and the offline filter, and keeps the single or multiple selection.
+    /// The entity browser: lists the entities of the selected types from the client, or the members
+    /// of the area it browses, narrowed by the search text and the offline filter, and keeps the
+    /// single or multiple selection.
     /// </summary>
     public class EntityBrowserCtlViewModel : ViewModelBase
     {
@@ -48,6 +52,12 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
         private bool _canFavorite;
         private int _entityCount;
         private bool _tooManyResults;
+        private BreadcrumbEntityViewModel _breadcrumbEntity;
+
+        /// <summary>
+        /// The area whose members are listed; none lists the entities by type.
+        /// </summary>
+        private Guid _areaId;
 
         public EntityBrowserCtlViewModel(IWorkspaceSecurityCenterClient client, IEntityItemBuilder entityItemBuilder, INavigationService navigationService)
         {
@@ -246,6 +256,21 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
 
         public string SelectAllText => ResourcesProvider.GetString("STR_SELECT_ALL");
 
+        /// <summary>
+        /// The trail of the areas browsed; choosing one of them, or the root, lists its members.
+        /// </summary>
+        public BreadcrumbEntityViewModel BreadcrumbEntity
+        {
+            get => _breadcrumbEntity;
+            set => SetProperty(ref _breadcrumbEntity, value, () =>
+            {
+                if (value == null)
+                    return;
+                value.OnSelectBreadcrumbItem = item => BrowseArea(item.Id);
+                value.OnGoToRootCommand = () => BrowseArea(Guids.SystemConfiguration);
+            });
+        }
+
         #endregion
 
         #region Methods
@@ -261,7 +286,8 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
             {
                 var entityTypes = SelectedEntityTypes.Any() ? SelectedEntityTypes : DefaultEntityTypes;
                 var query = new EntityQuery { EntityTypes = entityTypes.ToList(), Fields = { "Name", "EntityType", "RunningState" } };
-                var entities = await _client.GetEntitiesAsync<Entity>(query) ?? new List<Entity>();
+                var entities = _areaId == Guid.Empty ? await _client.GetEntitiesAsync<Entity>(query) : await GetAreaMembersAsync(entityTypes);
+                entities ??= new List<Entity>();
                 _allItems = await _entityItemBuilder.CreateEntityItems(entities);
                 ApplyFilters();
                 SelectInitialItems();
@@ -274,6 +300,33 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
             {
                 IsBusy = false;
             }
+        }
+
+        /// <summary>
+        /// Takes the browser's settings from the parameters of the page that holds it and lists
+        /// its entities. A browser that only browses, unless flat, lists the members of the area
+        /// it starts from, the system when none is named.
+        /// </summary>
+        public void Configure(IEntityBrowserPageParameters parameters)
+        {
+            DefaultEntityTypes = parameters.DefaultEntityTypes?.ToList();
+            SelectedEntityTypes = parameters.SelectedEntityTypes?.ToList();
+            MultiSelectableEntityTypes = parameters.MultiSelectableEntityTypes?.ToList();
+            ShowOfflineEntities = parameters.ShowOfflineEntities && CanShowOfflineSetting;
+            InitialSelection = parameters.InitialSelection;
+            StartFromRootAreaEntityKey = parameters.StartFromRootAreaEntityKey;
+            SaveToRootAreaEntityKey = parameters.SaveToRootAreaEntityKey;
+            IsFlat = parameters.IsFlat;
+            CanFilter = parameters.CanFilter;
+            CanPlaySelection = parameters.CanPlaySelection;
+            CanFavorite = parameters.CanFavorite;
+            AllowedSelection = parameters.AllowedSelection;
+            ShouldStayMultiselect = parameters.ShouldStayMultiselect;
+            SelectionMode = parameters.SelectionMode;
+            _areaId = SelectionMode != SelectionModeEnum.Browse || IsFlat ? Guid.Empty
+                : parameters.InitialRootEntityId != Guid.Empty ? parameters.InitialRootEntityId : Guids.SystemConfiguration;
+
+            RefreshCommand.Execute();
         }
 
         /// <summary>
@@ -372,6 +425,10 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
                 return;
             }
 
+            // Browsing areas, a tapped area is entered: its members are listed.
+            if (_areaId != Guid.Empty && item.Entity is AreaEntity)
+                BreadcrumbEntity?.NavigateTo(item.Entity, false).FireAndForget();
+
             foreach (var other in Entities.Where(x => x != item))
                 other.IsSelected = false;
             item.IsSelected = true;
@@ -382,6 +439,24 @@ namespace Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels
                 SelectEntity(item);
             else
                 DrawerRequested?.Invoke(this, new List<Entity> { item.Entity });
+        }
+
+        /// <summary>
+        /// The members of the area browsed that are of the given types, an area with its map.
+        /// </summary>
+        private async Task<List<Entity>> GetAreaMembersAsync(List<string> entityTypes)
+        {
+            var area = await _client.GetEntityAsync<Entity>(_areaId);
+            var members = area == null ? null : await area.GetSafeMembersAsync(new QueryFilter("Name", "EntityType", "RunningState", "Link"));
+            return members?.OfType<Entity>().Where(x => entityTypes.Contains(x.EntityType)).ToList();
+        }
+
+        private void BrowseArea(Guid areaId)
+        {
+            if (_areaId == Guid.Empty)
+                return;
+            _areaId = areaId;
+            RefreshCommand.Execute();
         }
 
         private void OnStartedMultiSelection(IEntityItem item)

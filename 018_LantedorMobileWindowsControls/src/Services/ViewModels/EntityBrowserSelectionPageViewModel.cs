@@ -81,25 +81,10 @@ namespace Lantedor.Mobile.Windows.Controls.Services.ViewModels
             if (_parameters == null || EntityBrowser == null)
                 return;
 
-            EntityBrowser.DefaultEntityTypes = _parameters.DefaultEntityTypes?.ToList();
-            EntityBrowser.SelectedEntityTypes = _parameters.SelectedEntityTypes?.ToList();
-            EntityBrowser.MultiSelectableEntityTypes = _parameters.MultiSelectableEntityTypes?.ToList();
-            EntityBrowser.ShowOfflineEntities = _parameters.ShowOfflineEntities && EntityBrowser.CanShowOfflineSetting;
-            EntityBrowser.InitialSelection = _parameters.InitialSelection;
-            EntityBrowser.StartFromRootAreaEntityKey = _parameters.StartFromRootAreaEntityKey;
-            EntityBrowser.SaveToRootAreaEntityKey = _parameters.SaveToRootAreaEntityKey;
-            EntityBrowser.IsFlat = _parameters.IsFlat;
-            EntityBrowser.CanFilter = _parameters.CanFilter;
-            EntityBrowser.CanPlaySelection = _parameters.CanPlaySelection;
-            EntityBrowser.CanFavorite = _parameters.CanFavorite;
-            EntityBrowser.AllowedSelection = _parameters.AllowedSelection;
-            EntityBrowser.ShouldStayMultiselect = _parameters.ShouldStayMultiselect;
-            EntityBrowser.SelectionMode = _parameters.SelectionMode;
             // A single selection answers at once.
             if (_parameters.SelectionMode == SelectionModeEnum.SingleSelection)
                 EntityBrowser.SelectEntity = item => Apply();
-
-            EntityBrowser.RefreshCommand.Execute();
+            EntityBrowser.Configure(_parameters);
         }
 
         private void Apply()
