@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Lantedor.Mobile.UI.Core.Effects;
 using Rg.Plugins.Popup.Services;
@@ -18,6 +19,8 @@ namespace AndroidHost
     public sealed partial class TextScreen
     {
         private static readonly object s_nothingShown = new object();
+        // The view made for each item of a list, kept as the renderer keeps it while the item stands.
+        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> s_itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly TextWriter _output;
         private readonly List<Dialog> _dialogs = new List<Dialog>();
         private object _shown = s_nothingShown;
@@ -536,7 +539,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Each item in its template, as the renderer would make it; a tap selects the item.
+        /// Each item in its template, as the renderer makes it once for the item and keeps it (a
+        /// video in it goes on playing); a tap selects the item.
         /// </summary>
         private static void AddRows(ItemsView itemsView, List<Item> items)
         {
@@ -544,11 +548,17 @@ namespace AndroidHost
             if (itemsView is GroupableItemsView groupable && groupable.IsGrouped)
                 source = source.SelectMany(g => (g as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>());
 
+            var views = s_itemViews.GetValue(itemsView, _ => new Dictionary<object, View>(ReferenceEqualityComparer.Instance));
             foreach (var item in source.ToList())
             {
                 var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
                 var inner = new List<Item>();
-                var content = template?.CreateContent() as View;
+                if (item == null || !views.TryGetValue(item, out var content))
+                {
+                    content = template?.CreateContent() as View;
+                    if (content != null && item != null)
+                        views[item] = content;
+                }
                 if (content != null)
                 {
                     content.Parent = itemsView;
