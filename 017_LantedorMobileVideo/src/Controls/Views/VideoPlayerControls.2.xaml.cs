@@ -59,7 +59,6 @@ namespace Lantedor.Mobile.Video.Controls.Views
 			var extraBar = new StackLayout { Orientation = StackOrientation.Horizontal };
 			BindableLayout.SetItemTemplate(extraBar, CreateExtraOptionTemplate());
 			extraBar.SetBinding(BindableLayout.ItemsSourceProperty, CreateExtraOptionsBinding());
-			extraBar.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.IsExtraBarVisible));
 
 			Content = new StackLayout
 			{
