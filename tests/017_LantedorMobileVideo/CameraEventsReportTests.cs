@@ -30,7 +30,7 @@ namespace Lantedor.Tests.Video
     [Collection(nameof(ApplicationBaseTests))]
     public sealed class CameraEventsReportTests
     {
-        private sealed class Session : ISessionData
+        internal sealed class Session : ISessionData
         {
             public CameraEventsFilter Filter { get; set; }
 
@@ -41,7 +41,7 @@ namespace Lantedor.Tests.Video
             }
         }
 
-        private sealed class Arrival : NavigationParameters
+        internal sealed class Arrival : NavigationParameters
         {
         }
 

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using DryIoc;
+using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Navigation;
+using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Video;
+using Lantedor.Mobile.Video.Components.Widgets.ViewModels;
+using Lantedor.Mobile.Video.Controls.ViewModels;
+using Lantedor.Mobile.Video.Data;
+using Lantedor.Mobile.Video.Interfaces;
+using Lantedor.Mobile.Video.Interfaces.Models;
+using Lantedor.Mobile.Video.Pages;
+using Lantedor.Mobile.Video.Pages.ViewModels;
+using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace.Components.Tiles;
+using Lantedor.Workspace.SecurityCenterClient;
+using Microsoft.AspNetCore.Builder;
+using Moq;
+using Prism.DryIoc;
+using Xunit;
+using VideoPages = Lantedor.Mobile.Video.Pages.Pages;
+using MultiVideoPlayer = Lantedor.Mobile.Video.Pages.Pages.MultiVideoPlayer;
+
+namespace Lantedor.Tests.Video
+{
+    /// <summary>
+    /// The camera pages against the server stand-in, started in-process, with the administrator
+    /// signed on: a bookmark added and listed, and the widget's cameras opened all together.
+    /// </summary>
+    [Collection(nameof(ApplicationBaseTests))]
+    public sealed class CamerasOnTheServerTests : IAsyncLifetime
+    {
+        private static readonly Guid LobbyCameraId = new Guid("c0000000-0000-4000-8000-000000000001");
+        private static readonly Guid ParkingCameraId = new Guid("c0000000-0000-4000-8000-000000000002");
+        private readonly CoreTestApp _app = CoreTestApp.Start();
+        private WebApplication _server;
+        private WorkspaceSecurityCenterClient _client;
+
+        public async Task InitializeAsync()
+        {
+            _server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await _server.StartAsync();
+            _client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            await _client.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "admin", "admin"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            _app.Services.GetContainer().RegisterInstance<IWorkspaceSecurityCenterClient>(_client, IfAlreadyRegistered.Replace);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await _server.StopAsync();
+            await _server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task ABookmarkSavedWithNoTextIsListedByTheCameraEventsReport()
+        {
+            // The page opened on the camera, as the video player opens it, and Save tapped with
+            // the message left empty.
+            var camera = await _client.GetEntityAsync<CameraEntity>(LobbyCameraId);
+            var closed = new TaskCompletionSource<bool>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.GoBackAsync(It.IsAny<NavigationParameters>(), It.IsAny<bool?>(), It.IsAny<bool>()))
+                .Callback(() => closed.TrySetResult(true))
+                .ReturnsAsync(Mock.Of<INavigationResult>());
+            var page = new AddBookmarkPageViewModel(navigation.Object, Mock.Of<IToastMessageService>(), _client);
+            await page.OnNavigatedTo(new VideoPages.AddBookmark.Parameters { Cameras = new List<CameraEntity> { camera }, CurrentTime = DateTime.UtcNow });
+            page.SendCommand.Execute();
+            await closed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            var session = new CameraEventsReportTests.Session
+            {
+                Filter = new CameraEventsFilter { SelectedCameras = new List<Guid> { LobbyCameraId }, CameraEventTypeFilters = new List<CameraEventTypeFilter> { CameraEventTypeFilter.Bookmarks } }
+            };
+            var report = new CameraEventsReportPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IThumbnailManager>(),
+                Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), session);
+            await report.OnNavigatedTo(new CameraEventsReportTests.Arrival());
+            for (int i = 0; i < 200 && report.ResultsCount == 0; i++)
+            {
+                await Task.Delay(50);
+            }
+
+            var item = Assert.Single(report.Results.Cast<CameraEventResultItemGroup>().SelectMany(group => group));
+            Assert.Equal("CameraLiveBookmarkAdded", item.EventType);
+            Assert.Equal("Lobby camera", item.CameraName);
+            Assert.Equal(string.Empty, item.Message ?? string.Empty);
+        }
+
+        [Fact]
+        public async Task ViewAllOpensTheSeveralCamerasPageOnEveryCameraOfTheWidget()
+        {
+            // The widget filled as a drawer fills it with a tile layout's cameras: the first set,
+            // the next added.
+            var feeds = new Mock<IVideoFeedFactory>();
+            feeds.Setup(f => f.Create(It.IsAny<Guid>(), It.IsAny<VideoMonitoringContext>())).Returns(() => new Mock<IVideoFeed> { DefaultValue = DefaultValue.Mock }.Object);
+            var tiles = new Mock<ITilesService>();
+            tiles.Setup(t => t.BuildTile(It.IsAny<Entity>(), It.IsAny<ITileBuildOptions>()))
+                .ReturnsAsync((Entity camera, ITileBuildOptions options) => new CameraTileViewModel(camera, options, Mock.Of<INavigationService>(), feeds.Object, Mock.Of<ICameraTileModel>()));
+            MultiVideoPlayer.Parameters opened = null;
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(MultiVideoPlayer.Id, It.IsAny<NavigationParameters>(), It.IsAny<bool?>(), It.IsAny<bool>()))
+                .Callback((string id, NavigationParameters parameters, bool? modal, bool animated) => opened = parameters as MultiVideoPlayer.Parameters)
+                .ReturnsAsync(Mock.Of<INavigationResult>());
+            var widget = new VideoWidgetViewModel(_client, navigation.Object, tiles.Object, Mock.Of<IPageDialogService>(), null);
+            var privileges = new EntitiesPrivileges();
+            await widget.SetManagedItem(await _client.GetEntityAsync<CameraEntity>(LobbyCameraId), privileges);
+            await widget.AddManagedItem(await _client.GetEntityAsync<CameraEntity>(ParkingCameraId), privileges, WidgetInsertMode.Append);
+
+            Assert.True(widget.HasMultipleCameras);
+            widget.ViewAllCommand.Execute();
+
+            Assert.NotNull(opened);
+            Assert.Equal(new[] { LobbyCameraId, ParkingCameraId }, opened.Entities.Select(camera => camera.Id));
+        }
+    }
+}
