@@ -61,7 +61,6 @@ namespace Lantedor.Mobile.Video.Controls.Views
 			var extraBar = new StackLayout { Orientation = StackOrientation.Horizontal };
 			BindableLayout.SetItemTemplate(extraBar, CreateExtraOptionTemplate());
 			extraBar.SetBinding(BindableLayout.ItemsSourceProperty, CreateExtraOptionsBinding());
-			extraBar.SetBinding(IsVisibleProperty, nameof(VideoPlayerControlsViewModel.IsExtraBarVisible));
 
 			var timeline = CreateChildControl(new TimelineControl(), nameof(VideoPlayerControlsViewModel.TimelineCtl));
 			timeline.SetBinding(IsVisibleProperty, CreateCanPlaybackBinding());
