@@ -88,9 +88,9 @@ namespace Lantedor.Tests.Video
             container.Register<ITimelineModel, TimelineModel>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
             container.Register<IPtzControlModel, PtzControlModel>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
             container.RegisterInstance(Mock.Of<ITimeFormatService>(), IfAlreadyRegistered.Replace);
-            var controls = new VideoPlayerControls();
-            ViewModelHelper.SetAutowireViewModel(controls, true);
-            return controls;
+            // Built as the several-cameras page's XAML builds them: the controls wire their own
+            // view model.
+            return new VideoPlayerControls();
         }
 
         private static Button FindButton(Element element, string text)

@@ -9,13 +9,16 @@ namespace Lantedor.Mobile.Video.Controls.Views
 	public partial class VideoPlayerControls : ExtendedContentView
 	{
 		/// <summary>
-		/// Builds the control in code: the timeline, play and pause, the playback buttons, go live,
+		/// Builds the control in code, its view model wired to it: the timeline, play and pause, the playback buttons, go live,
 		/// the time, the recording switch, the PTZ and extra options buttons, the PTZ control and
 		/// the bar of extra options. The timeline and the PTZ control hand their own view models to
 		/// this one's TimelineCtl and PtzControlViewModel.
 		/// </summary>
 		private void InitializeComponent()
 		{
+			// As a XAML view's root does, so a page that only binds the controls' view model
+			// (the several-cameras page) gets one.
+			ViewModelHelper.SetAutowireViewModel(this, true);
 			var playButton = CreateVideoCommandButton("Play", VideoCommand.Play);
 			playButton.SetBinding(IsVisibleProperty, CreateShowPlayControlBinding());
 
