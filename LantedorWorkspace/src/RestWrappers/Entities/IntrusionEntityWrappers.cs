@@ -40,6 +40,8 @@ namespace Lantedor.Workspace.RestWrappers.Entities
         public AlarmStateId AlarmStateId => StateIds.Parse<AlarmStateId>(AlarmState);
 
         public BypassStateId BypassStateId => StateIds.Parse<BypassStateId>(BypassedState);
+
+        public InputStateId InputStateId => StateIds.Parse<InputStateId>(InputState);
     }
 
     /// <summary>
