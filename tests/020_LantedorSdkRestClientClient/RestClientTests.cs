@@ -60,6 +60,15 @@ namespace Lantedor.Tests.SdkRestClient
         }
 
         [Fact]
+        public void ADeviceIsReadAsADeviceWhileAnIntrusionInputIsMadeForItsInterface()
+        {
+            var device = new SecurityCenterClient().CreateEntityModel(new JObject { ["Id"] = DoorId, ["EntityType"] = "Devices" });
+
+            Assert.IsType<DeviceEntity>(device);
+            Assert.IsType<IntrusionInputDeviceEntity>(SecurityCenterClient.CreateEntityFromType<IIntrusionInputDeviceEntity>());
+        }
+
+        [Fact]
         public async Task AlarmReportBecomesItsRequestAndItsRowsInstances()
         {
             using (var server = new LoopbackServer())

@@ -13,6 +13,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
     /// AlarmState, BypassedState and GetAlarmSourcesAsync share flag 1 &lt;&lt; 23; the input-type
     /// fields and GetCamerasAsync share 1 &lt;&lt; 1 = 2.
     /// </summary>
+    [EntityType("Devices", typeof(IIntrusionInputDeviceEntity), typeof(IntrusionInputDeviceEntity))]
     public class IntrusionInputDeviceEntity : InputDeviceEntity, IIntrusionInputDeviceEntity
     {
         [Field("AlarmState")]

@@ -44,7 +44,10 @@ namespace Lantedor.Sdk.Rest.Client.Client
             {
                 foreach (var attribute in type.GetCustomAttributes<EntityTypeAttribute>(false))
                 {
-                    EntityClasses[attribute.EntityType] = attribute.ClassType;
+                    // A kind read from another's route (an intrusion input among the devices) leaves
+                    // the route to the class it derives from.
+                    if (!EntityClasses.TryGetValue(attribute.EntityType, out Type known) || !attribute.ClassType.IsSubclassOf(known))
+                        EntityClasses[attribute.EntityType] = attribute.ClassType;
                     InterfaceClasses[attribute.InterfaceType] = attribute.ClassType;
                 }
                 foreach (var attribute in type.GetCustomAttributes<EventAttribute>(false))
