@@ -43,8 +43,10 @@ namespace Lantedor.Tests.IntrusionDetection
     public sealed class IntrusionTests : IAsyncLifetime
     {
         private static readonly Guid AreaId = new Guid("f0000000-0000-4000-8000-000000000001");
+        private static readonly Guid AreaInAlarmId = new Guid("f0000000-0000-4000-8000-000000000002");
         private static readonly Guid InputId = new Guid("10000000-0000-4000-8000-000000000001");
         private static readonly Guid OutputId = new Guid("20000000-0000-4000-8000-000000000001");
+        private static readonly Guid InputCameraId = new Guid("c0000000-0000-4000-8000-000000000003");
         private WebApplication _server;
         private AutoVuClient _client;
         private WorkspaceTestApp _app;
@@ -81,14 +83,22 @@ namespace Lantedor.Tests.IntrusionDetection
         }
 
         /// <summary>
-        /// The one widget the drawer shows for the entity selected.
+        /// The drawer showing the entity selected.
         /// </summary>
-        private async Task<T> OpenAsync<T>(object entity)
+        private async Task<DrawerViewModel> DrawerAsync(object entity)
         {
             var drawer = new DrawerViewModel(_app.Workspace, _client);
             drawer.DrawerPlaceholderRequested += delegate { };
             Assert.True(await drawer.SetRequestedAsync(new List<object> { entity }));
-            return Assert.IsType<T>(drawer.DrawerContext.WidgetViewModels.First());
+            return drawer;
+        }
+
+        /// <summary>
+        /// The one widget the drawer shows for the entity selected.
+        /// </summary>
+        private async Task<T> OpenAsync<T>(object entity)
+        {
+            return Assert.IsType<T>((await DrawerAsync(entity)).DrawerContext.WidgetViewModels.First());
         }
 
         [Fact]
@@ -118,6 +128,43 @@ namespace Lantedor.Tests.IntrusionDetection
 
             Assert.True(await Until(() => widget.IsBypassed));
             Assert.Equal("Bypassed", (string)Store.Get(InputId)["BypassedState"]);
+        }
+
+        [Fact]
+        public async Task AnInputsWidgetShowsItsStateAndTheAreaOfItsUnitThatHoldsIt()
+        {
+            Store.Change(InputId, new JsonObject { ["InputState"] = "Trouble" });
+
+            var widget = await OpenAsync<InputWidgetViewModel>(await _client.GetEntityAsync<IIntrusionInputDeviceEntity>(InputId));
+
+            Assert.Equal(InputStateId.Trouble, widget.InputWrapper.InputStateId);
+            Assert.Equal(AreaId, widget.InputArea?.Id);
+        }
+
+        [Fact]
+        public async Task AnInputsDrawerOpenedFromTheMapFindsTheInputsCamerasForItsSecondaryWidgets()
+        {
+            var mapObject = new DeviceMapObject(Guid.NewGuid(), Mock.Of<IMapObject>(m => m.Type == EntityTypeId.Device && m.Link == InputId), InputId);
+            mapObject.SetEntity(await _client.GetEntityAsync<Entity>(InputId));
+            var drawer = await DrawerAsync(mapObject);
+
+            var cameras = await drawer.DrawerContext.GetSecondaryEntitiesAsync(new List<object> { mapObject });
+
+            Assert.Equal(InputCameraId, Assert.IsAssignableFrom<ICameraEntity>(Assert.Single(cameras)).Id);
+        }
+
+        [Fact]
+        public async Task AnAreaAtRestOffersNoAcknowledgeOrSilenceWhileAnAreaInAlarmDoes()
+        {
+            var atRest = await OpenAsync<IntrusionAreaWidgetViewModel>(await _client.GetEntityAsync<IntrusionAreaEntity>(AreaId));
+            var inAlarm = await OpenAsync<IntrusionAreaWidgetViewModel>(await _client.GetEntityAsync<IntrusionAreaEntity>(AreaInAlarmId));
+            Assert.True(await Until(() => atRest.PrimaryAction != null && inAlarm.PrimaryAction != null));
+
+            Assert.Equal(atRest.TriggerAlarmCommand, atRest.PrimaryAction);
+            Assert.DoesNotContain(atRest.AcknowledgeAlarmCommand, atRest.SecondaryActions);
+            Assert.DoesNotContain(atRest.SilenceAlarmCommand, atRest.SecondaryActions);
+            Assert.Equal(inAlarm.AcknowledgeAlarmCommand, inAlarm.PrimaryAction);
+            Assert.Contains(inAlarm.SilenceAlarmCommand, inAlarm.SecondaryActions);
         }
 
         [Fact]

@@ -73,8 +73,8 @@ namespace Lantedor.Tests.AndroidHost
                 var text = Run(data, (8, "tap OK"), (0, "type Password admin"), (0, "tap SignIn"), (8, "tap Warehouse zone"), (5, "show"));
 
                 Assert.Contains("- Warehouse zone", text);
-                Assert.Contains("Disarmed | Normal", text);
-                Assert.Contains("| Acknowledge", text);
+                Assert.Contains("Disarmed | NotInAlarm", text);
+                Assert.Contains("| Trigger alarm", text);
             }
             finally
             {
