@@ -147,7 +147,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             _cameraEventReport = new CameraEventReport { Timeout = 30000 };
             _cameraEventReport.Areas.Add(Guids.SystemConfiguration);
 
-            if (!_availableCameraEventTypeFiltersForUser.Contains(CameraEventTypeFilter.Bookmarks))
+            if (_availableCameraEventTypeFiltersForUser.Contains(CameraEventTypeFilter.Bookmarks))
             {
                 _bookmarkReport = new BookmarkReport { Timeout = 30000 };
                 _bookmarkReport.Areas.Add(Guids.SystemConfiguration);
