@@ -9,7 +9,7 @@
 // a frame it misses; this gateway never holds one back), and hears of the stream's state on its
 // event stream. A stream plays live until a command seeks it: it then plays the recording from the
 // time asked, at its speed, until paused or sent live again. A PTZ command moves the camera's head
-// at the speed it gives until it is stopped.
+// at the speed it gives until it is stopped. A camera's thumbnail is the frame drawn at its time.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -132,6 +132,20 @@ namespace Server
                     ["SupportedCommands"] = string.Concat(Array.ConvertAll(digits, d => d.ToString("X"))),
                     ["PresetBase"] = 0,
                 });
+            });
+
+            // A camera's thumbnails: the frame the gateway shows at the time asked (now when none),
+            // drawn at the width asked.
+            app.MapPost("/v2/Entities/{id:guid}/GenerateThumbnails", async (Guid id, HttpContext context) =>
+            {
+                var request = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                if (store.Get(id, new[] { "Name" }) is not JsonObject camera || (string)camera["EntityType"] != "Cameras")
+                {
+                    return Results.NotFound();
+                }
+                DateTime time = ((DateTime?)request["Time"] ?? DateTime.UtcNow).ToUniversalTime();
+                byte[] frame = DrawFrame((string)camera["Name"], 1, time, Position(id), (int?)request["Width"] ?? 0);
+                return Results.Json(new JsonArray(new JsonObject { ["Timestamp"] = time.ToString("o"), ["Thumbnail"] = Convert.ToBase64String(frame) }));
             });
 
             foreach (string prefix in new[] { "", "/media" })
@@ -419,25 +433,34 @@ namespace Server
                 }
                 count = state.Count++;
             }
-            Head head = Heads.GetOrAdd(state.Camera, _ => new Head());
-            string position;
-            lock (head)
-            {
-                head.Advance();
-                position = $"Pan {head.Pan:0} Tilt {head.Tilt:0} Zoom {head.Zoom:0.0}x";
-            }
-            return DrawFrame(state.Name, count, time, position);
+            return DrawFrame(state.Name, count, time, Position(state.Camera));
         }
 
         /// <summary>
-        /// A 320x240 JPEG with the camera's name, the frame number, the time and the head's position.
+        /// Where the camera's head stands, as a frame shows it.
         /// </summary>
-        public static byte[] DrawFrame(string name, int count, DateTime time, string position)
+        private static string Position(Guid camera)
         {
-            using (var surface = SKSurface.Create(new SKImageInfo(320, 240)))
+            Head head = Heads.GetOrAdd(camera, _ => new Head());
+            lock (head)
+            {
+                head.Advance();
+                return $"Pan {head.Pan:0} Tilt {head.Tilt:0} Zoom {head.Zoom:0.0}x";
+            }
+        }
+
+        /// <summary>
+        /// A 320x240 JPEG (or as wide as asked, in the same proportions) with the camera's name, the
+        /// frame number, the time and the head's position.
+        /// </summary>
+        public static byte[] DrawFrame(string name, int count, DateTime time, string position, int width = 0)
+        {
+            width = width > 0 ? width : 320;
+            using (var surface = SKSurface.Create(new SKImageInfo(width, width * 3 / 4)))
             using (var paint = new SKPaint { Color = SKColors.White, TextSize = 22, IsAntialias = true })
             {
                 SKCanvas canvas = surface.Canvas;
+                canvas.Scale(width / 320f);
                 canvas.Clear(new SKColor(30, 40, 60));
                 canvas.DrawText(name ?? "", 16, 60, paint);
                 canvas.DrawText("Frame " + count, 16, 120, paint);
