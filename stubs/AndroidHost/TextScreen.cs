@@ -1,5 +1,5 @@
 // A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
-// printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, list rows;
+// printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, pictures, list rows;
 // toasts and dialogs as lines), and the commands tap, type, hold, swipe, doubletap and back act on
 // it as a finger would.
 using System;
@@ -419,6 +419,12 @@ namespace AndroidHost
                     return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
+                    return;
+                case Image image when image.Source is StreamImageSource picture:
+                    // A picture made from bytes (a thumbnail, a photo) is not drawn here; its size stands for it.
+                    using (var stream = picture.Stream(System.Threading.CancellationToken.None).Result)
+                    using (var codec = SkiaSharp.SKCodec.Create(stream))
+                        items.Add(new Item($"picture {codec?.Info.Width}x{codec?.Info.Height}", null));
                     return;
                 case WebView web:
                     // The page is not drawn here; its address stands for it.
