@@ -62,8 +62,47 @@ namespace Lantedor.Tests.Video
         [Fact]
         public async Task ABookmarkSavedWithNoTextIsListedByTheCameraEventsReport()
         {
-            // The page opened on the camera, as the video player opens it, and Save tapped with
-            // the message left empty.
+            await SaveBookmarkAsync(null);
+
+            var report = await OpenReportAsync(new CameraEventsFilter { SelectedCameras = new List<Guid> { LobbyCameraId }, CameraEventTypeFilters = new List<CameraEventTypeFilter> { CameraEventTypeFilter.Bookmarks } });
+
+            var item = Assert.Single(report.Results.Cast<CameraEventResultItemGroup>().SelectMany(group => group));
+            Assert.Equal("CameraLiveBookmarkAdded", item.EventType);
+            Assert.Equal("Lobby camera", item.CameraName);
+            Assert.Equal(string.Empty, item.Message ?? string.Empty);
+        }
+
+        [Fact]
+        public async Task TheCameraEventsReportWithAMessageListsOnlyTheBookmarksHoldingIt()
+        {
+            await SaveBookmarkAsync("Reception desk check");
+            await SaveBookmarkAsync(null);
+
+            var report = await OpenReportAsync(new CameraEventsFilter { SelectedCameras = new List<Guid> { LobbyCameraId }, CameraEventTypeFilters = new List<CameraEventTypeFilter> { CameraEventTypeFilter.Bookmarks, CameraEventTypeFilter.Motion }, Message = "Reception" });
+
+            var item = Assert.Single(report.Results.Cast<CameraEventResultItemGroup>().SelectMany(group => group));
+            Assert.Equal("Reception desk check", item.Message);
+        }
+
+        [Fact]
+        public async Task AnEventsThumbnailIsTheCamerasFrameDrawnAtTheThumbnailsWidth()
+        {
+            // Nothing cached yet on the phone.
+            var cache = new Mock<IThumbnailService>();
+            cache.Setup(c => c.RetrieveAsync(It.IsAny<Guid>(), It.IsAny<Guid?>(), It.IsAny<DateTime?>())).ReturnsAsync((byte[])null);
+            var thumbnails = new ThumbnailManager(cache.Object, _client);
+
+            var thumbnail = await thumbnails.FetchThumbnailAsync(new ThumbnailRequest(LobbyCameraId, DateTime.UtcNow.AddMinutes(-12)));
+
+            using var frame = SkiaSharp.SKBitmap.Decode(thumbnail);
+            Assert.Equal(ThumbnailManager.ThumbnailWidth, frame.Width);
+        }
+
+        /// <summary>
+        /// A bookmark of the lobby camera, saved as the video player's add bookmark page saves it.
+        /// </summary>
+        private async Task SaveBookmarkAsync(string message)
+        {
             var camera = await _client.GetEntityAsync<CameraEntity>(LobbyCameraId);
             var closed = new TaskCompletionSource<bool>();
             var navigation = new Mock<INavigationService>();
@@ -72,25 +111,24 @@ namespace Lantedor.Tests.Video
                 .ReturnsAsync(Mock.Of<INavigationResult>());
             var page = new AddBookmarkPageViewModel(navigation.Object, Mock.Of<IToastMessageService>(), _client);
             await page.OnNavigatedTo(new VideoPages.AddBookmark.Parameters { Cameras = new List<CameraEntity> { camera }, CurrentTime = DateTime.UtcNow });
+            page.Message = message;
             page.SendCommand.Execute();
             await closed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        }
 
-            var session = new CameraEventsReportTests.Session
-            {
-                Filter = new CameraEventsFilter { SelectedCameras = new List<Guid> { LobbyCameraId }, CameraEventTypeFilters = new List<CameraEventTypeFilter> { CameraEventTypeFilter.Bookmarks } }
-            };
+        /// <summary>
+        /// The camera events report opened on the filter last used, once its rows are in.
+        /// </summary>
+        private async Task<CameraEventsReportPageViewModel> OpenReportAsync(CameraEventsFilter filter)
+        {
             var report = new CameraEventsReportPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IThumbnailManager>(),
-                Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), session);
+                Mock.Of<IToastMessageService>(), Mock.Of<ITimeFormatService>(), new CameraEventsReportTests.Session { Filter = filter });
             await report.OnNavigatedTo(new CameraEventsReportTests.Arrival());
             for (int i = 0; i < 200 && report.ResultsCount == 0; i++)
             {
                 await Task.Delay(50);
             }
-
-            var item = Assert.Single(report.Results.Cast<CameraEventResultItemGroup>().SelectMany(group => group));
-            Assert.Equal("CameraLiveBookmarkAdded", item.EventType);
-            Assert.Equal("Lobby camera", item.CameraName);
-            Assert.Equal(string.Empty, item.Message ?? string.Empty);
+            return report;
         }
 
         [Fact]
