@@ -1537,14 +1537,18 @@ namespace Lantedor.Mobile.Client
             request.ContentType = "application/octet-stream";
             request.SendChunked = true;
             Stream stream = await request.GetRequestStreamAsync();
-            _cameraStream = new AsyncStreamWriter(stream);
-            // The token is cancelled only by deactivation or by a new activation. The wait then
-            // throws, so the response read and stream cleanup below are skipped in that case.
-            await cameraActive.WaitAsync(_cameraToken.Token).ConfigureAwait(false);
+            AsyncStreamWriter cameraStream = new AsyncStreamWriter(stream);
+            _cameraStream = cameraStream;
+            // The token is cancelled only by deactivation or by a new activation. That ends the
+            // wait: the stream is closed, which ends the upload, and the server's answer is read.
+            await cameraActive.WaitAsync(_cameraToken.Token).ContinueWith(task => { }).ConfigureAwait(false);
 
-            await request.GetResponseAsync();
-            _cameraStream.Dispose();
-            _cameraStream = null;
+            if (_cameraStream == cameraStream)
+            {
+                _cameraStream = null;
+            }
+            cameraStream.Dispose();
+            (await request.GetResponseAsync().ConfigureAwait(false)).Dispose();
         }
     }
 }

@@ -26,10 +26,12 @@ namespace Server
         internal static readonly TimeSpan IdleDelay = TimeSpan.FromSeconds(5);
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
         private readonly EntityStore _store;
+        private readonly CameraFeeds _feeds;
 
-        public EventStream(EntityStore store)
+        public EventStream(EntityStore store, CameraFeeds feeds)
         {
             _store = store;
+            _feeds = feeds;
             // The store does not know which groups of fields a change touched, so every group is
             // named and the client reloads whichever fields it watches.
             store.Changed += (id, type) => Broadcast("entityInvalidated", new JsonObject { ["Id"] = id.ToString(), ["EntityType"] = type, ["Validflags"] = uint.MaxValue });
@@ -144,6 +146,11 @@ namespace Server
                         ["RoleId"] = Ids.MobileRole.ToString(),
                         ["ServerId"] = Ids.Server.ToString(),
                     });
+                    break;
+                // The device's camera, whose frames come on the push stream: {"activate": bool}.
+                case "RegisterCameraFeed":
+                    var feed = JsonNode.Parse((string)call["Params"]?[0] ?? "{}");
+                    result = _feeds.Register(context, (bool?)feed?["activate"] ?? false);
                     break;
                 // The stand-in sends every event to every session, whatever the filter.
                 case "SetFilter":

@@ -4,7 +4,7 @@
 // licence details (every flag off), the event stream (server-sent events) and video frames it
 // draws itself (MJPEG over the WebSocket transport); the modules' own calls stand in a file each
 // (doors, hot lists, plate reports, maps, correlation, privileges, incidents, passwords, the
-// General module's, an entity's relations). An https address is served with a
+// General module's, an entity's relations, the phone's camera feed). An https address is served with a
 // self-signed certificate made at start.
 using System;
 using System.IO;
@@ -37,8 +37,10 @@ namespace Server
             builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = SelfSignedCertificate()));
             string file = builder.Configuration["entities"] ?? Path.Combine(AppContext.BaseDirectory, "entities.json");
             var store = new EntityStore(file);
-            var stream = new EventStream(store);
+            var feeds = new CameraFeeds(store);
+            var stream = new EventStream(store, feeds);
             builder.Services.AddSingleton(store);
+            builder.Services.AddSingleton(feeds);
             builder.Services.AddSingleton(stream);
 
             var app = builder.Build();
@@ -80,6 +82,7 @@ namespace Server
             Pictures.Map(app, store);
             Relations.Map(app, store);
             CameraReports.Map(app, store);
+            CameraFeeds.Map(app, feeds);
             return app;
         }
 

@@ -18,6 +18,7 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Lantedor.Tests.Server
@@ -219,6 +220,37 @@ namespace Lantedor.Tests.Server
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal(45.5, stored.Latitude);
             Assert.Equal(-73.6, stored.Longitude);
+            client.Dispose();
+        }
+
+        [Fact]
+        public async Task TheDevicesCameraFeedCountsThePushedFramesUntilItEnds()
+        {
+            var client = await SignOnAsync("operator", "operator");
+            var frame = new byte[] { 0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9 };
+
+            var activation = await client.RegisterCameraFeedAsync(true, null);
+            // The push stream opens after the activation; until then a frame is refused.
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            for (int sent = 0; sent < 3 && DateTime.UtcNow < deadline;)
+            {
+                try
+                {
+                    await client.UpdateCameraImageAsync(frame);
+                    sent++;
+                }
+                catch (Exception)
+                {
+                    await Task.Delay(50);
+                }
+            }
+            var ended = await client.RegisterCameraFeedAsync(false, null);
+            var camera = await client.GetEntityAsync<CameraEntity>(activation.UnitId, "Name");
+
+            Assert.True(activation.Success);
+            Assert.True(ended.Success);
+            Assert.Equal(3, _server.Services.GetRequiredService<global::Server.CameraFeeds>().Frames(activation.UnitId));
+            Assert.Equal("Test phone camera", camera.Name);
             client.Dispose();
         }
 
