@@ -95,6 +95,15 @@ namespace Server
                 ["Features"] = Features(features),
             });
             app.MapGet("/MobileFeatures", () => Features(features));
+            // One feature with the configuration the role holds for it.
+            app.MapGet("/MobileFeatures/{id:guid}", (Guid id) =>
+            {
+                lock (features)
+                {
+                    var feature = features.FirstOrDefault(x => Guid.TryParse((string)x["Descriptor"]["Id"], out Guid featureId) && featureId == id);
+                    return feature == null ? Results.NotFound() : Results.Ok(feature.DeepClone());
+                }
+            });
             // Registered features are kept, enabled as their descriptor says by default or when the
             // EnabledFeatures setting (ids, as an administrator switches them on) names them.
             app.MapPost("/MobileFeatures", async (HttpContext context) =>
@@ -104,8 +113,16 @@ namespace Server
                 {
                     foreach (JsonNode descriptor in descriptors)
                     {
-                        features.RemoveAll(x => (string)x["Descriptor"]["Id"] == (string)descriptor["Id"]);
-                        features.Add(new JsonObject { ["Descriptor"] = descriptor.DeepClone(), ["Enabled"] = ((bool?)descriptor["EnabledByDefault"] ?? false) || (app.Configuration["EnabledFeatures"] ?? "").Contains((string)descriptor["Id"], StringComparison.OrdinalIgnoreCase) });
+                        // A newer version of a feature the role holds keeps the role's configuration.
+                        var held = features.FirstOrDefault(x => (string)x["Descriptor"]["Id"] == (string)descriptor["Id"]);
+                        features.Remove(held);
+                        features.Add(new JsonObject
+                        {
+                            ["Descriptor"] = descriptor.DeepClone(),
+                            ["Enabled"] = ((bool?)descriptor["EnabledByDefault"] ?? false) || (app.Configuration["EnabledFeatures"] ?? "").Contains((string)descriptor["Id"], StringComparison.OrdinalIgnoreCase),
+                            ["SpecificConfig"] = held?["SpecificConfig"]?.DeepClone(),
+                            ["ServerSpecificConfig"] = held?["ServerSpecificConfig"]?.DeepClone(),
+                        });
                     }
                 }
                 return Results.Ok();
