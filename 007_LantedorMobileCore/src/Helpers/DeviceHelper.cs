@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Lantedor.Mobile.Core.Helpers
@@ -18,9 +19,9 @@ namespace Lantedor.Mobile.Core.Helpers
                 }
                 else
                 {
-                    // Off the main thread the action is queued through the delegate's BeginInvoke
-                    // instead of the main thread dispatcher.
-                    action.BeginInvoke(null, null);
+                    // On the main thread the action is queued to the thread pool instead of the
+                    // main thread dispatcher.
+                    Task.Run(action);
                 }
             }
             catch (Exception e)
