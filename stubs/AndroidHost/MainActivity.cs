@@ -113,6 +113,7 @@ namespace AndroidHost
                 containerRegistry.RegisterSingleton<INativePageDialogService, NativePageDialogService>();
                 containerRegistry.RegisterSingleton<IToastMessageService, ToastMessageService>();
                 containerRegistry.RegisterSingleton<INativeUtilsService, NativeUtilsService>();
+                containerRegistry.RegisterSingleton<ICameraService, CameraService>();
                 containerRegistry.RegisterSingleton<IKeyboardService, KeyboardService>();
                 containerRegistry.RegisterSingleton<IScFontIconService, ScFontIconService>();
                 containerRegistry.Register<ISecureBackgroundService, SecureBackgroundService>();

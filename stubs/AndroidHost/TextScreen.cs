@@ -417,6 +417,10 @@ namespace AndroidHost
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
                     return;
+                case Image image when image.Source is StreamImageSource picture:
+                    // A picture made in memory (a camera's preview) prints with its size.
+                    items.Add(new Item(Picture(picture), null));
+                    return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
                     return;
@@ -458,6 +462,13 @@ namespace AndroidHost
             }
 
             WalkChildren(element, items);
+        }
+
+        private static string Picture(StreamImageSource source)
+        {
+            using var stream = source.Stream(System.Threading.CancellationToken.None).Result;
+            using var codec = SkiaSharp.SKCodec.Create(stream);
+            return codec == null ? "picture" : $"picture {codec.Info.Width}x{codec.Info.Height}";
         }
 
         /// <summary>
