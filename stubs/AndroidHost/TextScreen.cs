@@ -421,7 +421,7 @@ namespace AndroidHost
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
                     return;
                 case Image image when image.Source is StreamImageSource picture:
-                    // A picture made from bytes (a thumbnail, a photo) is not drawn here; its size stands for it.
+                    // A picture made from bytes (a thumbnail, a photo, the camera's preview) is not drawn here; its size stands for it.
                     using (var stream = picture.Stream(System.Threading.CancellationToken.None).Result)
                     using (var codec = SkiaSharp.SKCodec.Create(stream))
                         items.Add(new Item($"picture {codec?.Info.Width}x{codec?.Info.Height}", null));
