@@ -1,7 +1,7 @@
 // A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
-// printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, list rows;
-// toasts and dialogs as lines), and the commands tap, type, hold, swipe, doubletap and back act on
-// it as a finger would.
+// printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, date and
+// time pickers, list rows; toasts and dialogs as lines), and the commands tap, type, hold, swipe,
+// doubletap and back act on it as a finger would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -416,6 +416,14 @@ namespace AndroidHost
                 case Picker picker:
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
+                    return;
+                case DatePicker datePicker:
+                    // Typing a date picks it, as the calendar dialog does.
+                    items.Add(Item.Field($"<date: {datePicker.Date.ToString(datePicker.Format)}>", v => { if (DateTime.TryParse(v, out var date)) datePicker.Date = date.Date; }, "date", datePicker.AutomationId));
+                    return;
+                case TimePicker timePicker:
+                    // Typing a time of day picks it, as the clock dialog does.
+                    items.Add(Item.Field($"<time: {DateTime.Today.Add(timePicker.Time).ToString(timePicker.Format)}>", v => { if (DateTime.TryParse(v, out var time)) timePicker.Time = time.TimeOfDay; }, "time", timePicker.AutomationId));
                     return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
