@@ -213,6 +213,41 @@ namespace Lantedor.Tests.MissionControl
         }
 
         [Fact]
+        public async Task EachAnsweredStepShowsInTheLatestActivityInItsLayout()
+        {
+            await _api.SendIncidentCommand(new AnswerProcedureStepCommand(FireIncident, ProcedureStepActionType.Complete, new Guid("b0000000-0000-4000-8000-000000000013"), "Called at once"));
+            await _api.SendIncidentCommand(new AnswerProcedureStepCommand(FireIncident, ProcedureStepActionType.Skip, Guid.Empty, "Too much smoke"));
+            await _api.SendIncidentCommand(new AnswerProcedureStepCommand(FireIncident, ProcedureStepActionType.Previous, Guid.Empty, ""));
+            var activities = new ActivitiesBuilderService(_client, new IncidentStateService(_client, _toast), new InMemoryCache(new MemoryCache(new MemoryCacheOptions())),
+                new IncidentPriorityService(_client, _toast), new IncidentProceduresService(_client, _toast), _api);
+            var latest = new LatestActivityPageViewModel(_navigation.Object, new IncidentEventsService(_client, _toast), activities, _receiver);
+            await latest.OnNavigatedTo(new MissionPages.LatestActivity.Parameters(FireIncident));
+
+            // Each answer's texts as its layout shows them, the time aside.
+            string[] Shown(ActivityItem item)
+            {
+                var view = (View)latest.ActivitiesTemplateSelector.SelectTemplate(item, null).CreateContent();
+                view.BindingContext = item;
+                var texts = new List<string>();
+                void Walk(Element element)
+                {
+                    if (element is Label label)
+                        texts.Add(label.Text);
+                    foreach (var child in ((IElementController)element).LogicalChildren)
+                        Walk(child);
+                }
+                Walk(view);
+                return texts.Where((text, i) => i != 1).ToArray();
+            }
+            var answers = latest.ActivityGroups.SelectMany(g => g).Where(a => a.ActivityType == ActivityType.ProcedureStepAnswered).Reverse().Select(Shown).ToList();
+
+            Assert.Equal(new[] { "Complete", "admin", "Call the services", "Fire brigade", ResourcesProvider.GetString("STE_LABEL_AND_COMMENT"), "Called at once" }, answers[0]);
+            Assert.Equal(new[] { "Skip", "admin", "Check the area", ResourcesProvider.GetString("STE_LABEL_WITH_COMMENT"), "Too much smoke" }, answers[1]);
+            // Going back shows the step gone back to.
+            Assert.Equal(new[] { "Previous", "admin", "Check the area" }, answers[2]);
+        }
+
+        [Fact]
         public async Task AnIncidentIsPlacedOnHoldForTheChosenTime()
         {
             var wentBack = new TaskCompletionSource<bool>();

@@ -68,7 +68,7 @@ namespace Lantedor.Mobile.MissionControl.DataTemplates
                 case ActivityType.NoteAdded:
                     return _noteAddedTemplate["NoteAddedTemplate"] as DataTemplate;
                 case ActivityType.ProcedureStepAnswered:
-                    return _procedureStepAnsweredTemplate["ProcedureStepAnsweredTemplate"] as DataTemplate;
+                    return _procedureStepAnsweredTemplate[ProcedureStepAnsweredTemplateKey((ProcedureStepAnsweredActivityItem)activityItem)] as DataTemplate;
                 // The enum member name is spelled differently from the template key; both must be
                 // kept as they are.
                 case ActivityType.ReceipientsAltered:
@@ -78,6 +78,26 @@ namespace Lantedor.Mobile.MissionControl.DataTemplates
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// The layout for an answered step: a move to another step (previous, reset, resume) shows
+        /// the step it went to, an answer with an option the step and the option, a skip the step,
+        /// and an answer whose step the procedure no longer holds its comment alone.
+        /// </summary>
+        private static string ProcedureStepAnsweredTemplateKey(ProcedureStepAnsweredActivityItem item)
+        {
+            switch (item.ActionType)
+            {
+                case ProcedureStepActionType.Previous:
+                case ProcedureStepActionType.SystemPrevious:
+                case ProcedureStepActionType.Reset:
+                case ProcedureStepActionType.Resume:
+                    return "ProcedureStepAnsweredNextStepTemplate";
+            }
+            if (item.StepName == null)
+                return "ProcedureStepAnsweredCommentTemplate";
+            return item.OptionName != null ? "ProcedureStepAnsweredOptionTemplate" : "ProcedureStepAnsweredStepTemplate";
         }
     }
 }
