@@ -1,8 +1,7 @@
-// A stand-in for Xamarin.Essentials' Launcher and Browser on this machine: the address is
-// handed to the desktop's opener (xdg-open); without one, the feature is not supported.
+// A stand-in for Xamarin.Essentials' Launcher and Browser on this machine: the phone opens the
+// address in its browser, which prints it on standard output as the host prints a web view
+// (`web: address`).
 using System;
-using System.ComponentModel;
-using System.Diagnostics;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -35,17 +34,7 @@ namespace Xamarin.Essentials
             return Task.CompletedTask;
         }
 
-        internal static void Open(string uri)
-        {
-            try
-            {
-                using var process = Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
-            }
-            catch (Win32Exception e)
-            {
-                throw new FeatureNotSupportedException($"Nothing on this machine opens {uri}: {e.Message}");
-            }
-        }
+        internal static void Open(string uri) => Console.Out.WriteLine("web: " + uri);
     }
 
     public static class Browser

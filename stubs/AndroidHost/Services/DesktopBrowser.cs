@@ -1,5 +1,6 @@
 // A stand-in for the Android custom tab that signs in on this machine: the sign-in address opens
-// in the desktop's browser, and the address it ends on is typed into a prompt on the screen.
+// in the phone's browser (a `web:` line), and the address it ends on is typed into a prompt on the
+// screen.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -13,14 +14,7 @@ namespace AndroidHost
     {
         public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
         {
-            try
-            {
-                await Launcher.OpenAsync(options.StartUrl);
-            }
-            catch (FeatureNotSupportedException)
-            {
-                // Nothing here opens it: the address stays on the screen to open by hand.
-            }
+            await Launcher.OpenAsync(options.StartUrl);
 
             var result = new TaskCompletionSource<BrowserResult>();
             string address = null;
