@@ -40,6 +40,8 @@ namespace AndroidHost
             Xamarin.Forms.DependencyService.Register<IKeyboardService, KeyboardService>();
             // The video players find their decoders there too.
             Xamarin.Forms.DependencyService.Register<Lantedor.Mobile.UI.Core.Video.IVideoDecoderFactory, VideoDecoderFactoryStandIn>();
+            // The phone's notification tray, camera scanner, speaker, document viewer and geocoder.
+            Xamarin.Forms.DependencyService.Register<ToastNotification>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());

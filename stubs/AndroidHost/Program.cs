@@ -1,7 +1,7 @@
 // A stand-in for the Android activity and the Forms renderer on this machine: a console program
 // that starts the app as 021's MainActivity does, prints the page on show as text and reads
 // commands from standard input: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down,
-// doubletap, back, quit.
+// doubletap, back, click (the last notification), quit.
 using System;
 using System.IO;
 using System.Threading;
@@ -78,8 +78,15 @@ namespace AndroidHost
                 case "back":
                     action = screen.Back;
                     break;
+                case "click":
+                    action = () =>
+                    {
+                        if (!ToastNotification.ClickLast())
+                            screen.WriteLine("(no notification)");
+                    };
+                    break;
                 default:
-                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT|LATITUDE,LONGITUDE, swipe up|down [TEXT], doubletap [TEXT], back, quit)");
+                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT|LATITUDE,LONGITUDE, swipe up|down [TEXT], doubletap [TEXT], back, click, quit)");
                     return true;
             }
 
