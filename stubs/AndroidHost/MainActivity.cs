@@ -42,6 +42,7 @@ namespace AndroidHost
             Xamarin.Forms.DependencyService.Register<Lantedor.Mobile.UI.Core.Video.IVideoDecoderFactory, VideoDecoderFactoryStandIn>();
             // The phone's notification tray, camera scanner, speaker, document viewer and geocoder.
             Xamarin.Forms.DependencyService.Register<ToastNotification>();
+            Xamarin.Forms.DependencyService.Register<QrScanner>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());
