@@ -43,6 +43,7 @@ namespace AndroidHost
             // The phone's notification tray, camera scanner, speaker, document viewer and geocoder.
             Xamarin.Forms.DependencyService.Register<ToastNotification>();
             Xamarin.Forms.DependencyService.Register<QrScanner>();
+            Xamarin.Forms.DependencyService.Register<AudioService>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());
