@@ -44,6 +44,7 @@ namespace AndroidHost
             Xamarin.Forms.DependencyService.Register<ToastNotification>();
             Xamarin.Forms.DependencyService.Register<QrScanner>();
             Xamarin.Forms.DependencyService.Register<AudioService>();
+            Xamarin.Forms.DependencyService.Register<DocumentViewer>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());
