@@ -45,6 +45,7 @@ namespace AndroidHost
             Xamarin.Forms.DependencyService.Register<QrScanner>();
             Xamarin.Forms.DependencyService.Register<AudioService>();
             Xamarin.Forms.DependencyService.Register<DocumentViewer>();
+            Xamarin.Forms.DependencyService.Register<PlatformGeocoder>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());

@@ -417,6 +417,10 @@ namespace AndroidHost
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));
                     return;
+                case Plugin.Segmented.Control.SegmentedControl segments:
+                    // Its options, the selected one marked with * as a tab; a tap selects one.
+                    items.AddRange(segments.Children.Select((o, i) => new Item(i == segments.SelectedSegment ? $"[{o.Text}]*" : $"[{o.Text}]", () => segments.SelectedSegment = i, o.Text)));
+                    return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
                     return;

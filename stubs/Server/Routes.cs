@@ -94,6 +94,8 @@ namespace Server
                 ["AdvancedSettings"] = store.Get(Ids.MobileRole, new[] { "AdvancedSettings" })?["AdvancedSettings"]?.DeepClone() ?? new JsonArray(),
                 ["Features"] = Features(features),
             });
+            // The server holds a key for the geocoding of the phones' location search.
+            app.MapGet("/mobile/googleApiKeyState", () => new JsonObject { ["GoogleApiKeyState"] = "Set" });
             app.MapGet("/MobileFeatures", () => Features(features));
             // Registered features are kept, enabled as their descriptor says by default or when the
             // EnabledFeatures setting (ids, as an administrator switches them on) names them.
