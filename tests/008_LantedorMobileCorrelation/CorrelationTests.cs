@@ -17,6 +17,7 @@ using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Lantedor.Mobile.Correlation.Pages;
 using Lantedor.Mobile.Correlation.Pages.ViewModels;
+using Lantedor.Mobile.Correlation.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Plugins.Correlation.Enums;
 using Lantedor.Plugins.Correlation.Models;
@@ -86,7 +87,7 @@ namespace Lantedor.Tests.Correlation
             var viewer = await DetailsAsync(correlation);
             Assert.Equal("3 rounds fired", viewer.Title);
             Assert.Equal("1 Lobby street", viewer.Description);
-            Assert.Equal(new[] { "Rounds", "Camera", "Address", "Report", "Snapshot" }, viewer.Values.Select(x => x.Header));
+            Assert.Equal(new[] { "Rounds", "Camera", "Address", "Report", "Snapshot", "Recording" }, viewer.Values.Select(x => x.Header));
             Assert.Equal(new Guid("c0000000-0000-4000-8000-000000000001"), viewer.Values[1].Value);
             Assert.Equal("shot-1", viewer.Values[3].Value);
             // The snapshot is the datum's extended information, asked of the server afterwards.
@@ -143,6 +144,37 @@ namespace Lantedor.Tests.Correlation
 
             Assert.Equal("shot-1", read?.Text);
             Assert.Equal(bitmap.Width, barcode.WidthRequest);
+        }
+
+        [Fact]
+        public async Task ThePlayButtonOfARecordingPlaysItsDataThroughThePhonesSpeaker()
+        {
+            var speaker = new Mock<IAudioService>();
+            Xamarin.Forms.DependencyService.RegisterSingleton(speaker.Object);
+            var viewer = await DetailsAsync(_app.Services.Resolve<ICorrelationService>());
+            // The recording is the datum's extended information, asked of the server afterwards.
+            for (int i = 0; i < 100 && viewer.Values[5].IsLoading; i++)
+                await Task.Delay(50);
+            var rows = ((ItemsControlStackLayout)((Grid)new DatumViewer { BindingContext = viewer }.Content).Children[2]).Items;
+            var play = ((Grid)rows.Single(x => ((FieldValue)x.BindingContext).Header == "Recording")).Children.OfType<IconLabelButton>().Single();
+
+            play.Command.Execute(play.CommandParameter);
+
+            speaker.Verify(x => x.Init(It.Is<byte[]>(raw => System.Text.Encoding.ASCII.GetString(raw, 0, 4) == "RIFF")));
+            speaker.Verify(x => x.Play());
+        }
+
+        [Fact]
+        public async Task AnIncidentCreatedOnTheMapIsTitledNearTheNearestAddress()
+        {
+            Xamarin.Forms.DependencyService.Register<IPlatformGeocoder, global::AndroidHost.PlatformGeocoder>();
+            var navigation = new Mock<INavigationService>();
+            var service = new IncidentService(_client, navigation.Object, Mock.Of<IDeviceLocation>(), null, Mock.Of<IToastMessageService>());
+
+            await service.CreateIncident(new GeoCoordinate(45.5013, -73.5663));
+
+            navigation.Verify(x => x.NavigateAsync(Lantedor.Mobile.Correlation.Pages.Pages.CreateIncident.Id,
+                It.Is<Lantedor.Mobile.Correlation.Pages.Pages.CreateIncident.Parameters>(p => p.Title.EndsWith(" near 12 Dock road")), null, true));
         }
 
         [Fact]

@@ -205,5 +205,24 @@ namespace Lantedor.Tests.MobileMaps
             Assert.Equal(new GeoCoordinate(45.5017, -73.5673), result.Location);
             Assert.NotNull(found.Distance);
         }
+
+        [Fact]
+        public async Task TheLocationSearchListsThePlacesHoldingTheTextNearestFirst()
+        {
+            Xamarin.Forms.DependencyService.Register<IPlatformGeocoder, global::AndroidHost.PlatformGeocoder>();
+            var harbour = new GeoCoordinate(45.506, -73.55);
+            var search = new SearchPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _mapService,
+                                                 Mock.Of<IDeviceLocation>(d => d.GetGeoCoordinateAsync() == Task.FromResult(harbour)), _client);
+            await search.InitializeAsync(new Lantedor.Mobile.Maps.Pages.Pages.MapSearch.Parameters { IsGeolocalised = true });
+
+            search.SelectedSearchMode = (int)Lantedor.Mobile.Maps.Pages.SearchMode.Location;
+            search.SearchString = "street";
+            for (int i = 0; i < 100 && (search.IsBusy || search.SearchResults.Count != 3); i++)
+                await Task.Delay(100);
+
+            Assert.True(search.GeoLocationEnabled);
+            Assert.Equal(new[] { "Harbour warehouse", "Harbour office", "Campus lobby" }, search.SearchResults.Select(x => x.InnerResult.Title));
+            Assert.All(search.SearchResults, x => Assert.Equal(MapSearchType.Location, x.InnerResult.Type));
+        }
     }
 }
