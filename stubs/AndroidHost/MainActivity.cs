@@ -40,6 +40,12 @@ namespace AndroidHost
             Xamarin.Forms.DependencyService.Register<IKeyboardService, KeyboardService>();
             // The video players find their decoders there too.
             Xamarin.Forms.DependencyService.Register<Lantedor.Mobile.UI.Core.Video.IVideoDecoderFactory, VideoDecoderFactoryStandIn>();
+            // The phone's notification tray, camera scanner, speaker, document viewer and geocoder.
+            Xamarin.Forms.DependencyService.Register<ToastNotification>();
+            Xamarin.Forms.DependencyService.Register<QrScanner>();
+            Xamarin.Forms.DependencyService.Register<AudioService>();
+            Xamarin.Forms.DependencyService.Register<DocumentViewer>();
+            Xamarin.Forms.DependencyService.Register<PlatformGeocoder>();
 
             // Close native Activity
             MessagingCenter.Subscribe<Page>(activity, "AppCloseRequest", page => activity.Finish());

@@ -425,6 +425,10 @@ namespace AndroidHost
                     // Typing a time of day picks it, as the clock dialog does.
                     items.Add(Item.Field($"<time: {DateTime.Today.Add(timePicker.Time).ToString(timePicker.Format)}>", v => { if (DateTime.TryParse(v, out var time)) timePicker.Time = time.TimeOfDay; }, "time", timePicker.AutomationId));
                     return;
+                case Plugin.Segmented.Control.SegmentedControl segments:
+                    // Its options, the selected one marked with * as a tab; a tap selects one.
+                    items.AddRange(segments.Children.Select((o, i) => new Item(i == segments.SelectedSegment ? $"[{o.Text}]*" : $"[{o.Text}]", () => segments.SelectedSegment = i, o.Text)));
+                    return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
                     return;

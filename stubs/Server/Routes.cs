@@ -94,6 +94,8 @@ namespace Server
                 ["AdvancedSettings"] = store.Get(Ids.MobileRole, new[] { "AdvancedSettings" })?["AdvancedSettings"]?.DeepClone() ?? new JsonArray(),
                 ["Features"] = Features(features),
             });
+            // The server holds a key for the geocoding of the phones' location search.
+            app.MapGet("/mobile/googleApiKeyState", () => new JsonObject { ["GoogleApiKeyState"] = "Set" });
             app.MapGet("/MobileFeatures", () => Features(features));
             // One feature with the configuration the role holds for it.
             app.MapGet("/MobileFeatures/{id:guid}", (Guid id) =>
