@@ -548,7 +548,8 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
             _listener = listener;
 
             // Loading waits for a listener, because Add, Select and the other calls do nothing
-            // while it is null.
+            // while it is null; the views added before it came are handed to it first.
+            _listener?.Add(Views.ToList());
             OnLoaded();
         }
 
