@@ -813,12 +813,15 @@ namespace Lantedor.Mobile.Maps.Services
         public void SetMapControl(IMapControl mapControl)
         {
             // The old selection is cleared while the old control is still set, so the clear is not
-            // skipped by the null-control check. The call is fire-and-forget, so _mapControl is
-            // swapped before the task finishes.
-            SelectAsync(null).OnException(exception =>
+            // skipped by the null-control check; the same control given again keeps its selection.
+            // The call is fire-and-forget, so _mapControl is swapped before the task finishes.
+            if (mapControl != _mapControl)
             {
-                Application.Current.Trace(Constants.LOG_ERROR, "Unable to clear map selection", exception, null, nameof(SetMapControl));
-            }).FireAndForget();
+                SelectAsync(null).OnException(exception =>
+                {
+                    Application.Current.Trace(Constants.LOG_ERROR, "Unable to clear map selection", exception, null, nameof(SetMapControl));
+                }).FireAndForget();
+            }
 
             _mapControl = mapControl;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Lantedor.Enums;
 using Lantedor.Mobile.Core;
 using Lantedor.Mobile.Core.Commands;
@@ -44,10 +45,20 @@ namespace Lantedor.Workspace.Components.Maps
             var bounds = new GeoBounds(Location, Constants.DefaultZoomDistanceInMeters);
             _mapService.LastSearchResultTappedBounds = bounds;
             _mapService.SetViewArea(bounds);
-            _mapService.SelectAsync(_mapObject).OnException(exception =>
+            SelectAsync().OnException(exception =>
             {
                 Application.Current.Trace("Error while selecting the search result on the map", exception, this);
             }).FireAndForget();
+        }
+
+        /// <summary>
+        /// The map's own object at the result's place is selected, as a tap on it selects it; a
+        /// result the map does not hold is selected as it is.
+        /// </summary>
+        private async Task SelectAsync()
+        {
+            if (!await _mapService.SelectAsync(Location, _mapObject.Type))
+                await _mapService.SelectAsync(_mapObject);
         }
     }
 }
