@@ -413,6 +413,11 @@ namespace AndroidHost
                     var value = input is Entry entry && entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : input.Text;
                     items.Add(Item.Field($"<{placeholder ?? input.AutomationId}: {value}>", v => TypeInto(input, v), placeholder, input.AutomationId));
                     return;
+                case Plugin.Segmented.Control.SegmentedControl segments:
+                    // Its options, as tabs: the one chosen marked with *; a tap chooses one.
+                    items.AddRange(segments.Children.Select((option, i) => new Item(i == segments.SelectedSegment ? $"[{option.Text}]*" : $"[{option.Text}]",
+                        () => segments.SelectedSegment = i, option.Text, option.StyleId)));
+                    return;
                 case Picker picker:
                     // Typing one of the choices picks it.
                     items.Add(Item.Field($"<{picker.Title ?? picker.AutomationId}: {picker.SelectedItem}>", v => picker.SelectedIndex = picker.Items.IndexOf(v), picker.Title, picker.AutomationId));

@@ -95,6 +95,8 @@ namespace Server
                 ["Features"] = Features(features),
             });
             app.MapGet("/MobileFeatures", () => Features(features));
+            // The server holds a geocoding key, so the app offers location search.
+            app.MapGet("/mobile/googleApiKeyState", () => new JsonObject { ["GoogleApiKeyState"] = "Set" });
             // Registered features are kept, enabled as their descriptor says by default or when the
             // EnabledFeatures setting (ids, as an administrator switches them on) names them.
             app.MapPost("/MobileFeatures", async (HttpContext context) =>
