@@ -42,6 +42,7 @@ namespace Lantedor.SecurityCenterMobile.Common
             containerRegistry.Register<IValueSelectionService, ValueSelectionService>();
             containerRegistry.Register<IPictureService, PictureService>();
             containerRegistry.RegisterForNavigation<ValueSelectionPage>(Mobile.Interfaces.Pages.ValueSelection.Id);
+            containerRegistry.RegisterForNavigation<FullscreenImagePage>(Mobile.Interfaces.Pages.FullscreenImage.Id);
             // The views that follow the display (the drawer, the zoom, the live stream) look it up in Forms' DependencyService.
             Xamarin.Forms.DependencyService.Register<Mobile.Core.Services.IDeviceDisplayInfoService, Mobile.Core.Services.DeviceDisplayInfoService>();
         }

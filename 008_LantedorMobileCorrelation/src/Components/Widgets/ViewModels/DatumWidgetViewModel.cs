@@ -158,7 +158,7 @@ namespace Lantedor.Mobile.Correlation.Components.Widgets.ViewModels
                         MainModel = mainModel,
                         SubModels = null,
                         Title = Header
-                    });
+                    }, true);
                 }
             }
         }
