@@ -1245,8 +1245,8 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
         }
 
         /// <summary>
-        /// The flush runs under the same lock as enqueueing. A request for fresh state is published
-        /// for the affected views even when the payload carries no data.
+        /// The flush runs under the same lock as enqueueing. A payload that carries no data asks
+        /// for fresh state for the affected views; one that carries data is applied.
         /// </summary>
         private void OnDebounceEntityStatesChanged()
         {
@@ -1263,8 +1263,10 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                     {
                         data.ApplyToAffectedViews(affectedViews);
                     }
-
-                    PublishEntitiesStateUpdateRequest(affectedViews.ToList());
+                    else
+                    {
+                        PublishEntitiesStateUpdateRequest(affectedViews.ToList());
+                    }
                 }
 
                 _deferredEntitiesStateChange.Clear();
