@@ -27,6 +27,7 @@ using Lantedor.Tests.MobileCore;
 using Lantedor.Tests.Workspace;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Components.Maps;
+using Lantedor.Workspace.Events;
 using Microsoft.AspNetCore.Builder;
 using Moq;
 using Prism.DryIoc;
@@ -204,6 +205,76 @@ namespace Lantedor.Tests.MobileMaps
             Assert.Equal(LobbyCameraId, result.Link);
             Assert.Equal(new GeoCoordinate(45.5017, -73.5673), result.Location);
             Assert.NotNull(found.Distance);
+        }
+
+        /// <summary>
+        /// The server holds a geocoding key and the map is geolocalised, so the search page offers
+        /// its modes: entities and locations.
+        /// </summary>
+        [Fact]
+        public async Task TheSearchPageOffersItsModesWhenTheServerHoldsAGeocodingKey()
+        {
+            var search = new SearchPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _mapService, Mock.Of<IDeviceLocation>(), _client);
+
+            await search.InitializeAsync(new Lantedor.Mobile.Maps.Pages.Pages.MapSearch.Parameters { IsGeolocalised = true });
+
+            Assert.True(search.GeoLocationEnabled);
+        }
+
+        /// <summary>
+        /// A search result tapped selects the map's own object there, which the page coming back
+        /// to the same map control keeps selected, so its widget opens.
+        /// </summary>
+        [Fact]
+        public async Task ASearchResultTappedSelectsTheMapsObjectThereAndKeepsIt()
+        {
+            var onMap = await _mapService.QueryMapObjectsAsync(CancellationToken.None, new MapObjectProviderContext(MapId, Guid.Empty, null));
+            var control = Mock.Of<IMapControl>(c => c.MapId == MapId && c.MapObjects == onMap);
+            _mapService.SetMapControl(control);
+            var here = Mock.Of<IDeviceLocation>(d => d.GetGeoCoordinateAsync() == Task.FromResult(new GeoCoordinate(45.5, -73.57)));
+            var search = new SearchPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _mapService, here, _client);
+            await search.InitializeAsync(new Lantedor.Mobile.Maps.Pages.Pages.MapSearch.Parameters());
+            search.SearchString = "Lobby";
+            for (int i = 0; i < 100 && (search.IsBusy || search.SearchResults.Count != 1); i++)
+                await Task.Delay(100);
+
+            search.SelectResultCommand.Execute(search.SearchResults.Single());
+            for (int i = 0; i < 50 && _mapService.SelectedLocatableObject == null; i++)
+                await Task.Delay(100);
+            _mapService.SetMapControl(control);
+            await Task.Delay(200);
+
+            var selected = Assert.IsAssignableFrom<IEntityMapObject>(_mapService.SelectedLocatableObject);
+            Assert.Same(onMap.Single(o => o.Link == LobbyCameraId), selected);
+        }
+
+        /// <summary>
+        /// A state update for an object on the map is applied to its views and, as it carries its
+        /// state, asks for none again; an update without state asks for it.
+        /// </summary>
+        [Fact]
+        public async Task AStateUpdateOnTheMapIsAppliedWithoutAskingForTheStateAgain()
+        {
+            var events = new EventAggregator();
+            var page = new MapPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _client, _mapService, events, Mock.Of<Lantedor.Mobile.Interfaces.Services.IDiagnosticService>(),
+                Mock.Of<IToastMessageService>(), Mock.Of<ICameraPresenterService>(), Mock.Of<Lantedor.Mobile.Core.Geolocation.IGeolocationService>(),
+                Mock.Of<IExternalModuleActionService>(), Mock.Of<Lantedor.Mobile.Maps.Interfaces.IMapPresetsService>(), Mock.Of<IPersistentSettingsService>());
+            var engine = new ExtendedMapControlViewModel(_client, _mapService, Mock.Of<INavigationService>(), null, null, null, null, events, null,
+                                                         Mock.Of<IPersistentSettingsService>(), null, null);
+            engine.Add(new[] { Mock.Of<IEntityMapObjectView>(v => v.EntityId == LobbyCameraId && v.MapObject == Mock.Of<IMapObject>(o => o.GuidValue == Guid.NewGuid())) });
+            page.MapEngine = engine;
+            var asked = new List<Guid>();
+            events.GetEvent<EntityStateUIUpdateRequestEvent>().Subscribe(request => asked.AddRange(request.EntitiesId));
+            var alarmColor = new Mock<IStateUiData>();
+
+            events.GetEvent<StateUiUpdateEvent>().Publish(new EntityStateUiPayload(LobbyCameraId, alarmColor.Object));
+            await Task.Delay(1000);
+            Assert.Empty(asked);
+            events.GetEvent<StateUiUpdateEvent>().Publish(new EntityStateUiPayload(LobbyCameraId, null));
+            await Task.Delay(1000);
+
+            alarmColor.Verify(d => d.ApplyToAffectedViews(It.Is<IEnumerable<IMapObjectView>>(views => views.Count() == 1)), Times.Once);
+            Assert.Equal(new[] { LobbyCameraId }, asked);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Geolocation;
@@ -44,6 +45,28 @@ namespace Lantedor.Tests.WindowsControls
             var options = Assert.IsType<ImageMapProviderOptions>(await loaded.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal("https://maps.local/map1", options.Url);
             Assert.Equal("session-token", options.Token);
+        }
+
+        /// <summary>
+        /// A map selected again makes its views before the renderer attaches to the new control:
+        /// the renderer gets them when it does.
+        /// </summary>
+        [Fact]
+        public void TheViewsMadeBeforeTheRendererAttachesAreHandedToIt()
+        {
+            FormsPlatform.Init();
+            var control = new Lantedor.Mobile.Windows.Controls.Extended.ExtendedMapControlViewModel(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IMapService>(),
+                Mock.Of<INavigationService>(), null, null, null, null, new EventAggregator(), null, Mock.Of<IPersistentSettingsService>(), null, null);
+            var view = Mock.Of<IMapObjectView>(v => v.MapObject == Mock.Of<IMapObject>(o => o.GuidValue == Guid.NewGuid()));
+            control.Add(new[] { view });
+            var renderer = new Mock<IMapListener>();
+            var loaded = false;
+            control.Loaded += (sender, e) => loaded = true;
+
+            control.SetListener(renderer.Object);
+
+            renderer.Verify(r => r.Add(It.Is<IEnumerable<IMapObjectView>>(views => views.Single() == view)));
+            Assert.True(loaded);
         }
     }
 }
