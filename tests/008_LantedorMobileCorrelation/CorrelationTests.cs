@@ -8,6 +8,8 @@ using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Correlation.Components;
 using Lantedor.Mobile.Correlation.Components.Widgets;
+using Lantedor.Mobile.Correlation.Components.Widgets.ViewModels;
+using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Correlation.Maps;
 using Lantedor.Mobile.Correlation.Controls;
 using Lantedor.Mobile.Correlation.Controls.ViewModels;
@@ -93,6 +95,50 @@ namespace Lantedor.Tests.Correlation
             for (int i = 0; i < 100 && viewer.Values[4].IsLoading; i++)
                 await Task.Delay(50);
             Assert.IsType<StreamImageSource>(viewer.Values[4].Value);
+        }
+
+        /// <summary>
+        /// A datum's details list the data around it by type, with how many of each.
+        /// </summary>
+        [Fact]
+        public async Task ADatumsDetailsListItsRelatedDataByTypeWithTheirCount()
+        {
+            var correlation = _app.Services.Resolve<ICorrelationService>();
+            var page = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
+                Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
+            await page.InitializeAsync(new Lantedor.Mobile.Correlation.Pages.Pages.DatumDetails.Parameters { MainModel = await DetailsAsync(correlation) });
+            for (int i = 0; i < 100 && page.Values.Count == 0; i++)
+                await Task.Delay(50);
+
+            var view = new Lantedor.Mobile.Correlation.Pages.Views.DatumDetailsPage { BindingContext = page };
+            var related = Descendants(view).OfType<ItemsControlStackLayout>().Single(x => x.ItemsSource == page.Values);
+
+            var row = (Layout<View>)Assert.Single(related.Items);
+            Assert.Equal(new[] { "Gunshot", "3" }, row.Children.OfType<Label>().Select(x => x.Text));
+        }
+
+        private static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(x => new[] { x }.Concat(Descendants(x)));
+
+        /// <summary>
+        /// The widget opens a datum's details modally, as their Done closes them.
+        /// </summary>
+        [Fact]
+        public async Task ADatumsDetailsOpenModallyAsTheirDoneClosesThem()
+        {
+            var correlation = _app.Services.Resolve<ICorrelationService>();
+            var datum = Assert.Single(await correlation.QueryAsync(new List<DatumKey> { new DatumKey(Role, Gunshot, "shot-1") }));
+            var navigation = new Mock<INavigationService>();
+            var widget = new DatumWidgetViewModel(_app.Services, _client, _app.Services.Resolve<IDatumFormattingService>(), navigation.Object,
+                Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null) { SupportDetails = true, Datum = datum };
+            var details = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
+                navigation.Object, Mock.Of<IToastMessageService>());
+
+            widget.ExecuteAction();
+            details.GoBackCommand.Execute();
+
+            navigation.Verify(n => n.NavigateAsync(It.Is<string>(x => x.EndsWith(Lantedor.Mobile.Correlation.Pages.Pages.DatumDetails.Id)), It.IsAny<NavigationParameters>(), true, It.IsAny<bool>()));
+            navigation.Verify(n => n.GoBackAsync(null, true, It.IsAny<bool>()));
         }
 
         /// <summary>
