@@ -9,6 +9,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.SecurityCenterMobile.Common;
 using Plugin.CurrentActivity;
 using Rg.Plugins.Popup;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using IBrowser = IdentityModel.OidcClient.Browser.IBrowser;
@@ -55,6 +56,8 @@ namespace AndroidHost
             System.Console.Error.Write(app.DiagnosticTracer.PrintLastDiagnosticsAsString());
             app.DiagnosticTracer.DiagnosticReceived += (sender, e) =>
                 System.Console.Error.WriteLine($"{e.DiagnosticData.Timestamp.ToLocalTime():O} [{e.DiagnosticData.LogSeverity}] {e.DiagnosticData.TracerID}: {e.DiagnosticData.Message} {e.DiagnosticData.Details}");
+            app.ModalPopped += (sender, e) => screen.Closed(e.Modal);
+            PopupNavigation.Instance.Popped += (sender, e) => screen.Closed(e.Page);
             app.SendStart();
             return app;
         }

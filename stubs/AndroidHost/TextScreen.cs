@@ -10,6 +10,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Lantedor.Mobile.UI.Core.Effects;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -23,7 +24,10 @@ namespace AndroidHost
         private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> s_itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly TextWriter _output;
         private readonly List<Dialog> _dialogs = new List<Dialog>();
+        // As long as a page's closing animates on the phone.
+        private static readonly TimeSpan s_closing = TimeSpan.FromMilliseconds(250);
         private object _shown = s_nothingShown;
+        private Page _closed;
         private Page _underMenu;
         private string _printed;
 
@@ -95,15 +99,31 @@ namespace AndroidHost
             var from = _shown as Page;
             if (from?.Parent is MasterDetailPage master && master.Master == from && page != _underMenu)
                 from = _underMenu;
+            // A popup is an overlay: the page under it stays on screen while it opens and closes.
             if (!MenuToggled(from, page))
             {
-                from?.SendDisappearing();
+                if (!(page is PopupPage popup && PopupNavigation.Instance.PopupStack.Contains(popup)))
+                    from?.SendDisappearing();
                 Application.Current?.MainPage?.SendAppearing();
-                page?.SendAppearing();
+                // The page a closed modal page uncovers appears as the closing's animation ends.
+                if (from != null && from == _closed)
+                    Device.StartTimer(s_closing, () => { if (page == _shown) page?.SendAppearing(); return false; });
+                else
+                    page?.SendAppearing();
             }
             _underMenu = from;
             _shown = page;
             PrintPage();
+        }
+
+        /// <summary>
+        /// A page closed (a modal page or a popup) disappears as it goes, as the renderer tells it,
+        /// before whatever its closing runs next.
+        /// </summary>
+        public void Closed(Page page)
+        {
+            _closed = Shown(page);
+            _closed?.SendDisappearing();
         }
 
         private static bool MenuToggled(Page from, Page to) =>
@@ -303,7 +323,11 @@ namespace AndroidHost
         {
             Page page = PopupNavigation.Instance.PopupStack.LastOrDefault();
             var mainPage = Application.Current?.MainPage;
-            page ??= mainPage?.Navigation.ModalStack.LastOrDefault() ?? mainPage;
+            return Shown(page ?? mainPage?.Navigation.ModalStack.LastOrDefault() ?? mainPage);
+        }
+
+        private static Page Shown(Page page)
+        {
             while (true)
             {
                 switch (page)
@@ -421,8 +445,12 @@ namespace AndroidHost
                     items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
                     return;
                 case WebView web:
-                    // The page is not drawn here; its address stands for it.
+                    // The page is not drawn here; its address stands for it, and a page given as HTML
+                    // shows its text, a line for each block.
                     items.Add(new Item("web: " + (web.Source as UrlWebViewSource)?.Url, null));
+                    if (web.Source is HtmlWebViewSource html && html.Html != null)
+                        items.AddRange(System.Text.RegularExpressions.Regex.Replace(html.Html, @"<(head|script|style)[\s\S]*?</\1>|<[^>]*>", "\n")
+                            .Split('\n').Select(l => System.Net.WebUtility.HtmlDecode(l).Trim()).Where(l => l.Length > 0).Select(l => new Item(l, null)));
                     return;
                 case Xamarin.Forms.Maps.Map map:
                     items.AddRange(MapScreen.Lines(map).Select(line => new Item(line.Text, line.Tap, line.Name)));
@@ -452,7 +480,8 @@ namespace AndroidHost
                 var inner = new List<Item>();
                 WalkChildren(view, inner);
                 var text = string.Join(" | ", inner.Select(i => i.Text));
-                items.Add(new Item("> " + text, TapsOf(view), new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()) { Hold = HoldOf(view) });
+                // A text of a tappable view inside names that view, not this one: the finger lands on the innermost.
+                items.Add(new Item("> " + text, TapsOf(view), new[] { text }.Concat(inner.Where(i => i.Tap == null).Select(i => i.Names.FirstOrDefault())).ToArray()) { Hold = HoldOf(view) });
                 items.AddRange(inner.Where(i => i.Tap != null || i.Type != null));
                 return;
             }
