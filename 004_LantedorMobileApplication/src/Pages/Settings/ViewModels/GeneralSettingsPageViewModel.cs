@@ -364,6 +364,12 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                     Analytics.SetEnabledAsync(IsLantedorImprovementProgram).FireAndForget();
                 }
 
+                if (_persistentSettingsService.IsDarkMode != IsDarkMode)
+                {
+                    Xamarin.Forms.Application.Current.Trace("Information", "Settings changed", $"IsDarkMode changed to: {IsDarkMode}");
+                    _persistentSettingsService.IsDarkMode = IsDarkMode;
+                }
+
                 if (_persistentSettingsService.AllowCellularData != IsCellularAllowed &&
                     !_persistentSettingsService.AllowCellularDataEnforced)
                 {
@@ -654,6 +660,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
             DistanceUnit = _persistentSettingsService.DistanceUnit;
             IsLantedorImprovementProgram = _persistentSettingsService.IsLantedorImprovementProgram;
             IsCellularAllowed = _persistentSettingsService.AllowCellularData;
+            IsDarkMode = _persistentSettingsService.IsDarkMode;
         }
 
         /// <summary>
