@@ -17,6 +17,7 @@ namespace Lantedor.Mobile.General.Components.Notifications
 			base(scClient, toastService, navigationService, sourceEntity, notification, action)
 		{
 			Icon = Lantedor.Enums.Icons.MessageReply;
+			SummaryMessage = action?.Message;
 		}
 
 		/// <summary>

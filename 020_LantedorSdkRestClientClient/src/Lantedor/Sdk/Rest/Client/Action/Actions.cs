@@ -19,6 +19,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Action
     /// <summary>A message sent to the user.</summary>
     public class SendMessageAction : ActionBase
     {
+        [Field("Message")]
+        public string Message
+        {
+            get => GetField();
+            set => SetField(value);
+        }
     }
 
     /// <summary>Asks to show entities, live or from a time.</summary>
