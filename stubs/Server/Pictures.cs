@@ -11,7 +11,7 @@ namespace Server
     {
         public static void Map(WebApplication app, EntityStore store)
         {
-            JsonObject Files(Guid id) => store.Get(id, new[] { "FilesCache" })?["FilesCache"]?.AsObject() ?? new JsonObject();
+            JsonObject Files(Guid id) => store.Get(id, new[] { "FilesCache" })?["FilesCache"]?.DeepClone().AsObject() ?? new JsonObject();
 
             app.MapPost("/v2/Entities/{id:guid}/FilesCache/{file:guid}", async (HttpContext context, Guid id, Guid file) =>
             {
