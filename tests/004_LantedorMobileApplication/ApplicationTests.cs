@@ -90,6 +90,39 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task DarkModeSwitchedInTheGeneralSettingsIsKeptAndShownOnTheNextVisit()
+        {
+            FormsPlatform.Init();
+            var original = new PersistentSettingsService().IsDarkMode;
+            async Task<GeneralSettingsPageViewModel> OpenAsync()
+            {
+                var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
+                    Mock.Of<IValueSelectionService>(), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
+                    Mock.Of<INotificationService>(), Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>()),
+                    Mock.Of<IPageDialogService>(), new PersistentSettingsService(), Mock.Of<IBrowserService>());
+                await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+                return viewModel;
+            }
+
+            (await OpenAsync()).IsDarkMode = !original;
+
+            Assert.Equal(!original, new PersistentSettingsService().IsDarkMode);
+            Assert.Equal(!original, (await OpenAsync()).IsDarkMode);
+            new PersistentSettingsService().IsDarkMode = original;
+        }
+
+        [Fact]
+        public async Task TheThirdPartyPageListsTheLibrariesWithTheirLicences()
+        {
+            FormsPlatform.Init();
+            var viewModel = new ThirdPartyPageViewModel(Mock.Of<INavigationService>());
+
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            Assert.Contains("Xamarin.Forms, Xamarin.Forms.Maps: MIT License", viewModel.HtmlText?.Html);
+        }
+
+        [Fact]
         public async Task TheDistanceUnitIsChosenOnTheValueSelectionPageAndCancellingKeepsIt()
         {
             FormsPlatform.Init();

@@ -253,6 +253,23 @@ namespace Lantedor.Tests.General
         }
 
         [Fact]
+        public async Task AMessageSentToAUserIsShownByItsInboxEnvelope()
+        {
+            var operatorClient = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-2", "Test phone", "14", "1.0", "Model", "Maker"));
+            await operatorClient.LogonAsync(new MobileBasicLogonInfo(_server.Urls.First(), "operator", "operator"), new CancellationTokenSource(TimeSpan.FromSeconds(20)).Token);
+            var received = new TaskCompletionSource<Notification>();
+            _client.NotificationReceived += (sender, notification) => received.TrySetResult(notification);
+
+            await (await operatorClient.GetEntityAsync<UserEntity>(AdminId)).SendMessageAsync("Meet me at the lobby", null);
+            var mail = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.True(_client.TryGetActionFromNotification(mail, out var action));
+            var envelopes = await new SendMessageEnvelopeBuilder().CreateEnvelopesAsync(_client, null, null, null, mail, action);
+            Assert.Equal("Meet me at the lobby", envelopes.Single().SummaryMessage);
+            operatorClient.Dispose();
+        }
+
+        [Fact]
         public async Task AMessageReplyIsSentToItsSenderAndAnEmptyOneIsRefused()
         {
             var user = await _client.GetEntityAsync<UserEntity>(OperatorId);
