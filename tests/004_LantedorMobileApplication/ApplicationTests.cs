@@ -90,24 +90,26 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
-        public async Task DarkModeSwitchedInTheGeneralSettingsIsKeptAndShownOnTheNextVisit()
+        public async Task DarkModeSwitchedInTheGeneralSettingsChangesTheThemeAndIsShownOnTheNextVisit()
         {
             FormsPlatform.Init();
             var original = new PersistentSettingsService().IsDarkMode;
-            async Task<GeneralSettingsPageViewModel> OpenAsync()
+            async Task<GeneralSettingsPageViewModel> OpenAsync(PersistentSettingsService settings)
             {
                 var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
                     Mock.Of<IValueSelectionService>(), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
                     Mock.Of<INotificationService>(), Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>()),
-                    Mock.Of<IPageDialogService>(), new PersistentSettingsService(), Mock.Of<IBrowserService>());
+                    Mock.Of<IPageDialogService>(), settings, Mock.Of<IBrowserService>());
                 await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
                 return viewModel;
             }
+            var settings = new PersistentSettingsService();
+            using var theme = new ThemeService(settings);
 
-            (await OpenAsync()).IsDarkMode = !original;
+            (await OpenAsync(settings)).IsDarkMode = !original;
 
-            Assert.Equal(!original, new PersistentSettingsService().IsDarkMode);
-            Assert.Equal(!original, (await OpenAsync()).IsDarkMode);
+            Assert.Equal(original ? Theme.Light : Theme.Dark, ThemeService.CurrentTheme);
+            Assert.Equal(!original, (await OpenAsync(new PersistentSettingsService())).IsDarkMode);
             new PersistentSettingsService().IsDarkMode = original;
         }
 
