@@ -90,6 +90,41 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task DarkModeSwitchedInTheGeneralSettingsChangesTheThemeAndIsShownOnTheNextVisit()
+        {
+            FormsPlatform.Init();
+            var original = new PersistentSettingsService().IsDarkMode;
+            async Task<GeneralSettingsPageViewModel> OpenAsync(PersistentSettingsService settings)
+            {
+                var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
+                    Mock.Of<IValueSelectionService>(), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
+                    Mock.Of<INotificationService>(), Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>()),
+                    Mock.Of<IPageDialogService>(), settings, Mock.Of<IBrowserService>());
+                await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+                return viewModel;
+            }
+            var settings = new PersistentSettingsService();
+            using var theme = new ThemeService(settings);
+
+            (await OpenAsync(settings)).IsDarkMode = !original;
+
+            Assert.Equal(original ? Theme.Light : Theme.Dark, ThemeService.CurrentTheme);
+            Assert.Equal(!original, (await OpenAsync(new PersistentSettingsService())).IsDarkMode);
+            new PersistentSettingsService().IsDarkMode = original;
+        }
+
+        [Fact]
+        public async Task TheThirdPartyPageListsTheLibrariesWithTheirLicences()
+        {
+            FormsPlatform.Init();
+            var viewModel = new ThirdPartyPageViewModel(Mock.Of<INavigationService>());
+
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            Assert.Contains("Xamarin.Forms, Xamarin.Forms.Maps: MIT License", viewModel.HtmlText?.Html);
+        }
+
+        [Fact]
         public async Task TheDistanceUnitIsChosenOnTheValueSelectionPageAndCancellingKeepsIt()
         {
             FormsPlatform.Init();
