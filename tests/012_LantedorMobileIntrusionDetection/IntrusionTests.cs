@@ -102,7 +102,7 @@ namespace Lantedor.Tests.IntrusionDetection
         }
 
         [Fact]
-        public async Task ArmingAnAreaFromItsWidgetArmsItAndTheWidgetShowsItArmed()
+        public async Task ArmingAnAreaFromItsWidgetArmsItAndTheArmedAreaIsDisarmedFromItsWidget()
         {
             var widget = await OpenAsync<IntrusionAreaWidgetViewModel>(await _client.GetEntityAsync<IntrusionAreaEntity>(AreaId));
             Assert.False(widget.IsAreaArmed);
@@ -114,6 +114,13 @@ namespace Lantedor.Tests.IntrusionDetection
             Assert.Equal(ArmingStateId.FullyArmed, widget.ArmingStateId);
             Assert.False(widget.IsBusy);
             Assert.Equal("FullyArmed", (string)Store.Get(AreaId)["ArmingState"]);
+            Assert.True(await Until(() => widget.SecondaryActions.Append(widget.PrimaryAction).Contains(widget.DisarmAreaCommand)));
+            Assert.DoesNotContain(widget.ArmAreaCommand, widget.SecondaryActions.Append(widget.PrimaryAction));
+
+            widget.DisarmAreaCommand.Execute();
+
+            Assert.True(await Until(() => !widget.IsAreaArmed));
+            Assert.Equal("Disarmed", (string)Store.Get(AreaId)["ArmingState"]);
         }
 
         [Fact]

@@ -217,7 +217,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel
                     {
                         case ArmingStateId.FullyArmed:
                         case ArmingStateId.PartiallyArmed:
-                            _commands.AddRange(ArmAreaCommand, TriggerAlarmCommand);
+                            _commands.AddRange(DisarmAreaCommand, TriggerAlarmCommand);
                             break;
                         case ArmingStateId.Disarmed:
                         case ArmingStateId.Arming:
