@@ -221,6 +221,36 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ClearingAServersAliasIsStillClearedAfterARestart()
+        {
+            FormsPlatform.Init();
+            async Task<LoginHistory> RestartWhenAsync(Func<LoginHistory, bool> condition)
+            {
+                for (var i = 0; ; i++)
+                {
+                    var loaded = new LoginHistory(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IToastMessageService>(), new EventAggregator());
+                    await WaitUntilAsync(() => loaded.IsLoaded);
+                    if (condition(loaded) || i == 100)
+                        return loaded;
+                    await Task.Delay(50);
+                }
+            }
+            var history = await RestartWhenAsync(h => true);
+            history.Clear();
+            history.SetLatest(new LoginInfo("127.0.0.1:4590", new List<string>(), "admin", null, DateTime.MinValue));
+            history.SetAlias(history.Latest, "Head office");
+            history = await RestartWhenAsync(h => h.Latest?.HasAlias == true);
+            var dialogs = Mock.Of<IPageDialogService>(d => d.DisplayActionSheetAsync(It.IsAny<string>(), It.IsAny<string>(), null, It.IsAny<string[]>())
+                == Task.FromResult(Lantedor.Resources.ResourcesProvider.GetString("STE_LABEL_CLEAR_ALIAS")));
+            var viewModel = new ServerPageViewModel(history, dialogs, Mock.Of<INavigationService>());
+            await viewModel.OnNavigatedTo(new Mobile.Application.Pages.Pages.Server.Parameters { EnableCurrentConnection = true });
+
+            viewModel.OptionsRequestedCommand.Execute(viewModel.PriorLoginInfos.Single());
+
+            Assert.False((await RestartWhenAsync(h => h.Latest?.HasAlias == false)).Latest.HasAlias);
+        }
+
+        [Fact]
         public async Task DiagnosticsAreFilteredBySeverityAndExportedInTheChosenFormat()
         {
             FormsPlatform.Init();

@@ -155,9 +155,7 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
             }
             else if (result == LABEL_CLEAR_ALIAS)
             {
-                // Clearing writes the alias straight onto the LoginInfo, unlike Set, which goes
-                // through the history service.
-                loginInfoItem.Info.Alias = null;
+                _loginHistory.SetAlias(loginInfoItem.Info, null);
             }
             else if (result == LABEL_REMOVE)
             {
