@@ -133,6 +133,27 @@ namespace Lantedor.Tests.MissionControl
         }
 
         [Fact]
+        public async Task ChoosingNoneOnTheTriggerPageShowsNoLocationAndTriggersWithNone()
+        {
+            var trigger = new IncidentTriggerPageViewModel(_navigation.Object, Mock.Of<IAllowedEntityTypeService>(), _api,
+                Mock.Of<IGeolocationService>(), _toast, _client, Mock.Of<IPersistentSettingsService>());
+            await trigger.OnNavigatedTo(new MissionPages.IncidentTrigger.Parameters
+            {
+                Location = new IncidentLocation(new Guid("d0000000-0000-4000-8000-000000000002")), EntityName = "Server room"
+            });
+            Assert.Equal("Server room", trigger.LocationName);
+
+            trigger.ChooseNoneCommand.Execute();
+            trigger.SelectedIncidentType = new IncidentTypeItem(FireType, "Fire", null, null, false);
+            trigger.TriggerCommand.Execute();
+            await Until(() => !trigger.IsBusy);
+
+            Assert.Empty(trigger.LocationName);
+            var (_, incidents) = await _api.GetIncidents(new[] { StateGuids.New }, 10);
+            Assert.Null(Assert.Single(incidents, x => x.Id != FireIncident).Location?.EntityId);
+        }
+
+        [Fact]
         public async Task TheIncidentWidgetShowsTheLatestActivityAndOpensItsPage()
         {
             // An app with the theme and the time format that the activity's view reads.

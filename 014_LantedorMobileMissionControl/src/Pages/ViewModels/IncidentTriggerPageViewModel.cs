@@ -134,13 +134,14 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
         }
 
         /// <summary>
-        /// Choosing none also resets Location, so a previous entity or point is not sent with the
-        /// incident.
+        /// Choosing none also resets Location and its name, so a previous entity or point is not
+        /// sent with the incident nor shown on the page.
         /// </summary>
         private void ExecuteChooseNoneCommand()
         {
             LocationChoice = LocationChoice.None;
             Location = new IncidentLocation();
+            LocationName = string.Empty;
         }
 
         private async Task ExecuteChooseEntityCommand()
