@@ -30,12 +30,12 @@ namespace Lantedor.Mobile.General.Components.Widgets
         public override Dictionary<string, FieldList> EntityCacheFields
         {
             // A new dictionary is built on each read, so callers cannot change shared state. The
-            // "Alarms" cache entries are loaded with these two fields.
+            // "Alarms" cache entries are loaded with these fields, the procedure's address among them.
             get
             {
                 return new Dictionary<string, FieldList>
                 {
-                    { "Alarms", new FieldList("AlarmVideoMode", "EnableProcedure") },
+                    { "Alarms", new FieldList("AlarmVideoMode", "EnableProcedure", "Procedure") },
                 };
             }
         }
