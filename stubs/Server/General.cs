@@ -1,5 +1,5 @@
 // Part of the server stand-in: alarms (the alarms of a user, their attached entities and
-// recipients, the alarm report, investigating an instance), hot actions, macros,
+// recipients, the alarm report, investigating an instance, triggering one), hot actions, macros,
 // messages to a user and an entity's update (the threat level of the system).
 using System;
 using System.Collections.Generic;
@@ -38,8 +38,7 @@ namespace Server
                 string[] alarms = List("Alarms"), states = List("States");
                 var rows = new JsonArray();
                 var names = new JsonObject();
-                foreach (JsonObject alarm in store.Query(x => (string)x["EntityType"] == "Alarms" && x["InstanceId"] != null
-                    && (alarms.Length == 0 || alarms.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
+                foreach (JsonObject alarm in Instances(store).Where(x => (alarms.Length == 0 || alarms.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
                     && (states.Length == 0 || states.Contains((string)x["State"]))
                     && (query["InstanceId"].Count == 0 || (string)query["InstanceId"] == x["InstanceId"].ToString())))
                 {
@@ -73,9 +72,49 @@ namespace Server
                 if (alarm == null)
                     return Results.NotFound();
                 string time = DateTime.UtcNow.ToString("o");
-                store.Change(Guid.Parse((string)alarm["Id"]), new JsonObject { ["State"] = "SourceConditionInvestigating", ["InvestigatedBy"] = UserId(context).ToString(), ["InvestigatedTime"] = time });
+                ChangeInstance(store, Guid.Parse((string)alarm["Id"]), (int)alarm["InstanceId"], new JsonObject { ["State"] = "SourceConditionInvestigating", ["InvestigatedBy"] = UserId(context).ToString(), ["InvestigatedTime"] = time });
                 stream.Broadcast("eventReceived", new JsonObject { ["EventType"] = "AlarmInvestigating", ["SourceEntity"] = (string)alarm["Id"], ["InstanceId"] = (int)alarm["InstanceId"], ["InvestigatedBy"] = UserId(context).ToString(), ["Timestamp"] = time });
                 return Results.Ok(new JsonObject());
+            });
+            // A user raises an alarm: a new active instance, whose event goes on the stream and
+            // whose notification reaches each of the alarm's recipients.
+            app.MapPost("/v2/Entities/{id:guid}/Trigger", (HttpContext context, Guid id) =>
+            {
+                var alarm = store.Get(id, new[] { "Name", "Priority", "Recipients" });
+                if (alarm == null || (string)alarm["EntityType"] != "Alarms")
+                    return Results.NotFound();
+                string time = DateTime.UtcNow.ToString("o"), user = UserId(context).ToString();
+                int instanceId;
+                lock (InstancesLock)
+                {
+                    instanceId = Instances(store).Select(x => (int)x["InstanceId"]).DefaultIfEmpty(0).Max() + 1;
+                    var instances = store.Get(id, new[] { "Instances" })["Instances"]?.DeepClone().AsArray() ?? new JsonArray();
+                    instances.Add(new JsonObject
+                    {
+                        ["InstanceId"] = instanceId, ["State"] = "Active", ["TriggerTime"] = time, ["TriggerEntity"] = user, ["TriggerEvent"] = "ManualAction",
+                        ["AckTime"] = null, ["AckBy"] = null, ["InvestigatedBy"] = null, ["InvestigatedTime"] = null,
+                    });
+                    store.Change(id, new JsonObject { ["Instances"] = instances });
+                }
+                var triggered = new JsonObject
+                {
+                    ["EventType"] = "AlarmTriggered", ["SourceEntity"] = id.ToString(), ["SourceEntityDesc"] = (string)alarm["Name"], ["InstanceId"] = instanceId,
+                    ["Priority"] = (int?)alarm["Priority"] ?? 0, ["PropagationLevel"] = 0, ["TriggerEntity"] = user,
+                    ["TriggerEntityDesc"] = (string)((JsonObject)context.Items["User"])["Name"], ["TriggerEvent"] = "ManualAction", ["TriggeredTime"] = time, ["Timestamp"] = time,
+                };
+                stream.Broadcast("eventReceived", triggered);
+                foreach (var recipient in Recipients(alarm))
+                {
+                    stream.Broadcast("eventReceived", new JsonObject
+                    {
+                        ["UniqueId"] = Guid.NewGuid().ToString(),
+                        ["SourceEntity"] = id.ToString(),
+                        ["IsInMailbox"] = true,
+                        ["PayloadType"] = "AlarmTriggered",
+                        ["Payload"] = triggered.ToJsonString(),
+                    }, (Guid)recipient["Id"]);
+                }
+                return Results.Ok(new JsonObject { ["Id"] = instanceId });
             });
             // A hot action of the user runs the macro it names.
             app.MapPost("/v2/entities/Users/executehotaction", async (HttpContext context) =>
@@ -114,7 +153,44 @@ namespace Server
         private static IEnumerable<JsonNode> Recipients(JsonObject alarm) => alarm["Recipients"]?.AsArray() ?? new JsonArray();
 
         private static JsonObject Instance(EntityStore store, int? instance) =>
-            store.Query(x => (string)x["EntityType"] == "Alarms" && (int?)x["InstanceId"] == instance).Select(x => x.AsObject()).FirstOrDefault();
+            Instances(store).FirstOrDefault(x => (int?)x["InstanceId"] == instance);
+
+        private static readonly object InstancesLock = new object();
+
+        /// <summary>
+        /// The instances of the alarms: an alarm's own fields hold its first instance, and its
+        /// Instances those triggered since, each read as the alarm with the instance's fields.
+        /// </summary>
+        private static IEnumerable<JsonObject> Instances(EntityStore store) =>
+            store.Query(x => (string)x["EntityType"] == "Alarms").Select(x => x.AsObject()).SelectMany(alarm =>
+                (alarm["InstanceId"] != null ? new[] { alarm } : new JsonObject[0]).Concat((alarm["Instances"]?.AsArray() ?? new JsonArray()).Select(instance =>
+                {
+                    var view = alarm.DeepClone().AsObject();
+                    foreach (var pair in instance.AsObject())
+                        view[pair.Key] = pair.Value?.DeepClone();
+                    return view;
+                })));
+
+        /// <summary>
+        /// Sets fields of one instance of an alarm (its first when none is named); false when the
+        /// alarm has no such instance.
+        /// </summary>
+        internal static bool ChangeInstance(EntityStore store, Guid id, int? instanceId, JsonObject values)
+        {
+            lock (InstancesLock)
+            {
+                var alarm = store.Get(id, new[] { "InstanceId", "Instances" });
+                if (alarm == null || instanceId == null || (int?)alarm["InstanceId"] == instanceId)
+                    return store.Change(id, values);
+                var instances = alarm["Instances"]?.DeepClone().AsArray() ?? new JsonArray();
+                var instance = instances.FirstOrDefault(x => (int?)x["InstanceId"] == instanceId);
+                if (instance == null)
+                    return false;
+                foreach (var pair in values)
+                    instance[pair.Key] = pair.Value?.DeepClone();
+                return store.Change(id, new JsonObject { ["Instances"] = instances });
+            }
+        }
 
         /// <summary>
         /// A macro's run: it counts its runs, keeps the time of the last and prints the run.

@@ -149,7 +149,7 @@ namespace Server
                 app.MapPost("/v2/entities/Alarms/" + ack, async (HttpContext context) =>
                 {
                     var alarm = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
-                    if (!Guid.TryParse((string)alarm["AlarmId"], out Guid id) || !store.Change(id, new JsonObject { ["State"] = "Acked" }))
+                    if (!Guid.TryParse((string)alarm["AlarmId"], out Guid id) || !General.ChangeInstance(store, id, (int?)alarm["InstanceId"], new JsonObject { ["State"] = "Acked" }))
                         return Results.NotFound();
                     stream.Broadcast("eventReceived", new JsonObject { ["EventType"] = "AlarmAcknowledged", ["SourceEntity"] = id.ToString(), ["InstanceId"] = alarm["InstanceId"]?.DeepClone(), ["AckBy"] = (string)((JsonObject)context.Items["User"])["Id"] });
                     return Results.Ok(new JsonObject());

@@ -4,24 +4,31 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using System.Threading;
 using System;
+using DryIoc;
 using Lantedor.Mobile.Client.Model.Notifications;
 using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.General.Components.Notifications;
+using Lantedor.Mobile.General.Components.Widgets;
 using Lantedor.Mobile.General.Components.Widgets.ViewModels;
 using Lantedor.Mobile.General.Components.Widgets.Views;
 using Lantedor.Mobile.General.Data;
 using Lantedor.Mobile.Windows.Controls;
 using Lantedor.Mobile.General.Pages.ViewModels;
+using Lantedor.Mobile.General.Pages.Views;
 using Lantedor.Mobile.General.Pages;
 using Lantedor.Mobile.General.Services;
 using Lantedor.Resources;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Mobile.Windows.Controls.Widgets;
+using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
 using Lantedor.Sdk.Rest.Client.Client.Action;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
+using Lantedor.Workspace.Components.Maps;
 using Lantedor.Workspace.SecurityCenterClient;
 using Lantedor.Workspace.Services;
 using Microsoft.AspNetCore.Builder;
@@ -31,12 +38,15 @@ using Xamarin.Forms;
 using Xunit;
 using IAlarmInstance = Lantedor.Mobile.Interfaces.Services.IAlarmInstance;
 using MessagePage = Lantedor.Mobile.Interfaces.Pages.Message;
+using WebPage = Lantedor.Mobile.Interfaces.Pages.Web;
 
 namespace Lantedor.Tests.General
 {
     /// <summary>
-    /// The module's jobs with a signed-on client against the server stand-in, started in-process.
+    /// The module's jobs with a signed-on client against the server stand-in, started in-process;
+    /// the alarm report's page takes its drawer's view model from the locator, so these run alone.
     /// </summary>
+    [Collection(nameof(Lantedor.Tests.MobileCore.ApplicationBaseTests))]
     public class GeneralTests : IAsyncLifetime
     {
         private static readonly Guid AdminId = new Guid("a0000000-0000-4000-8000-000000000001");
@@ -125,6 +135,29 @@ namespace Lantedor.Tests.General
         }
 
         [Fact]
+        public async Task TriggeringAnAlarmFromItsWidgetRaisesAnInstanceAndNotifiesItsRecipient()
+        {
+            var events = new Lantedor.Mobile.Core.Events.EventAggregator();
+            using var eventService = new EventService(_client, events);
+            using var service = new AlarmService(_client, events, null);
+            for (int i = 0; i < 100 && !service.IsLoaded; i++)
+                await Task.Delay(50);
+            var received = new TaskCompletionSource<Notification>();
+            _client.NotificationReceived += (sender, notification) => received.TrySetResult(notification);
+            var viewModel = new AlarmWidgetViewModel(_client, Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null);
+            await viewModel.SetManagedItem(await _client.GetEntityAsync<AlarmEntity>(AlarmId), null);
+
+            viewModel.TriggerCommand.Execute();
+
+            var mail = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.True(_client.TryGetEventFromNotification(mail, out var theEvent));
+            Assert.IsType<AlarmTriggeredEnvelope>(Assert.Single(await new AlarmTriggeredEnvelopeBuilder().CreateEnvelopesAsync(_client, null, null, null, mail, theEvent)));
+            for (int i = 0; i < 100 && service.ActiveAlarms.Count < 3; i++)
+                await Task.Delay(50);
+            Assert.Equal(AlarmId, service.Get(3)?.AlarmId);
+        }
+
+        [Fact]
         public async Task InvestigatingAnAlarmInstanceMarksItSo()
         {
             var instance = new AlarmInstance(1, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",
@@ -152,6 +185,39 @@ namespace Lantedor.Tests.General
             var widget = new AlarmInstanceWidget { BindingContext = viewModel };
 
             Assert.Contains(viewModel.MoreCommand, ((IElementController)widget.QuickTaskContent).LogicalChildren.OfType<IconLabelButton>().Select(x => x.Command));
+        }
+
+        [Fact]
+        public async Task ShowProcedureOpensTheAlarmsProcedurePage()
+        {
+            if (Application.Current == null)
+                Application.Current = new Application();
+            var opened = new TaskCompletionSource<WebPage.Parameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(x => x.NavigateAsync(WebPage.Id, It.IsAny<NavigationParameters>(), null, true))
+                .Callback<string, NavigationParameters, bool?, bool>((_, parameters, _, _) => opened.TrySetResult((WebPage.Parameters)parameters)).ReturnsAsync((INavigationResult)null);
+            var container = new Container();
+            container.RegisterInstance<IWorkspaceSecurityCenterClient>(_client);
+            container.RegisterInstance(navigation.Object);
+            container.RegisterInstance(Mock.Of<IMapService>());
+            container.RegisterInstance(Mock.Of<IPageDialogService>());
+            container.RegisterInstance(Mock.Of<IExternalModuleActionService>(x => x.GetActions(It.IsAny<object>()) == new Lantedor.Mobile.Core.Mvvm.IExternalModuleAction[0]));
+            container.Register<AlarmInstanceActionsWidgetViewModel>();
+            var builder = new AlarmInstanceActionsWidgetBuilder(container);
+            var cache = _client.BuildEntityMonitor();
+            foreach (var mask in builder.EntityCacheFields)
+                cache.AddEntityTypeMask(mask.Key, mask.Value);
+            var instance = new AlarmInstance(1, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",
+                Guid.Empty, DateTime.MinValue, string.Empty, Guid.Empty, DateTime.MinValue, string.Empty, new List<Guid>(), "#FF0000");
+            var viewModel = (AlarmInstanceActionsWidgetViewModel)builder.CreateViewModel(new WidgetViewContext(instance, cache));
+            await viewModel.SetManagedItem(instance, null);
+
+            Assert.True(viewModel.HaveProcedure);
+            viewModel.ShowProcedureCommand.Execute();
+
+            var page = await opened.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal("https://www.example.com/procedures/door-forced", page.Url);
+            Assert.Equal("Door forced's procedure", page.Title);
         }
 
         [Fact]
@@ -238,6 +304,34 @@ namespace Lantedor.Tests.General
                 }
                 Assert.Equal(nameof(AlarmStates.Acked), state);
             }
+        }
+
+        [Fact]
+        public async Task InMultiSelectModeTheAcknowledgeButtonAcknowledgesTheSelectionOnly()
+        {
+            Application.Current = new Application { MainPage = new ContentPage() };
+            new ThemeService(Mock.Of<IPersistentSettingsService>()).Init();
+            var dialogs = new Mock<IPageDialogService>();
+            dialogs.Setup(x => x.DisplayAlertAsync(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<string>())).ReturnsAsync(true);
+            var viewModel = await OpenAlarmReportAsync(new List<Guid>(), dialogs, new Mock<IAlarmService>());
+            // As the app's container does, the view model locator hands the page's drawer its view model.
+            Prism.Mvvm.ViewModelLocationProvider.SetDefaultViewModelFactory((view, type) =>
+                type == typeof(DrawerViewModel) ? new DrawerViewModel(Mock.Of<Lantedor.Workspace.IWorkspace>(), _client) : Activator.CreateInstance(type));
+            // The page hands its list and button the view model as it appears.
+            var list = new AlarmReportPage().FindByName<Grid>("_alarmList");
+            list.BindingContext = viewModel;
+            var acknowledge = list.Children.OfType<Button>().Single();
+
+            viewModel.ToggleMultiSelectCommand.Execute();
+            viewModel.SelectCommand.Execute(viewModel.Results.Cast<AlarmItem>().Single(x => x.AlarmId == AlarmId));
+            for (int i = 0; i < 100 && viewModel.SelectedItems.Count == 0; i++)
+                await Task.Delay(50);
+            acknowledge.Command.Execute(null);
+
+            Assert.Equal(nameof(AlarmStates.Acked), (string)await FieldAsync(AlarmId, "State", x => (string)x == nameof(AlarmStates.Acked)));
+            for (int i = 0; i < 100 && viewModel.IsAcknowledgingAlarms; i++)
+                await Task.Delay(50);
+            Assert.Equal("Active", (string)_store.Get(IntrusionAlarmId, new[] { "State" })["State"]);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Lantedor.Mobile.Windows.Controls.Helpers
   /// </summary>
   public static class EntityTypeTemplateHelper
   {
-    public static List<string> AreaViewEntityTypeTemplate = new List<string> { EntityType.Cameras, EntityType.Doors, EntityType.TileLayouts, EntityType.Sequences, EntityType.TilePlugins, EntityType.LprUnits, EntityType.Patrollers, EntityType.IntrusionAreas };
+    public static List<string> AreaViewEntityTypeTemplate = new List<string> { EntityType.Cameras, EntityType.Doors, EntityType.TileLayouts, EntityType.Sequences, EntityType.TilePlugins, EntityType.LprUnits, EntityType.Patrollers, EntityType.IntrusionAreas, EntityType.Alarms };
     public static List<string> CameraEventFilterEntityTypeTemplate = new List<string> { EntityType.Cameras, EntityType.Doors, EntityType.TileLayouts, EntityType.Sequences, EntityType.LprUnits, EntityType.Patrollers };
     public static List<string> PlateReportFilterEntityTypeTemplate = new List<string> { EntityType.LprUnits, EntityType.Patrollers };
     /// <summary>
