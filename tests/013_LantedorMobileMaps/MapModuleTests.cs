@@ -281,5 +281,50 @@ namespace Lantedor.Tests.MobileMaps
             alarmColor.Verify(d => d.ApplyToAffectedViews(It.Is<IEnumerable<IMapObjectView>>(views => views.Count() == 1)), Times.Once);
             Assert.Equal(new[] { LobbyCameraId }, asked);
         }
+    
+        /// <summary>
+        /// The map page offers each module's map action as a button, which runs the action with
+        /// the page's view model.
+        /// </summary>
+        [Fact]
+        public void TheMapPageOffersTheModulesMapActionsWithThePage()
+        {
+            object ranWith = null;
+            var command = new Lantedor.Mobile.Core.Commands.ActionCommand<object>(o => ranWith = o);
+            var action = Mock.Of<Lantedor.Mobile.Core.Mvvm.IExternalModuleAction>(a => a.IsApplicable(It.IsAny<object>()) && a.IsEnable && a.Command == command);
+            _app.Container.GetContainer().RegisterInstance(action, IfAlreadyRegistered.AppendNotKeyed);
+            _app.Resources.MergedDictionaries.Add(new Lantedor.Mobile.Windows.Controls.Themes.ThemeLight());
+            _app.MainPage = new ContentPage();
+
+            var page = new Lantedor.Mobile.Maps.Pages.Views.MapPage();
+            page.Descendants().OfType<Button>().Single(b => b.Command == command).SendClicked();
+
+            Assert.IsType<MapPageViewModel>(ranWith);
+            Assert.Same(page.BindingContext, ranWith);
+        }
+
+        /// <summary>
+        /// On Android the map page asks for the location permission the app grants, and the map
+        /// then follows the device.
+        /// </summary>
+        [Fact]
+        public async Task TheMapPageAsksForTheLocationAndTheMapThenFollowsTheDevice()
+        {
+            var container = _app.Container.GetContainer();
+            var events = container.Resolve<IEventAggregator>();
+            var geolocation = Mock.Of<Lantedor.Mobile.Core.Geolocation.IGeolocationService>(g => g.IsEnabled);
+            var page = new MapPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _client, _mapService, events, Mock.Of<Lantedor.Mobile.Interfaces.Services.IDiagnosticService>(),
+                Mock.Of<IToastMessageService>(), Mock.Of<ICameraPresenterService>(), geolocation,
+                Mock.Of<IExternalModuleActionService>(), Mock.Of<Lantedor.Mobile.Maps.Interfaces.IMapPresetsService>(), Mock.Of<IPersistentSettingsService>());
+            var engine = new ExtendedMapControlViewModel(_client, _mapService, Mock.Of<INavigationService>(), null, null, null, null, events, null,
+                                                         Mock.Of<IPersistentSettingsService>(), geolocation, container.Resolve<Lantedor.Mobile.Core.Permissions.IPermissionsService>())
+                         { Behaviors = new List<Behavior>() };
+
+            page.MapEngine = engine;
+            for (int i = 0; i < 50 && engine.Behaviors.Count == 0; i++)
+                await Task.Delay(100);
+
+            Assert.IsType<Lantedor.Mobile.UI.Core.Behaviors.MapGeolocationBehavior>(Assert.Single(engine.Behaviors));
+        }
     }
 }

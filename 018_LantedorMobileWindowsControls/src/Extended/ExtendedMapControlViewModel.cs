@@ -561,7 +561,7 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
                 // Only location permission results are delivered, on the UI thread. The false
                 // argument keeps a strong reference, so Destroy must unsubscribe.
                 _permissionEvent.Subscribe(UpdateShowLocation, EventAggregator.CallOnUIThread, false,
-                    request => request.Permission == Permission.Location);
+                    request => request.Permission == Permission.LocationWhenInUse);
             }
             catch (Exception exception)
             {

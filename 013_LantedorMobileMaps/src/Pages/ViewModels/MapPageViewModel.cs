@@ -408,6 +408,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
             _cameraPresenterService = cameraPresenterService;
             _geolocationService = geolocationService;
             _persistentSettingsService = persistentSettingsService;
+            IsPlatformAndroid = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android;
 
             ExternalModuleActions = externalModuleActionService.GetActions(this);
             _workspace = workspace;

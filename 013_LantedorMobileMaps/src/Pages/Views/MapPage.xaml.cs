@@ -13,6 +13,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
         public MapPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ExternalActions, CreateExternalModuleActionTemplate());
             _drawer.PropertyChanged += OnDrawerPropertyChanged;
         }
 
