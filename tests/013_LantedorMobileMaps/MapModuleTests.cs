@@ -281,5 +281,73 @@ namespace Lantedor.Tests.MobileMaps
             alarmColor.Verify(d => d.ApplyToAffectedViews(It.Is<IEnumerable<IMapObjectView>>(views => views.Count() == 1)), Times.Once);
             Assert.Equal(new[] { LobbyCameraId }, asked);
         }
+
+        /// <summary>
+        /// A camera's QR code locates it: the map selects its object, which has an id of its own and
+        /// links to the camera.
+        /// </summary>
+        [Fact]
+        public async Task ACameraCodeSelectsTheCameraOnTheMap()
+        {
+            var onMap = await _mapService.QueryMapObjectsAsync(CancellationToken.None, new MapObjectProviderContext(MapId, Guid.Empty, null));
+            _mapService.SetMapControl(Mock.Of<IMapControl>(c => c.MapId == MapId && c.MapObjects == onMap));
+            Xamarin.Forms.DependencyService.Register<IQrScanningServiceImp, global::AndroidHost.QrScanner>();
+            var scanning = new Lantedor.Mobile.General.Services.QrScanningService();
+            var container = new Container();
+            container.RegisterInstance<IQrScanningService>(scanning);
+            container.RegisterInstance<IMapService>(_mapService);
+            QrCodeHandler.Initialize(container);
+            Environment.SetEnvironmentVariable("QR_CODE", $"SCQRV1|LocateCamera|{LobbyCameraId}");
+
+            Assert.True(await scanning.ScanAsync("Scan QR code"));
+            for (int i = 0; i < 50 && _mapService.SelectedLocatableObject == null; i++)
+                await Task.Delay(100);
+
+            Assert.Same(onMap.Single(o => o.Link == LobbyCameraId), _mapService.SelectedLocatableObject);
+        }
+
+        private async Task<MapPageViewModel> PreviewAsync(Lantedor.Mobile.Interfaces.Pages.Map.Parameters parameters, ExtendedMapControlViewModel engine)
+        {
+            var page = new MapPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _client, _mapService, new EventAggregator(), Mock.Of<Lantedor.Mobile.Interfaces.Services.IDiagnosticService>(),
+                Mock.Of<IToastMessageService>(), Mock.Of<ICameraPresenterService>(), Mock.Of<Lantedor.Mobile.Core.Geolocation.IGeolocationService>(),
+                Mock.Of<IExternalModuleActionService>(), Mock.Of<Lantedor.Mobile.Maps.Interfaces.IMapPresetsService>(), Mock.Of<IPersistentSettingsService>());
+            await page.OnNavigatedTo(parameters);
+            page.MapEngine = engine;
+            // The map reports the region it shows, as the phone's map does once it stands there.
+            engine.VisibleRegion = Lantedor.Mobile.Windows.Controls.Extensions.ToMapSpan(parameters.ViewArea ?? new GeoBounds(new GeoCoordinate(45.5017, -73.5673), 150));
+            for (int i = 0; i < 50 && page.MapObjects.Count == 0; i++)
+                await Task.Delay(100);
+            return page;
+        }
+
+        private ExtendedMapControlViewModel Engine() => new ExtendedMapControlViewModel(_client, _mapService, Mock.Of<INavigationService>(), null, null, null, null,
+            new EventAggregator(), null, Mock.Of<IPersistentSettingsService>(), null, null);
+
+        /// <summary>
+        /// An alarm shown on the map by its place opens a preview of the area, which shows the
+        /// objects there as soon as the map stands on it.
+        /// </summary>
+        [Fact]
+        public async Task APreviewOfAnAreaShowsTheObjectsThere()
+        {
+            var page = await PreviewAsync(new Lantedor.Mobile.Interfaces.Pages.Map.Parameters { ViewArea = new GeoBounds(new GeoCoordinate(45.5018, -73.5671), 500) }, Engine());
+
+            Assert.Contains(page.MapObjects, o => o.Link == LobbyCameraId);
+        }
+
+        /// <summary>
+        /// A preview of an entity zooms on the object linked to it, then shows it selected.
+        /// </summary>
+        [Fact]
+        public async Task APreviewOfAnEntitySelectsTheObjectLinkedToIt()
+        {
+            var engine = Engine();
+            var page = await PreviewAsync(new Lantedor.Mobile.Interfaces.Pages.Map.Parameters { ZoomedEntity = LobbyCameraId }, engine);
+            engine.VisibleRegion = Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(45.5017, -73.5673), Xamarin.Forms.Maps.Distance.FromMeters(100));
+            for (int i = 0; i < 50 && _mapService.SelectedLocatableObject == null; i++)
+                await Task.Delay(100);
+
+            Assert.Equal(LobbyCameraId, _mapService.SelectedLocatableObject?.Link);
+        }
     }
 }

@@ -68,5 +68,35 @@ namespace Lantedor.Tests.WindowsControls
             renderer.Verify(r => r.Add(It.Is<IEnumerable<IMapObjectView>>(views => views.Single() == view)));
             Assert.True(loaded);
         }
+
+        /// <summary>
+        /// A search of the surrounding data leaves the objects the map shows already to the map, so
+        /// clearing it removes only what it added, and a new search adds that again.
+        /// </summary>
+        [Fact]
+        public async Task ClearingASurroundingSearchKeepsTheMapsOwnObjects()
+        {
+            FormsPlatform.Init();
+            IMapObjectView View(Guid id) => Mock.Of<IMapObjectView>(v => v.MapObject == Mock.Of<IMapObject>(o => o.GuidValue == id));
+            Guid shot1 = Guid.NewGuid(), shot2 = Guid.NewGuid();
+            var correlation = new Mock<ICorrelationService>();
+            correlation.Setup(c => c.QueryAsync(It.IsAny<GeoCoordinate>(), null, null)).ReturnsAsync(new List<Lantedor.Plugins.Correlation.Models.CorrelatedDatum>());
+            var found = new List<object>();
+            var control = new Lantedor.Mobile.Windows.Controls.Extended.ExtendedMapControlViewModel(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IMapService>(),
+                Mock.Of<INavigationService>(), null, correlation.Object, Mock.Of<IDatumFormattingService>(f => f.BuildMapObjectViews(It.IsAny<IList<Lantedor.Plugins.Correlation.Models.CorrelatedDatum>>()) == found),
+                null, new EventAggregator(), null, Mock.Of<IPersistentSettingsService>(), null, null);
+            var own = View(shot1);
+            control.Add(new[] { own });
+            var renderer = new Mock<IMapListener>();
+            control.SetListener(renderer.Object);
+            found.AddRange(new[] { View(shot1), View(shot2) });
+
+            await control.PerformCorrelationSearch(new GeoCoordinate(45.5014, -73.5666));
+            control.ClearCorrelationSearch();
+            await control.PerformCorrelationSearch(new GeoCoordinate(45.5014, -73.5666));
+
+            Assert.Same(own, control.GetView(own.MapObject));
+            renderer.Verify(r => r.Add(It.Is<IEnumerable<IMapObjectView>>(views => views.Single() == found[1])), Times.Exactly(2));
+        }
     }
 }

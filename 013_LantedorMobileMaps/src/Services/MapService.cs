@@ -754,9 +754,9 @@ namespace Lantedor.Mobile.Maps.Services
         }
 
         /// <summary>
-        /// A Guid source is matched on GuidValue and any other source by Equals. When no object
-        /// matches a Guid, SelectionTargetRequested is raised so another party can locate it, and
-        /// false is returned.
+        /// A Guid source is matched on GuidValue or on the entity the object links to, and any
+        /// other source by Equals. When no object matches a Guid, SelectionTargetRequested is
+        /// raised so another party can locate it, and false is returned.
         /// </summary>
         public async Task<bool> SelectAsync(object source)
         {
@@ -771,7 +771,7 @@ namespace Lantedor.Mobile.Maps.Services
 
                 var sourceMapObjects = mapObjects.Where(x => x is ISourceMapObject).Cast<ISourceMapObject>();
                 ISourceMapObject toSelect = sourceMapObjects.FirstOrDefault(x =>
-                    x.Source != null && (isSourceId ? x.GuidValue.Equals((Guid)source) : x.Source.Equals(source)));
+                    x.Source != null && (isSourceId ? x.GuidValue.Equals((Guid)source) || x.Link == (Guid)source : x.Source.Equals(source)));
 
                 if (toSelect != null)
                 {

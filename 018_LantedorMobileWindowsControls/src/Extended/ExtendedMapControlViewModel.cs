@@ -299,6 +299,8 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
 
         public override void Remove(IEnumerable<IMapObjectView> views)
         {
+            base.Remove(views);
+
             _listener?.Remove(views);
         }
 
@@ -356,8 +358,9 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
                     var objs = _datumFormattingService.BuildMapObjectViews(results);
                     foreach (var result in objs)
                     {
-                        // Built items that are not map object views are dropped silently.
-                        if (result is IMapObjectView view)
+                        // Built items that are not map object views are dropped silently, and an
+                        // object the map already shows keeps its own view, which the clear leaves.
+                        if (result is IMapObjectView view && GetView(view.MapObject) == null)
                         {
                             views.Add(view);
                         }

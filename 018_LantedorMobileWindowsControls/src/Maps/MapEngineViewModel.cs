@@ -229,7 +229,17 @@ namespace Lantedor.Mobile.Windows.Controls.Maps
             MapId = mapId;
         }
 
-        public abstract void Remove(IEnumerable<IMapObjectView> views);
+        /// <summary>
+        /// Forgets the removed views, unless another view has taken their object's id since.
+        /// </summary>
+        public virtual void Remove(IEnumerable<IMapObjectView> views)
+        {
+            foreach (var view in views?.ToList() ?? new List<IMapObjectView>())
+            {
+                if (view?.MapObject != null && GetView(view.MapObject) == view)
+                    _views.Remove(view.MapObject.GuidValue);
+            }
+        }
 
         public abstract void SetSearchPin(SearchPinInfo pin);
 

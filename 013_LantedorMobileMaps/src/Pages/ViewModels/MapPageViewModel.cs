@@ -1845,10 +1845,10 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                     }
 
                     _initialQueryDone = true;
-                    // In preview mode the map zooms on the previewed entity once and skips
-                    // displaying objects on that pass. Later view changes fall through to the
-                    // normal display path.
-                    if (PreviewMode && !_hasZoomedOnPreviewEntity)
+                    // In preview mode the map zooms on the previewed entity once, when it is among
+                    // the objects, and skips displaying objects on that pass: the zoom changes the
+                    // view, whose change falls through to the normal display path.
+                    if (PreviewMode && !_hasZoomedOnPreviewEntity && GetEntityMapObject(allMapObjects, _previewEntity) != null)
                     {
                         // Zoom on given map object alone in preview mode
                         ZoomOnEntity(allMapObjects, _previewEntity);
@@ -1905,11 +1905,12 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                 }
             }
 
-            // The targeted id is consumed once whether or not the object was found. A target that
-            // is not in this batch of results is therefore dropped, not retried.
+            // The targeted id is an entity's, found on the object that links to it. It is consumed
+            // once whether or not the object was found. A target that is not in this batch of
+            // results is therefore dropped, not retried.
             if (_targetedId != Guid.Empty)
             {
-                IMapObject mapObjectToSelect = MapObjects.FirstOrDefault(item => item.GuidValue == _targetedId);
+                IMapObject mapObjectToSelect = GetEntityMapObject(MapObjects, _targetedId);
                 if (mapObjectToSelect != null && _mapService != null && (_mapService.SelectedLocatableObject != mapObjectToSelect))
                 {
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
