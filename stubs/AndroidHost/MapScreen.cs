@@ -1,8 +1,9 @@
 // A stand-in for the platform's map renderer on this machine: it listens to the map control's
 // engine as the native map does, moves to the camera the map is given and reports the region it
 // then shows, and draws the map as text (its visible region, the search pin, a route, then one
-// tappable line per object on it). A tap on an object selects it; a long press at a position is
-// raised to the engine as the map control expects it from the platform.
+// tappable line per object on it, the one the engine holds selected marked so, whoever selected
+// it). A tap on an object selects it; a long press at a position is raised to the engine as the
+// map control expects it from the platform.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,7 +30,6 @@ namespace AndroidHost
         private IExtendedMapEngine _engine;
         private SearchPinInfo _searchPin;
         private IList<GeoCoordinate> _route;
-        private Guid? _selected;
 
         private MapScreen(Map map)
         {
@@ -111,6 +111,7 @@ namespace AndroidHost
                 yield return ($"pin: {_searchPin.Title} {At(_searchPin.Location.Latitude, _searchPin.Location.Longitude)}", null, _searchPin.Title);
             if (_route != null)
                 yield return ($"route: {_route.Count} points to {At(_route.Last().Latitude, _route.Last().Longitude)}", null, null);
+            var selectedId = _engine?.CurrentSelection?.GuidValue;
             List<IMapObjectView> views;
             lock (_views)
                 views = _views.Values.OrderBy(v => v.Name).ToList();
@@ -118,7 +119,7 @@ namespace AndroidHost
             {
                 var mapObject = view.MapObject;
                 var name = string.IsNullOrEmpty(view.Name) ? mapObject.GuidValue.ToString() : view.Name;
-                var selected = mapObject.GuidValue == _selected ? " (selected)" : string.Empty;
+                var selected = mapObject.GuidValue == selectedId ? " (selected)" : string.Empty;
                 yield return ($"@ {name} {At(mapObject.Latitude, mapObject.Longitude)}{selected}", () => _engine.Select(mapObject), name);
             }
         }
@@ -164,18 +165,12 @@ namespace AndroidHost
 
         public void ClearSearchPin() => _searchPin = null;
 
-        public Task Select(IMapObject mapObject)
-        {
-            _selected = mapObject?.GuidValue;
-            return Task.CompletedTask;
-        }
+        /// <summary>
+        /// The selection is the engine's, read as the map is drawn.
+        /// </summary>
+        public Task Select(IMapObject mapObject) => Task.CompletedTask;
 
-        public Task Unselect(IMapObject mapObject)
-        {
-            if (mapObject == null || mapObject.GuidValue == _selected)
-                _selected = null;
-            return Task.CompletedTask;
-        }
+        public Task Unselect(IMapObject mapObject) => Task.CompletedTask;
 
         /// <summary>
         /// No picture of the map is drawn here.
