@@ -125,6 +125,7 @@ namespace AndroidHost
                 containerRegistry.RegisterSingleton<ICameraService, CameraService>();
                 containerRegistry.RegisterSingleton<IKeyboardService, KeyboardService>();
                 containerRegistry.RegisterSingleton<IScFontIconService, ScFontIconService>();
+                containerRegistry.RegisterSingleton<IVideoSnapshotService, VideoSnapshotService>();
                 containerRegistry.Register<ISecureBackgroundService, SecureBackgroundService>();
                 containerRegistry.Register<IRootCheckService, RootCheckService>();
                 containerRegistry.Register<IBrowser, DesktopBrowser>();

@@ -1,6 +1,7 @@
 // Part of the server stand-in: alarms (the alarms of a user, their attached entities and
 // recipients, the alarm report, investigating an instance), hot actions, macros,
-// messages to a user and an entity's update (the threat level of the system).
+// messages to a user, an entity's update (the threat level of the system) and a user's settings
+// (each an id and its value: the user's favourites), kept while the stand-in runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,6 +110,15 @@ namespace Server
             });
             app.MapPut("/v2/Entities/{id:guid}", async (HttpContext context, Guid id) =>
                 store.Change(id, (await JsonNode.ParseAsync(context.Request.Body)).AsObject()) ? Results.Ok(new JsonObject()) : Results.NotFound());
+            app.MapGet("/v2/Entities/{id:guid}/UserSettings", (Guid id) => store.Get(id, new[] { "UserSettings" })?["UserSettings"] ?? new JsonArray());
+            // A setting added (POST) or replaced by its id (PUT): the one with its id gives way to it.
+            app.MapMethods("/v2/Entities/{id:guid}/UserSettings/{setting:guid?}", new[] { "POST", "PUT" }, async (HttpContext context, Guid id) =>
+            {
+                var setting = (await JsonNode.ParseAsync(context.Request.Body)).AsObject();
+                var settings = store.Get(id, new[] { "UserSettings" })?["UserSettings"]?.AsArray() ?? new JsonArray();
+                var kept = settings.Where(x => (Guid)x["Id"] != (Guid)setting["Id"]).Select(x => x.DeepClone()).Append(setting);
+                return store.Change(id, new JsonObject { ["UserSettings"] = new JsonArray(kept.ToArray()) }) ? Results.Ok(new JsonObject()) : Results.NotFound();
+            });
         }
 
         private static IEnumerable<JsonNode> Recipients(JsonObject alarm) => alarm["Recipients"]?.AsArray() ?? new JsonArray();

@@ -7,6 +7,7 @@ using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
+using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Sdk.Rest.Client.Helpers;
 
 namespace Lantedor.Mobile.Application.Services
@@ -125,11 +126,13 @@ namespace Lantedor.Mobile.Application.Services
             HasDisconnectedUnintentionnaly = false;
             HasDisconnectedFromInactivity = false;
             SetState(LogonServiceState.LoggedOn, null);
+            UserSettings.Instance.Load(_client);
         }
 
         private void OnClientDisconnected(object sender, EventArgs e)
         {
             HasDisconnectedUnintentionnaly = !_client.LastLogoffHasBeenRequested;
+            UserSettings.Instance.Unload();
             SetState(LogonServiceState.LogedOff, null);
         }
 

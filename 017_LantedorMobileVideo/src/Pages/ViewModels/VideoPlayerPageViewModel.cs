@@ -6,6 +6,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
     using Lantedor.Mobile.Core;
     using Lantedor.Mobile.Core.Commands;
     using Lantedor.Mobile.Core.Events;
+    using Lantedor.Mobile.Core.Extensions;
     using Lantedor.Mobile.Core.Navigation;
     using Lantedor.Mobile.Core.Services;
     using Lantedor.Mobile.Interfaces;
@@ -106,7 +107,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         public bool IsPictureInPicture
         {
             get => this._isPictureInPicture;
-            set => this.SetProperty(ref this._isPictureInPicture, value);
+            set => this.SetProperty(ref this._isPictureInPicture, value, () => this.OnIsPictureInPictureToggleAsync(value).FireAndForget());
         }
 
         /// <summary>
@@ -177,6 +178,8 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         };
 
         private bool _isPictureInPictureLiveFeed = true;
+
+        private bool _pictureInPictureHasBeenLive;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="VideoPlayerPageViewModel"/> class.
@@ -269,8 +272,10 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         {
             // Picture in picture is closed only when both the main feed and the second feed have
             // left live. The main player then gets its own feed back, and the flag is reset to its
-            // starting value so the next opening starts from the same layout.
-            if (this.IsPictureInPicture && !this._videoFeed.IsLive && !pictureInPictureIsLive)
+            // starting value so the next opening starts from the same layout. A new second feed
+            // reports that it is not live before it first goes live, which is no leaving.
+            this._pictureInPictureHasBeenLive |= pictureInPictureIsLive;
+            if (this.IsPictureInPicture && this._pictureInPictureHasBeenLive && !this._videoFeed.IsLive && !pictureInPictureIsLive)
             {
                 this.IsPictureInPicture = false;
                 this.SetPlayerControlsVideoFeed(this._videoFeed);

@@ -6,6 +6,7 @@ using System.IO;
 using Lantedor.Media.Gateway.Client;
 using Lantedor.Mobile.Core.Helpers;
 using Lantedor.Mobile.Core.Mvvm;
+using Lantedor.Mobile.UI.Core.Converters;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Controls;
 using Xamarin.Forms;
@@ -66,15 +67,16 @@ namespace Lantedor.Mobile.Video.Pages.Views
 
             var resolutionPicker = new Picker();
             resolutionPicker.SetBinding(Picker.ItemsSourceProperty, "SupportedResolutionsByAspectRatio");
-            resolutionPicker.SetBinding(Picker.SelectedItemProperty, "Resolution");
+            BindSelectedItem(resolutionPicker, "Resolution");
 
             var aspectRatioPicker = new Picker();
             aspectRatioPicker.SetBinding(Picker.ItemsSourceProperty, "SupportedAspectRatios");
-            aspectRatioPicker.SetBinding(Picker.SelectedItemProperty, "AspectRatio");
+            // The list holds the ratios' descriptions ("4:3"), the value is the enum.
+            BindSelectedItem(aspectRatioPicker, "AspectRatio", new EnumToStringConverter { ConvertBackUsingDescriptionAttribute = true });
 
             var frameRatePicker = new Picker();
             frameRatePicker.SetBinding(Picker.ItemsSourceProperty, "SupportedFrameRates");
-            frameRatePicker.SetBinding(Picker.SelectedItemProperty, "FrameRate");
+            BindSelectedItem(frameRatePicker, "FrameRate");
 
             var statsSwitch = new Switch();
             statsSwitch.SetBinding(Switch.IsToggledProperty, "ShowStats");
@@ -128,6 +130,26 @@ namespace Lantedor.Mobile.Video.Pages.Views
             grid.Children.Add(controlsPanel);
 
             Content = grid;
+        }
+
+        /// <summary>
+        /// A picker drops its choice when its list is replaced, after telling of the new list, so
+        /// the value is unbound while the list changes and bound again once the picker holds it,
+        /// to show the current value in the new list.
+        /// </summary>
+        private static void BindSelectedItem(Picker picker, string path, IValueConverter converter = null)
+        {
+            picker.SetBinding(Picker.SelectedItemProperty, path, BindingMode.TwoWay, converter);
+            picker.PropertyChanging += (sender, e) =>
+            {
+                if (e.PropertyName == Picker.ItemsSourceProperty.PropertyName)
+                    picker.RemoveBinding(Picker.SelectedItemProperty);
+            };
+            picker.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == Picker.ItemsSourceProperty.PropertyName)
+                    Device.StartTimer(TimeSpan.Zero, () => { picker.SetBinding(Picker.SelectedItemProperty, path, BindingMode.TwoWay, converter); return false; });
+            };
         }
 
         private sealed class FrameToImageSourceConverter : IValueConverter

@@ -391,7 +391,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets.ViewModels
                 Privileges = _entitiesPrivileges
             };
 
-            await _navigationService.NavigateAsync(MultiVideoPlayer.Id, multiTilePageParameters, animated: true);
+            await _navigationService.NavigateAsync(MultiVideoPlayer.Id, multiTilePageParameters, useModalNavigation: true, animated: true);
         }
 
         private async Task LaunchVideoPlayerAsync()
