@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Application.Pages.Login;
 using Lantedor.Mobile.Application.Pages.Login.ViewModels;
@@ -18,6 +19,7 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Mobile.Windows.Controls.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Common;
@@ -178,6 +180,32 @@ namespace Lantedor.Tests.MobileApplication
 
             Assert.True(signedOff);
             Assert.Equal(LogonServiceState.LogedOff, logon.State);
+        }
+
+        [Fact]
+        public async Task AFavouriteCameraIsKeptOnTheServerAndBackAfterSigningOffAndOnAgain()
+        {
+            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            _ = new LogonService(client, Mock.Of<INavigationService>(), Mock.Of<ILoginHistory>(), Mock.Of<ICertificateValidatorService>(), new EventAggregator());
+            var signOn = new MobileBasicLogonInfo(server.Urls.First(), "admin", "admin");
+            var favourites = UserSettings.Instance;
+            // Loading the user's settings starts by emptying the favourites.
+            favourites.Favorites[Guid.NewGuid()] = null;
+            await client.LogonAsync(signOn, CancellationToken.None);
+            await WaitUntilAsync(() => favourites.Favorites.Count == 0);
+            var camera = await client.GetEntityAsync<Entity>(new Guid("c0000000-0000-4000-8000-000000000001"));
+
+            var added = await favourites.AddFavorite(camera);
+            await client.LogoffAsync();
+            var keptSignedOff = favourites.IsFavorite(camera.Id);
+            await client.LogonAsync(signOn, CancellationToken.None);
+            await WaitUntilAsync(() => favourites.IsFavorite(camera.Id));
+
+            Assert.Equal(UserSettings.FavoriteOperationResult.Succeeded, added.Result);
+            Assert.False(keptSignedOff);
+            await server.StopAsync();
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ using Lantedor.Mobile.Video.Controls.ViewModels;
 using Lantedor.Mobile.Video.Data;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
+using Lantedor.Mobile.Video.Interfaces.ViewModels;
 using Lantedor.Mobile.Video.Pages;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
@@ -142,9 +143,10 @@ namespace Lantedor.Tests.Video
             tiles.Setup(t => t.BuildTile(It.IsAny<Entity>(), It.IsAny<ITileBuildOptions>()))
                 .ReturnsAsync((Entity camera, ITileBuildOptions options) => new CameraTileViewModel(camera, options, Mock.Of<INavigationService>(), feeds.Object, Mock.Of<ICameraTileModel>()));
             MultiVideoPlayer.Parameters opened = null;
+            bool? openedModal = null;
             var navigation = new Mock<INavigationService>();
             navigation.Setup(n => n.NavigateAsync(MultiVideoPlayer.Id, It.IsAny<NavigationParameters>(), It.IsAny<bool?>(), It.IsAny<bool>()))
-                .Callback((string id, NavigationParameters parameters, bool? modal, bool animated) => opened = parameters as MultiVideoPlayer.Parameters)
+                .Callback((string id, NavigationParameters parameters, bool? modal, bool animated) => (opened, openedModal) = (parameters as MultiVideoPlayer.Parameters, modal))
                 .ReturnsAsync(Mock.Of<INavigationResult>());
             var widget = new VideoWidgetViewModel(_client, navigation.Object, tiles.Object, Mock.Of<IPageDialogService>(), null);
             var privileges = new EntitiesPrivileges();
@@ -156,6 +158,38 @@ namespace Lantedor.Tests.Video
 
             Assert.NotNull(opened);
             Assert.Equal(new[] { LobbyCameraId, ParkingCameraId }, opened.Entities.Select(camera => camera.Id));
+            // Modal, as its back arrow closes it.
+            Assert.True(openedModal);
+        }
+
+        [Fact]
+        public async Task PictureInPicturePlaysTheCameraLiveOverTheRecordingUntilThatFeedLeavesLive()
+        {
+            var recording = new Mock<IVideoFeed>();
+            recording.Setup(f => f.CanPlayback).Returns(true);
+            recording.Setup(f => f.CanPlayLive).Returns(true);
+            var live = new Mock<IVideoFeed>();
+            var feeds = new Mock<IVideoFeedFactory>();
+            feeds.Setup(f => f.Create(LobbyCameraId, VideoMonitoringContext.Single)).Returns(recording.Object);
+            feeds.Setup(f => f.Create(LobbyCameraId, VideoMonitoringContext.PictureInPicture)).Returns(live.Object);
+            var smallPlayer = new Mock<IVideoPlayerViewModel>();
+            var page = new VideoPlayerPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IToastMessageService>(), feeds.Object,
+                Mock.Of<ITimeFormatService>(), new Lantedor.Mobile.Core.Events.EventAggregator())
+            {
+                Player = Mock.Of<IVideoPlayerViewModel>(),
+                PictureInPicturePlayer = smallPlayer.Object,
+            };
+            await page.InitializeAsync(new VideoPages.VideoPlayer.Parameters { CameraId = LobbyCameraId });
+
+            page.IsPictureInPicture = true;
+            // The new feed tells it is not live before it first goes live.
+            live.Raise(f => f.IsLiveChanged += null, live.Object, false);
+            live.Raise(f => f.IsLiveChanged += null, live.Object, true);
+            smallPlayer.Verify(p => p.RenderVideoFeed(live.Object));
+            Assert.True(page.IsPictureInPicture);
+
+            live.Raise(f => f.IsLiveChanged += null, live.Object, false);
+            Assert.False(page.IsPictureInPicture);
         }
     }
 }

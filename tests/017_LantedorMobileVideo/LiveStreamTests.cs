@@ -7,6 +7,7 @@ using Lantedor.Mobile.Interface;
 using Lantedor.Mobile.Interface.Configuration;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video.Pages.ViewModels;
+using Lantedor.Mobile.Video.Pages.Views;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Role.Config;
@@ -14,6 +15,7 @@ using Lantedor.Tests.MobileCore;
 using Moq;
 using Newtonsoft.Json;
 using Lantedor.Mobile.Core.Navigation;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Lantedor.Tests.Video
@@ -73,6 +75,22 @@ namespace Lantedor.Tests.Video
             Assert.True(page.RecordingTimeElapsed >= TimeSpan.FromSeconds(1));
             _camera.Setup(c => c.IsRecording).Returns(false);
             page.Destroy();
+        }
+
+        [Fact]
+        public async Task TheSettingsPickersShowTheCurrentValuesOnceTheirListsArrive()
+        {
+            Xamarin.Forms.DependencyService.RegisterSingleton(Mock.Of<IDeviceDisplayInfoService>());
+            var capture = new TaskCompletionSource<bool>();
+            _camera.Setup(c => c.StartCameraCaptureAsync()).Returns(capture.Task);
+            _connectivity.Setup(c => c.IsWifi).Returns(true);
+            var view = new LiveStreamPage { BindingContext = NewPage() };
+            var pickers = ((Grid)view.Content).Children.OfType<StackLayout>().SelectMany(panel => panel.Children).OfType<Picker>().ToList();
+
+            capture.SetResult(true);
+            await Until(() => pickers.All(picker => picker.SelectedItem != null));
+
+            Assert.Equal(new object[] { new Resolution(320, 240), "4:3", 8 }, pickers.Select(picker => picker.SelectedItem));
         }
 
         [Fact]
