@@ -165,15 +165,21 @@ namespace Server
         }
 
         /// <summary>
-        /// Entities by id and type, with the fields asked for.
+        /// Entities by id, type and a part of their name, with the fields asked for; a page of them
+        /// (the first is 1) when a page and its size are given.
         /// </summary>
         private static JsonArray Query(HttpContext context, EntityStore store)
         {
             string[] types = List(context, "EntityTypes");
             string[] ids = List(context, "Guids");
-            return store.Query(x => (types.Length == 0 || types.Contains((string)x["EntityType"], StringComparer.OrdinalIgnoreCase))
-                && (ids.Length == 0 || ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase)),
+            string name = context.Request.Query["Name"];
+            JsonArray found = store.Query(x => (types.Length == 0 || types.Contains((string)x["EntityType"], StringComparer.OrdinalIgnoreCase))
+                && (ids.Length == 0 || ids.Contains((string)x["Id"], StringComparer.OrdinalIgnoreCase))
+                && (string.IsNullOrEmpty(name) || ((string)x["Name"] ?? "").Contains(name, StringComparison.OrdinalIgnoreCase)),
                 List(context, "Fields"));
+            if (!int.TryParse(context.Request.Query["Page"], out int page) || !int.TryParse(context.Request.Query["PageSize"], out int size))
+                return found;
+            return new JsonArray(found.Skip((page - 1) * size).Take(size).Select(x => x.DeepClone()).ToArray());
         }
 
         private static JsonArray Features(List<JsonObject> features)

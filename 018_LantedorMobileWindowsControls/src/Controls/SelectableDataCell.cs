@@ -36,6 +36,17 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             set => SetValue(IconColorProperty, value);
         }
 
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(SelectableDataCell), Color.Default);
+
+        /// <summary>
+        /// The theme's foreground colour unless one is set.
+        /// </summary>
+        public Color TextColor
+        {
+            get => (Color)GetValue(TextColorProperty);
+            set => SetValue(TextColorProperty, value);
+        }
+
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(SelectableDataCell), 16d);
 
         public double FontSize
@@ -76,7 +87,8 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             var label = new ExtendedLabel { VerticalOptions = LayoutOptions.Center, LineBreakMode = LineBreakMode.TailTruncation };
             label.SetBinding(Label.TextProperty, new Binding(nameof(Text), source: this));
             label.SetBinding(Label.FontSizeProperty, new Binding(nameof(FontSize), source: this));
-            label.SetDynamicResource(Label.TextColorProperty, "ForegroundColor");
+            SetDynamicResource(TextColorProperty, "ForegroundColor");
+            label.SetBinding(Label.TextColorProperty, new Binding(nameof(TextColor), source: this));
             Grid.SetColumn(label, 2);
 
             var checkMark = new Label { Text = "\u2713", IsVisible = false, VerticalOptions = LayoutOptions.Center };
