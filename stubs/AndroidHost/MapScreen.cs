@@ -1,8 +1,9 @@
 // A stand-in for the platform's map renderer on this machine: it listens to the map control's
 // engine as the native map does, moves to the camera the map is given and reports the region it
 // then shows, and draws the map as text (its visible region, the search pin, a route, then one
-// tappable line per object on it). A tap on an object selects it; a long press at a position is
-// raised to the engine as the map control expects it from the platform.
+// tappable line per object on it). A tap on an object selects it; a tap at a position exposes the
+// objects clustered there; a long press at a position is raised to the engine as the map control
+// expects it from the platform.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,12 +60,44 @@ namespace AndroidHost
         /// </summary>
         public static bool Hold(string position)
         {
+            if (!Shown(position, out var screen, out var location))
+                return false;
+            screen._engine.RaiseMapLongClick(location);
+            return true;
+        }
+
+        /// <summary>
+        /// A tap on the map on show at "latitude,longitude", as on a cluster of markers: the objects
+        /// under the finger (within an eighth of the region shown) are exposed when there are several,
+        /// and one alone is selected; false when no map is on show or the text is no position.
+        /// </summary>
+        public static bool Tap(string position)
+        {
+            if (!Shown(position, out var screen, out var location))
+                return false;
+            var span = MapCameraEffect.GetMapSpan(screen._map);
+            List<IMapObject> under;
+            lock (screen._views)
+                under = screen._views.Values.Select(v => v.MapObject).Where(o => span != null
+                    && Math.Abs(o.Latitude - location.Latitude) <= span.LatitudeDegrees / 8
+                    && Math.Abs(o.Longitude - location.Longitude) <= span.LongitudeDegrees / 8).ToList();
+            if (under.Count > 1)
+                screen._engine.ExposeItems(under);
+            else if (under.Count == 1)
+                screen._engine.Select(under[0]);
+            return true;
+        }
+
+        private static bool Shown(string position, out MapScreen screen, out GeoCoordinate location)
+        {
             var parts = position.Split(',');
-            if (s_shown == null || !s_screens.TryGetValue(s_shown, out var screen) || screen._engine == null || parts.Length != 2
+            location = null;
+            screen = null;
+            if (s_shown == null || !s_screens.TryGetValue(s_shown, out screen) || screen._engine == null || parts.Length != 2
                 || !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
                 || !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
                 return false;
-            screen._engine.RaiseMapLongClick(new GeoCoordinate(latitude, longitude));
+            location = new GeoCoordinate(latitude, longitude);
             return true;
         }
 

@@ -185,10 +185,10 @@ namespace AndroidHost
             var items = Items().Where(i => i.Tap != null).ToList();
             var target = items.FirstOrDefault(i => i.Names.Any(n => Same(n, text)))
                 ?? Unique(items.Where(i => i.Names.Any(n => n.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)));
-            if (target == null)
-                WriteLine($"(nothing to tap named {text})");
-            else
+            if (target != null)
                 target.Tap();
+            else if (!MapScreen.Tap(text))
+                WriteLine($"(nothing to tap named {text})");
         }
 
         /// <summary>

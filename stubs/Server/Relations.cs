@@ -1,8 +1,8 @@
 // Part of the server stand-in: an intrusion area's inputs and members, an intrusion unit's areas,
 // an input's cameras and a plate reader's devices: the entities whose ids it lists under the
-// relation's name in entities.json (none when it lists none), with the fields asked for; a
-// sequence's members, the objects it lists (a camera and its dwell each), and a tile layout's
-// content (its pattern and the entities in its tiles).
+// relation's name in entities.json (none when it lists none), with the fields asked for; a map's
+// view area presets, the objects it lists; a sequence's members, the objects it lists (a camera
+// and its dwell each), and a tile layout's content (its pattern and the entities in its tiles).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -15,7 +15,7 @@ namespace Server
     {
         public static void Map(WebApplication app, EntityStore store)
         {
-            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(Inputs|Members|Devices|IntrusionAreas|Cameras)$)}", (HttpContext context, Guid id, string relation) =>
+            app.MapGet("/v2/Entities/{id:guid}/{relation:regex(^(Inputs|Members|Devices|IntrusionAreas|Cameras|ViewAreaPresets)$)}", (HttpContext context, Guid id, string relation) =>
             {
                 JsonObject entity = store.Get(id, new[] { relation });
                 if (entity == null)

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Services;
+using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Mobile.Windows.Controls.Services.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Themes;
@@ -97,6 +98,25 @@ namespace Lantedor.Tests.WindowsControls
             ((EntitySelectionView)page.Elements[1]).SelectItemCommand.Execute();
 
             Assert.Equal(IntrusionId, ((Entity)Assert.Single(await parameters.TaskCompletion.Task)).Id);
+        }
+
+        [Fact]
+        public async Task TheTickedRowsGoToTheCallersHandlerFirstAndAreAnsweredOnlyOnceItHandledThem()
+        {
+            var handled = false;
+            List<IElementView> given = null;
+            var parameters = Alarms(new List<object> { DoorForcedId }, new List<Type> { typeof(AlarmEntity) });
+            parameters.ElementSelectionHandler.MultiSelectionHandler = (rows, available) => { given = rows; return Task.FromResult(handled); };
+            var page = await OpenAsync(parameters);
+            await NamesAsync(page);
+
+            page.ApplyCommand.Execute();
+            Assert.False(parameters.TaskCompletion.Task.IsCompleted);
+            Assert.Equal(DoorForcedId, ((Entity)Assert.Single(given).Element).Id);
+
+            handled = true;
+            page.ApplyCommand.Execute();
+            Assert.Equal(DoorForcedId, ((Entity)Assert.Single(await parameters.TaskCompletion.Task)).Id);
         }
     }
 }

@@ -123,7 +123,10 @@ namespace Lantedor.Mobile.Windows.Controls.Services.ViewModels
         protected override void Destroy(bool destroying)
         {
             if (destroying)
-                Clear();
+            {
+                foreach (var element in Elements)
+                    element.PropertyChanged -= OnElementPropertyChanged;
+            }
 
             base.Destroy(destroying);
         }
@@ -254,19 +257,19 @@ namespace Lantedor.Mobile.Windows.Controls.Services.ViewModels
 
         /// <summary>
         /// The caller's multi-selection handler, where there is one, works on the chosen rows
-        /// first; when it answers that it handled them, the page answers none.
+        /// first; the page answers them once it reports them handled, and stays open otherwise.
         /// </summary>
         private async void Apply()
         {
             var chosen = _selected.ToList();
             var multiSelectionHandler = _handler?.MultiSelectionHandler;
-            if (multiSelectionHandler != null)
+            var handled = multiSelectionHandler == null;
+            if (!handled)
             {
                 IsProcessingMultiselection = true;
                 try
                 {
-                    if (await multiSelectionHandler(chosen, _handler.AvailableSelection?.ToList()))
-                        chosen.Clear();
+                    handled = await multiSelectionHandler(chosen, _handler.AvailableSelection?.ToList());
                 }
                 catch (Exception e)
                 {
@@ -278,7 +281,8 @@ namespace Lantedor.Mobile.Windows.Controls.Services.ViewModels
                 }
             }
 
-            Complete(chosen.Select(x => x.Element).ToList());
+            if (handled)
+                Complete(chosen.Select(x => x.Element).ToList());
         }
 
         private void Cancel() => Complete(null);
