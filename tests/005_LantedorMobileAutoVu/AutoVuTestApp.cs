@@ -61,6 +61,7 @@ namespace Lantedor.Tests.AutoVu
             base.RegisterTypes(containerRegistry);
             containerRegistry.RegisterInstance(s_client);
             containerRegistry.RegisterInstance(Mock.Of<IPersistentSettingsService>());
+            containerRegistry.RegisterSingleton<Lantedor.Mobile.Windows.Controls.Builders.IEntityItemBuilder, Lantedor.Mobile.Windows.Controls.Builders.EntityItemBuilder>();
             containerRegistry.RegisterSingleton<IWorkspace, MobileWorkspace>();
             containerRegistry.RegisterForNavigation<NavigationPage>();
         }

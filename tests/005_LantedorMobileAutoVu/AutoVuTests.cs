@@ -217,6 +217,25 @@ namespace Lantedor.Tests.AutoVu
         }
 
         [Fact]
+        public async Task HitRulesListTheRulesOfTheSavedTypesAndTheRulePickedFiltersTheHits()
+        {
+            var viewModel = (HitRulesFilterPageViewModel)new HitRulesFilterPage().BindingContext;
+            var parameters = new Lantedor.Mobile.AutoVu.Pages.Pages.HitRulesFilter.Parameters { SelectedEntityTypes = new[] { "Hotlists" } };
+            await viewModel.OnNavigatedTo(parameters);
+            for (int i = 0; i < 100 && viewModel.EntityBrowser.Entities.Count == 0; i++)
+                await Task.Delay(100);
+
+            var rule = Assert.Single(viewModel.EntityBrowser.Entities);
+            Assert.Equal("Stolen vehicles", rule.Entity.Name);
+            viewModel.EntityBrowser.SelectItemCommand.Execute(rule);
+            viewModel.ApplyCommand.Execute();
+            var picked = await parameters.TaskCompletion.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            var report = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitRules = picked });
+            Assert.Equal("ABC124", Assert.Single(report.Results.Cast<PlateResultItemGroup>().SelectMany(g => g)).Plate);
+        }
+
+        [Fact]
         public async Task HitDetailsShowTheRuleOfTheHit()
         {
             var hit = new LprHitReportResult.Hit { HitId = Guid.NewGuid(), LprRuleId = HotlistId, HitType = (int)HitType.Hotlist, Read1Plate = "ABC123", Read1TimestampUtc = DateTime.UtcNow };

@@ -103,6 +103,8 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
                 // Without it both commands fail, and the exception is only traced.
                 _taskCompletion = p.TaskCompletion;
                 _initialSelection = p.InitialSelection?.ToList();
+                // The browser lists the rules of the types saved, with those picked before selected.
+                EntityBrowser?.Configure(p);
 
                 // With no saved types, or an empty list, every type starts selected.
                 var selectAll = p.SelectedEntityTypes == null || p.SelectedEntityTypes.Count < 1;
