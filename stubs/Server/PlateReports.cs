@@ -1,5 +1,8 @@
 // Part of the server stand-in: the reads and hits reports of the licence plate pages. A plate
-// reader holds its reads, and its hits: a read a hit rule matched.
+// reader holds its reads, and its hits: a read a hit rule matched. Each read has a picture of its
+// plate and one of its context (the reader's view), drawn here, full size or as thumbnails as a
+// report asks. A read or hit new to a reader goes on the event stream (LprRead from the reader's
+// camera, LprHit from the reader).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +10,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using SkiaSharp;
 
 namespace Server
 {
@@ -15,8 +19,16 @@ namespace Server
         // The hit types in the order of their numbers in a hit row.
         private static readonly string[] HitTypes = { "Hotlist", "Overtime", "Permit", "SharedPermit" };
 
-        public static void Map(WebApplication app, EntityStore store)
+        public static void Map(WebApplication app, EntityStore store, EventStream stream)
         {
+            // The reads and hits held at start are not new.
+            var known = new HashSet<string>(store.Query(x => (string)x["EntityType"] == "LprUnits", new[] { "Reads", "Hits" })
+                .SelectMany(x => (x["Reads"]?.AsArray() ?? new JsonArray()).Concat(x["Hits"]?.AsArray() ?? new JsonArray())).Select(x => (string)x["Id"]));
+            store.Changed += (id, type) =>
+            {
+                if (type == "LprUnits")
+                    SendNew(store, stream, known, id);
+            };
             // One row a read, with the cells the read report result takes by position.
             app.MapGet("/v2/reports/Reads", (HttpContext context) => Report(context, store, 42, false));
             app.MapGet("/v2/reports/ReadById", (HttpContext context) => Report(context, store, 42, false));
@@ -35,6 +47,7 @@ namespace Server
             // A plate matches a token it holds when partial; else the whole plate, * standing for any letters.
             var plates = List("Plates").Select(x => new Regex(partial ? Regex.Escape(x) : "^" + Regex.Escape(x).Replace("\\*", ".*") + "$", RegexOptions.IgnoreCase)).ToList();
             DateTime? start = Time(query["TimeStart"]), end = Time(query["TimeEnd"]);
+            string images = query["RetrieveImagesOptions"];
 
             var rows = new List<(DateTime Time, JsonArray Row)>();
             var names = new JsonObject();
@@ -61,6 +74,14 @@ namespace Server
                     row[r + 9] = time.ToString("o");
                     row[r + 13] = (string)read["Plate"];
                     row[r + 14] = (string)read["PlateState"];
+                    // The plate's picture, then the context's, each full size then as a thumbnail.
+                    int image = r + (hits ? 23 : 25);
+                    if (images == "FullSize" || images == "Thumbnail")
+                    {
+                        bool thumbnail = images == "Thumbnail";
+                        row[image + (thumbnail ? 1 : 0)] = Picture(read, (string)unit["Name"], false, thumbnail);
+                        row[image + (thumbnail ? 3 : 2)] = Picture(read, (string)unit["Name"], true, thumbnail);
+                    }
                     if (hits)
                     {
                         row[0] = (string)hit["Id"];
@@ -90,6 +111,92 @@ namespace Server
             if (string.Equals(query["EntityLookup"], "true", StringComparison.OrdinalIgnoreCase))
                 answer["EntityLookup"] = names;
             return answer;
+        }
+
+        /// <summary>
+        /// A read's picture as Base64 JPEG: its plate (the plate number and state on a plate), or its
+        /// context (the reader's view: the plate, the reader's name and the time).
+        /// </summary>
+        private static string Picture(JsonObject read, string unit, bool context, bool thumbnail)
+        {
+            int width = context ? (thumbnail ? 160 : 640) : (thumbnail ? 120 : 480), height = context ? width * 3 / 4 : width / 4;
+            float scale = width / (context ? 640f : 480f);
+            using var surface = SKSurface.Create(new SKImageInfo(width, height));
+            using var paint = new SKPaint { IsAntialias = true, TextSize = 40 * scale };
+            SKCanvas canvas = surface.Canvas;
+            canvas.Clear(context ? new SKColor(40, 50, 45) : SKColors.White);
+            paint.Color = context ? SKColors.White : SKColors.Black;
+            if (context)
+            {
+                canvas.DrawText(unit ?? "", 20 * scale, 60 * scale, paint);
+                canvas.DrawText((string)read["Timestamp"] ?? "", 20 * scale, 120 * scale, paint);
+                canvas.DrawRect(220 * scale, 300 * scale, 200 * scale, 60 * scale, paint);
+                paint.Color = SKColors.Black;
+                canvas.DrawText((string)read["Plate"] ?? "", 230 * scale, 345 * scale, paint);
+            }
+            else
+            {
+                paint.TextSize = 80 * scale;
+                canvas.DrawText((string)read["Plate"] ?? "", 20 * scale, 90 * scale, paint);
+                paint.TextSize = 24 * scale;
+                canvas.DrawText((string)read["PlateState"] ?? "", 400 * scale, 30 * scale, paint);
+            }
+            using SKImage picture = surface.Snapshot();
+            using SKData data = picture.Encode(SKEncodedImageFormat.Jpeg, 80);
+            return Convert.ToBase64String(data.ToArray());
+        }
+
+        /// <summary>
+        /// Sends the reads and hits of the reader that were not sent or held before.
+        /// </summary>
+        private static void SendNew(EntityStore store, EventStream stream, HashSet<string> known, Guid id)
+        {
+            JsonObject unit = store.Get(id, new[] { "Name", "Devices", "Reads", "Hits", "Latitude", "Longitude" });
+            var reads = unit?["Reads"]?.AsArray().Select(x => x.AsObject()).ToList() ?? new List<JsonObject>();
+            // A read comes from the reader's camera, when it has one.
+            string camera = (string)unit?["Devices"]?.AsArray().FirstOrDefault() ?? id.ToString();
+            JsonObject Read(JsonObject read, bool hit) => new JsonObject
+            {
+                ["EventType"] = "LprRead",
+                ["SourceEntity"] = camera,
+                ["Timestamp"] = (string)read["Timestamp"],
+                ["Id"] = (string)read["Id"],
+                ["UnitId"] = id.ToString(),
+                ["DeviceId"] = camera,
+                ["Plate"] = (string)read["Plate"],
+                ["PlateState"] = (string)read["PlateState"],
+                ["IsHit"] = hit,
+                ["IsRealTime"] = true,
+                ["Location"] = new JsonObject { ["Latitude"] = unit["Latitude"]?.DeepClone(), ["Longitude"] = unit["Longitude"]?.DeepClone() },
+                ["LprThumbnailImage"] = Picture(read, (string)unit["Name"], false, true),
+                ["ContextThumbnailImage"] = Picture(read, (string)unit["Name"], true, true),
+            };
+            var hits = unit?["Hits"]?.AsArray().Select(x => x.AsObject()).ToList() ?? new List<JsonObject>();
+            foreach (var read in reads)
+            {
+                lock (known)
+                    if (!known.Add((string)read["Id"]))
+                        continue;
+                stream.Broadcast("eventReceived", Read(read, hits.Any(x => (string)x["ReadId"] == (string)read["Id"])));
+            }
+            foreach (var hit in hits)
+            {
+                var read = reads.FirstOrDefault(x => (string)x["Id"] == (string)hit["ReadId"]);
+                lock (known)
+                    if (read == null || !known.Add((string)hit["Id"]))
+                        continue;
+                stream.Broadcast("eventReceived", new JsonObject
+                {
+                    ["EventType"] = "LprHit",
+                    ["SourceEntity"] = id.ToString(),
+                    ["Timestamp"] = (string)read["Timestamp"],
+                    ["Id"] = (string)hit["Id"],
+                    ["LprRuleId"] = (string)hit["RuleId"],
+                    ["HitType"] = (string)hit["HitType"],
+                    ["IsRealTime"] = true,
+                    ["Read1"] = Read(read, true),
+                });
+            }
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Server
             MediaGateway.Map(app, store, stream);
             Doors.Map(app, store);
             Hotlists.Map(app, store);
-            PlateReports.Map(app, store);
+            PlateReports.Map(app, store, stream);
             Maps.Map(app, store);
             Correlation.Map(app, store);
             Privileges.Map(app, store);

@@ -124,6 +124,8 @@ namespace Lantedor.Tests.AutoVu
 
             Assert.Equal("ABC123", viewModel.PlateRead.Plate);
             Assert.Equal("Gate plate reader", viewModel.UnitName);
+            Assert.NotNull(viewModel.ContextImage);
+            Assert.NotNull(viewModel.PlateImage);
         }
 
         [Fact]
@@ -233,6 +235,30 @@ namespace Lantedor.Tests.AutoVu
 
             var report = await ReportAsync(new PlateFilter { PlateReportType = PlateReportType.Hit, HitRules = picked });
             Assert.Equal("ABC124", Assert.Single(report.Results.Cast<PlateResultItemGroup>().SelectMany(g => g)).Plate);
+        }
+
+        [Fact]
+        public async Task AReadMadeOnTheServerShowsInItsUnitsWidgetAndOpensItsRead()
+        {
+            var opened = new TaskCompletionSource<NavigationParameters>();
+            var navigation = new Mock<INavigationService>();
+            navigation.Setup(n => n.NavigateAsync(Lantedor.Mobile.AutoVu.Pages.Pages.ReadDetails.Id, It.IsAny<NavigationParameters>(), null, true))
+                      .Callback<string, NavigationParameters, bool?, bool>((_, parameters, _, _) => opened.TrySetResult(parameters)).ReturnsAsync((INavigationResult)null);
+            var widget = new LPRUnitWidgetViewModel(_client, navigation.Object, Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null);
+            await widget.SetManagedItem(await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.LprUnitEntity>(UnitId), null);
+
+            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
+            var reads = store.Get(UnitId)["Reads"].AsArray();
+            reads.Add(new JsonObject { ["Id"] = Guid.NewGuid().ToString(), ["Plate"] = "JKL777", ["PlateState"] = "QC", ["Timestamp"] = DateTime.UtcNow.ToString("o") });
+            store.Change(UnitId, new JsonObject { ["Reads"] = reads.DeepClone() });
+            for (int i = 0; i < 100 && widget.PlateData == null; i++)
+                await Task.Delay(100);
+
+            Assert.Equal("JKL777", widget.PlateData.Plate);
+            widget.TappedCommand.Execute();
+            var read = ((Lantedor.Mobile.AutoVu.Pages.Pages.ReadDetails.Parameters)await opened.Task.WaitAsync(TimeSpan.FromSeconds(10))).Read;
+            Assert.Equal("JKL777", read.Plate);
+            Assert.NotNull(read.ContextImage);
         }
 
         [Fact]

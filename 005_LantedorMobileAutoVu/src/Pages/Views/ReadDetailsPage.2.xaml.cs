@@ -39,6 +39,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
 
             var contextImageTap = new TapGestureRecognizer();
             contextImageTap.SetBinding(TapGestureRecognizer.CommandProperty, "ShowFullImageCommand");
+            contextImageTap.CommandParameter = "context";
 
             var contextImage = new Image { Aspect = Aspect.AspectFit };
             contextImage.SetBinding(Image.SourceProperty, "ContextImage");
