@@ -461,7 +461,11 @@ namespace AndroidHost
                     // A picture made from bytes (a thumbnail, a photo, the camera's preview) is not drawn here; its size stands for it.
                     using (var stream = picture.Stream(System.Threading.CancellationToken.None).Result)
                     using (var codec = SkiaSharp.SKCodec.Create(stream))
-                        items.Add(new Item($"picture {codec?.Info.Width}x{codec?.Info.Height}", null));
+                    {
+                        // A picture that takes taps (one that opens full screen) is tapped by its size.
+                        var size = $"picture {codec?.Info.Width}x{codec?.Info.Height}";
+                        items.Add(TapsOf(image) is Action tapPicture ? new Item("> " + size, tapPicture, size) : new Item(size, null));
+                    }
                     return;
                 case WebView web:
                     // The page is not drawn here; its address stands for it, and a page given as HTML
@@ -644,8 +648,10 @@ namespace AndroidHost
             var text = CellText(cell, inner);
             // A cell whose view takes taps itself gets them before the list does, as on the phone.
             tap = (cell as ViewCell)?.View is View view && TapsOf(view) is Action viewTap ? viewTap : tap;
-            items.Add(new Item("- " + text, cell.IsEnabled ? tap : null, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
-            items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
+            // So does a picture in it that takes taps: its line follows the row's.
+            var pictures = inner.Where(i => i.Tap != null && i.Text.StartsWith("> picture ")).ToList();
+            items.Add(new Item("- " + text, cell.IsEnabled ? tap : null, new[] { text }.Concat(inner.Except(pictures).Select(i => i.Names.FirstOrDefault())).ToArray()));
+            items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null).Concat(pictures));
         }
 
         private static string CellText(Cell cell, List<Item> inner)
