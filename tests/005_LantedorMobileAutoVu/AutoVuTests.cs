@@ -259,6 +259,7 @@ namespace Lantedor.Tests.AutoVu
             var read = ((Lantedor.Mobile.AutoVu.Pages.Pages.ReadDetails.Parameters)await opened.Task.WaitAsync(TimeSpan.FromSeconds(10))).Read;
             Assert.Equal("JKL777", read.Plate);
             Assert.NotNull(read.ContextImage);
+            Assert.Equal(45.5022, read.Location?.Latitude);
         }
 
         [Fact]

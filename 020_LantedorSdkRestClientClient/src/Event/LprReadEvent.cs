@@ -87,8 +87,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Event
     {
       // The stored object is returned as the nested Location class through the ILocation
       // interface.
-      get => this.GetFieldObject<Location, ILocation>(nameof(LocationValue));
-      set => this.SetFieldObject(value, nameof(LocationValue));
+      get => this.GetFieldObject<Location, ILocation>("Location");
+      set => this.SetFieldObject(value, "Location");
     }
 
     [Field("LprThumbnailImage")]
@@ -168,9 +168,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Event
       // set before it is stored.
       var location = new Location();
       location.InitializeAllFields();
-      // The key here is the literal "Location", the name in the Field attribute, not
-      // nameof(LocationValue). The property accessors use "LocationValue", so the object written
-      // here may sit under a different key from the one the property reads.
+      // The key is "Location", the name in the Field attribute, which the property reads too.
       this.SetFieldObject("Location", location);
       SetField(nameof(LprThumbnailImage), "");
       SetField(nameof(ManualRead), false);
