@@ -1,7 +1,7 @@
 // A stand-in for the Android activity and the Forms renderer on this machine: a console program
 // that starts the app as 021's MainActivity does, prints the page on show as text and reads
-// commands from standard input: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down,
-// doubletap, back, click (the last notification), quit.
+// commands from standard input: show, tap TEXT, type FIELD TEXT, hold TEXT, swipe up|down|left|right,
+// doubletap, pinch, back, click (the last notification), quit.
 using System;
 using System.IO;
 using System.Threading;
@@ -75,6 +75,9 @@ namespace AndroidHost
                 case "doubletap":
                     action = () => screen.DoubleTap(arguments);
                     break;
+                case "pinch":
+                    action = () => screen.Pinch(arguments);
+                    break;
                 case "back":
                     action = screen.Back;
                     break;
@@ -86,7 +89,7 @@ namespace AndroidHost
                     };
                     break;
                 default:
-                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT|LATITUDE,LONGITUDE, swipe up|down [TEXT], doubletap [TEXT], back, click, quit)");
+                    screen.WriteLine("(commands: show, tap TEXT, type FIELD TEXT, hold TEXT|LATITUDE,LONGITUDE, swipe up|down|left|right [TEXT], doubletap [TEXT], pinch [TEXT] [SCALE], back, click, quit)");
                     return true;
             }
 

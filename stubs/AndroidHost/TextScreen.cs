@@ -1,7 +1,7 @@
 // A stand-in for the Forms renderer and the touch screen on this machine: the page on show is
 // printed as text (title, toolbar, tabs, labels, buttons, switches, entries, pickers, date and
 // time pickers, pictures, list rows; toasts and dialogs as lines), and the commands tap, type,
-// hold, swipe, doubletap and back act on it as a finger would.
+// hold, swipe, doubletap, pinch and back act on it as a finger would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -231,15 +231,26 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Drags a finger up or down the view on show that follows pans (the widget drawer's grip),
-        /// or the one whose text holds the rest of the arguments.
+        /// Drags a finger up, down, left or right the view on show that follows pans (the widget
+        /// drawer's grip, a timeline, a zoomed video), or the one whose text holds the rest of the
+        /// arguments; sideways, a carousel turns to its next (left) or previous (right) item.
         /// </summary>
         public void Swipe(string arguments)
         {
             var space = arguments.IndexOf(' ');
             var direction = space < 0 ? arguments : arguments.Substring(0, space);
-            var step = direction == "up" ? -60 : direction == "down" ? 60 : 0;
-            var command = step == 0 ? null : GestureTarget(arguments.Substring(direction.Length).Trim(), PanEffect.PanUpdatedCommandProperty);
+            var (x, y) = direction == "up" ? (0, -60) : direction == "down" ? (0, 60) : direction == "left" ? (-60, 0) : direction == "right" ? (60, 0) : (0, 0);
+            var target = x == 0 && y == 0 ? null : GestureTarget(arguments.Substring(direction.Length).Trim(),
+                v => v.GetValue(PanEffect.PanUpdatedCommandProperty) != null || x != 0 && v is CarouselView carousel && carousel.IsSwipeEnabled);
+            if (target is CarouselView turned)
+            {
+                var position = turned.Position + (x < 0 ? 1 : -1);
+                if (position >= 0 && position < (turned.ItemsSource?.Cast<object>().Count() ?? 0))
+                    turned.Position = position;
+                return;
+            }
+
+            var command = (ICommand)target?.GetValue(PanEffect.PanUpdatedCommandProperty);
             if (command == null)
             {
                 WriteLine($"(nothing to swipe {arguments})");
@@ -248,8 +259,34 @@ namespace AndroidHost
 
             command.Execute(new PanUpdatedEventArgs(GestureStatus.Started, 0));
             for (var moved = 1; moved <= 4; moved++)
-                command.Execute(new PanUpdatedEventArgs(GestureStatus.Running, 0, 0, moved * step));
+                command.Execute(new PanUpdatedEventArgs(GestureStatus.Running, 0, moved * x, moved * y));
             command.Execute(new PanUpdatedEventArgs(GestureStatus.Completed, 0));
+        }
+
+        /// <summary>
+        /// Spreads two fingers on the view on show that follows pinches (a zoomable video), or the
+        /// one whose text holds the arguments, to the scale the last argument gives (2 if none).
+        /// </summary>
+        public void Pinch(string arguments)
+        {
+            var space = arguments.LastIndexOf(' ');
+            var last = arguments.Substring(space + 1);
+            var given = double.TryParse(last, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var scale);
+            var text = given ? arguments.Substring(0, Math.Max(space, 0)).Trim() : arguments;
+            scale = given ? scale : 2;
+            var command = (ICommand)GestureTarget(text, v => v.GetValue(PinchEffect.PinchUpdatedCommandProperty) != null)?.GetValue(PinchEffect.PinchUpdatedCommandProperty);
+            if (command == null)
+            {
+                WriteLine($"(nothing to pinch {arguments})");
+                return;
+            }
+
+            // Each update gives the scale since the one before, about the middle of the view.
+            var middle = new Point(0.5, 0.5);
+            command.Execute(new PinchGestureUpdatedEventArgs(GestureStatus.Started, 1, middle));
+            for (var step = 1; step <= 4; step++)
+                command.Execute(new PinchGestureUpdatedEventArgs(GestureStatus.Running, Math.Pow(scale, 0.25), middle));
+            command.Execute(new PinchGestureUpdatedEventArgs(GestureStatus.Completed, 1, middle));
         }
 
         /// <summary>
@@ -257,21 +294,21 @@ namespace AndroidHost
         /// </summary>
         public void DoubleTap(string text)
         {
-            var command = GestureTarget(text, MultiTapEffect.DoubleTapCommandProperty);
+            var command = (ICommand)GestureTarget(text, v => v.GetValue(MultiTapEffect.DoubleTapCommandProperty) != null)?.GetValue(MultiTapEffect.DoubleTapCommandProperty);
             if (command == null)
                 WriteLine($"(nothing to double-tap {text})");
             else
                 command.Execute(new TouchArgs(Point.Zero));
         }
 
-        private static ICommand GestureTarget(string text, BindableProperty gesture)
+        private static View GestureTarget(string text, Func<View, bool> takes)
         {
             var views = new List<View>();
             void Find(Element element)
             {
                 if (element is VisualElement visual && !visual.IsVisible)
                     return;
-                if (element is View view && view.GetValue(gesture) != null)
+                if (element is View view && takes(view))
                     views.Add(view);
                 foreach (var child in ((IElementController)element).LogicalChildren)
                     Find(child);
@@ -282,10 +319,10 @@ namespace AndroidHost
             var target = text.Length == 0 ? views.FirstOrDefault() : views.FirstOrDefault(v =>
             {
                 var inner = new List<Item>();
-                WalkChildren(v, inner);
+                Walk(v, inner);
                 return Same(v.AutomationId, text) || inner.Any(i => i.Names.Any(n => n.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
             });
-            return (ICommand)target?.GetValue(gesture);
+            return target;
         }
 
         public void Back()
@@ -430,7 +467,9 @@ namespace AndroidHost
                     return;
                 case Switch toggle:
                     var state = $"[{toggle.AutomationId ?? "switch"}: {(toggle.IsToggled ? "on" : "off")}]";
-                    items.Add(toggle.IsEnabled ? new Item(state, () => toggle.IsToggled = !toggle.IsToggled, "switch", toggle.AutomationId) : new Item(state + " (disabled)", null));
+                    // A switch that lets touches through only shows its state.
+                    items.Add(toggle.InputTransparent ? new Item(state, null)
+                        : toggle.IsEnabled ? new Item(state, () => toggle.IsToggled = !toggle.IsToggled, "switch", toggle.AutomationId) : new Item(state + " (disabled)", null));
                     return;
                 case InputView input:
                     var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as SearchBar)?.Placeholder;
@@ -455,7 +494,9 @@ namespace AndroidHost
                     items.Add(Item.Field($"<time: {DateTime.Today.Add(timePicker.Time).ToString(timePicker.Format)}>", v => { if (DateTime.TryParse(v, out var time)) timePicker.Time = time.TimeOfDay; }, "time", timePicker.AutomationId));
                     return;
                 case Lantedor.Mobile.UI.Core.Components.GenVideoPlayer player:
-                    items.Add(new Item(VideoDecoderFactoryStandIn.Describe(player), null));
+                    // A tap on the video goes to it, as does a long press; a zoomed video says how far.
+                    var video = VideoDecoderFactoryStandIn.Describe(player) + (player.Scale > 1 ? $", zoomed {player.Scale:0.#}x" : "");
+                    items.Add(new Item(video, TapsOf(player), video) { Hold = HoldOf(player) });
                     return;
                 case Image image when image.Source is StreamImageSource picture:
                     // A picture made from bytes (a thumbnail, a photo, the camera's preview) is not drawn here; its size stands for it.
@@ -479,6 +520,12 @@ namespace AndroidHost
                     return;
                 case ListView list:
                     AddRows(list, items);
+                    return;
+                case CarouselView carousel:
+                    // Only the item at its position is on show, whole, as a view and not as a row.
+                    var current = carousel.ItemsSource?.Cast<object>().ElementAtOrDefault(carousel.Position);
+                    if (current != null && ItemView(carousel, current) is View page)
+                        Walk(page, items);
                     return;
                 case ItemsView itemsView:
                     AddRows(itemsView, items);
@@ -611,31 +658,41 @@ namespace AndroidHost
             if (itemsView is GroupableItemsView groupable && groupable.IsGrouped)
                 source = source.SelectMany(g => (g as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>());
 
-            var views = s_itemViews.GetValue(itemsView, _ => new Dictionary<object, View>(ReferenceEqualityComparer.Instance));
             foreach (var item in source.ToList())
             {
-                var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
                 var inner = new List<Item>();
-                if (item == null || !views.TryGetValue(item, out var content))
-                {
-                    content = template?.CreateContent() as View;
-                    if (content != null && item != null)
-                        views[item] = content;
-                }
+                var content = ItemView(itemsView, item);
                 if (content != null)
-                {
-                    content.Parent = itemsView;
-                    content.BindingContext = item;
                     Walk(content, inner);
-                }
 
                 var text = content == null ? item?.ToString() : string.Join(" | ", inner.Select(i => i.Text.TrimStart('>', ' ')));
                 Action tap = itemsView is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None
                     ? () => selectable.SelectedItem = item
                     : (content != null ? TapsOf(content) : null);
                 items.Add(new Item("- " + text, tap, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
-                items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
+                items.AddRange(Inside(content, inner));
             }
+        }
+
+        /// <summary>
+        /// The view made for the item in the list's template, kept for as long as the item stands.
+        /// </summary>
+        private static View ItemView(ItemsView itemsView, object item)
+        {
+            var views = s_itemViews.GetValue(itemsView, _ => new Dictionary<object, View>(ReferenceEqualityComparer.Instance));
+            if (item == null || !views.TryGetValue(item, out var content))
+            {
+                var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
+                content = template?.CreateContent() as View;
+                if (content != null && item != null)
+                    views[item] = content;
+            }
+            if (content != null)
+            {
+                content.Parent = itemsView;
+                content.BindingContext = item;
+            }
+            return content;
         }
 
         private static void AddRow(Cell cell, Action tap, List<Item> items)
@@ -645,8 +702,16 @@ namespace AndroidHost
             // A cell whose view takes taps itself gets them before the list does, as on the phone.
             tap = (cell as ViewCell)?.View is View view && TapsOf(view) is Action viewTap ? viewTap : tap;
             items.Add(new Item("- " + text, cell.IsEnabled ? tap : null, new[] { text }.Concat(inner.Select(i => i.Names.FirstOrDefault())).ToArray()));
-            items.AddRange(inner.Where(i => i.Tap != null && i.Text.StartsWith("[") || i.Type != null));
+            items.AddRange(Inside((cell as ViewCell)?.View, inner));
         }
+
+        /// <summary>
+        /// What stands under a row's line: its buttons, switches and fields, and the views inside it
+        /// that take taps or long presses of their own (the tiles of a grid's row).
+        /// </summary>
+        private static IEnumerable<Item> Inside(View row, List<Item> inner) =>
+            inner.Skip(row != null && (TapsOf(row) != null || HoldOf(row) != null) ? 1 : 0)
+                .Where(i => i.Tap != null && i.Text.StartsWith("[") || (i.Tap != null || i.Hold != null) && i.Text.StartsWith(">") || i.Type != null);
 
         private static string CellText(Cell cell, List<Item> inner)
         {

@@ -136,6 +136,9 @@ namespace Server
             MapAction(app, store, "DisarmZone", new JsonObject { ["ArmingState"] = "Disarmed", ["IsArmed"] = false });
             MapAction(app, store, "BypassInput", new JsonObject { ["BypassedState"] = "Bypassed" });
             MapAction(app, store, "UnbypassInput", new JsonObject { ["BypassedState"] = "NotBypassed" });
+            // Manual recording of a camera.
+            MapAction(app, store, "StartRecording", new JsonObject { ["RecordingState"] = "On" });
+            MapAction(app, store, "StopRecording", new JsonObject { ["RecordingState"] = "Off" });
             // The active behaviour turns an output on, any other turns it off.
             app.MapPost("/v2/Entities/{id:guid}/TriggerOutput", async (HttpContext context, Guid id) =>
             {

@@ -51,7 +51,8 @@ namespace Lantedor.Mobile.Video.Controls.Views
 			var relativeTimeLabel = new Label { VerticalOptions = LayoutOptions.Center };
 			relativeTimeLabel.SetBinding(Label.TextProperty, CreateRelativeTimeBinding());
 
-			var recordingSwitch = new Switch();
+			// Shows the recording state; recording is started and stopped from the extra options.
+			var recordingSwitch = new Switch { InputTransparent = true };
 			recordingSwitch.SetBinding(Switch.IsToggledProperty, CreateIsRecordingBinding());
 
 			var ptzButton = new Button { Text = "PTZ" };
@@ -123,11 +124,11 @@ namespace Lantedor.Mobile.Video.Controls.Views
 		}
 
 		/// <summary>
-		/// TwoWay: the control can set the recording state as well as show it.
+		/// OneWay: the control shows the recording state and never sets it.
 		/// </summary>
 		private static Binding CreateIsRecordingBinding()
 		{
-			return new Binding(nameof(VideoPlayerControlsViewModel.IsRecording), BindingMode.TwoWay);
+			return new Binding(nameof(VideoPlayerControlsViewModel.IsRecording), BindingMode.OneWay);
 		}
 
 		/// <summary>
