@@ -127,6 +127,21 @@ namespace Lantedor.Tests.Video
         }
 
         [Fact]
+        public void ThePlayersRecordingSwitchShowsTheRecordingStateAndTakesNoTaps()
+        {
+            var controls = ShowPlayerControls();
+            var viewModel = (VideoPlayerControlsViewModel)controls.BindingContext;
+            Switch FindSwitch(Element element) => element as Switch
+                ?? ((IElementController)element).LogicalChildren.Select(FindSwitch).FirstOrDefault(found => found != null);
+            var recording = FindSwitch(controls);
+
+            viewModel.IsRecording = true;
+            Assert.True(recording.IsToggled && recording.InputTransparent);
+            recording.IsToggled = false;
+            Assert.True(viewModel.IsRecording);
+        }
+
+        [Fact]
         public async Task ThePlayersTimelineFollowsPlaybackAndPreviousGoesBackOneTimelineSpan()
         {
             var controls = ShowPlayerControls();
