@@ -158,6 +158,7 @@ namespace Lantedor.Mobile.Client
         private Timer                                       _pingTimer;
         private TimeSpan                                    PingDelay = TimeSpan.FromMinutes(5);
         private List<IEntityCacheTask>                      _monitorTask = new List<IEntityCacheTask>();
+        private readonly object                             _monitorTaskLock = new object();
         private Task                                        _currentUpdateImageTask = null;
         private Guid                                        _currentStreamingCamId = Guid.Empty;
 
@@ -689,10 +690,14 @@ namespace Lantedor.Mobile.Client
                 desiredFields.AddField(downloadMask.ToArray());
             }
             IEntityCacheTask monitor = base.BuildEntityMonitor(debounce, maxDebouce, desiredFields);
-            _monitorTask.Add(monitor);
             // Disposed monitors are pruned on every call, so the list only holds live monitors
-            // plus the new one.
-            _monitorTask = _monitorTask.Where(x => !x.IsDisposed).ToList();
+            // plus the new one. Services build theirs from several threads at sign-on, so the add
+            // and the prune are one step that one thread at a time takes.
+            lock (_monitorTaskLock)
+            {
+                _monitorTask.Add(monitor);
+                _monitorTask = _monitorTask.Where(x => !x.IsDisposed).ToList();
+            }
             return monitor;
         }
 

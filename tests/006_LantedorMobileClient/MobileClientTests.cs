@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -82,6 +83,29 @@ namespace Lantedor.Tests.MobileConnection
                 Assert.False(client.FeatureManager.IsEnabled(disabledId));
                 Assert.True(await client.FeatureManager.AreAllFeaturesRegisteredAsync(new List<FeatureDescriptor> { new FeatureDescriptor(enabledId, new Version(1, 1), "", "") }));
                 Assert.False(await client.FeatureManager.AreAllFeaturesRegisteredAsync(new List<FeatureDescriptor> { new FeatureDescriptor(enabledId, new Version(2, 0), "", "") }));
+            }
+        }
+
+        [Fact]
+        public async Task EntityMonitorsBuiltFromManyThreadsAtOnceLeaveTheClientAbleToBuildMore()
+        {
+            using (var server = new MobileServer())
+            {
+                var client = NewClient();
+                await client.LogonAsync(new MobileBasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+
+                // As at sign-on, where several services build their monitors at the same moment.
+                using (var start = new Barrier(8))
+                {
+                    await Task.WhenAll(Enumerable.Range(0, 8).Select(_ => Task.Factory.StartNew(() =>
+                    {
+                        start.SignalAndWait();
+                        for (int i = 0; i < 500; i++)
+                            client.BuildEntityMonitor();
+                    }, TaskCreationOptions.LongRunning)));
+                }
+
+                Assert.NotNull(client.BuildEntityMonitor());
             }
         }
 
