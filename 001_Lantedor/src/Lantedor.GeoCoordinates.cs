@@ -123,13 +123,13 @@ namespace Lantedor
         {
             _center = center;
 
-            // meters is halved before conversion and the result is halved again. At the equator,
-            // 1000 gives 500 / 111320 ≈ 0.00449 degrees, so HalfWidth and HalfHeight are ≈
-            // 0.00225. The longitude scale is used for both axes. Near ±90 the cosine approaches
+            // meters is the half size and is converted directly. At the equator, 1000 gives
+            // 1000 / 111320 ≈ 0.00898 degrees, so HalfWidth and HalfHeight are ≈ 0.00898.
+            // The longitude scale is used for both axes. Near ±90 the cosine approaches
             // zero and the degree value grows without bound.
-            double value = MetersToDecimalDegrees(meters / 2.0, _center.Latitude);
-            HalfWidth = value / 2.0;
-            HalfHeight = value / 2.0;
+            double value = MetersToDecimalDegrees(meters, _center.Latitude);
+            HalfWidth = value;
+            HalfHeight = value;
         }
 
         /// <summary>
@@ -520,14 +520,8 @@ namespace Lantedor
         {
             // Haversine distance in meters on a sphere of radius 6,371,000 m.
             double distance = Distance(coordA, coordB);
-            // Longitudes 170 and -170 are 340 apart. Such pairs, over 180 apart, get the
-            // circumference minus the haversine distance.
-            bool isCutted = Math.Abs(coordB.Longitude - coordA.Longitude) > 180.0;
-            if (isCutted)
-            {
-                distance = EarthCircumferenceInMeters - distance;
-            }
-
+            // Longitudes 170 and -170 are 340 apart. The haversine formula already gives the
+            // shorter way round for such pairs.
             return new Distance(distance, DistanceUnit.Meters);
         }
 
@@ -996,7 +990,7 @@ namespace Lantedor
             // With the default ±double.MaxValue limits, any finite gap is already in range, so
             // ImageBounds gaps are never wrapped. GeoBounds gaps over 180 are wrapped into
             // -180..180.
-            double normalizedLongDistance = NormalizeCoordinate(longDistance, minLongitude, maxLongitude);
+            double normalizedLongDistance = Math.Abs(NormalizeCoordinate(longDistance, minLongitude, maxLongitude));
 
             double sumHalfWidth = firstBounds.HalfWidth + secondBounds.HalfWidth;
             double sumHalfHeight = firstBounds.HalfHeight + secondBounds.HalfHeight;
@@ -1023,12 +1017,12 @@ namespace Lantedor
     {
         public void Raise(object sender)
         {
-            Raise(this, EventArgs.Empty);
+            Raise(sender, EventArgs.Empty);
         }
 
         public void RaiseSafe(object sender)
         {
-            RaiseSafe(this, EventArgs.Empty);
+            RaiseSafe(sender, EventArgs.Empty);
         }
 
         public void Subscribe(EventHandler handler)
