@@ -18,6 +18,7 @@ namespace Lantedor.Media.Gateway.Client.Helpers
         bool m_discardOnAction = false;
         bool m_triggeredWhileSuspended = false;
         int m_triggerCount = 0;
+        readonly object m_lock = new object();
 
         public Debouncer(bool discardOnAction, Action action, int timeout, int maxTimeout)
         {
@@ -33,15 +34,18 @@ namespace Lantedor.Media.Gateway.Client.Helpers
 
         public void Trigger()
         {
-            // The max timer starts only on the first trigger of a burst, so later triggers cannot
-            // push the hard deadline back.
-            if (m_triggerCount == 0)
-                m_maxTimer.Change(m_maxTimeout, Timeout.Infinite);
-            ++m_triggerCount;
-            if (!m_suspended)
-                m_timer.Change(m_timeout, Timeout.Infinite);
-            else
-                m_triggeredWhileSuspended = true;
+            lock (m_lock)
+            {
+                // The max timer starts only on the first trigger of a burst, so later triggers cannot
+                // push the hard deadline back.
+                if (m_triggerCount == 0 && !m_suspended)
+                    m_maxTimer.Change(m_maxTimeout, Timeout.Infinite);
+                ++m_triggerCount;
+                if (!m_suspended)
+                    m_timer.Change(m_timeout, Timeout.Infinite);
+                else
+                    m_triggeredWhileSuspended = true;
+            }
         }
 
         private void Timer_callback(object state)
@@ -51,7 +55,12 @@ namespace Lantedor.Media.Gateway.Client.Helpers
 
             // Triggers during the action are only recorded, so the action never overlaps itself
             // through these timers.
-            Suspend();
+            lock (m_lock)
+            {
+                if (m_suspended || m_triggerCount == 0)
+                    return;
+                Suspend();
+            }
             try
             {
                 m_action();
@@ -60,7 +69,8 @@ namespace Lantedor.Media.Gateway.Client.Helpers
             {
                 Console.WriteLine($"Timer_callback {e}");
             }
-            Resume();
+            lock (m_lock)
+                Resume();
         }
 
         private void Suspend()
@@ -74,10 +84,11 @@ namespace Lantedor.Media.Gateway.Client.Helpers
         private void Resume()
         {
             m_suspended = false;
+            m_triggerCount = 0;
 
             // With discardOnAction set, triggers that arrive during the action are dropped instead
             // of starting a new burst.
-            if (m_triggeredWhileSuspended && !m_discardOnAction)
+            if (m_triggeredWhileSuspended && !m_discardOnAction && m_action != null)
             {
                 m_triggeredWhileSuspended = false;
                 Trigger();
