@@ -9,7 +9,7 @@ namespace Lantedor.Media.Gateway.Client.Helpers
         public static async Task<HttpWebResponse> GetResponseAsync(this HttpWebRequest request, CancellationToken ct)
         {
             // The linked source is never cancelled by itself, so the timeout branch below only
-            // fires when ct is cancelled.
+            // fires if the linked source is given a timeout of its own.
             var timeoutTokenSource = CancellationTokenSource.CreateLinkedTokenSource(ct);
             var timeoutToken = timeoutTokenSource.Token;
             // Aborting the request makes the pending GetResponseAsync fail with a WebException,
@@ -24,7 +24,7 @@ namespace Lantedor.Media.Gateway.Client.Helpers
             }
             catch (WebException)
             {
-                if (timeoutToken.IsCancellationRequested)
+                if (timeoutToken.IsCancellationRequested && !ct.IsCancellationRequested)
                 {
                     var newResponse = new WebException("Timeout", WebExceptionStatus.Timeout);
                     throw newResponse;
@@ -42,6 +42,7 @@ namespace Lantedor.Media.Gateway.Client.Helpers
             {
                 userTokenRegistration.Dispose();
                 timeoutRegistration.Dispose();
+                timeoutTokenSource.Dispose();
             }
         }
 
