@@ -113,6 +113,7 @@ namespace Lantedor.Media.Gateway.Client.Transport
                         if (messageType == WebSocketMessageType.Close)
                         {
                             await _webSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).ConfigureAwait(false);
+                            break;
                         }
 
                         var result = await ParseAsync(reader).ConfigureAwait(false);
@@ -181,6 +182,7 @@ namespace Lantedor.Media.Gateway.Client.Transport
                         }
                     }
                 }
+                Dispose();
             }
             catch (Exception ex)
             {
@@ -252,7 +254,7 @@ namespace Lantedor.Media.Gateway.Client.Transport
 
         /// <summary>
         /// Gathers WebSocket fragments into _buffer until the end of the message; a message larger
-        /// than the buffer leaves a zero-length segment.
+        /// than the buffer is rejected.
         /// </summary>
         private async Task<WebSocketMessageType> GetNextMessageAsync()
         {
@@ -263,6 +265,10 @@ namespace Lantedor.Media.Gateway.Client.Transport
                 var segment = new ArraySegment<byte>(_buffer, count, _buffer.Length - count);
                 result = await _webSocket.ReceiveAsync(segment, CancellationToken.None).ConfigureAwait(false);
                 count += result.Count;
+                if (!result.EndOfMessage && count >= _buffer.Length)
+                {
+                    throw new InvalidDataException("Message exceeds buffer size");
+                }
             } while (!result.EndOfMessage);
             return result.MessageType;
         }
