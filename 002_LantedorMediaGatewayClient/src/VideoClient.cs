@@ -114,6 +114,7 @@ namespace Lantedor.Media.Gateway.Client
 
         public virtual void Dispose()
         {
+            _disposed = true;
             UnsubscribeTransportClient();
 
             TransportClient?.Dispose();
@@ -259,6 +260,7 @@ namespace Lantedor.Media.Gateway.Client
 
             var httpResponse = await ExecuteRequestAsync("api/v1/streams", "POST", JsonConvert.SerializeObject(requestedStream), null, true);
             StreamInstance = JsonConvert.DeserializeObject<Stream>(httpResponse.Body);
+            _lastProperties = null;
             StreamUrl = $"api/v1/streams/{StreamInstance.StreamId}";
             TransportClient.StreamId = StreamInstance.StreamId;
 
@@ -329,14 +331,14 @@ namespace Lantedor.Media.Gateway.Client
             else if (startSeekTime != null)
             {
                 // Note: "O" as defined on DateTime.ToString(); yyyy'-'MM'-'dd'T'HH':'mm':'ss.fffffffzzz
-                nvCollection["seekTime"]  = startSeekTime.Value.ToString("O");
+                nvCollection["seekTime"]  = Uri.EscapeDataString(startSeekTime.Value.ToString("O"));
             }
 
             var content = nvCollection.Select(kvp => $"{kvp.Key}={kvp.Value}");
             var queryString = string.Join("&", content);
             uri = $"api/v1/cameras/{cameraGuid}/supportedVideoFormats?{queryString}";
 
-            var response = await ExecuteRequestAsync(uri, "GET", null);
+            var response = await ExecuteRequestAsync(uri, "GET", null, null, true);
             var supportedVideoFormats = JsonConvert.DeserializeObject<List<Common.SupportedVideoFormat>>(response.Body);
 
             if (supportedVideoFormats == null)
@@ -666,9 +668,9 @@ namespace Lantedor.Media.Gateway.Client
         {
             IsLoading = true;
             StartComputeFirstFrameTime(DateTime.UtcNow);
-            // The result of Next() is not stored here, unlike NextGeneration; the command gets
+            // The next generation is stored through NextGeneration; the command gets
             // CurrentGeneration.Number in SendPlaybackCommandAsync.
-            CurrentGeneration.Next();
+            NextGeneration();
             IsLive = true;
             return SendPlaybackCommandAsync(new Common.PlaybackCommand()
                                             {
@@ -781,12 +783,12 @@ namespace Lantedor.Media.Gateway.Client
 
                 // Restores a timeline range sent before the teardown. It must come after setup and
                 // play, because UpdateStreamPropertyAsync puts onto the new stream's URL.
-                Common.Stream reconnectPropertiesActual = _lastProperties;
+                Common.Stream reconnectPropertiesActual = _reconnectProperties;
                 if (reconnectPropertiesActual?.HasTimeline == true)
                 {
                     // Re-add the send timeline range
-                    var start = _lastProperties.Timeline.Start;
-                    var end = _lastProperties.Timeline.End;
+                    var start = reconnectPropertiesActual.Timeline.Start;
+                    var end = reconnectPropertiesActual.Timeline.End;
 
                     if(_reconnectLiveState)
                     {
