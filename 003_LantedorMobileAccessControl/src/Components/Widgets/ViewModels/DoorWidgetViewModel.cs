@@ -290,6 +290,7 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
                 header = _door.Name;
                 // Subscribing is done only after privileges and header are set. A null door
                 // unsubscribes instead, so events from a previously managed door stop.
+                await UnsubscribeFromSecurityCenterClientAsync();
                 await SubscribeToSecurityCenterClientAsync();
             }
             else
@@ -448,10 +449,10 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
 
             // This is reached on cancel, on a non-OK response and on an exception. Flipping the
             // request back realigns the toggle with the state before the user's tap. The entity is
-            // then restored to the same value, so it matches what the server still holds.
+            // first restored to that value, so it matches what the server still holds.
+            if (_door.MaintenanceModeActive != !IsMaintenanceRequested)
+                _door.MaintenanceModeActive = !IsMaintenanceRequested;
             IsMaintenanceRequested = !IsMaintenanceRequested;
-            if (_door.MaintenanceModeActive != IsMaintenanceRequested)
-                _door.MaintenanceModeActive = IsMaintenanceRequested;
         }
 
         /// <summary>
@@ -540,6 +541,7 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
             if (_eventFilterId != Guid.Empty)
             {
                 await WorkspaceSecurityCenterClient.RemoveFilter(_eventFilterId);
+                _eventFilterId = Guid.Empty;
             }
         }
 
