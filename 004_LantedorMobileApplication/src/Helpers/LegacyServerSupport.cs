@@ -34,7 +34,7 @@ namespace Lantedor.Mobile.Application.Helpers
                 }
 
                 // The directory already contains the port so no need to add it or else an exception will occur.
-                directoryWithPort = directory + (!serverAddress.Contains(":") ? ":8100" : string.Empty);
+                directoryWithPort = directory + (!directory.Substring("https://".Length).Contains(":") ? ":8100" : string.Empty);
 
                 using (var restConnection = new Client.MobileRestConnection(mobileClient, Sdk.Rest.Client.Connection.RestConnection.StreamerType.SSE, directoryWithPort, null))
                 {
