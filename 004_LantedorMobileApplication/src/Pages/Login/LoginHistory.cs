@@ -101,7 +101,7 @@ namespace Lantedor.Mobile.Application.Pages.Login
                 username = username.ToLowerInvariant();
                 foreach (LoginInfo item in Items)
                 {
-                    if (string.IsNullOrEmpty(item.Directory) || username == null)
+                    if (string.IsNullOrEmpty(item.Directory) || item.Username == null)
                     {
                         continue;
                     }
