@@ -252,6 +252,11 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
         private async void OnCommandSendExecute()
         {
+            if (IsBusy)
+            {
+                return;
+            }
+
             try
             {
                 // IsBusy blocks a second send while a request is in flight.
