@@ -72,14 +72,14 @@ namespace Lantedor.Mobile.Application.Pages.Login.ViewModels
 
         private void ExecuteCancelCommand()
         {
-            // SetResult throws if the task is already completed, so only the first of Proceed or
-            // Cancel succeeds.
-            _taskCompletion.SetResult(false);
+            // TrySetResult ignores a task that is already completed, so only the first of Proceed
+            // or Cancel takes effect.
+            _taskCompletion.TrySetResult(false);
         }
 
         private void ExecuteProceedCommand()
         {
-            _taskCompletion.SetResult(true);
+            _taskCompletion.TrySetResult(true);
         }
     }
 
