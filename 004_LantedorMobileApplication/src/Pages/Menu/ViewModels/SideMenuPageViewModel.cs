@@ -1027,6 +1027,10 @@ namespace Lantedor.Mobile.Application.Pages.Menu.ViewModels
                 var message = ResourcesProvider.GetString("STR_SCAN_QR_CODE");
                 await _qrScanningService.ScanAsync(message);
             }
+            catch (Exception ex)
+            {
+                Application.Current.Trace("An error has occurred while scanning QR code", ex, this, nameof(OnCommandScanQrCodeExecute));
+            }
             finally
             {
                 IsBusy = false;
