@@ -671,27 +671,34 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
         private async Task LoadDataAsync()
         {
             _isLoading = true;
+            try
+            {
+                ReadEnforcedSettings();
 
-            ReadEnforcedSettings();
-
-            NotificationsEnabled = _notificationService.Enabled;
-            // Assigns the backing field rather than the property, so the OnSettingChanged callback
-            // never runs here. A property set would call UpdateFeatureSettingsAsync and start or
-            // stop location sharing as a side effect of loading.
-            _trackingEnabled = await _shareLocationService.AreRequirementsMetAsync();
-            // The field was assigned directly, so bindings are notified by hand.
-            RaisePropertyChanged(nameof(TrackingEnabled));
-
-            _isLoading = false;
+                NotificationsEnabled = _notificationService.Enabled;
+                // Assigns the backing field rather than the property, so the OnSettingChanged callback
+                // never runs here. A property set would call UpdateFeatureSettingsAsync and start or
+                // stop location sharing as a side effect of loading.
+                _trackingEnabled = await _shareLocationService.AreRequirementsMetAsync();
+                // The field was assigned directly, so bindings are notified by hand.
+                RaisePropertyChanged(nameof(TrackingEnabled));
+            }
+            finally
+            {
+                _isLoading = false;
+            }
         }
 
         /// <summary>
         /// Applies the tracking and notification switches to their services. Tracking is saved
-        /// unconditionally, even when ShareLocationToSecurityCenterEnabledEnforced is set.
+        /// only when ShareLocationToSecurityCenterEnabledEnforced is not set.
         /// </summary>
         private async Task UpdateFeatureSettingsAsync()
         {
-            _persistentSettingsService.ShareLocationToSecurityCenterEnabled = TrackingEnabled;
+            if (!_persistentSettingsService.ShareLocationToSecurityCenterEnabledEnforced)
+            {
+                _persistentSettingsService.ShareLocationToSecurityCenterEnabled = TrackingEnabled;
+            }
 
             if (TrackingEnabled)
             {
