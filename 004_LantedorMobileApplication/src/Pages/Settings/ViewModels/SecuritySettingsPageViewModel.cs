@@ -100,10 +100,10 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                 if (_useBiometrics == value) return;
 
                 // authenticate the user before changing the setting.
-                GetAuthorizationToChangeSetting().ContinueWith(task =>
+                GetAuthorizationToChangeSetting().ContinueWith(task => Device.BeginInvokeOnMainThread(() =>
                 {
                     // Reads Result only after the task has finished, so it does not block; the
-                    // callback may run on a thread-pool thread.
+                    // callback runs on the main thread.
                     if (task.Result) // if user confirm identity
                     {
                         SetProperty(ref _useBiometrics, value, OnSettingChanged);
@@ -114,7 +114,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                         // bound switch snap back to the stored value.
                         RaisePropertyChanged();
                     }
-                }
+                })
                 );
             }
         }
@@ -127,7 +127,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
             {
                 if (_automaticLock == value) return;
 
-                GetAuthorizationToChangeSetting().ContinueWith(task =>
+                GetAuthorizationToChangeSetting().ContinueWith(task => Device.BeginInvokeOnMainThread(() =>
                 {
                     if (task.Result) // if user confirm identity
                     {
@@ -137,7 +137,7 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
                     {
                         RaisePropertyChanged();
                     }
-                }
+                })
                 );
             }
         }
@@ -168,9 +168,9 @@ namespace Lantedor.Mobile.Application.Pages.Settings.ViewModels
             };
 
             LoadData();
-            // LoadData is async void, so UseBiometrics may not be set yet when this check runs if
-            // the availability check awaited.
-            if (!_workspaceSecurityCenterClient.IsLoggedOn && UseBiometrics)
+            // LoadData is async void and the UseBiometrics setter assigns only after confirmation,
+            // so the stored setting is read here.
+            if (!_workspaceSecurityCenterClient.IsLoggedOn && _persistentSettingsService.UseBiometrics)
             {
                 // the biometrics setting cannot be changed while the user is not logged on.
                 EnableUseBiometricsButton = false;
