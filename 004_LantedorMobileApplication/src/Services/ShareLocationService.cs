@@ -214,6 +214,7 @@ namespace Lantedor.Mobile.Application.Services
             // OnPositionUpdated.
             _geolocationService.AddListener(this);
             _geolocationService.PositionError += OnCurrentPositionError;
+            _geolocationService.GeolocationEnabledChanged -= OnGeolocationEnabledChanged;
             _geolocationService.GeolocationEnabledChanged += OnGeolocationEnabledChanged;
 
             SharingStarted?.Invoke(this, true);
