@@ -129,9 +129,9 @@ namespace Lantedor.Mobile.AutoVu.Components.MapObjectProviders
             IEnumerable<PatrollerMapObject> patrollerMapObjects;
             lock (_buffer)
             {
-                // Only the reference to the live value collection is taken under the lock; the
-                // loop below runs outside it.
-                patrollerMapObjects = _buffer.Values;
+                // A copy of the value collection is taken under the lock; the loop below runs
+                // outside it.
+                patrollerMapObjects = new List<PatrollerMapObject>(_buffer.Values);
             }
 
             foreach (var patroller in patrollerMapObjects)
