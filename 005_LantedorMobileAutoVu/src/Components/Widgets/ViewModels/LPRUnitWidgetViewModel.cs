@@ -521,7 +521,7 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
                         // A hit can arrive without its own context image, so the image from an
                         // earlier read of the same plate is reused and the entry is consumed so it
                         // is not reused again.
-                        if (_lastPlateReadImageReferences.TryGetValue(data.Plate, out var value))
+                        if (data.Plate != null && _lastPlateReadImageReferences.TryGetValue(data.Plate, out var value))
                         {
                             data.ContextImage = value;
                             _lastPlateReadImageReferences.Remove(data.Plate);
@@ -769,6 +769,10 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
 
         protected override void Destroy(bool destroying)
         {
+            if (destroying)
+            {
+                UnsubscribeSecurityCenterClient();
+            }
             // The filter is removed without awaiting; failures are only logged so teardown
             // continues.
             if (destroying && _registeredFilter != Guid.Empty)
