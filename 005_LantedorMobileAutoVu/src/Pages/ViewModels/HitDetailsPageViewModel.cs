@@ -295,7 +295,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
 
         /// <summary>
         /// async void because it is a property-change callback. Exceptions from the awaited name
-        /// lookups are not caught here, and the rule and image fetches after them run only once
+        /// lookups are only traced, and the rule and image fetches after them run only once
         /// these awaits finish.
         /// </summary>
         private async void OnPlateHitChanged()
@@ -347,9 +347,16 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             {
                 if (_plateHit.SourceId != Guid.Empty)
                 {
-                    var unit = await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(_plateHit.SourceId);
-                    if (unit != null)
-                        UnitName = unit.Name;
+                    try
+                    {
+                        var unit = await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(_plateHit.SourceId);
+                        if (unit != null)
+                            UnitName = unit.Name;
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.Current.Trace($"Unable to retrieve unit's information", ex);
+                    }
                 }
             }
             else
@@ -361,9 +368,16 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
             {
                 if (_plateHit.PatrollerId != Guid.Empty)
                 {
-                    var patroller = await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(_plateHit.PatrollerId);
-                    if (patroller != null)
-                        PatrollerName = patroller.Name;
+                    try
+                    {
+                        var patroller = await _client.GetEntityAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(_plateHit.PatrollerId);
+                        if (patroller != null)
+                            PatrollerName = patroller.Name;
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.Current.Trace($"Unable to retrieve patroller's information", ex);
+                    }
                 }
             }
             else
