@@ -398,9 +398,14 @@ namespace Lantedor.Mobile.AutoVu.Pages.ViewModels
 
         private async void OnCommandSelectRuleExecute()
         {
-            // The picker is limited to the editable hotlists already loaded; Rules must be
-            // non-null, which OnCommandSelectRuleCanExecute helps ensure by blocking the command
-            // while the query runs.
+            // The picker is limited to the editable hotlists already loaded; Rules stays null when
+            // the query failed, so there is nothing to pick from. OnCommandSelectRuleCanExecute
+            // blocks the command while the query runs.
+            if (Rules == null)
+            {
+                return;
+            }
+
             var ruleIds = Rules.Select((item) => item.Id).ToList();
 
             var parameters = new EntitySelection.Parameters
