@@ -128,6 +128,11 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
                 else
                 {
                     var newSearchQuery = entityBrowserViewModel.SelectedDomain?.ActiveQuery.Clone();
+                    if (newSearchQuery == null)
+                    {
+                        return;
+                    }
+
                     // The configurator is a lambda, so it reads the search bar's text and
                     // searchable properties each time it runs, not when it is assigned. Clearing
                     // the text below does not remove later typed text from the query.
