@@ -271,6 +271,7 @@ namespace Lantedor.Mobile.Client
         {
             var features = new List<Feature>();
             var response = await _client.Rest.ExecuteRequestAsync("/MobileFeatures", "GET", "");
+            if (response.StatusCode != HttpStatusCode.OK) return null;
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 var data = response.GetList();
