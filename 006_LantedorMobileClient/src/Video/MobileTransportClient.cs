@@ -180,8 +180,8 @@ namespace Lantedor.Mobile.Client.Video
 
         public Task<TransportClientResponse> SetupConnectionAsync()
         {
-            // Cancels any previous pull first. A new source is made, and pull loops pick it up on
-            // their next check.
+            // Cancels any previous pull first. A new source is made for the next pull, while
+            // running loops keep the cancelled source and stop.
             if (_cancelTokenPuller != null)
             {
                 _cancelTokenPuller.Cancel();
@@ -260,6 +260,8 @@ namespace Lantedor.Mobile.Client.Video
                 // Continuous loop to be able to close and recreate stream pulling with podium
                 var continuePulling = true;
 
+                var cancelTokenPuller = _cancelTokenPuller;
+
                 //pull the stream info of the stream direclty from the podium server
                 var streamInfo = await GetSelectedStreamInfoAsync().ConfigureAwait(false);
 
@@ -289,11 +291,11 @@ namespace Lantedor.Mobile.Client.Video
 
                 // The frame-ready channel runs alongside the pull. Each byte it writes asks the
                 // server for the next frame.
-                _frameReadyTask = JpegFrameReadyTask();
+                _frameReadyTask = JpegFrameReadyTask(cancelTokenPuller);
 
                 // A true result from ReadVideoStream means the connection came back, so the pull
                 // request is reopened.
-                while (continuePulling)
+                while (continuePulling && !cancelTokenPuller.IsCancellationRequested)
                 {
                     var webResponse = await _mobileClient.Rest
                         .ExecuteWebRequestWithRetryAsync($"/Mobile/videopullstream/{StreamId}", "GET",
@@ -306,7 +308,7 @@ namespace Lantedor.Mobile.Client.Video
                                                              // response ends.
                                                              x.AllowReadStreamBuffering = false;
                                                              x.AllowWriteStreamBuffering = false;
-                                                         }, _cancelTokenPuller.Token)
+                                                         }, cancelTokenPuller.Token)
                         .ConfigureAwait(false);
 
                     using (var streamRead = webResponse.GetResponseStream())
@@ -336,7 +338,7 @@ namespace Lantedor.Mobile.Client.Video
 
 
 
-        private async Task JpegFrameReadyTask()
+        private async Task JpegFrameReadyTask(CancellationTokenSource cancelTokenPuller)
         {
             try
             {
@@ -354,13 +356,13 @@ namespace Lantedor.Mobile.Client.Video
 
                 using (var streamWriter = new AsyncStreamWriter(stream))
                 {
-                    while (!_disposed && !_cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn && _pullStarted)
+                    while (!_disposed && !cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn && _pullStarted)
                     {
                         // One byte followed by a flush is one frame request. The loop then waits
                         // until the reader signals that it is ready for another frame.
                         await streamWriter.WriteAsync(1).ConfigureAwait(false);
                         await stream.FlushAsync().ConfigureAwait(false);
-                        await _frameReady.WaitAsync(_cancelTokenPuller.Token).ConfigureAwait(false);
+                        await _frameReady.WaitAsync(cancelTokenPuller.Token).ConfigureAwait(false);
                     }
                 }
                 
@@ -372,7 +374,7 @@ namespace Lantedor.Mobile.Client.Video
 
                 // Losing the request channel stalls frame delivery, so the whole pull is
                 // cancelled.
-                _cancelTokenPuller.Cancel();
+                cancelTokenPuller.Cancel();
             }
         }
 
@@ -385,9 +387,10 @@ namespace Lantedor.Mobile.Client.Video
         {
             // Each image gets its own linked token that times out after 2 s. A stalled frame is
             // re-requested instead of hanging forever.
-            while (!_disposed && !_cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn && _pullStarted)
+            var cancelTokenPuller = _cancelTokenPuller;
+            while (!_disposed && !cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn && _pullStarted)
             {
-                using (var cancelToken = CancellationTokenSource.CreateLinkedTokenSource(_cancelTokenPuller.Token))
+                using (var cancelToken = CancellationTokenSource.CreateLinkedTokenSource(cancelTokenPuller.Token))
                 {
                     try
                     {
@@ -402,7 +405,7 @@ namespace Lantedor.Mobile.Client.Video
                     {
                         // A per-image timeout while everything is still running is treated as a
                         // lost request: a new frame is asked for and reading continues.
-                        if (!_disposed && !_cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn &&
+                        if (!_disposed && !cancelTokenPuller.IsCancellationRequested && _mobileClient.IsLoggedOn &&
                             cancelToken.IsCancellationRequested)
                         {
                             _frameReady.Set();
@@ -411,7 +414,7 @@ namespace Lantedor.Mobile.Client.Video
                         {
                             // Any other failure waits in 2 s steps until the REST service answers.
                             // The caller then reopens the stream.
-                            while (!_cancelTokenPuller.IsCancellationRequested)
+                            while (!cancelTokenPuller.IsCancellationRequested)
                             {
                                 await Task.Delay(TimeToWaitBeforeCheckingConnection);
 
@@ -461,13 +464,17 @@ namespace Lantedor.Mobile.Client.Video
 
             var dataSize = BitConverter.ToInt32(_frameHeader, 0);
 
-            // A size of -1 or a failed header read skips this frame and asks for another without
-            // ending the stream.
+            // A size of -1 skips this frame and asks for another without ending the stream. A
+            // failed header read throws, so the caller handles it as a timeout or a lost connection.
             if (dataSize == -1 || readResult == false)
             {
                 if (ReceptionScoreEnabled && readResult == false)
                 {
                     ReceptionHealthy = false;
+                }
+                if (readResult == false)
+                {
+                    throw new IOException("Frame header could not be read");
                 }
                 //Request a new jpeg image
                 _frameReady.Set();
