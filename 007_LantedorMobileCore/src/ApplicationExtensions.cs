@@ -37,8 +37,8 @@ namespace Lantedor.Mobile.Core
         }
 
         /// <summary>
-        /// If the application is a host whose DiagnosticTracer is null, the null-conditional yields
-        /// a null task and awaiting it throws NullReferenceException.
+        /// If the application is a host whose DiagnosticTracer is null, the call returns default(T)
+        /// just as it does for a non-host application.
         /// </summary>
         public static async Task<T> TraceActionPerformanceAsync<T, T1, T2, T3, T4, T5, T6>(
             this Application application,
@@ -54,7 +54,7 @@ namespace Lantedor.Mobile.Core
         {
             // The pattern match skips the tracer for non-host applications, which then get
             // default(T), for example null for reference types or 0 for int.
-            if (application is IDiagnosticHost host)
+            if (application is IDiagnosticHost host && host.DiagnosticTracer != null)
             {
                 return await host.DiagnosticTracer?.TraceActionPerformanceAsync(action,
                                                                          timeLimit,
@@ -87,7 +87,7 @@ namespace Lantedor.Mobile.Core
             [CallerMemberName] string methodName = "",
             params object[] parameters)
         {
-            if (application is IDiagnosticHost host)
+            if (application is IDiagnosticHost host && host.DiagnosticTracer != null)
             {
                 return await host.DiagnosticTracer?.TraceActionPerformanceAsync(action,
                                                                          timeLimit,
@@ -117,7 +117,7 @@ namespace Lantedor.Mobile.Core
                                                                      [CallerMemberName] string methodName = "",
                                                                      params object[] parameters)
         {
-            if (application is IDiagnosticHost host)
+            if (application is IDiagnosticHost host && host.DiagnosticTracer != null)
             {
                 await host.DiagnosticTracer?.TraceActionPerformanceAsync(action,
                                                                          timeLimit,
@@ -144,7 +144,7 @@ namespace Lantedor.Mobile.Core
                                                                      [CallerMemberName] string methodName = "")
         {
             // The action is never invoked when the application is not a diagnostic host.
-            if (application is IDiagnosticHost host)
+            if (application is IDiagnosticHost host && host.DiagnosticTracer != null)
             {
                 await host.DiagnosticTracer?.TraceActionPerformanceAsync(action,
                                                                          timeLimit,
