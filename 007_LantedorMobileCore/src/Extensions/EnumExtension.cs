@@ -15,9 +15,9 @@ namespace Lantedor.Mobile.Core.Extensions
         public static string ToText(this Enum value)
         {
             var attributes = (TextAttribute[])value.GetType().GetField(value.ToString())
-                .GetCustomAttributes(typeof(TextAttribute), false);
+                ?.GetCustomAttributes(typeof(TextAttribute), false);
 
-            return attributes.Length > 0 
+            return attributes != null && attributes.Length > 0 
                 ? attributes[0].Localize
                     ? ResourcesProvider.GetString(attributes[0].Text, true)
                     : attributes[0].Text 
