@@ -140,11 +140,11 @@ namespace Lantedor.Mobile.Core.Geolocation
                 _tokenSource?.Cancel();
                 _tokenSource?.Dispose();
                 _tokenSource = new CancellationTokenSource();
-                // The last known fix is preferred; a fresh fix is requested, with a 25 ms timeout,
+                // The last known fix is preferred; a fresh fix is requested, with a 25 s timeout,
                 // only when none exists.
                 var position = await CrossGeolocator.Current.GetLastKnownLocationAsync()
                                ?? await CrossGeolocator.Current.GetPositionAsync(
-                                   TimeSpan.FromMilliseconds(25),
+                                   TimeSpan.FromSeconds(25),
                                    _tokenSource.Token);
                 if (position != null)
                 {
