@@ -19,6 +19,7 @@ namespace Lantedor.Mobile.Core.Helpers
         private bool m_discardOnAction = false;
         private bool m_triggeredWhileSuspended = false;
         private int m_triggerCount = 0;
+        private readonly object m_lock = new object();
 
         public Debouncer(bool discardOnAction, Action action, int timeout, int maxTimeout)
         {
@@ -39,25 +40,28 @@ namespace Lantedor.Mobile.Core.Helpers
 
         public void Trigger()
         {
-            m_canceled = false;
-            // The max timer is armed only on the first trigger of a burst so later triggers cannot
-            // push it back.
-            if (m_triggerCount == 0)
+            lock (m_lock)
             {
-                m_maxTimer.Change(m_maxTimeout, -1);
-            }
+                m_canceled = false;
+                // The max timer is armed only on the first trigger of a burst so later triggers cannot
+                // push it back.
+                if (m_triggerCount == 0 && !m_suspended)
+                {
+                    m_maxTimer.Change(m_maxTimeout, -1);
+                }
 
-            m_triggerCount++;
+                m_triggerCount++;
 
-            if (!m_suspended)
-            {
-                // Each trigger restarts the quiet-period timer; with timeout 300, triggers at 0
-                // and 200 ms fire at 500 ms unless the max timer fires sooner.
-                m_timer.Change(m_timeout, -1);
-            }
-            else
-            {
-                m_triggeredWhileSuspended = true;
+                if (!m_suspended)
+                {
+                    // Each trigger restarts the quiet-period timer; with timeout 300, triggers at 0
+                    // and 200 ms fire at 500 ms unless the max timer fires sooner.
+                    m_timer.Change(m_timeout, -1);
+                }
+                else
+                {
+                    m_triggeredWhileSuspended = true;
+                }
             }
         }
 
@@ -78,8 +82,14 @@ namespace Lantedor.Mobile.Core.Helpers
             else
             {
                 // Suspending before the action makes triggers raised during the run only set a
-                // flag rather than restart the timers.
-                Suspend();
+                // flag rather than restart the timers. The timer that fires second finds the burst
+                // taken and returns.
+                lock (m_lock)
+                {
+                    if (m_suspended || m_triggerCount == 0)
+                        return;
+                    Suspend();
+                }
 
                 try
                 {
@@ -91,7 +101,8 @@ namespace Lantedor.Mobile.Core.Helpers
                 }
 
                 // Resume runs even when the action throws, because the exception is caught above.
-                Resume();
+                lock (m_lock)
+                    Resume();
             }
         }
 
@@ -106,10 +117,11 @@ namespace Lantedor.Mobile.Core.Helpers
         private void Resume()
         {
             m_suspended = false;
+            m_triggerCount = 0;
 
             // Triggers raised during the action start one new burst afterwards unless the
             // debouncer was built to discard them.
-            if (m_triggeredWhileSuspended && !m_discardOnAction)
+            if (m_triggeredWhileSuspended && !m_discardOnAction && m_action != null)
             {
                 m_triggeredWhileSuspended = false;
                 Trigger();
