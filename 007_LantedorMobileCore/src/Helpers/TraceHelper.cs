@@ -213,12 +213,15 @@ namespace Lantedor.Mobile.Core.Helpers
             var tracers = new Dictionary<string, int>();
             if (Application.Current is IDiagnosticHost host)
             {
-                // First and Last throw on an empty LastDiagnostics, so this assumes at least one
-                // diagnostic entry.
-                var start = host.DiagnosticTracer.LastDiagnostics.First().Timestamp;
-                var end = host.DiagnosticTracer.LastDiagnostics.Last().Timestamp;
-                traceProperties.Add("Start", start.ToLocalTime().ToLongTimeString());
-                traceProperties.Add("End", end.ToLocalTime().ToLongTimeString());
+                // First and Last throw on an empty LastDiagnostics, so Start and End are added only
+                // when there is at least one diagnostic entry.
+                if (host.DiagnosticTracer.LastDiagnostics.Any())
+                {
+                    var start = host.DiagnosticTracer.LastDiagnostics.First().Timestamp;
+                    var end = host.DiagnosticTracer.LastDiagnostics.Last().Timestamp;
+                    traceProperties.Add("Start", start.ToLocalTime().ToLongTimeString());
+                    traceProperties.Add("End", end.ToLocalTime().ToLongTimeString());
+                }
 
                 foreach (var trace in host.DiagnosticTracer.LastDiagnostics)
                 {
