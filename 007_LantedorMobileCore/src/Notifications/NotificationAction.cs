@@ -1,7 +1,7 @@
 namespace Lantedor.Mobile.Core.Notifications
 {
     /// <summary>
-    /// Numbers must stay aligned with the plugin's enum, because conversion is a plain cast.
+    /// Names must stay aligned with the plugin's enum, because conversion matches by name.
     /// </summary>
     public enum NotificationAction
     {
@@ -14,8 +14,11 @@ namespace Lantedor.Mobile.Core.Notifications
     {
         internal static NotificationAction ToInternal(this Plugin.Toasts.NotificationAction action)
         {
-            // A plugin value with no match here keeps its number as an unnamed member.
-            return (NotificationAction)action;
+            // A plugin value with no match here becomes Unknown.
+            return System.Enum.TryParse(action.ToString(), out NotificationAction result)
+                && System.Enum.IsDefined(typeof(NotificationAction), result)
+                ? result
+                : NotificationAction.Unknown;
         }
     }
 }
