@@ -266,6 +266,8 @@ namespace Lantedor.Mobile.Core.Services
 
             parameters = (Navigation.TaskCompletionNavigationParameters<T>)UpdateNavigationParameters(parameters, name, true, animated);
             var navigationResult = await NavigateAsync(pageNavigationService, name, parameters, true, animated).ConfigureAwait(false);
+            if (navigationResult?.Success != true)
+                return new NavigationResult<T>(result, navigationResult);
             result = await parameters.TaskCompletion.Task.ConfigureAwait(false);
 
             await GoBackAsync(ActivePageNavigationService, useModalNavigation: true, animated: animated).ConfigureAwait(false);
