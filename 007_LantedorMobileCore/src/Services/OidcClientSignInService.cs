@@ -50,10 +50,11 @@ namespace Lantedor.Mobile.Core.Services
 
         private string ExtractUrlFromDirectory(string directory, string location = _MOBILE_REST_LOCATION)
         {
-            directory = directory.Trim();
+            directory = directory.Trim().TrimEnd('/');
             var url = location;
+            var schemeEnd = directory.IndexOf("://", StringComparison.Ordinal);
             
-            if (directory.Contains("/"))
+            if (directory.LastIndexOf('/') > (schemeEnd < 0 ? -1 : schemeEnd + 2))
             {
                 directory = directory.TrimEnd('/');
 
