@@ -63,10 +63,17 @@ namespace Lantedor.Mobile.Correlation.Components
 				report.CreationTimeEnd = t;
 
 				_isQuerying = true;
-				var reportResult = await _client.QueryAsync<IncidentReportResult>(report, token);
+				IncidentReportResult reportResult;
+				try
+				{
+					reportResult = await _client.QueryAsync<IncidentReportResult>(report, token);
+				}
+				finally
+				{
+					_isQuerying = false;
+				}
 
-				// On a null result _isQueried stays false, but _isQuerying stays true, so no later
-				// query runs until ClearAsync.
+				// On a null result _isQueried stays false, so a later query tries again.
 				if (reportResult is not null)
 				{
 					_isQueried = true;
