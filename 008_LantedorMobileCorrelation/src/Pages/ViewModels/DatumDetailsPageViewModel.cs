@@ -166,10 +166,10 @@ namespace Lantedor.Mobile.Correlation.Pages.ViewModels
                             var regName = registration?.PluginDatatypeName;
 
                             // Groups from GroupBy are never empty, so FirstOrDefault always yields
-                            // a record; icon itself is dereferenced without a null check.
+                            // a record; a missing icon gives the group a null image.
                             var icon = _datumFormattingService.GetIcon(group.FirstOrDefault());
 
-                            _values.Add(new TypeItem(regName, (icon.Icon as DatumImageWrapper)?.ImageSource, group.ToList()));
+                            _values.Add(new TypeItem(regName, (icon?.Icon as DatumImageWrapper)?.ImageSource, group.ToList()));
                         }
                     }
                 }
