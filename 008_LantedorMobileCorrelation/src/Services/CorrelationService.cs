@@ -625,12 +625,12 @@ namespace Lantedor.Mobile.Correlation.Services
                 HashSet<string> terms = kv.Value;
 
                 ExtendedAttributeSearchTerm searchTerm = null;
-                // A single ignored value is sent as a StringEquals term, while two or more are
-                // joined with commas into one exclusion list. A value that itself contains a comma
-                // would be split on the server side.
+                // A single ignored value is sent as a one-entry exclusion list, while two or more
+                // are joined with commas into one exclusion list. A value that itself contains a
+                // comma would be split on the server side.
                 if (terms.Count == 1)
                 {
-                    searchTerm = ExtendedAttributeSearchTerm.BuildStringComparison(field, ExtendedAttributeSearchComparison.StringEquals, terms.FirstOrDefault());
+                    searchTerm = ExtendedAttributeSearchTerm.BuildStringComparison(field, ExtendedAttributeSearchComparison.StringNotContainedInList, terms.FirstOrDefault());
                 }
                 else
                 {
