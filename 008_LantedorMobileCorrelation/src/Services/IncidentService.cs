@@ -127,9 +127,8 @@ namespace Lantedor.Mobile.Correlation.Services
 
             newIncident.Title     = title;
             newIncident.Notes     = description;
-            // The timestamp parameter is not used. The incident is stamped with the current UTC
-            // time.
-            newIncident.Timestamp = DateTime.UtcNow;
+            // The incident is stamped with the supplied timestamp.
+            newIncident.Timestamp = timestamp;
 
             // A HashSet removes duplicates when a camera is also passed in references.
             var referenceIds = new HashSet<Guid>();
