@@ -27,10 +27,10 @@ namespace Lantedor.Mobile.General.Components.Widgets
 
         public override Task<IList<object>> GetMainEntitiesAsync(IList<object> items)
         {
-            // Nothing to gather without items or an alarm service; the result here is a null task
-            // rather than an empty list, so callers must handle null.
+            // Nothing to gather without items or an alarm service; the result here is a completed
+            // task holding null, as in the base, so callers stop.
             if (items?.Any() != true || _alarmService == null)
-                return default;
+                return Task.FromResult<IList<object>>(null);
 
             var list = new List<object>();
             foreach (var item in items)
