@@ -46,6 +46,12 @@ namespace Lantedor.Mobile.General.Components.Widgets.User
                     continue;
                 }
 
+                if (item is MobileApplicationEntity mobileApp)
+                {
+                    result.Add(mobileApp);
+                    continue;
+                }
+
                 // A map object is resolved to its mobile application, and dropped when the cache
                 // has none.
                 if (item is IEntityMapObject mapObject)
