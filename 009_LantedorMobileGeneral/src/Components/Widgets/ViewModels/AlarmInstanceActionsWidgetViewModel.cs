@@ -89,6 +89,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
         public override async Task SetManagedItem(object managedItem, IEntitiesPrivileges entitiesPrivileges, bool isCompact = false)
         {
             var instances = new List<IAlarmInstance>();
+            OtherInstancesCount = 0;
             if (managedItem is IAlarmInstance instance)
             {
                 instances.Add(instance);
@@ -97,16 +98,20 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
             {
                 instances.AddRange(managedItems);
                 // Counts every instance after the first, so a list of three gives two; a single
-                // instance leaves the previous count untouched.
+                // instance keeps the count at zero.
                 OtherInstancesCount = instances.Count() - 1;
             }
 
-            // The flag and text are only ever set here, never cleared, so a later call with fewer
-            // instances keeps the earlier values.
+            // The flag and text are set here, and cleared when there are no other instances.
             if (OtherInstancesCount >= 1)
             {
                 HaveOtherInstances = true;
                 ShowOtherInstancesCommandText = $"Show {OtherInstancesCount} other instances";
+            }
+            else
+            {
+                HaveOtherInstances = false;
+                ShowOtherInstancesCommandText = null;
             }
 
             // Null when the managed item is neither an instance nor a list of instances, or the
@@ -147,10 +152,12 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
             // Cleared first so a location from a previously shown instance cannot be reused for
             // zooming.
             _alarmInstanceLocation = null;
+            _isSourceAvailableOnMap = false;
+            AvailableOnMap = false;
            
             bool privilegeGranted = WorkspaceSecurityCenterClient.IdentityClaims.GrantedPrivileges.Contains(new Guid("{17574dde-92d5-430b-b4ab-24b50b48d063}"));
             
-            // Without the privilege or a map service the button stays in its previous state.
+            // Without the privilege or a map service the button stays hidden.
             if (!privilegeGranted || _mapService == null)
                 return;
 
