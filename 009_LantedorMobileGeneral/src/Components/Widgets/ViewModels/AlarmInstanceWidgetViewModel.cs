@@ -118,9 +118,9 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
                 var triggerTime = _timeFormatService.ToSmartDateTimeString(AlarmInstance.TriggerTime, true, false);
                 TriggerHeader = $"{triggerTime} - {AlarmInstance.SourceName}";
 
-                // Never reset to false, so a widget reused for an empty item keeps its earlier
-                // sliding behaviour.
-                SingleInstance = true;
+                // Not set for an empty item, so a widget reused for one keeps its earlier sliding
+                // behaviour.
+                SingleInstance = instances.Count == 1;
                 var alarmEntity = await EntityCache.GetEntityAsync<AlarmEntity>(AlarmInstance.AlarmId);
 
                 if (alarmEntity != null)
@@ -135,7 +135,7 @@ namespace Lantedor.Mobile.General.Components.Widgets.ViewModels
 
             Header = header;
 
-            await base.SetManagedItem(managedItem, entitiesPrivileges);
+            await base.SetManagedItem(managedItem, entitiesPrivileges, isCompact);
         }
 
         /// <summary>
