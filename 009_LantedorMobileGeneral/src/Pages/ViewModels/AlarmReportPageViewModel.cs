@@ -338,6 +338,7 @@ namespace Lantedor.Mobile.General.Pages.ViewModels
 
             if (!_workspaceSecurityCenterClient.IsLoggedOn)
             {
+                IsBusy = false;
                 return;
             }
 
