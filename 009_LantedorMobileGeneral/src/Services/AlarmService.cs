@@ -358,6 +358,7 @@ namespace Lantedor.Mobile.General.Services
             try
             {
                 _entityCache?.Dispose();
+                _detectionRegistrationDone.Clear();
                 // Any earlier cache is disposed before a new one is built, because InitAsync runs
                 // again on each Connected event.
                 _entityCache = _workspaceSecurityCenterClient.BuildEntityMonitor(1000, 10000);
