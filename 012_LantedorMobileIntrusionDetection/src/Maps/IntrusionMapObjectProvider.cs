@@ -294,7 +294,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Maps
 			// ids in both are checked for changes.
 			var allMapObjects = await GetAllProvidableMapObjects(mapId, true);
 			var mapObjects = allMapObjects.ToDictionary(mapObject => mapObject.GuidValue);
-			var queried = await _mapService.QueryCacheAsync(mapObject => mapObjects.ContainsKey(mapObject.GuidValue), UniqueId);
+			var queried = await _mapService.QueryCacheAsync(mapObject => true, UniqueId);
 			var existingMapObjects = queried.ToDictionary(mapObject => mapObject.GuidValue);
 
 			existingMapObjects.Where(existingMapObject => !mapObjects.ContainsKey(existingMapObject.Key)).Select(entry => entry.Value).ForEach(toRemove.Add);
@@ -364,7 +364,7 @@ namespace Lantedor.Mobile.IntrusionDetection.Maps
 			if (toAdd.Any() || toRemove.Any() || toInvalidate.Any())
 			{
 				var filter = toAdd.Select(mapObject => mapObject.GuidValue);
-				var fullDataMapObjectsToAdd = await GetAllMapObjects(mapId, filter, false);
+				var fullDataMapObjectsToAdd = toAdd.Any() ? await GetAllMapObjects(mapId, filter, false) : Enumerable.Empty<IMobileMapObject>();
 				var addedItems = CreateMapObjects(fullDataMapObjectsToAdd);
 
 				Invalidated?.Invoke(this, new InvalidatedEventArgs(addedItems, toRemove, toInvalidate));
