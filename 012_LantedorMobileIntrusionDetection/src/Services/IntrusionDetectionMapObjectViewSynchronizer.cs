@@ -55,13 +55,22 @@ namespace Lantedor.Mobile.IntrusionDetection.Services
 
                 newMapObjects.ForEach(_entityMapObjectTracker.Track);
 
-                var entityIds = GetEntityIds(newMapObjects);
+                try
+                {
+                    var entityIds = GetEntityIds(newMapObjects);
 
-                var intrusionEntities = await _intrusionEntityDownloader.GetEntitiesAsync(entityIds);
+                    var intrusionEntities = await _intrusionEntityDownloader.GetEntitiesAsync(entityIds);
 
-                // Exceptions are traced and swallowed, so callers never see failures. A download
-                // failure leaves the objects tracked without listening.
-                await _entityStateChangeNotifier.ListenToAsync(intrusionEntities);
+                    // Exceptions are traced and swallowed, so callers never see failures. A download
+                    // or listen failure untracks the new objects so a later call can retry them.
+                    await _entityStateChangeNotifier.ListenToAsync(intrusionEntities);
+                }
+                catch
+                {
+                    foreach (var newMapObject in newMapObjects)
+                        _entityMapObjectTracker.UntrackMapObject(newMapObject);
+                    throw;
+                }
             }
             catch (Exception e)
             {
