@@ -76,7 +76,10 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
             var searcherResults = new List<MapSearcherResult>();
 
             // Get the map
-            var map = await _cacheTask.GetEntityAsync<MobileMapEntity>(context.MapId);
+            var cacheTask = _cacheTask;
+            if (cacheTask == null)
+                return searcherResults;
+            var map = await cacheTask.GetEntityAsync<MobileMapEntity>(context.MapId);
             if (map != null)
             {
                 // Get the objects of the map
@@ -128,10 +131,14 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
         {
             var mapObjectsCreated = new List<IMapObject>();
 
-            var map = await _cacheTask.GetEntityAsync<MobileMapEntity>(context.MapId);
+            var cacheTask = _cacheTask;
+            if (cacheTask == null)
+                return mapObjectsCreated;
+            var map = await cacheTask.GetEntityAsync<MobileMapEntity>(context.MapId);
 
             // Detect change
-            await _cacheTask.DetectRelationChangeAsync(() => map.GetMapObjectsAsync(true), null,
+            if (map != null)
+                await cacheTask.DetectRelationChangeAsync(() => map.GetMapObjectsAsync(true), null,
                                                        async (firstEntity, secondEntity) => await InvalidateMapObjects(context.MapId));
 
             if (map != null)
@@ -469,7 +476,7 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
 
         private void OnWorkspaceSecurityCenterClientDisconnected(object sender, DisconnectedEventArgs disconnectedEventArgs)
         {
-            // Any query that runs between disconnect and reconnect dereferences a null _cacheTask.
+            // Any query that runs between disconnect and reconnect returns no objects.
             _cacheTask?.Dispose();
             _cacheTask = null;
         }
