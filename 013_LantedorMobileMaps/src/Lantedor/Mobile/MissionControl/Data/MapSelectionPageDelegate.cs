@@ -15,6 +15,7 @@ namespace Lantedor.Mobile.MissionControl.Data
     public class MapSelectionPageDelegate : Windows.Controls.Data.EntitiesSelectionPageDelegate
     {
         private IList<Sdk.Rest.Client.Client.Interfaces.IMapObject> _selectableMapObjects;
+        private int _lastQueriedPage = int.MaxValue;
 
         public override DataTemplateSelector ItemTemplateSelector => new MapSelectionPageDataTemplateSelector();
 
@@ -32,8 +33,12 @@ namespace Lantedor.Mobile.MissionControl.Data
         public override async Task<IList<Interfaces.Data.IElementView>> Query(int page, string searchQuery, int pageSize)
         {
             var elementViews = await base.Query(page, searchQuery, pageSize);
+            // A page index that does not grow starts a new listing; incidents are added only there.
+            var isFirstPage = page <= _lastQueriedPage;
+            _lastQueriedPage = page;
             // Incident map objects are matched by name or display id, case-insensitively; an empty
             // query keeps every incident.
+            if (isFirstPage)
             foreach (var incidentMapObject in _selectableMapObjects.OfType<Interfaces.Maps.IMcIncidentMapObject>().Where(i =>
                     (String.IsNullOrEmpty(searchQuery) || i.Incident.Name.IndexOf(searchQuery, StringComparison.OrdinalIgnoreCase) >= 0
                      || i.Incident.DisplayId.IndexOf(searchQuery, StringComparison.OrdinalIgnoreCase) >= 0)))
