@@ -84,7 +84,7 @@ namespace Lantedor.Mobile.Maps
                     // succeeded or not.
                     _mapObject.TryLoadPictureAsync(_cachingService).ContinueWith((Task task) =>
                     {
-                        OnUpdated();
+                        Device.BeginInvokeOnMainThread(() => OnUpdated());
                     });
                 }
                 else
