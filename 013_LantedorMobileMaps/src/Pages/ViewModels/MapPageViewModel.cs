@@ -1837,11 +1837,11 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                     foreach (MobileApplicationEntity application in applicationEntities)
                     {
                         // A mobile app with no logged user is dropped unless the filter shows
-                        // offline users. The match is on GuidValue against the application id. If
+                        // offline users. The match is on Link against the application id. If
                         // no item matches, Remove receives null and the list is left unchanged.
                         if (application.LoggedUser == Guid.Empty && !_mapPageFilter.ShowOfflineUsers)
                         {
-                            allMapObjects.Remove(allMapObjects.FirstOrDefault(item => item.GuidValue.Equals(application.Id)));
+                            allMapObjects.Remove(allMapObjects.FirstOrDefault(item => item.Link == application.Id));
                         }
                     }
 
