@@ -248,12 +248,11 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
                             var sorted = new List<SearchResult>(result.Results.Count);
                             foreach (var res in result.Results)
                             {
-                                // Once cancelled, the whole shared list is cleared and this
-                                // searcher adds only what it has gathered so far; the outer loop
-                                // still calls the remaining searchers.
+                                // Once cancelled, this searcher's gathered results are dropped and
+                                // it adds nothing; the outer loop still calls the remaining searchers.
                                 if (cancelToken.IsCancellationRequested)
                                 {
-                                    _searchResults.Clear();
+                                    sorted.Clear();
                                     break;
                                 }
 
@@ -388,7 +387,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
             if (x == null && y == null) return 0;
             if (x == null) return -1;
             if (y == null) return 1;
-            if (x.Distance == null) return -1;
+            if (x.Distance == null) return y.Distance == null ? 0 : -1;
             if (y.Distance == null) return 1;
             return ((Distance) x.Distance).CompareTo(y.Distance.Value);
         }
