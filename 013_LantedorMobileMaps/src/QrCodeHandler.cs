@@ -24,7 +24,7 @@ namespace Lantedor.Mobile.Maps
 
         private static TService GetService<TService>()
         {
-            return _container.Resolve<TService>();
+            return _container.Resolve<TService>(IfUnresolved.ReturnDefault);
         }
 
         /// <summary>
