@@ -78,9 +78,9 @@ namespace Lantedor.Mobile.Maps.Services
             // among the map's presets are dropped by the Intersect.
             var userFavorites = favoritePresets.FirstOrDefault(x => x.Key == _securityCenterClient.IdentityClaims.UserId).Value;
             var filteredPresets = userFavorites?.FirstOrDefault(x => x.Key == _mapId).Value;
-            // If _mapPresets is still null here, Select throws whenever the user has saved names
-            // for this map.
-            var existingPresets = filteredPresets?.Intersect(_mapPresets.Select(x => x.Name))?.ToList();
+            // If _mapPresets is still null here, none of the user's saved names for this map
+            // are matched.
+            var existingPresets = filteredPresets?.Intersect(_mapPresets?.Select(x => x.Name) ?? Enumerable.Empty<string>())?.ToList();
 
             if (existingPresets != null && _mapPresets != null)
             {
