@@ -1068,9 +1068,8 @@ namespace Lantedor.Mobile.Maps.Services
         public void ClearSearchPin()
         {
             _lastSearchPinInfo = null;
-            // The stored pin is cleared first. The control is called without a null check, unlike
-            // SetSearchPin.
-            _mapControl.ClearSearchPin();
+            // The stored pin is cleared first. The control is only called when one is set.
+            _mapControl?.ClearSearchPin();
         }
 
         public void SetViewArea(IBounds viewArea)
