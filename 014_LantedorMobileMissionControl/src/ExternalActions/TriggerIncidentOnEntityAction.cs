@@ -31,13 +31,13 @@ namespace Lantedor.Mobile.MissionControl.ExternalActions
             IsEnable = _incidentTriggerService.CanTriggerIncident;
         }
 
-        private Task Execute(object? parameter)
+        private async Task Execute(object? parameter)
         {
             try
             {
                 // _isExecuting is meant to drop a second tap while a trigger is already running.
                 if (!(parameter is WidgetViewModel widgetViewModel) || _isExecuting)
-                    return Task.CompletedTask;
+                    return;
                 
                 _isExecuting = true; 
                 
@@ -47,9 +47,9 @@ namespace Lantedor.Mobile.MissionControl.ExternalActions
                     ? (alarmInstanceWidgetViewModel.AlarmInstance.AlarmId, alarmInstanceWidgetViewModel.AlarmInstance.AlarmName)
                     : (widgetViewModel.CurrentEntity.Id, widgetViewModel.CurrentEntity.Name);
                 
-                // The finally block runs when this call returns its Task and not when the Task
-                // completes, so _isExecuting is cleared before navigation finishes.
-                return _incidentTriggerService.NavigateToTriggerIncident(new IncidentLocation(alarmId), alarmName);
+                // The finally block runs once navigation has completed, so _isExecuting stays set
+                // until then.
+                await _incidentTriggerService.NavigateToTriggerIncident(new IncidentLocation(alarmId), alarmName);
             }
             catch (Exception e)
             {
@@ -62,7 +62,7 @@ namespace Lantedor.Mobile.MissionControl.ExternalActions
                 _isExecuting = false;
             }
 
-            return Task.CompletedTask;
+            return;
         }
 
         public bool IsApplicable(object? sender)
