@@ -211,7 +211,8 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             // IsBusy is set before the provider initializes, so paging and the refresh command are
             // blocked until the refresh finishes.
             IsBusy = true;
-            await _incidentProvider?.Initialize(false);
+            if (_incidentProvider != null)
+                await _incidentProvider.Initialize(false);
             RefreshCommand.Execute();
         }
 
@@ -239,7 +240,8 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
                 // success. The previous selection is then restored by id because the list may have
                 // been rebuilt. With no previous selection, Guid.Empty is passed, which clears any
                 // selection.
-                await _incidentProvider?.FetchFirst(25);
+                if (_incidentProvider != null)
+                    await _incidentProvider.FetchFirst(25);
                 IsLicenseExceeded = false;
                 SelectIncident(_selectedIncident?.Id ?? Guid.Empty);
             }
