@@ -324,6 +324,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             if (incidentItem == null) return;
 
             var priority = _priorities.FirstOrDefault(s => s.Id == priorityChangedEvent.PriorityId);
+            if (priority == null) return;
             incidentItem.PriorityName = priority.Name;
             Application.Current.Trace("Debug", $"Completed priority changed for incident nb {incidentItem.DisplayId}");
         }
@@ -508,11 +509,14 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             // triggered earlier than it. For trigger times 10:05, 10:03 and 10:01 and a new 10:04
             // incident, the first earlier item is 10:03 at index 1, so the insert lands at index
             // 1. If no item is earlier, the position is the end of the list.
-            var incidentAfter = _incidents.FirstOrDefault(i => i.TriggerTime < incident.TriggerTimeUtc);
-            var position = incidentAfter == null ? _incidents.Count : _incidents.IndexOf(incidentAfter);
-            // The position is computed on the calling thread, but the insert runs later on the
-            // main thread because the bound collection raises UI change notifications.
-            Device.BeginInvokeOnMainThread(() => _incidents.Insert(position, incidentItem));
+            // The position is computed and the insert runs on the main thread, because the bound
+            // collection raises UI change notifications and is changed there.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                var incidentAfter = _incidents.FirstOrDefault(i => i.TriggerTime < incident.TriggerTimeUtc);
+                var position = incidentAfter == null ? _incidents.Count : _incidents.IndexOf(incidentAfter);
+                _incidents.Insert(position, incidentItem);
+            });
             Application.Current.Trace("Debug", $"Completed add of incident nb {incidentItem.DisplayId}");
 
             return incidentItem;
