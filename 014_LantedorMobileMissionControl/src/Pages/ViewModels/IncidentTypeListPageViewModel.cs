@@ -87,22 +87,32 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
 
     private async Task FetchItems()
     {
-        // IsBusy disables RefreshCommand through ObservesProperty; it is not reset if a service
+        // IsBusy disables RefreshCommand through ObservesProperty; it is reset even if a service
         // call throws.
         IsBusy = true;
-        var types = await _typeService.GetIncidentTypes();
-        var categories = await _categoryService.GetCategories();
-        var typeItems = await CreateItemForType(types);
-        var categoryItems = await CreateItemForCategory(categories);
-        // Types and categories share one flat list so the tree can nest types under categories and
-        // categories under parent categories.
-        typeItems.AddRange(categoryItems);
-        _rootItem = CreateHierarchicalTypeItemTree(typeItems);
-        VisibileItems = _rootItem.Children;
-        // Clearing the search text runs OnSearchChanged, which resets the breadcrumb, so both
-        // branches leave the breadcrumb at the root.
-        ResetOrClearSearch();
-        IsBusy = false;
+        try
+        {
+            var types = await _typeService.GetIncidentTypes();
+            var categories = await _categoryService.GetCategories();
+            var typeItems = await CreateItemForType(types);
+            var categoryItems = await CreateItemForCategory(categories);
+            // Types and categories share one flat list so the tree can nest types under categories and
+            // categories under parent categories.
+            typeItems.AddRange(categoryItems);
+            _rootItem = CreateHierarchicalTypeItemTree(typeItems);
+            VisibileItems = _rootItem.Children;
+            // Clearing the search text runs OnSearchChanged, which resets the breadcrumb, so both
+            // branches leave the breadcrumb at the root.
+            ResetOrClearSearch();
+        }
+        catch (Exception e)
+        {
+            Application.Current.Trace("Unable to fetch incident type items", e);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     private void ExecuteGoToItem(BreadcrumbItem item)
@@ -188,9 +198,9 @@ public class IncidentTypeListPageViewModel : PageViewModelBase
 
     private void ExecuteChooseIncidentTypeCommand(IncidentTypeItem incidentType)
     {
-        // Completes the caller's pending task with the chosen type; this requires OnNavigatedTo to
-        // have received Parameters, and a second choice on the same source throws.
-        _taskCompletion.SetResult(incidentType);
+        // Completes the caller's pending task with the chosen type; without Parameters from
+        // OnNavigatedTo, or after a first choice, nothing further happens.
+        _taskCompletion?.TrySetResult(incidentType);
     }
 
     public override bool OnAndroidBackButtonPressed()
