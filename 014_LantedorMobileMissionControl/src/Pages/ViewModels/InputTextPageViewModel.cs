@@ -49,7 +49,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             {
                 // The result is set before navigating back, so the caller resumes as the page
                 // closes.
-                _taskCompletionSource.SetResult(Text);
+                _taskCompletionSource.TrySetResult(Text);
                 await navigationService.GoBackAsync();
             },
             () => !string.IsNullOrEmpty(Text))
@@ -59,7 +59,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             CancelCommand = new ActionCommand(async () =>
             {
                 // Cancelling yields an empty string, which confirming cannot produce.
-                _taskCompletionSource.SetResult(string.Empty);
+                _taskCompletionSource.TrySetResult(string.Empty);
                 await navigationService.GoBackAsync();
             });
         }
