@@ -39,6 +39,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
 
         private int _remainingItemsThreshold = 1;
         private Guid _incidentId;
+        private int _nbEventsLoaded;
 
         private IDisposable _incidentEventObserver;
 
@@ -142,7 +143,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
         }
 
         /// <summary>
-        /// The offset is the number of items already shown, so a page of 25 after 50 loaded items
+        /// The offset is the number of events already loaded, so a page of 25 after 50 loaded events
         /// asks for events 50 to 74.
         /// </summary>
         private async Task GetActivities(Guid incidentId, int offset = 0)
@@ -150,6 +151,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             try
             {
                 (bool isSucccessful, IList<IncidentEvent> events) = await _incidentEventsService.GetEvents(incidentId, offset, _nbActivitiesToGet);
+                _nbEventsLoaded = offset + (events?.Count ?? 0);
 
                 if (events != null && events.Any())
                 {
@@ -202,15 +204,15 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
             // The count is read before waiting so a caller queued behind a load that already added
             // items sees a changed total and skips the fetch, which stops the same page being
             // requested twice.
-            int nbActivities = ActivityGroups.Sum(activities => activities.Count);
+            int nbActivities = _nbEventsLoaded;
 
-            // Only one paging load runs at a time, since the offset comes from the current item
+            // Only one paging load runs at a time, since the offset comes from the current event
             // count and overlapping loads would read the same offset.
             await _activitiesSemaphoreSlim.WaitAsync();
 
             try
             {
-                int newNbActivities = ActivityGroups.Sum(activities => activities.Count);
+                int newNbActivities = _nbEventsLoaded;
                 if (nbActivities == newNbActivities)
                 {
                     await GetActivities(_incidentId, nbActivities);
