@@ -333,9 +333,8 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
 
                 var currentStep = procedure.Steps.FirstOrDefault(s => s.Id == _incidentItem.CurrentStepId);
 
-                // A null Options passes this check because ?.Any() yields null, not false; only an
-                // explicitly empty list closes the page.
-                if (currentStep == null || currentStep.Options?.Any() == false)
+                // A step with null or empty Options has nothing to answer, so the page closes.
+                if (currentStep == null || currentStep.Options?.Any() != true)
                 {
                     GoBack();
                     return;
@@ -437,15 +436,14 @@ namespace Lantedor.Mobile.MissionControl.Pages.ViewModels
 
         private async Task OnNoChoiceRequested()
         {
-            // Relies on Options following the step's order, with Yes first and No last; in YesNo
-            // mode there are exactly two options.
-            var lastOption = _options.Last();
+            // In YesNo mode there are exactly two options, the Yes and the No option.
+            var lastOption = _options.First(o => o.Id == ProcedureChoiceGuids.OptionNoId);
             await SendOptionRequest(lastOption.Id);
         }
 
         private async Task OnYesChoiceRequested()
         {
-            var firstOption = _options.First();
+            var firstOption = _options.First(o => o.Id == ProcedureChoiceGuids.OptionYesId);
             await SendOptionRequest(firstOption.Id);
         }
 
