@@ -76,7 +76,7 @@ namespace Lantedor.Mobile.MissionControl.Services.Api
                 if (incidentEvent != null) events.Add(incidentEvent);
             }
 
-            var done = events.Count <= toDownload;
+            var done = results.Count <= toDownload;
 
             return (done, events.Take(toDownload).ToList());
         }
