@@ -69,7 +69,7 @@ namespace Lantedor.Mobile.MissionControl.Services
                 // context exists.
                 MapEntity mapEntity = await _workspaceSecurityCenterClient.GetEntityAsync<MapEntity>(map, "AssociatedArea");
                 incidentLocation = new IncidentLocation(
-                    mapEntity.Id, incidentLocation.Latitude, incidentLocation.Longitude)
+                    mapEntity.AssociatedArea, incidentLocation.Latitude, incidentLocation.Longitude)
                 {
                     IsCurrentDeviceLocation = incidentLocation.IsCurrentDeviceLocation
                 };
