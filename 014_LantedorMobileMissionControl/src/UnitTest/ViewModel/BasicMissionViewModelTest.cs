@@ -25,7 +25,7 @@ namespace UnitTest.ViewModel
         {
             // A null selected mission identifier is the case under test; the drawer option list
             // must not be refreshed without a selected mission.
-            mapTracking.Setup(x => x.SelectedMissionIdentifier).Returns(null);
+            mapTracking.Setup(x => x.SelectedMissionIdentifier).Returns(() => null);
             var missionViewModel = new CreateMissionViewModel(navigationService: NavigationService.Object,
                                                  mapTracking: mapTracking.Object,
                                                  missionTracking: MissionTracking.Object);
