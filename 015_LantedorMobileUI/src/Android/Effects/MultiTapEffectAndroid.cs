@@ -175,6 +175,7 @@ namespace Lantedor.Mobile.UI.Android.Effects
                     else
                     {
                         e.Handled = false;
+                        _numberOfTap = 0;
                     }
                     break;
                 case MotionEventActions.Cancel:
