@@ -197,6 +197,7 @@ namespace Lantedor.Mobile.UI.Android.Video.Renderers
                 Console.WriteLine("Error occurred resetting codec with exception : " + e.Message);
                 // If reset fails, a fresh decoder replaces the old one.
                 _codec = global::Android.Media.MediaCodec.CreateDecoderByType("video/avc");
+                MediaCodecCallbackSet = false;
                 TryStartCodec();
             }
         }
