@@ -70,9 +70,13 @@ namespace Lantedor.Mobile.UI.Android.Video.Renderers
             }
             finally
             {
-                // The snapshot bitmap is recycled after encoding, so callers get only the bytes.
-                snapshotBitmap?.Recycle();
-                snapshotBitmap?.Dispose();
+                // A snapshot copy is recycled after encoding, so callers get only the bytes; the displayed bitmap is kept.
+                var displayedBitmap = (Drawable as global::Android.Graphics.Drawables.BitmapDrawable)?.Bitmap;
+                if (snapshotBitmap != null && !snapshotBitmap.Equals(displayedBitmap))
+                {
+                    snapshotBitmap.Recycle();
+                    snapshotBitmap.Dispose();
+                }
             }
 
             return bImageArray;
