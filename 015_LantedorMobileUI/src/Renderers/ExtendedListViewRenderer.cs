@@ -71,9 +71,9 @@ namespace Lantedor.Mobile.UI.Renderers
             {
                 newView.ScrollToTopRequested += OnScrollToTopRequested;
 
-                // Long-press and overscroll are only wired here when KeyboardDismissOnScroll is
-                // true at attach time. Later changes go through OnElementPropertyChanged.
-                if (Control != null && newView.KeyboardDismissOnScroll)
+                // Overscroll is only set here when KeyboardDismissOnScroll is true at attach
+                // time. Later changes go through OnElementPropertyChanged.
+                if (Control != null)
                 {
                     if (((ExtendedListView)Element).KeyboardDismissOnScroll)
                     {
@@ -85,7 +85,7 @@ namespace Lantedor.Mobile.UI.Renderers
                         Control.ItemLongClick += ExecuteLongPress;
                     }
 
-                    Control.OverScrollMode = OverScrollMode.IfContentScrolls;
+                    if (newView.KeyboardDismissOnScroll) Control.OverScrollMode = OverScrollMode.IfContentScrolls;
                 }
             }
         }
@@ -104,7 +104,7 @@ namespace Lantedor.Mobile.UI.Renderers
             {
                 if (e.PropertyName == nameof(ExtendedListView.ItemLongPressCommand))
                 {
-                    if (listView.ItemLongPressCommand != null) Control.ItemLongClick += ExecuteLongPress;
+                    if (listView.ItemLongPressCommand != null) { Control.ItemLongClick -= ExecuteLongPress; Control.ItemLongClick += ExecuteLongPress; }
                     else Control.ItemLongClick -= ExecuteLongPress;
                 }
 
