@@ -135,7 +135,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
         {
             // Fires on removals too, so compression is only undone while at least one recognizer
             // remains.
-            if (sender is Layout layout && layout.GestureRecognizers.Any())
+            if (AssociatedObject is Layout layout && layout.GestureRecognizers.Any())
                 SetCompressedLayoutValue(layout, false);
         }
 
