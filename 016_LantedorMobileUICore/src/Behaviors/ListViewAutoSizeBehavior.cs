@@ -24,12 +24,8 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
             // not change the height.
             if (e.PropertyName.Equals(nameof(ListView.ItemsSource)))
             {
-                // Setting ItemsSource to null unsubscribes this handler, so later sources are no
-                // longer measured.
                 if (this.AssociatedObject.ItemsSource is IList itemsSource)
                     this.AssociatedObject.HeightRequest = this.AssociatedObject.RowHeight * itemsSource.Count;
-                else if (this.AssociatedObject.ItemsSource == null)
-                    this.AssociatedObject.PropertyChanged -= this.OnListViewPropertyChanged;
             }
         }
     }
