@@ -51,7 +51,21 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
             typeof(GeolocationMode),
             typeof(MapGeolocationBehavior),
             null,
-            BindingMode.TwoWay);
+            BindingMode.TwoWay,
+            propertyChanged: OnGeolocationModePropertyChanged);
+
+        private static void OnGeolocationModePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var behavior = (MapGeolocationBehavior) bindable;
+            var mode = (GeolocationMode) newValue;
+            if (mode == behavior._currentTrackingState) return;
+
+            behavior.ChangeState(mode);
+            if (mode == GeolocationMode.Disabled)
+            {
+                behavior.RestoreMapCamera();
+            }
+        }
 
         public static readonly BindableProperty MapCameraChangedCommandProperty = BindableProperty.Create(
             nameof(MapCameraChangedCommand),
