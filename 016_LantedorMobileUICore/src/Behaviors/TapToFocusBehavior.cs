@@ -13,6 +13,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
     /// </summary>
     public class TapToFocusBehavior: BehaviorBase<View>
     {
+        private View _attachedView;
         public static BindableProperty VisualElementToFocusProperty = BindableProperty.Create(
             nameof(VisualElementToFocus),
             typeof(VisualElement),
@@ -32,6 +33,7 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
 
             if (bindable is View view)
             {
+                _attachedView = view;
                 var tapGestureRecognizer = view.GestureRecognizers.FirstOrDefault(i => i is TapGestureRecognizer);
                 if (tapGestureRecognizer is TapGestureRecognizer tapGesture)
                 {
@@ -63,10 +65,28 @@ namespace Lantedor.Mobile.UI.Core.Behaviors
         {
             // Unhooks the tap handler when the page disappears, while the behaviour itself stays
             // attached.
-            OnDetachingFrom(AssociatedObject);
+            OnDetachingFrom(_attachedView ?? AssociatedObject);
             if (sender is Page page)
             {
                 page.Disappearing -= CurrentPageOnDisappearing;
+                page.Appearing -= CurrentPageOnAppearing;
+                page.Appearing += CurrentPageOnAppearing;
+            }
+        }
+
+        private void CurrentPageOnAppearing(object sender, EventArgs e)
+        {
+            if (sender is Page page)
+            {
+                page.Appearing -= CurrentPageOnAppearing;
+                page.Disappearing -= CurrentPageOnDisappearing;
+                page.Disappearing += CurrentPageOnDisappearing;
+            }
+
+            if (_attachedView?.GestureRecognizers.FirstOrDefault(i => i is TapGestureRecognizer) is TapGestureRecognizer tapGesture)
+            {
+                tapGesture.Tapped -= OnTapped;
+                tapGesture.Tapped += OnTapped;
             }
         }
 
