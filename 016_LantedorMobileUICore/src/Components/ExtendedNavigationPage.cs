@@ -7,7 +7,7 @@ namespace Lantedor.Mobile.UI.Core.Components
     /// </summary>
     public class ExtendedNavigationPage : NavigationPage
     {
-        public ExtendedNavigationPage() : base(null)
+        public ExtendedNavigationPage() : base()
         {
         }
         
