@@ -87,12 +87,16 @@ namespace Lantedor.Mobile.UI.Core.Components
                     ScrollView sv;
                     // Restores only if the parent still sits at the shifted offset (within 0.5),
                     // so a translation changed by someone else meanwhile is not overwritten.
-                    if (_parentWithTranslationY != null && (sv = GetParentScrollView(this)) != null && Math.Abs(_parentWithTranslationY.TranslationY - (_parentTranslationY - DELTA_TRANSLATION_Y)) < 0.5)
+                    if (_parentWithTranslationY != null && Math.Abs(_parentWithTranslationY.TranslationY - (_parentTranslationY - DELTA_TRANSLATION_Y)) < 0.5)
                     {
                         _parentWithTranslationY.TranslationY = _parentTranslationY;
                         _parentTranslationY = 0;
-                        sv.VerticalScrollBarVisibility = ScrollBarVisibility.Default;
-                        sv.HeightRequest -= DELTA_TRANSLATION_Y;
+                        sv = GetParentScrollView(this);
+                        if (sv != null)
+                        {
+                            sv.VerticalScrollBarVisibility = ScrollBarVisibility.Default;
+                            sv.HeightRequest -= DELTA_TRANSLATION_Y;
+                        }
                     }
 
                     // Always forgets the parent on hide, so the next show can lift again.
