@@ -14,12 +14,12 @@ namespace Lantedor.Mobile.UI.Core.Converters
         {
             // Value and parameter must parse as uint, so negative or decimal text fails. Either
             // failure returns the parameter.
-            if (uint.TryParse(value.ToString(), out var intValue))
+            if (uint.TryParse(value?.ToString(), out var intValue))
             {
                 // When the bounds are reversed, the value is returned unchanged.
                 if (MinimumValue > MaximumValue) return value;
 
-                if (uint.TryParse(parameter.ToString(), out var multiplier))
+                if (uint.TryParse(parameter?.ToString(), out var multiplier))
                 {
                     // A value of 3 with parameter 4 gives 12.0, then it is clamped to the bounds.
                     var result = (double)intValue * multiplier;
