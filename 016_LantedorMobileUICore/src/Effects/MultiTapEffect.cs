@@ -76,7 +76,7 @@ namespace Lantedor.Mobile.UI.Core.Effects
 
         /// <summary>
         /// Shared by all three commands: a non-null command ensures one effect is attached; a null
-        /// command removes it.
+        /// command removes it once no command remains.
         /// </summary>
         static void OnCommandChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -92,9 +92,9 @@ namespace Lantedor.Mobile.UI.Core.Effects
             if (command != null && doubleTouchEffect == null)
                 view.Effects.Add(new MultiTapEffect());
 
-            // Clearing any one command removes the effect even if another tap command is still
-            // set.
-            if (command == null && doubleTouchEffect != null)
+            // The effect is removed only when no tap command is still set.
+            if (command == null && doubleTouchEffect != null && GetSingleTapCommand(view) == null
+                && GetDoubleTapCommand(view) == null && GetLongPressCommand(view) == null)
                 view.Effects.Remove(doubleTouchEffect);
         }
 
