@@ -97,11 +97,11 @@ namespace Lantedor.Mobile.UI.Core.Video.H264
                         // code is kept in front of the NAL unit.
                         int spsOffset = RemoveFirstBytesFromCodecConfig ? h264VideoData.SPSPosition.Offset : h264VideoData.SPSPosition.Offset - 4;
                         reader.BaseStream.Seek(spsOffset, SeekOrigin.Begin);
-                        var sps = reader.ReadBytes(h264VideoData.SPSPosition.Size);
+                        var sps = reader.ReadBytes(h264VideoData.SPSPosition.Size + (RemoveFirstBytesFromCodecConfig ? 0 : 4));
 
                         int ppsOffset = RemoveFirstBytesFromCodecConfig ? h264VideoData.PPSPosition.Offset : h264VideoData.PPSPosition.Offset - 4;
                         reader.BaseStream.Seek(ppsOffset, SeekOrigin.Begin);
-                        var pps = reader.ReadBytes(h264VideoData.PPSPosition.Size);
+                        var pps = reader.ReadBytes(h264VideoData.PPSPosition.Size + (RemoveFirstBytesFromCodecConfig ? 0 : 4));
 
                         // A failed configuration also skips this keyframe, because decoding
                         // without parameters is pointless.
