@@ -29,10 +29,10 @@ namespace Lantedor.Mobile.UI.Core.Video.H264
             public bool DataLeft { get { return ByteOffset < Size || SingleBitsAvailableCount > 0; } }
 
             /// <summary>
-            /// Counts bits left in CurrentDword; after reading a stop bit, the count plus 1 is a
-            /// multiple of 8 exactly when at a byte boundary.
+            /// Counts bits left in CurrentDword; the count is a multiple of 8 exactly when at a
+            /// byte boundary.
             /// </summary>
-            public bool IsByteAligned { get { return (SingleBitsAvailableCount + 1) % 8 == 0; } }
+            public bool IsByteAligned { get { return SingleBitsAvailableCount % 8 == 0; } }
 
             #region Init
 
@@ -374,7 +374,7 @@ namespace Lantedor.Mobile.UI.Core.Video.H264
         {
             bool result = false;
 
-            if (EndOfBufferReached(false)) // Included end
+            if (!EndOfBufferReached(false)) // Included end
             {
                 result = GetBool(); // Stop bit
 
