@@ -52,6 +52,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets
             // Only the first item of each runtime type is inspected, so a second item of a type
             // already seen is never checked on its own.
             IEnumerable<IGrouping<Type, object>> typeGroups =  context.ManagedItems.GroupBy(item => item.GetType());
+            bool anyAccepted = false;
             foreach (IGrouping<Type, object> group in typeGroups)
             {
                 object entity = group.FirstOrDefault();
@@ -63,6 +64,7 @@ namespace Lantedor.Mobile.Video.Components.Widgets
                         if (e.EntityType != "Cameras" &&
                             e.EntityType != "TileLayouts" &&
                             e.EntityType != "Sequences") return false;
+                        anyAccepted = true;
                         continue;
 
                     case IEntityMapObject mapObject:
@@ -88,16 +90,18 @@ namespace Lantedor.Mobile.Video.Components.Widgets
                             Application.Current.Trace("Debug", $"Error while retrieving camera {mapObject.EntityId}", ex, this);
                         }
 
+                        anyAccepted = true;
                         continue;
 
                     case VideoWidgetData widgetData:
+                        anyAccepted = true;
                         continue;
                 }
             }
 
-            // Every path through the loop ends in continue or return false, so this method returns
-            // false for any selection.
-            return false;
+            // Reaching this point means no inspected item was rejected; one at least must have been
+            // accepted, so a selection of other items is left to their own builders.
+            return anyAccepted;
         }
 
         public override async Task<IList<Type>> GetSupportedTypes(IWidgetViewContext context)
