@@ -141,7 +141,8 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
                 propertyName == nameof(IPtzControlModel.CanUseIris) ||
                 propertyName == nameof(IPtzControlModel.CanUsePanTilt) ||
                 propertyName == nameof(IPtzControlModel.CanUsePresets) ||
-                propertyName == nameof(IPtzControlModel.CanUseZoom))
+                propertyName == nameof(IPtzControlModel.CanUseZoom) ||
+                propertyName == nameof(IPtzControlModel.CanUsePtz))
             {
                 RaisePropertyChanged(nameof(CanOnlyFocusAndIris));
                 RaisePropertyChanged(nameof(CanUseAdvancedControls));
