@@ -477,9 +477,8 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
                 SetSpan(End - Start);
             }
 
-            // A scale of 1 means no zoom change, so Started and Running updates with that scale
-            // are ignored.
-            if (DoubleEquals(e.Scale, 1))
+            // A scale of 1 means no zoom change, so Running updates with that scale are ignored.
+            if (e.Status != GestureStatus.Started && DoubleEquals(e.Scale, 1))
                 return;
 
             if (e.Status == GestureStatus.Started)
