@@ -243,13 +243,13 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
                     break;
                 case nameof(IVideoPlayerControlsModel.CanPlayLive):
                     RaisePropertyChanged(nameof(CanUseGoLive));
-                    // This overwrites the visibility with this single flag, so losing live access
-                    // hides the controls even when playback is still possible.
-                    AreControlsVisible = CanUseGoLive;
+                    // Visibility follows the combined live-or-playback check, so losing live access
+                    // keeps the controls while playback is still possible.
+                    AreControlsVisible = CanShowControls;
                     break;
                 case nameof(IVideoPlayerControlsModel.CanPlayback):
                     RaisePropertyChanged(nameof(CanPlayback));
-                    AreControlsVisible = CanPlayback;
+                    AreControlsVisible = CanShowControls;
                     break;
             }
         }
