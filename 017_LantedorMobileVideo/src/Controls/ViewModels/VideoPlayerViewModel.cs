@@ -241,7 +241,7 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
             // A null value leaves the current aspect ratio as it is.
             if (videoMetadata.HasValue)
             {
-                _videoRenderer.SetAspectRatio(videoMetadata.Value.AspectRatio);
+                _videoRenderer?.SetAspectRatio(videoMetadata.Value.AspectRatio);
             }
         }
 
@@ -261,11 +261,14 @@ namespace Lantedor.Mobile.Video.Controls.ViewModels
                     return;
 
                 Model.StreamChanged -= OnStreamChanged;
-                _videoRenderer.ResolutionChanged -= OnResolutionChanged;
-                _videoRenderer.SnapshotReceived -= OnSnapshotReceived;
+                if (_videoRenderer != null)
+                {
+                    _videoRenderer.ResolutionChanged -= OnResolutionChanged;
+                    _videoRenderer.SnapshotReceived -= OnSnapshotReceived;
 
-                _videoRenderer.Dispose();
-                _videoRenderer = null;
+                    _videoRenderer.Dispose();
+                    _videoRenderer = null;
+                }
             }
             finally
             {
