@@ -9,10 +9,10 @@ namespace Lantedor.Mobile.Video.Data.TimelineEvents
         #region Properties
 
         /// <summary>
-        /// The alpha factor is 25500 / Value using integer division: Value 100 gives 255, and 0
-        /// throws DivideByZeroException. Larger values give lower factors.
+        /// The alpha factor is Value / 100: Value 100 gives full opacity and 0 gives none.
+        /// Larger values give higher factors.
         /// </summary>
-        public override Color Color => Color.FromRgb(0, 255, 0).MultiplyAlpha(100 * 255 / Value);
+        public override Color Color => Color.FromRgb(0, 255, 0).MultiplyAlpha(Value / 100.0);
 
         public override int DisplayPriority => 2;
 
