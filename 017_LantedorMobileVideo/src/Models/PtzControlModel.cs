@@ -60,9 +60,8 @@ namespace Lantedor.Mobile.Video.Models
         /// <returns></returns>
         public async Task HandlePTZCommand(PTZCommand ptzCommand)
         {
-            // When no control has been set, awaiting the null result of the conditional call
-            // throws, and nothing here catches it.
-            await _ptzControl?.HandlePTZCommand(ptzCommand);
+            // When no control has been set, the call completes without doing anything.
+            await (_ptzControl?.HandlePTZCommand(ptzCommand) ?? Task.CompletedTask);
         }
 
         /// <summary>
@@ -72,7 +71,7 @@ namespace Lantedor.Mobile.Video.Models
         /// <returns></returns>
         public async Task GoToPreset(int number)
         {
-            await _ptzControl?.GoToPreset(number);
+            await (_ptzControl?.GoToPreset(number) ?? Task.CompletedTask);
         }
 
         /// <summary>
@@ -150,8 +149,9 @@ namespace Lantedor.Mobile.Video.Models
 
         private void OnPTZSupportPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
-            // Forwarding one flag does not raise CanUsePtz, which depends on it.
+            // CanUsePtz depends on the individual flags, so it is raised along with them.
             RaisePropertyChanged(args.PropertyName);
+            RaisePropertyChanged(nameof(CanUsePtz));
         }
     }
 }
