@@ -160,6 +160,7 @@ namespace Lantedor.Mobile.Video.Models
         {
             if (disposing)
             {
+                UnsubscribeVideoTimeControl();
                 _videoTimeControl = null;
             }
 
