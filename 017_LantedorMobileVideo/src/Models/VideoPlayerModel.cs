@@ -417,9 +417,10 @@ namespace Lantedor.Mobile.Video.Models
         private async Task ShowThumbnail()
         {
             // Cancels any earlier fetch; the field is then either replaced or, on an early return,
-            // left holding the disposed source.
+            // left empty.
             _tokenSource?.Cancel();
             _tokenSource?.Dispose();
+            _tokenSource = null;
 
             // Both ids must be set, otherwise no thumbnail is requested.
             if(ThumbnailId == Guid.Empty || ThumbnailSourceId == Guid.Empty) { return; }
