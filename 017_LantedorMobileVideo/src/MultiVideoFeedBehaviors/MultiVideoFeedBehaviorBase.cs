@@ -78,9 +78,13 @@ namespace Lantedor.Mobile.Video.MultiVideoFeedBehaviors
             protected set
             {
                 // The old pages are unsubscribed before being replaced, so no handlers stay on
-                // feeds that are no longer tracked. CurrentPage is kept and not reset.
+                // feeds that are no longer tracked. CurrentPage is kept unless it is past the last new page.
                 OnWillSetVideoFeedPages();
                 _videoFeedPages = value;
+                if (_videoFeedPages.Count > 0 && _currentPage >= _videoFeedPages.Count)
+                {
+                    _currentPage = _videoFeedPages.Count - 1;
+                }
                 OnSetVideoFeedPages();
             }
         }
