@@ -365,9 +365,12 @@ namespace Lantedor.Mobile.Video.Pages
         {
             if (destroying)
             {
-                // Destroy assumes a recorder was set. A null _videoRecorder throws here.
-                _videoRecorder.CanManuallyRecordChanged -= OnCanManuallyRecordChanged;
-                _videoRecorder.IsRecordingChanged -= OnIsRecordingChanged;
+                // Recorder handlers are removed only when a recorder was set.
+                if (_videoRecorder != null)
+                {
+                    _videoRecorder.CanManuallyRecordChanged -= OnCanManuallyRecordChanged;
+                    _videoRecorder.IsRecordingChanged -= OnIsRecordingChanged;
+                }
                 _videoRecorder = null;
                 UnsubscribeEventAggregator();
                 if (PlayerControls != null)
