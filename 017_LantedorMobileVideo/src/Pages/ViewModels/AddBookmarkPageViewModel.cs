@@ -33,6 +33,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         /// those.
         /// </summary>
         private List<CameraEntity> _camerasToRestore;
+        private bool _isCancelled;
 
         public override bool SupportsLandscape => true;
 
@@ -63,6 +64,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
 
             // Reset on each arrival so cancel never stops cameras from an earlier visit.
             _camerasToRestore = new List<CameraEntity>();
+            _isCancelled = false;
 
             if (parameters is Video.Pages.Pages.AddBookmark.Parameters pageParameters)
             {
@@ -74,13 +76,22 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                     // cameras join _camerasToRestore after OnNavigatedTo has completed.
                     _cameras.ForEach(async cam =>
                     {
-                        var camera = await _workspaceSecurityCenterClient.GetEntityAsync<CameraEntity>(cam.Id, new[] { "RecordingState" });
-                        // Only a state of exactly "Off" starts recording; a null camera or any
-                        // other state is left alone.
-                        if (camera?.RecordingState == "Off")
+                        try
                         {
-                            camera.StartRecordingAsync().FireAndForget();
-                            _camerasToRestore.Add(camera);
+                            var camera = await _workspaceSecurityCenterClient.GetEntityAsync<CameraEntity>(cam.Id, new[] { "RecordingState" });
+                            // Only a state of exactly "Off" starts recording; a null camera or any
+                            // other state is left alone.
+                            if (!_isCancelled && camera?.RecordingState == "Off")
+                            {
+                                camera.StartRecordingAsync().FireAndForget();
+                                _camerasToRestore.Add(camera);
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            Application.Current.Trace("An error has occurred when starting recording",
+                                e,
+                                this);
                         }
                     });
                 }
@@ -102,6 +113,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         {
             try
             {
+                _isCancelled = true;
                 Message = string.Empty;
                 // Stop calls are not awaited, so a stop that fails never reaches the catch below.
                 if (_camerasToRestore.Any())
