@@ -386,11 +386,11 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             UpdateRecordingAvailability();
 
             if (SupportedAspectRatios.Count == 0 ||
-                SupportedResolutionsByAspectRatio.Count == 0 ||
+                SupportedResolutionsByAspectRatio == null || SupportedResolutionsByAspectRatio.Count == 0 ||
                 SupportedFrameRates.Count == 0)
             {
                 Application.Current.Trace("Error", "Live stream error while validating settings", $"{Environment.NewLine}AspectRatios: {SupportedAspectRatios.Count}" 
-                    + $"{Environment.NewLine}Resolutions: {SupportedResolutionsByAspectRatio.Count}"
+                    + $"{Environment.NewLine}Resolutions: {SupportedResolutionsByAspectRatio?.Count ?? 0}"
                     + $"{Environment.NewLine}FrameRates: {SupportedFrameRates.Count}");
 
             }
@@ -458,7 +458,10 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             // the list is empty.
             if (SupportedAspectRatios.All(ratio => ratio != AspectRatio.ToDescription()))
             {
-                AspectRatio = Enum.TryParse(SupportedAspectRatios.FirstOrDefault(), true, out AspectRatio ratio) ? ratio : AspectRatio.Ratio_4_3;
+                var firstSupported = SupportedAspectRatios.FirstOrDefault();
+                AspectRatio = Enum.GetValues(typeof(AspectRatio)).Cast<AspectRatio>()
+                    .Where(r => r.ToDescription() == firstSupported)
+                    .DefaultIfEmpty(AspectRatio.Ratio_4_3).First();
             }
         }
 
