@@ -91,7 +91,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         /// Bookmarking is allowed when at least one tile on the visible page holds the privilege;
         /// tiles whose privileges are null count as not allowed.
         /// </summary>
-        protected override bool CanAddBookmark => PagedTiles[_carouselPosition]?.Any(
+        protected override bool CanAddBookmark => PagedTiles.ElementAtOrDefault(_carouselPosition)?.Any(
             tile => tile.Privileges?.HasGrantedPrivilege("{47fab8f5-db1a-4754-aa89-4da5d01c10ff}") ?? false
         ) ?? false;
 
@@ -99,7 +99,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
         /// Snapshot is allowed by the same any-tile rule as bookmarks, checked only against the
         /// visible page.
         /// </summary>
-        protected override bool CanTakeSnapshot => PagedTiles[_carouselPosition]?.Any(
+        protected override bool CanTakeSnapshot => PagedTiles.ElementAtOrDefault(_carouselPosition)?.Any(
             tile => tile.Privileges?.HasGrantedPrivilege("09f6cec5-c339-4248-b675-3ef52fd5883a") ?? false
         ) ?? false;
 
@@ -296,7 +296,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
 
                 // Tiles are rebuilt only if the selection adds a new Id or has fewer cameras than
                 // before; a selection that is empty or unchanged keeps the current tiles.
-                if ((selectedCameras.Where(selected => !_entities.Select(ent => ent.Id).Contains(selected.Id)).Count() > 0 || selectedCameras.Count < _entities.Count()) && selectedCameras.Count > 0)
+                if ((selectedCameras.Where(selected => !(_entities?.Select(ent => ent.Id).Contains(selected.Id) ?? false)).Count() > 0 || selectedCameras.Count < (_entities?.Count ?? 0)) && selectedCameras.Count > 0)
                 {
                     _entities = selectedCameras;
                     await UpdatePagedTiles(selectedCameras);
@@ -587,11 +587,11 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             // continue while the tiles shut down.
             _cancellationToken?.Cancel();
 
-            var navigateFromTasks = PagedTiles[_carouselPosition]?.Select(async cameraTile =>
+            var navigateFromTasks = PagedTiles.ElementAtOrDefault(_carouselPosition)?.Select(async cameraTile =>
             {
                 await cameraTile.OnNavigatedFrom(parameters);
             })
-                                      .ToList();
+                                      .ToList() ?? new List<Task>();
 
             try
             {
@@ -700,6 +700,7 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                                 camerasToRemove.Remove(camera);
                                 page.Remove(cameraTile);
                                 UnSubscribeCameraTile(cameraTile);
+                                cameraTile.Destroy();
 
                                 // A removed tile's slot is refilled with a queued new tile; a page
                                 // is dropped only when no new tile is left to fill it and it ends
