@@ -94,12 +94,13 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             // There is no upper limit unless the navigation parameters supply MaximumTime.
             MaximumDate = DateTime.MaxValue;
 
-            // Observing SelectedDate and SelectedTime makes the button re-check the maximum
-            // whenever either picker changes.
+            // Observing SelectedDate, SelectedTime and MaximumDate makes the button re-check the
+            // maximum whenever either picker or the maximum changes.
             TimeSelectedCommand = new ActionCommand(OnCommandTimeSelectedExecute, OnCommandTimeSelectedCanExecute)
                 .ObservesProperty(() => IsBusy)
                 .ObservesProperty(() => SelectedDate)
-                .ObservesProperty(() => SelectedTime);
+                .ObservesProperty(() => SelectedTime)
+                .ObservesProperty(() => MaximumDate);
 
             SelectionCanceledCommand = new ActionCommand(OnCommandCancelExecute, OnCommandCancelCanExecute)
                 .ObservesProperty(() => IsBusy);
@@ -109,8 +110,9 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
 
         public override bool OnAndroidBackButtonPressed()
         {
-            _navigationService.GoBackAsync().FireAndForget();
-            return false; // overide the default back navigation
+            // The back button cancels, so the caller gets its answer and closes the page.
+            _taskCompletionSource?.TrySetResult(null);
+            return true; // overide the default back navigation
         }
 
         /// <summary>
