@@ -12,12 +12,23 @@ namespace Lantedor.Mobile.Video.Pages.Views
 			// being read from it.
 			this.SetBinding(PageWidthProperty, nameof(CameraEventsReportPageViewModel.PageWidth), BindingMode.TwoWay);
 
+			var listModeView = CreateListModeView();
+			listModeView.SetBinding(VisualElement.IsVisibleProperty, nameof(CameraEventsReportPageViewModel.IsListMode));
+
+			var tileModeView = CreateTileModeView();
+			tileModeView.Triggers.Add(new DataTrigger(typeof(View))
+			{
+				Binding = new Binding(nameof(CameraEventsReportPageViewModel.IsListMode)),
+				Value = true,
+				Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } }
+			});
+
 			Content = new StackLayout
 			{
 				Children =
 				{
-					CreateListModeView(),
-					CreateTileModeView()
+					listModeView,
+					tileModeView
 				}
 			};
 		}
@@ -39,6 +50,7 @@ namespace Lantedor.Mobile.Video.Pages.Views
 			resultsList.SetBinding(ItemsView.ItemsSourceProperty, nameof(CameraEventsReportPageViewModel.Results));
 
 			var refreshView = new RefreshView { Content = resultsList };
+			refreshView.SetBinding(RefreshView.IsRefreshingProperty, new Binding(nameof(CameraEventsReportPageViewModel.IsBusy), BindingMode.OneWay));
 			refreshView.SetBinding(RefreshView.CommandProperty, nameof(CameraEventsReportPageViewModel.RefreshCommand));
 
 			var filterButton = new Button();
