@@ -39,8 +39,8 @@ namespace Lantedor.Mobile.Video.Services
 
     /// <summary>
     /// Keeps thumbnails as PNG files named "{guid:N}_{UTC ticks in hex}" in the temp directory and
-    /// an in-memory index of them. Only Cleanup takes SyncRoot; saves and reads touch
-    /// _allCacheFiles without it.
+    /// an in-memory index of them. Cleanup, saves and reads take SyncRoot to touch
+    /// _allCacheFiles.
     /// </summary>
     public sealed class ThumbnailService : IThumbnailService
     {
@@ -171,9 +171,14 @@ namespace Lantedor.Mobile.Video.Services
             string filePath = "";
 
             // attempt to find thumbnail file in cache
-            if(_allCacheFiles.Any())
+            List<ThubmailCacheFile> allCacheFiles;
+            lock (SyncRoot)
             {
-                List<ThubmailCacheFile> matchingFiles = _allCacheFiles.Where(x => x.CameraOrThumbnailId == entityId).ToList();
+                allCacheFiles = _allCacheFiles.ToList();
+            }
+            if(allCacheFiles.Any())
+            {
+                List<ThubmailCacheFile> matchingFiles = allCacheFiles.Where(x => x.CameraOrThumbnailId == entityId).ToList();
 
                 if (!matchingFiles.Any())
                 {
@@ -272,7 +277,10 @@ namespace Lantedor.Mobile.Video.Services
 
                     // Also runs on an overwrite, which then leaves a duplicate index entry for the
                     // same path.
-                    _allCacheFiles.Add(new ThubmailCacheFile(cacheId, utcTime, filePath));
+                    lock (SyncRoot)
+                    {
+                        _allCacheFiles.Add(new ThubmailCacheFile(cacheId, utcTime, filePath));
+                    }
                 }
                 catch (IOException e)
                 {
