@@ -131,7 +131,7 @@ namespace Lantedor.Mobile.Video.Services
                         Application.Current.Trace("Failed to initializing new client (prepare)", ex);
                         // This is not awaited, because it waits for the semaphore that this method
                         // still holds. It runs once the finally block releases it.
-                        QueueClientForReleaseAsync(client).OnException(exc => Application.Current.Trace("Exception while queueing video client for release", exc))
+                        ReleaseClientAsync(client).OnException(exc => Application.Current.Trace("Exception while releasing video client", exc))
                                                           .FireAndForget();
                         // The exception reaches OnVideoClientBuildRequest, which passes it back to
                         // the requester in BuildException.
