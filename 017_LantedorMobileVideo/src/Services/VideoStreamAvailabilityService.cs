@@ -83,12 +83,16 @@ namespace Lantedor.Mobile.Video.Services
 
             // Losing the network is expected to cause a logon state change next. That change is
             // skipped, so the reason reported stays "connectivity" and is not replaced by a logoff
-            // reason. If that logon change never comes, the flag still swallows the next unrelated
-            // one.
+            // reason. If that logon change never comes, the next unrelated one is still recorded
+            // but not reported.
             _skipNextLogonStateChanged = !_connectivityAllowsVideo;
             if (_skipNextLogonStateChanged)
             {
                 UpdateCanStream(VideoStreamAvailabilityChangedEvent.ConnectivityDoesNotAllowVideo);
+            }
+            else
+            {
+                UpdateCanStream(VideoStreamAvailabilityChangedEvent.ConnectivityAllowsVideo);
             }
 
             // Raised whenever streaming stays possible, so listeners can reconnect streams across
@@ -105,6 +109,8 @@ namespace Lantedor.Mobile.Video.Services
             if (_skipNextLogonStateChanged)
             {
                 _skipNextLogonStateChanged = false;
+                _securityCenterAllowsVideo = logonStateArgs.State == LogonState.LoggedOn
+                                             || logonStateArgs.State == LogonState.ReloggedOn;
                 return;
             }
             // Connectivity is read again here, because a skipped or missed connectivity event may
