@@ -400,7 +400,7 @@ namespace Lantedor.Mobile.Video.VideoClientImplementations
                     else if (sequenceEnd != null)
                     {
                         // Remove the bottom part outside the sequence
-                        duration = motionEvent.EventTime + maxMotionTimeSpan - sequenceEnd.StartTime;
+                        duration = motionEvent.EventTime + duration - sequenceEnd.StartTime;
                         var durationToUse = duration < maxMotionTimeSpan ? duration : maxMotionTimeSpan;
 
                         // The motion ends inside a sequence but starts outside it, so the item
