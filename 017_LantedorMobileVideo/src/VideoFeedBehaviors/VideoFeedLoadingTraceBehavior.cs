@@ -36,6 +36,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
 
             _videoPerfCT?.Cancel();
             _videoPerfCT?.Dispose();
+            _videoPerfCT = null;
 
             // Reset so a later attach starts timing from zero.
             _videoLoadingStopWatch?.Reset();
