@@ -157,6 +157,11 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                 // refreshes the flags.
                 if (_camera == null || _camera.Id != cameraId)
                 {
+                    if (_recordingFieldDetectionId != Guid.Empty)
+                    {
+                        await _entityCache.ClearAllDetectionAsync(_recordingFieldDetectionId);
+                        _recordingFieldDetectionId = Guid.Empty;
+                    }
                     _camera = await AssociatedObject?.Cache?.GetOrCreate(key: cameraId.GenerateUniqueInt(nameof(CameraEntity.RunningState), nameof(CameraEntity.RecordingState)),
                                                          createItem: async () => await _workspaceSecurityCenterClient.GetEntityAsync<CameraEntity>(
                                                              id: cameraId,
