@@ -278,9 +278,16 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         {
             try
             {
-                // This runs inside the outer try. A failed lookup here abandons the whole batch,
-                // and the error is only traced.
-                var currentDeviceLocation = await _deviceLocation?.GetGeoCoordinateAsync();
+                // Stays null if the lookup fails. Events are then still listed and alerted.
+                GeoCoordinate currentDeviceLocation = null;
+                try
+                {
+                    currentDeviceLocation = await _deviceLocation?.GetGeoCoordinateAsync();
+                }
+                catch (Exception exc)
+                {
+                    Application.Current.Trace("Error trying to get device location", exc);
+                }
 
                 foreach (var eventSingle in data.Events)
                 {
