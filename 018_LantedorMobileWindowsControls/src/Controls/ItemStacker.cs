@@ -25,6 +25,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             "ItemTemplate",
             typeof(DataTemplate),
             typeof(ItemStacker),
+            propertyChanged: OnItemTemplatePropertyChanged,
             defaultBindingMode: BindingMode.OneWay);
 
         public static BindableProperty OrientationProperty = BindableProperty.Create(
@@ -84,6 +85,11 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             (bindable as ItemStacker)?.OnItemsSourceChanged(oldvalue);
         }
 
+        private static void OnItemTemplatePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
+        {
+            (bindable as ItemStacker)?.Recreate();
+        }
+
         private void OnItemsSourceChanged(object oldvalue)
         {
             // Detaches from the old collection first, so a replaced source no longer adds views to
@@ -92,11 +98,10 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             if (ItemsSource is INotifyCollectionChanged changed)
             {
                 changed.CollectionChanged += OnItemsSourceCollectionChanged;
-                // A source that does not raise change notifications is never drawn, and an empty
-                // one is left until its first Add arrives.
-                if (ItemsSource.Count > 0)
-                    Recreate();
             }
+            // Every replacement rebuilds the views, so an empty or missing source clears the
+            // previous ones.
+            Recreate();
         }
 
         private void OnItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -107,7 +112,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
                     // New items are always appended at the end, whatever index the event reports,
                     // so an insert in the middle shows out of order until the next rebuild.
                     foreach (object item in e.NewItems)
-                        if (ItemTemplate.CreateContent() is View view)
+                        if (ItemTemplate?.CreateContent() is View view)
                         {
                             _stacker.Children.Add(view);
                             // The view is added before its BindingContext is set, so its bindings
@@ -153,8 +158,9 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         {
             foreach (View child in _stacker.Children) child.BindingContext = null;
             _stacker.Children.Clear();
+            if (ItemsSource == null) return;
             foreach (object item in ItemsSource)
-                if (ItemTemplate.CreateContent() is View view)
+                if (ItemTemplate?.CreateContent() is View view)
                 {
                     _stacker.Children.Add(view);
                     view.BindingContext = item;
