@@ -128,6 +128,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
                     if (view == null)
                         continue;
 
+                    AddTapGesture(view);
                     layout.Children.Insert(index, view);
                     _itemViews.Insert(index, new KeyValuePair<object, View>(item, view));
                     index++;
@@ -180,12 +181,12 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         }
 
         /// <summary>
-        /// Rebuilds every item view from the current ItemsSource. It only runs when both a source
-        /// and a template are set and PreventRefresh is off.
+        /// Rebuilds every item view from the current ItemsSource. It clears the views unless
+        /// PreventRefresh is on, and rebuilds only when both a source and a template are set.
         /// </summary>
         protected virtual void ResetList()
         {
-            if (ItemsSource == null || ItemTemplate == null || PreventRefresh)
+            if (PreventRefresh)
                 return;
 
             bool initLayout = false;
@@ -200,6 +201,9 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             }
             layout?.Children?.Clear();
             _itemViews.Clear();
+
+            if (ItemsSource == null || ItemTemplate == null)
+                return;
 
             // The existing layout is reused unless none exists or RecreateLayout asks for a new
             // one. The flag is consumed here.
@@ -224,6 +228,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
                 if (view == null)
                     continue;
 
+                AddTapGesture(view);
                 layout.Children.Add(view);
                 _itemViews.Add(new KeyValuePair<object, View>(item, view));
             }
@@ -234,6 +239,14 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             // A new layout is assigned to Content only after it is filled, so it is set once.
             if (initLayout)
                 Content = layout;
+        }
+
+        private void AddTapGesture(View view)
+        {
+            if (ItemTapped is ICommand tappedAction && !view.GestureRecognizers.Any(i => i is TapGestureRecognizer tgr && tgr.Command == tappedAction))
+            {
+                view.GestureRecognizers.Add(new TapGestureRecognizer { Command = tappedAction, CommandParameter = view.BindingContext });
+            }
         }
 
         private void SubscribeObservableItemsSource()
@@ -273,8 +286,17 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             if (control == null)
                 return;
 
+            if (oldvalue is ICommand oldAction && control.Items != null)
+            {
+                foreach (var item in control.Items)
+                {
+                    foreach (var old in item.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.Command == oldAction).ToList())
+                        item.GestureRecognizers.Remove(old);
+                }
+            }
+
             // Adds one tap recognizer per view already present, skipping views that have one for
-            // the same command. Views created later do not get one.
+            // the same command. Views created later get one when they are built.
             if (newvalue is ICommand tappedAction && control.Items != null)
             {
                 foreach (var item in control.Items)
