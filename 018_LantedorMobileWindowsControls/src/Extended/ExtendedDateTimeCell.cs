@@ -109,12 +109,15 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
                 _datePicker.Focus();
             });
 
-            // Each tap adds another Unfocused handler and none is removed, so after several taps
-            // one date-picker close queues several time-picker focus calls.
-            _datePicker.Unfocused += (sender, args) =>
-            {
-                Device.BeginInvokeOnMainThread(() => { _timePicker.Focus(); });
-            };
+            // The Unfocused handler is removed before it is added, so one date-picker close
+            // queues a single time-picker focus call.
+            _datePicker.Unfocused -= OnDatePickerUnfocused;
+            _datePicker.Unfocused += OnDatePickerUnfocused;
+        }
+
+        private void OnDatePickerUnfocused(object sender, FocusEventArgs args)
+        {
+            Device.BeginInvokeOnMainThread(() => { _timePicker.Focus(); });
         }
 
         /// <summary>
