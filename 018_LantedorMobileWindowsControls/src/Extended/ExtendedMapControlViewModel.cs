@@ -574,7 +574,7 @@ namespace Lantedor.Mobile.Windows.Controls.Extended
 
         private void SetAdvancedSettings()
         {
-            AdvancedSettings advancedSettings = _workspaceSecurityCenterClient.AdvancedSettings;
+            AdvancedSettings advancedSettings = _workspaceSecurityCenterClient?.AdvancedSettings;
             if (advancedSettings != null)
             {
                 if (advancedSettings.TryGetValue("MinClusterSize", out int minClusterSize))
