@@ -149,6 +149,8 @@ namespace Lantedor.Mobile.Windows.Controls
             var fieldInfo = value.GetType().GetField(value.ToString());
             // Falls back to the enum name when the member has no DescriptionAttribute; a combined
             // flags value with no single matching field makes fieldInfo null.
+            if (fieldInfo == null)
+                return value.ToString();
             DescriptionAttribute[] attributes = (DescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
             return attributes.Length > 0 ? attributes[0].Description : value.ToString();
         }
