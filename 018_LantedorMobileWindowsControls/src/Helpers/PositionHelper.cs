@@ -24,7 +24,7 @@ namespace Lantedor.Mobile.Windows.Controls.Helpers
             double xCoord = view.X;
             double yCoord = view.Y;
 
-            if (view.Parent.GetType().IsSubclassOf(typeof(VisualElement)))
+            if (view.Parent != null && view.Parent.GetType().IsSubclassOf(typeof(VisualElement)))
             {
                 Element parent = view.Parent;
                 while(parent != null)
@@ -32,7 +32,7 @@ namespace Lantedor.Mobile.Windows.Controls.Helpers
                     xCoord += ((VisualElement)parent).X;
                     yCoord += ((VisualElement)parent).Y;
 
-                    if (parent.Parent.GetType().IsSubclassOf(typeof(VisualElement)))
+                    if (parent.Parent != null && parent.Parent.GetType().IsSubclassOf(typeof(VisualElement)))
                         parent = parent.Parent;
                     else
                         parent = null;
