@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
@@ -45,15 +46,15 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
             // The four values map to south, west, north and east. For example, "2,48,3,49" gives
             // northWest (48,2) and southEast (49,3): each tuple item holds latitude then
             // longitude, and the items are really the southwest and northeast corners despite
-            // their names. Any count other than four gives (null, null). Parsing uses the current
-            // culture.
+            // their names. Any count other than four gives (null, null). Parsing uses the invariant
+            // culture, as the script writes the numbers.
             var corners = box.Split(',');
             if (corners.Length == 4)
             {
-                var left = double.Parse(corners[0]); // Southwest : Longitude X, Latitude Y
-                var top = double.Parse(corners[1]); // NorthEast : Longitude X, Latitude Y
-                var right = double.Parse(corners[2]);
-                var bottom = double.Parse(corners[3]);
+                var left = double.Parse(corners[0], CultureInfo.InvariantCulture); // Southwest : Longitude X, Latitude Y
+                var top = double.Parse(corners[1], CultureInfo.InvariantCulture); // NorthEast : Longitude X, Latitude Y
+                var right = double.Parse(corners[2], CultureInfo.InvariantCulture);
+                var bottom = double.Parse(corners[3], CultureInfo.InvariantCulture);
 
                 var gcLeft = new GeoCoordinate(bottom, left);
                 var gcRight = new GeoCoordinate(top, right);
@@ -72,13 +73,11 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
         {
             var regex = new Regex(@"LatLng\((-?\d+\.\d*?),\s*(-?\d+\.\d*?)\)");
             Match match = regex.Match(latlng);
-            // A regex with two groups always reports three groups, even with no match. A failed
-            // match then leaves the captures empty, and the indexing throws instead of returning
-            // null. Numbers need a decimal point; for example, "LatLng(45.5, -73.6)" gives
-            // latitude 45.5 and longitude -73.6.
-            if (match.Groups.Count == 3)
+            // A failed match returns null. Numbers need a decimal point; for example,
+            // "LatLng(45.5, -73.6)" gives latitude 45.5 and longitude -73.6.
+            if (match.Success)
             {
-                return new GeoCoordinate(double.Parse(match.Groups[1].Captures[0].Value), double.Parse(match.Groups[2].Captures[0].Value));
+                return new GeoCoordinate(double.Parse(match.Groups[1].Captures[0].Value, CultureInfo.InvariantCulture), double.Parse(match.Groups[2].Captures[0].Value, CultureInfo.InvariantCulture));
             }
 
             return null;
