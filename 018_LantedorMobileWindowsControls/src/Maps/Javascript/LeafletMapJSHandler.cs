@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -160,11 +161,11 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
 
         public void SetView(double latitude, double longitude, int? zoom = null, SetViewOptions options = null)
         {
-            // The coordinates are formatted with the current culture. A locale that uses a comma
-            // as the decimal separator would produce invalid array syntax, for example "[45,5,
-            // 73,6]".
+            // The coordinates are formatted with the invariant culture, so a locale that uses a
+            // comma as the decimal separator does not produce invalid array syntax, for example
+            // "[45,5, 73,6]".
             _jsHandler?.ExecuteJavascript($@"{_genMap}.setView",
-                           new List<object> { $@"[{latitude}, {longitude}]", zoom == null ? null : ConvertToJson(zoom), ConvertToJson(options) });
+                           new List<object> { FormattableString.Invariant($@"[{latitude}, {longitude}]"), zoom == null ? null : ConvertToJson(zoom), ConvertToJson(options) });
         }
 
         public void SetView(GeoCoordinate geoCoordinate, int? zoom = null, SetViewOptions options = null)
@@ -175,7 +176,7 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
         public void PanBy(double x, double y, ZoomPanOptions options = null)
         {
             _jsHandler?.ExecuteJavascript($@"{_genMap}.panBy",
-                new List<object> { $@"[{x}, {y}]", ConvertToJson(options) });
+                new List<object> { FormattableString.Invariant($@"[{x}, {y}]"), ConvertToJson(options) });
         }
 
         /// <summary>
@@ -255,15 +256,15 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
             // The braces are doubled to produce literal JavaScript braces. The heading entry is
             // left out when Course has no value. The timestamp is sent in .NET ticks, not
             // JavaScript milliseconds.
-            _jsHandler?.ExecuteRawJavascript($@"{_genMap}._handleGeolocationResponse({{
+            _jsHandler?.ExecuteRawJavascript(FormattableString.Invariant($@"{_genMap}._handleGeolocationResponse({{
                 coords: {{
                     latitude: {location.Latitude},
                     longitude: {location.Longitude},
                     accuracy: {location.Accuracy},
                     timestamp: {location.Timestamp.UtcTicks},
-                    {(location.Course.HasValue ? $"heading: {location.Course}" : "")}
+                    {(location.Course.HasValue ? FormattableString.Invariant($"heading: {location.Course}") : "")}
                 }}
-            }});");
+            }});"));
         }
 
         /// <summary>
@@ -350,14 +351,14 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
 
         public void UpdateGeolocationMarkerPosition(double latitude, double longitude, double? heading, bool panToIt = false)
         {
-            // heading.ToString() uses the current culture, and a null heading becomes the
+            // heading.ToString() uses the invariant culture, and a null heading becomes the
             // JavaScript value null.
-            _jsHandler?.ExecuteRawJavascript($@"{_genMap}.updateGeolocationMarkerPosition({{lat: {latitude}, lng: {longitude}}}, {heading?.ToString() ?? "null"}, {CSBoolToJSBool(panToIt)})");
+            _jsHandler?.ExecuteRawJavascript(FormattableString.Invariant($@"{_genMap}.updateGeolocationMarkerPosition({{lat: {latitude}, lng: {longitude}}}, {heading?.ToString(CultureInfo.InvariantCulture) ?? "null"}, {CSBoolToJSBool(panToIt)})"));
         }
 
         public void UpdateGeolocationMarkerPosition(GeoCoordinate coord, double? heading, bool panToIt = false)
         {
-            _jsHandler?.ExecuteRawJavascript($@"{_genMap}.updateGeolocationMarkerPosition({{lat: {coord.Latitude}, lng: {coord.Longitude}}}, {heading?.ToString() ?? "null"}, {CSBoolToJSBool(panToIt)})");
+            _jsHandler?.ExecuteRawJavascript(FormattableString.Invariant($@"{_genMap}.updateGeolocationMarkerPosition({{lat: {coord.Latitude}, lng: {coord.Longitude}}}, {heading?.ToString(CultureInfo.InvariantCulture) ?? "null"}, {CSBoolToJSBool(panToIt)})"));
         }
 
         public void UpdateMapObject(MapObjectData mapObjectData)
@@ -382,7 +383,7 @@ namespace Lantedor.Mobile.Windows.Controls.Maps.Javascript
 
         public void SetZoom(int zoom, ZoomPanOptions options = null)
         {
-            _jsHandler?.ExecuteJavascript($@"{_genMap}.SetZoom()", new List<object> { ConvertToJson(zoom), ConvertToJson(options) });
+            _jsHandler?.ExecuteJavascript($@"{_genMap}.setZoom", new List<object> { ConvertToJson(zoom), ConvertToJson(options) });
         }
 
         public void ZoomIn(int? delta = null, ZoomOptions options = null)
