@@ -371,10 +371,10 @@ namespace Lantedor.Mobile.Windows.Controls.Maps
 
         private void SubscribeEvents()
         {
-            // Passing true as the last argument probably asks for a strong reference, which keeps
-            // this handler alive until it is unsubscribed.
+            // Passing false as the last argument asks for a weak reference, so the subscription
+            // doesn't keep this view model alive once it is discarded.
             _eventAggregator?.GetEvent<GeolocationModeChangedEvent>()?.Subscribe(OnGeolocationModeChangedEvent,
-                EventAggregator.CallOnUIThread, true);
+                EventAggregator.CallOnUIThread, false);
         }
 
         #region Settings section related methods
