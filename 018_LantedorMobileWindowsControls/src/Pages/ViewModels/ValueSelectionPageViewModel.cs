@@ -159,7 +159,7 @@ namespace Lantedor.Mobile.Windows.Controls.Pages.ViewModels
 
             var selectedValues = Values.Where(val => val.IsSelected);
 
-            if (selectedValues.Count() + (value.IsSelected ? 0 : 1) > 1)
+            if (selectedValues.Count() + (value.IsSelected ? -1 : 1) > 0)
             {
                 return true;
             }
