@@ -19,7 +19,7 @@ using Prism;
 using Prism.Common;
 using Prism.Ioc;
 using Xamarin.Essentials;
-using DistanceUnits = Xamarin.Essentials.DistanceUnits;
+using DistanceUnits = Lantedor.Workspace.Common.DistanceUnits;
 using Application = Xamarin.Forms.Application;
 
 namespace Lantedor.Mobile.Windows.Controls.Services
