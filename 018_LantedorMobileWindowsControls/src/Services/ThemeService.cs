@@ -127,12 +127,13 @@ namespace Lantedor.Mobile.Windows.Controls.Services
             // navigation colours with the theme's own.
             if (s_overridenBackgroundColor != null)
             {
+                s_defaultBackgroundColor = GetColor(NavigationBackgroundColor);
                 Device.BeginInvokeOnMainThread(() => { OverrideMainColor(s_overridenBackgroundColor.Value); });
             }
             else
             {
-                // Only with no override active is the theme's navigation colour remembered as the
-                // default that ResetMainColor restores.
+                // The theme's navigation colour is remembered as the default that ResetMainColor
+                // restores.
                 s_defaultBackgroundColor = GetColor(NavigationBackgroundColor);
             }
         }
