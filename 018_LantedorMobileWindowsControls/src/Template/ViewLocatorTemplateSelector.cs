@@ -16,6 +16,8 @@ namespace Lantedor.Mobile.Windows.Controls.Template
     {
         protected Dictionary<Type, Type> Mappings { get; } = new Dictionary<Type, Type>();
 
+        private readonly Dictionary<Type, DataTemplate> templates = new Dictionary<Type, DataTemplate>();
+
         public ViewLocatorTemplateSelector()
         {
 
@@ -52,33 +54,51 @@ namespace Lantedor.Mobile.Windows.Controls.Template
             if (Mappings.TryGetValue(itemType, out Type viewType))
             {
                 // https://docs.microsoft.com/en-us/xamarin/xamarin-forms/app-fundamentals/templated-view
-                return new DataTemplate(() =>
+                if (!templates.TryGetValue(viewType, out DataTemplate template))
                 {
-                    var viewInstance = Activator.CreateInstance(viewType);
-                    ViewModelHelper.RegisterView(item as ViewModelBase, viewInstance as Element);
-
-                    Type viewModelType = item.GetType();
-                    FieldInfo[] fields = viewModelType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                    // Only the first instance field whose declared type can hold an
-                    // INavigationService is used; any others are ignored.
-                    FieldInfo firstNavigationParam = fields.FirstOrDefault(x => x.FieldType.IsAssignableFrom(typeof(INavigationService)));
-
-                    if (firstNavigationParam != null)
+                    template = new DataTemplate(() =>
                     {
-                        object fieldValue = firstNavigationParam.GetValue(item);
-                        if (fieldValue is IPageNavigationAware pageNavigation)
+                        var viewInstance = Activator.CreateInstance(viewType);
+                        if (viewInstance is BindableObject bindable)
                         {
-                            // Registration is posted to the main thread, so it happens after the
-                            // view is returned to the template, not before.
-                            Device.BeginInvokeOnMainThread(() =>
+                            bindable.BindingContextChanged += (sender, args) =>
                             {
-                                pageNavigation.RegisterView(viewInstance as View);
-                            });
-                        }
-                    }
+                                object context = bindable.BindingContext;
+                                if (context == null)
+                                {
+                                    return;
+                                }
 
-                    return viewInstance;
-                });
+                                ViewModelHelper.RegisterView(context as ViewModelBase, viewInstance as Element);
+
+                                Type viewModelType = context.GetType();
+                                FieldInfo[] fields = viewModelType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                                // Only the first instance field whose declared type can hold an
+                                // INavigationService is used; any others are ignored.
+                                FieldInfo firstNavigationParam = fields.FirstOrDefault(x => x.FieldType.IsAssignableFrom(typeof(INavigationService)));
+
+                                if (firstNavigationParam != null)
+                                {
+                                    object fieldValue = firstNavigationParam.GetValue(context);
+                                    if (fieldValue is IPageNavigationAware pageNavigation)
+                                    {
+                                        // Registration is posted to the main thread, so it happens after the
+                                        // view's binding context is set, not before.
+                                        Device.BeginInvokeOnMainThread(() =>
+                                        {
+                                            pageNavigation.RegisterView(viewInstance as View);
+                                        });
+                                    }
+                                }
+                            };
+                        }
+
+                        return viewInstance;
+                    });
+                    templates.Add(viewType, template);
+                }
+
+                return template;
             }
 
             return null;
