@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
+using Lantedor.Mobile.Core;
 
 namespace Lantedor.Mobile.Windows.Controls.Timers
 {
@@ -58,7 +59,7 @@ namespace Lantedor.Mobile.Windows.Controls.Timers
     }
 
     /// <summary>
-    /// Every registree runs even when some throw; their errors are gathered and thrown together
+    /// Every registree runs even when some throw; their errors are gathered and traced together
     /// once all have run.
     /// </summary>
     private static void OnTimerTick(object state)
@@ -91,7 +92,7 @@ namespace Lantedor.Mobile.Windows.Controls.Timers
 
       if (exceptions.Count > 0)
       {
-        throw new AggregateException("Errors occured while invoking GlobalTimer registree", exceptions);
+        Xamarin.Forms.Application.Current.Trace("Errors occured while invoking GlobalTimer registree", new AggregateException(exceptions));
       }
     }
 
