@@ -82,9 +82,13 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets
                 var noPrivilegesViewModel = new InsufficientPrivilegesWidgetViewModel(WorkspaceSecurityCenterClient, null);
                 await noPrivilegesViewModel.SetManagedItem(items.FirstOrDefault(), processedPrivileges, false);
 
-                // In the denied case the notice is added without Reset, so any panels already in
-                // the collection stay in place.
-                await Device.InvokeOnMainThreadAsync(() => WidgetViewModels.Add(noPrivilegesViewModel));
+                // In the denied case the old panels are destroyed before the notice is added, so
+                // only the notice stays in the collection.
+                await Device.InvokeOnMainThreadAsync(() =>
+                {
+                    Reset();
+                    WidgetViewModels.Add(noPrivilegesViewModel);
+                });
 
                 return true;
             }
