@@ -252,8 +252,8 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets.ViewModels
 
             try
             {
-                // Any failure here other than an ArgumentException is only traced. DrawerContext
-                // then keeps whatever it held before, and the next step still runs on it.
+                // Any failure here other than an ArgumentException is traced and DrawerContext is
+                // cleared, so no content is built from the previous context.
                 DrawerContext = await CreateDrawerContextAsync(items, pageContext: pageContext);
             }
             catch (ArgumentException)
@@ -269,6 +269,8 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets.ViewModels
                 {
                     Application.Current.Trace("An error occurred while creating drawer context", e);
                 }
+
+                DrawerContext = null;
             }
 
             try
