@@ -80,11 +80,11 @@ namespace Lantedor.Resources
             {
                 if (bp.ReturnType == typeof(FileImageSource) || bp.ReturnType == typeof(ImageSource))
                 {
-                    // The image is stored on the shared source, so the most recent lookup is what
-                    // every image binding made here points to.
-                    _bindingSource.ImageSource = ResourcesProvider.GetImage(_key, UseNativeFiles);
+                    // Each lookup gets its own source, so every image binding made here keeps the
+                    // image for its own key.
+                    var imageBindingSource = new BindingSource { ImageSource = ResourcesProvider.GetImage(_key, UseNativeFiles) };
 
-                    return new Binding { Mode = BindingMode.OneWay, Path = "ImageSource", Source = _bindingSource };
+                    return new Binding { Mode = BindingMode.OneWay, Path = "ImageSource", Source = imageBindingSource };
                 }
             }
 
@@ -94,8 +94,8 @@ namespace Lantedor.Resources
             bool isAPngFile = _key.EndsWith(".png");
             if (isAPngFile)
             {
-                _bindingSource.ImageSource = ResourcesProvider.GetImage(_key);
-                return new Binding { Mode = BindingMode.OneWay, Path = "ImageSource", Source = _bindingSource };
+                var imageBindingSource = new BindingSource { ImageSource = ResourcesProvider.GetImage(_key) };
+                return new Binding { Mode = BindingMode.OneWay, Path = "ImageSource", Source = imageBindingSource };
             }
 
             // Strings are looked up in the assembly of the XAML root object; without one, the
