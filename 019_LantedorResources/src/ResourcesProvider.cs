@@ -198,11 +198,12 @@ namespace Lantedor.Resources
         {
             BufferedImage bufferedImage = null;
             string lcPath = path?.ToLowerInvariant();
+            Assembly callingAssembly = Assembly.GetCallingAssembly();
             lock (_buffer)
             {
                 if (lcPath != null && !_buffer.TryGetValue(lcPath, out bufferedImage))
                 {
-                    Stream stream = GetImageStream(path, caller);
+                    Stream stream = GetImageStream(path, caller ?? callingAssembly);
                     if (stream != null)
                     {
                         bufferedImage = new BufferedImage(path, stream);
@@ -242,10 +243,10 @@ namespace Lantedor.Resources
                 // and go straight to the shared images assembly.
                 if (!asmName.Name.ToLowerInvariant().StartsWith("lantedor.resources"))
                 {
-                    var fullName = (asmName.Name + ".Resources." + key).ToLowerInvariant();
-                    // Removes ".module" from the lower-cased name, so "app.module" gives
-                    // "app.resources.x.png".
-                    fullName = fullName.Replace(".module", "");
+                    var fullName = asmName.Name + ".Resources." + key;
+                    // Removes ".Module" from the name, so "App.Module" gives
+                    // "App.Resources.x.png".
+                    fullName = fullName.Replace(".Module", "");
 
                     var keyParsed = (".resources." + key).ToLowerInvariant();
                     var imageResourceNames = callingAssembly.GetManifestResourceNames();
@@ -292,8 +293,9 @@ namespace Lantedor.Resources
             Assembly assembly;
             if (caller != null)
             {
-                // The caller's type picks the assembly; without one, the calling assembly is used.
-                assembly = caller.GetType().Assembly;
+                // The caller's type picks the assembly, or the caller itself when it is an
+                // assembly; without one, the calling assembly is used.
+                assembly = caller as Assembly ?? caller.GetType().Assembly;
             }
             else
             {
@@ -307,7 +309,7 @@ namespace Lantedor.Resources
                 if (!asmName.Name.ToLowerInvariant().StartsWith("lantedor.resources"))
                 {
                     var fullName = asmName.Name + ".Resources." + key;
-                    // Unlike GetImage, this replace is case sensitive, so only ".Module" is
+                    // As in GetImage, this replace is case sensitive, so only ".Module" is
                     // removed.
                     fullName = fullName.Replace(".Module", "");
 
