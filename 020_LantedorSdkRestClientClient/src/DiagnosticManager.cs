@@ -341,6 +341,11 @@ namespace Lantedor.Sdk.Rest.Client.Client
 				return;
 			}
 
+			if (level != null && this._enabledLevel.TryGetValue(level, out bool levelEnabled) && !levelEnabled)
+			{
+				return;
+			}
+
 			if (this._client.Rest != null && this._client.IsLoggedOn)
 			{
 				try
