@@ -23,6 +23,16 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
         /// </summary>
         private char[] _buffer = new char[8192];
 
+        /// <summary>
+        /// The read loop of the current stream, awaited before another stream starts reading.
+        /// </summary>
+        private Task _readTask = null;
+
+        /// <summary>
+        /// The response the current read loop reads, closed before another stream starts reading.
+        /// </summary>
+        private WebResponse _readResponse = null;
+
         public override string StreamerConnectionId => _streamerId;
 
         public class UnknownMessageEventArgs : EventArgs
@@ -53,6 +63,13 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
                 _startStreamerToken.Cancel();
                 _startStreamerToken.Dispose();
                 _startStreamerToken = null;
+            }
+
+            if (_readTask != null)
+            {
+                _readResponse.Close();
+                await _readTask.ConfigureAwait(false);
+                _readTask = null;
             }
 
             _startStreamerToken = CancellationTokenSource.CreateLinkedTokenSource(cancelToken);
@@ -86,7 +103,10 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
 
             // The read loop runs in the background so the start can go on to verify the logon
             // while events already flow.
-            Task.Run(() => ReadStreamAsync(webResponse)).FireAndForget();
+            // A later start closes this response, which ends its read loop.
+            _readResponse = webResponse;
+            _readTask = Task.Run(() => ReadStreamAsync(webResponse));
+            _readTask.FireAndForget();
 
             // The connection callback runs before the logon check, unlike in the SignalR streamer.
             await _parent.OnConnectionTask().ConfigureAwait(false);
