@@ -53,15 +53,14 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
         }
 
         /// <summary>
-        /// This getter always returns null and also clears any transport set through
-        /// OverrideDefaultSignalRTransport.
+        /// Returns the transport set through OverrideDefaultSignalRTransport, or null when
+        /// none was set.
         /// </summary>
         public IClientTransport ClientTransport
         {
             get
             {
-                IClientTransport clientTransport = null;
-                _clientTransport = null;
+                IClientTransport clientTransport = _clientTransport;
                 return clientTransport;
             }
         }
