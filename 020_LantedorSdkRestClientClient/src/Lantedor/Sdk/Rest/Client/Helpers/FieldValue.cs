@@ -250,10 +250,10 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                 {
                     // Load the fieldObject
                     TValueImpl fieldObject = new TValueImpl();
-                    // The loaded object is discarded; the dictionary keeps the deserialized
-                    // pair.Value instead.
+                    // The loaded object is stored in the dictionary in place of the deserialized
+                    // pair.Value.
                     fieldObject.LoadFields(pair.Value.ToJson(false));
-                    FieldObjectDictionary.Add(pair.Key, pair.Value);
+                    FieldObjectDictionary.Add(pair.Key, fieldObject);
                 }
 
                 FieldObjectDictionary.DetectChanges();
