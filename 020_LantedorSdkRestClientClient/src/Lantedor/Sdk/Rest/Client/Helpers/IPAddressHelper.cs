@@ -60,7 +60,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             Regex r = new Regex(@"((?::))(?:[0-9]+)$");
             var m = r.Match(address);
             if (m.Success)
-                address = address.Replace(m.Value, "");
+                address = address.Substring(0, m.Index);
             return address;
         }
     }
