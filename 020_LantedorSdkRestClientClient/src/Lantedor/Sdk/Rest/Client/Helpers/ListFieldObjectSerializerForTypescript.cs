@@ -84,6 +84,8 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                                 if (allowedFields == null || allowedFields.Count == 0 || allowedFields.Contains(f.Key))
                                 {
                                     var rawData = f.Value.GetRaw();
+                                    if (rawData == null)
+                                        rawData = FindRawValue(data, f.Key);
                                     // Column Name
                                     br.Write((byte)SerializationSteps.HeaderEntry);
                                     // The name is sent as a character count followed by two bytes
@@ -168,6 +170,27 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                     return ms.ToArray();
                 }
             }
+        }
+
+        // finds the first non-null raw value of a field in the list
+        internal static object FindRawValue<T>(IEnumerable<T> data, string fieldName) where T : FieldObject
+        {
+            foreach (T fo in data)
+            {
+                lock (fo.Lock)
+                {
+                    foreach (var f in fo.AllValues)
+                    {
+                        if (f.Key == fieldName)
+                        {
+                            var raw = f.Value.GetRaw();
+                            if (raw != null)
+                                return raw;
+                        }
+                    }
+                }
+            }
+            return null;
         }
 
         // helper method
