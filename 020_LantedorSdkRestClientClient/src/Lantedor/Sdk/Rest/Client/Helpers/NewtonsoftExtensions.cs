@@ -161,7 +161,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             }
             else
             {
-                obj[key] = value;
+                jtoken.Replace(value);
             }
         }
 
