@@ -72,8 +72,8 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             foreach (T field in _values)
             {
                 // Each element must be a FieldObject; any other IFieldObject leaves fieldObject
-                // null and the next line throws. Only elements present at construction are
-                // subscribed.
+                // null and the next line throws. Elements added later are subscribed when the
+                // collection changes.
                 FieldObject fieldObject = (object)field as FieldObject;
                 fieldObject.PropertyChanged += OnElemPropertyChanged;
             }
@@ -100,7 +100,28 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
         /// <param name="e"></param>
         protected override void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // e is never read, which is why element property changes can call this with null.
+            // e is only read for added and removed elements, so element property changes can call this with null.
+            if (e != null && e.OldItems != null)
+            {
+                foreach (object item in e.OldItems)
+                {
+                    FieldObject oldObject = item as FieldObject;
+                    if (oldObject != null)
+                        oldObject.PropertyChanged -= OnElemPropertyChanged;
+                }
+            }
+            if (e != null && e.NewItems != null)
+            {
+                foreach (object item in e.NewItems)
+                {
+                    FieldObject newObject = item as FieldObject;
+                    if (newObject != null)
+                    {
+                        newObject.PropertyChanged -= OnElemPropertyChanged;
+                        newObject.PropertyChanged += OnElemPropertyChanged;
+                    }
+                }
+            }
             if (_values != null)
             {
                 // generate a JArray of values in new collection and set it on parent
