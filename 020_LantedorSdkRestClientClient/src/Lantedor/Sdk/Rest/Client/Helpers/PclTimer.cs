@@ -18,6 +18,8 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
 
         public Action Started { get; set; }
 
+        private int _generation;
+
         public PclTimer(TimeSpan interval, Action tick = null, bool runOnce = false)
         {
             Interval = interval;
@@ -30,6 +32,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             if (!IsRunning)
             {
                 IsRunning = true;
+                _generation++;
                 Started?.Invoke();
                 // The task is not awaited, so Start returns at once. An exception thrown by Tick
                 // is lost with the task.
@@ -46,12 +49,13 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
 
         async Task RunTimer()
         {
-            while (IsRunning)
+            int generation = _generation;
+            while (IsRunning && generation == _generation)
             {
                 await Task.Delay(Interval);
                 // Checked again after the delay so that a Stop during the wait suppresses that
                 // tick.
-                if (IsRunning)
+                if (IsRunning && generation == _generation)
                 {
                     Tick?.Invoke();
                     if (RunOnce)
