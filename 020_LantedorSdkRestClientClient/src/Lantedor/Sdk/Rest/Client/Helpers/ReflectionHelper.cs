@@ -36,11 +36,14 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
         /// </summary>
         public T GetAttribute(Type type, string propertyName = "")
         {
-            if (_dictAttritubes.ContainsKey(type))
+            lock (_dictAttritubes)
             {
-                if (_dictAttritubes[type].ContainsKey(propertyName))
+                if (_dictAttritubes.ContainsKey(type))
                 {
-                    return _dictAttritubes[type][propertyName];
+                    if (_dictAttritubes[type].ContainsKey(propertyName))
+                    {
+                        return _dictAttritubes[type][propertyName];
+                    }
                 }
             }
 
