@@ -1846,7 +1846,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                         {
                             templateName += "WithParam";
                             // Extra replacement for delete
-                            var extraRelation = methodParameter.First(x => x.Key == "{EXTRARELATION}").Value;
+                            var extraRelation = methodParameter.FirstOrDefault(x => x.Key == "{EXTRARELATION}").Value ?? "";
                             // DELETE sends nothing in the body. Expanded body properties are
                             // instead appended to the path, for example "items" plus "/{id}" in
                             // C#, or 'items' + '/' + id in TypeScript. That is why the assignment
@@ -1932,8 +1932,11 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                 var finalTypeName = GetInterfaceSafeTypeName(relationAttr.QueryType, language);
                 if (string.IsNullOrEmpty(paramDefinition))
                 {
-                    paramDefinition += ", ";
                     paramObject = "\"" + relationName + "\"";
+                }
+                else
+                {
+                    paramDefinition += ", ";
                 }
                 if (language == CS)
                 {
@@ -1942,7 +1945,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                 }
                 else
                 {
-                    paramDefinition = "query: " + finalTypeName;
+                    paramDefinition += "query: " + finalTypeName;
                 }
                 // The query object is serialized by toQueryString and appended after "?".
                 paramObject += " + \"?\" + query.toQueryString()";
@@ -2311,9 +2314,8 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                     string line = origLine;
                     // Split('\n') strips the newline, so a CRLF line comes back ending in "\r".
                     // Putting "\n" back restores the CRLF pair inside the stored section. LF-only
-                    // lines are appended with no line break at all.
-                    if (line.EndsWith("\r"))
-                        line = line + "\n";
+                    // lines get their "\n" back the same way.
+                    line = line + "\n";
 
                     // The marker line itself never goes into any section; only the lines after it
                     // are kept.
@@ -2649,7 +2651,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                             }
                             else
                             {
-                                selectCode = "return Task.FromResult((" + outputSubtype + ")obj);";
+                                selectCode = "return Task.FromResult((" + outputSubtype + ")int.Parse(response.Body));";
                             }
 
                             // -1, Guid.Empty, false and null are the C# values returned when the
@@ -2762,7 +2764,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                             selectCode += "var obj = JObject.Parse(response.Body);\r\n";
                             selectCode += "return Task.FromResult(obj);";
 
-                            defaultValue = "return Task.FromResult(null);";
+                            defaultValue = "return Task.FromResult<" + outputSubtype + ">(null);";
                         }
                         else
                         {
@@ -2783,7 +2785,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                                 selectCode = "return Task.FromResult(response);";
                             }
 
-                            defaultValue = "return Task.FromResult(null);";
+                            defaultValue = "return Task.FromResult<" + outputSubtype + ">(null);";
                         }
                         else
                         {
@@ -2819,7 +2821,7 @@ namespace Lantedor.Sdk.Rest.Client.Role.CodeGeneration
                         if (language == CS)
                         {
                             selectCode = "return Task.FromResult(response);";
-                            defaultValue = "return Task.FromResult(null);";
+                            defaultValue = "return Task.FromResult<" + outputSubtype + ">(default);";
                         }
                         else
                         {
