@@ -703,9 +703,11 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 				 responseObj = JObject.Parse(body);
 			}
 
-			// The result is always a plain JObject, so the cast succeeds only when T is JObject
-			// itself; a derived T throws InvalidCastException here.
-			return (T)responseObj;
+			// The parsed body is merged into a new instance of T, so any JObject subclass can be
+			// returned.
+			T result = Activator.CreateInstance<T>();
+			result.Merge(responseObj);
+			return result;
 		}
 
 		public async Task<bool> HasPrivilegesAsync(List<Guid> privileges)
@@ -809,11 +811,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             [Field("Guid")]
             public Guid GuidValue
             {
-                // The getter reads the key "GuidValue" while the attribute, the setter target and
-                // InitializeAllFields use "Guid", so a value loaded from the service under "Guid"
-                // is not what this getter looks up.
-                get => GetField<Guid>("GuidValue");
-                set => SetField((JToken)value);
+                // The getter and the setter use the key "Guid", as do the attribute and
+                // InitializeAllFields, so a value loaded from the service under "Guid" is found.
+                get => GetField<Guid>("Guid");
+                set => SetField((JToken)value, "Guid");
             }
 
             [Field("DataSmall")]
