@@ -9,7 +9,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
     /// OutputBehavior Entity
     /// </summary>
     [EntityType(KnownEntityFolderNames.OutputBehaviors, typeof(IOutputBehaviorEntity), typeof(OutputBehaviorEntity))]
-    public class OutputBehaviorEntity : Entity 
+    public class OutputBehaviorEntity : Entity, IOutputBehaviorEntity
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="OutputBehaviorEntity" /> class.
