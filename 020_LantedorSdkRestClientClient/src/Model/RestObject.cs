@@ -266,8 +266,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="relationId"></param>
         public void ResetRelation(string relationId)
         {
-            // There is no lock here, unlike the other writers to Relations.
-            Relations.Remove(relationId);
+            lock(Relations)
+            {
+                Relations.Remove(relationId);
+            }
         }
 
 
