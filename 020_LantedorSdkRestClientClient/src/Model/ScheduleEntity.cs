@@ -115,9 +115,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                     // not handled here.
                     return Task.FromResult(responseObject.SelectBoolToken("isTimeCover").Value);
                 }
-                // Any other status returns false instead of throwing, so a failed call looks the
-                // same as a time outside the schedule.
-                return Task.FromResult(false);
+                // Any other status throws, so a failed call is not mistaken for a time outside
+                // the schedule.
+                throw new RestResponseException(new RestResponse(response.StatusCode), null);
             }, token);
         }
 
@@ -149,7 +149,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                     return Task.FromResult(parser);
                 }
 
-                // Unlike IsTimeCoverAsync, a failed status here throws instead of returning an
+                // As in IsTimeCoverAsync, a failed status here throws instead of returning an
                 // empty list.
                 throw new RestResponseException(new RestResponse(response.StatusCode), null);
             }, token);
