@@ -137,10 +137,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <returns>Collection of the available file paths within the specified directory.</returns>
         public async Task<List<string>> GetFilesAsync(string remoteFolder)
         {
-            // The folder is HTML-encoded, not URL-encoded, before going into the query string.
-            // Characters such as spaces or '#' are left as they are, and '&' becomes "&amp;",
-            // which itself contains an '&'.
-            var folder = System.Web.HttpUtility.HtmlEncode(remoteFolder);
+            // The folder is URL-encoded before going into the query string.
+            // Characters such as spaces, '#', '+' and '&' are escaped, so they do not split or
+            // cut the query.
+            var folder = System.Web.HttpUtility.UrlEncode(remoteFolder);
             var response = await ExecuteRequestAsync($"lantedorserver_general_files?Parent={folder}", "GET");
             // This expects the body to be a JSON array of strings; a body of any other shape fails
             // while converting rather than returning an empty list.
