@@ -276,10 +276,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// <param name="value">The relative or drive GUID from which to enumerate the children.</param>
         public Task<List<string>> GetDirectoriesAsync(string value)
         {
-            // The value is put into the query string unencoded, unlike ServerAdmin.GetFilesAsync,
-            // so a path with '&', '#' or spaces changes the request. Per its parameter
+            // The value is encoded before it is put into the query string, as in
+            // ServerAdmin.GetFilesAsync. Per its parameter
             // description, the value is a relative path or a drive GUID.
-            return ExecuteRequestTransactionAsync<List<string>>($"Directories?Parent={value}", "GET", null, ReadDirectoriesResponse);
+            return ExecuteRequestTransactionAsync<List<string>>($"Directories?Parent={Uri.EscapeDataString(value ?? string.Empty)}", "GET", null, ReadDirectoriesResponse);
         }
 
         /// <summary>
@@ -297,9 +297,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         /// </summary>
         public Task<List<string>> GetFilesAsync(string value)
         {
-            // As in GetDirectoriesAsync, the parent value goes into the query string as given,
-            // with no encoding.
-            return ExecuteRequestTransactionAsync<List<string>>($"Files?Parent={value}", "GET", null, ReadFilesResponse);
+            // As in GetDirectoriesAsync, the parent value is encoded before it goes into the
+            // query string.
+            return ExecuteRequestTransactionAsync<List<string>>($"Files?Parent={Uri.EscapeDataString(value ?? string.Empty)}", "GET", null, ReadFilesResponse);
         }
 
         /// <summary>
