@@ -875,8 +875,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                     // The wait sits inside the try, so if it throws, the finally still calls
                     // Release without the semaphore having been acquired.
                     await _hasAccessSemaphore.WaitAsync();
-                    // Only 200 counts as success here, while HasAccessAsync also accepts 201.
-                    if (response.StatusCode == HttpStatusCode.OK)
+                    // Both 201 and 200 count as success, as in HasAccessAsync.
+                    if (response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK)
                     {
                         var obj = JObject.Parse(response.Body);
                         var hasAccess = obj.SelectBoolToken("HasAccess").Value;
@@ -907,7 +907,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
                     }
 
                     // Unlike HasAccessAsync, which returns false on any status other than 200 or
-                    // 201, this method throws on a non-200 status, so callers must handle the
+                    // 201, this method throws on any such status, so callers must handle the
                     // exception.
                     throw new RestResponseException(new RestResponse(response.StatusCode), null);
                 }
