@@ -52,7 +52,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             // Read-only here: the task identifier is never set through this model.
             get
             {
-				return GetField<Guid>("GuidValue");
+				return GetField<Guid>("Guid");
             }
         }
 
