@@ -868,6 +868,10 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 }
 
 
+                List<Tuple<ModificationHandler, IEntity, IEntity>> candidates = new List<Tuple<ModificationHandler, IEntity, IEntity>>();
+                await _lock.WaitAsync().ConfigureAwait(false);
+                try
+                {
                 foreach (var entity in entities)
                 {
                     // Update cache & detect if we need to warn the user of a change
@@ -889,18 +893,31 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
 
                             if ((handler.ValidFlags & invalidatedFlags) != 0) // We care about these flags
                             {
-                                bool shouldNotify = true;
-
-                                // The comparer returns true for "same", so a notification fires
-                                // only when it reports a difference; with no comparer every flag
-                                // match notifies.
-                                if(handler.Comparer!=null) shouldNotify = !await handler.Comparer(entity, oldEntity).ConfigureAwait(false);
-                               
-                                if(shouldNotify)  toNotify.Add(handler.Id, new Tuple<ModificationHandler, IEntity, IEntity>(handler, entity, oldEntity));
+                                candidates.Add(new Tuple<ModificationHandler, IEntity, IEntity>(handler, entity, oldEntity));
                                 
                             }
                         }
                     }
+                }
+                }
+                finally
+                {
+                    _lock.Release();
+                }
+
+                foreach (var candidate in candidates)
+                {
+                    ModificationHandler handler = candidate.Item1;
+                    if (toNotify.ContainsKey(handler.Id)) continue;
+
+                    bool shouldNotify = true;
+
+                    // The comparer returns true for "same", so a notification fires
+                    // only when it reports a difference; with no comparer every flag
+                    // match notifies.
+                    if(handler.Comparer!=null) shouldNotify = !await handler.Comparer(candidate.Item2, candidate.Item3).ConfigureAwait(false);
+
+                    if(shouldNotify)  toNotify.Add(handler.Id, candidate);
                 }
             } 
             catch(Exception e)
@@ -1054,6 +1071,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
         {
             try
             {
+                List<Func<EventBase, Task>> toCall = new List<Func<EventBase, Task>>();
                 await _lock.WaitAsync().ConfigureAwait(false);
                 try
                 {
@@ -1063,17 +1081,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                     {
                         foreach (KeyValuePair<string, Func<EventBase, Task>> handler in cachedElement.EventHandlers)
                         {
-                            try
+                            if (handler.Key == e.Event.EventType)
                             {
-                                if (handler.Key == e.Event.EventType)
-                                {
-                                    // Unlike the delete and modify paths, event handlers run while
-                                    // _lock is held, so a handler that awaits another cache method
-                                    // taking _lock will deadlock.
-                                    await handler.Value(e.Event).ConfigureAwait(false);
-                                }
+                                // Like the delete and modify paths, event handlers run after
+                                // _lock is released, so a handler may call other cache methods.
+                                toCall.Add(handler.Value);
                             }
-                            catch (Exception) { } // Nobody cares
                         }
                     }
                     
@@ -1081,6 +1094,15 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 finally
                 {
                     _lock.Release();
+                }
+
+                foreach (Func<EventBase, Task> eventHandler in toCall)
+                {
+                    try
+                    {
+                        await eventHandler(e.Event).ConfigureAwait(false);
+                    }
+                    catch (Exception) { } // Nobody cares
                 }
             }
             catch (Exception ex)
