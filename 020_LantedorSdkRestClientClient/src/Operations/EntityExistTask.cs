@@ -207,9 +207,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
 
         private async Task PerformQueriesAsync()
         {
+            List<PrefetchRequest> queries = new List<PrefetchRequest>();
             try
             {
-                List<PrefetchRequest> queries = new List<PrefetchRequest>();
                 var lookup = new Dictionary<Guid, PrefetchRequest>();
                 var lookup2 = new Dictionary<string, PrefetchRequest>();
 
@@ -261,7 +261,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                         {
                             // Entities are fetched as Model.Entity. Each request converts the
                             // result to its own T in Complete.
-                            await transaction.QueueAsync<Model.Entity>(_client.GetEntityAsync<Model.Entity>(query.EntityId), (entity) =>
+                            await transaction.QueueAsync<Model.Entity>(_client.GetEntityAsync<Model.Entity>(query.EntityId, query.FieldList.ToArray()), (entity) =>
                             {
                                 query.Complete(entity);
                                 return Task.CompletedTask;
@@ -269,6 +269,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                         }
                         else
                         {
+                            // A query asked with fields reads those fields; without any, its own.
+                            if (query.FieldList.Fields.Count > 0) query.Query.SetFields(query.FieldList);
                             await transaction.QueueAsync<List<Model.Entity>>(_client.GetEntitiesAsync<Model.Entity>(query.Query), (entities) =>
                             {
                                 query.Complete(entities);
@@ -282,9 +284,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
             }
             catch (Exception ex)
             {
-                // A failure is only traced and the request tasks are never completed. Awaiting
-                // callers are left waiting.
+                // A failure is traced and the pending request tasks are faulted with it.
                 _client.DiagnosticManager.SendTraceAsync("Error", "EntityPrefetcherTask", "PerformQueriesAsync", ex).FireAndForget();
+                foreach (var query in queries)
+                {
+                    query.Fail(ex);
+                }
             }
         }
         
@@ -310,6 +315,17 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 foreach (var child in Childs)
                 {
                     child.Complete(result);
+                }
+            }
+
+            /// <summary>
+            /// The merged requests that share this result are faulted along with it.
+            /// </summary>
+            public virtual void Fail(Exception ex)
+            {
+                foreach (var child in Childs)
+                {
+                    child.Fail(ex);
                 }
             }
 
@@ -347,6 +363,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 _task.SetResult(result);
 
                 base.Complete(entity);
+            }
+
+            public override void Fail(Exception ex)
+            {
+                _task.TrySetException(ex);
+                base.Fail(ex);
             }
         }
 
@@ -395,6 +417,12 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 _task.SetResult(results);
 
                 base.Complete(result);
+            }
+
+            public override void Fail(Exception ex)
+            {
+                _task.TrySetException(ex);
+                base.Fail(ex);
             }
         }
     }
