@@ -89,8 +89,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                 }
             }
 
-            // Any failure, non-OK status or empty value falls back to the default, and that
-            // default is then cached.
+            // A non-OK status or empty value falls back to the default, and that default is
+            // then cached. A failed request returns the default without caching it.
             string stringValue2 = defaultIfNotFound;
 
             try
@@ -113,8 +113,13 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                     }
                 }
             }
+            catch (OperationCanceledException) when (cancellation.HasValue && cancellation.Value.IsCancellationRequested)
+            {
+                throw;
+            }
             catch (Exception)
             {
+                return defaultIfNotFound;
             }
 
             // Add to the cache
