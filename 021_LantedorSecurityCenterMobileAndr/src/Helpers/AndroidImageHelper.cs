@@ -40,8 +40,9 @@ namespace Lantedor.SecurityCenterMobile.Android.Helpers
                 }
 
                 // When no scaling is needed, CreateScaledBitmap can return the source bitmap
-                // itself, and this using block would then dispose the caller's bitmap.
-                using (var c = Bitmap.CreateScaledBitmap(bitmap, newWidth, newHeight, false))
+                // itself, so only a newly created bitmap is disposed by this using block.
+                var c = Bitmap.CreateScaledBitmap(bitmap, newWidth, newHeight, false);
+                using (c == bitmap ? null : c)
                 {
                     using (var bitmapStream = new MemoryStream())
                     {
