@@ -102,6 +102,16 @@ namespace Lantedor.SecurityCenterMobile.Android.Renderers
         {
             UpdatePosition();
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Control != null)
+            {
+                Control.OnPause();
+                Control.OnDestroy();
+            }
+            base.Dispose(disposing);
+        }
     }
 
     public class ExtendedTextCellRenderer : TextCellRenderer
