@@ -29,7 +29,9 @@ namespace Lantedor.SecurityCenterMobile.Android.Renderers.Maps.Leaflet
         public JavascriptWebViewClient(LeafletMapRenderer renderer) : base()
         {
             _renderer = renderer;
+#if DEBUG
             WebView.SetWebContentsDebuggingEnabled(true);
+#endif
         }
 
         public override void OnPageFinished(WebView view, string url)
