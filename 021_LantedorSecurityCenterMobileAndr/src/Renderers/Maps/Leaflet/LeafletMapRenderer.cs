@@ -145,7 +145,7 @@ namespace Lantedor.SecurityCenterMobile.Android.Renderers.Maps.Leaflet
 
             webView.Settings.CacheMode = CacheModes.NoCache;
 
-            webView.SetWebChromeClient(new WebChromeClient());
+            webView.SetWebChromeClient(new LeafletWebClient());
             webView.SetWebViewClient(webClient);
 
             return webView;
