@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Gms.Maps.Model;
 using Android.Gms.Maps.Utils.Clustering;
@@ -32,16 +33,17 @@ namespace Lantedor.SecurityCenterMobile.Android.Renderers.Maps
         }
 
         /// <summary>
-        /// This is async void: the base call runs only after the marker options are filled; on
+        /// The marker options are filled before this returns, because the marker is created right after;
+        /// the base call runs only after the marker options are filled; on
         /// failure it is skipped and the error is traced.
         /// </summary>
-        protected override async void OnBeforeClusterItemRendered(Java.Lang.Object p0, MarkerOptions markerOptions)
+        protected override void OnBeforeClusterItemRendered(Java.Lang.Object p0, MarkerOptions markerOptions)
         {
             try
             {
                 if (p0 is ClusterItem clusterItem)
                 {
-                    await _renderer.FillMarkerOptions(clusterItem.View, markerOptions);
+                    Task.Run(() => _renderer.FillMarkerOptions(clusterItem.View, markerOptions)).GetAwaiter().GetResult();
                 }
 
                 base.OnBeforeClusterItemRendered(p0, markerOptions);
