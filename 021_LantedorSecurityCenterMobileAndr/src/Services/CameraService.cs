@@ -1109,6 +1109,17 @@ namespace Lantedor.SecurityCenterMobile.Android.Services
 									}
 
 									_service.Enqueue(rotated);
+
+									// Enqueue has already compressed the frame, so the native
+									// bitmap memory can be released now.
+									if (rotated != null && rotated != bmp)
+									{
+										rotated.Recycle();
+										rotated.Dispose();
+									}
+
+									bmp?.Recycle();
+									bmp?.Dispose();
 								}
 
 								break;
