@@ -12,9 +12,9 @@ namespace Lantedor.Resources
         public static string ToDescriptionString(this Language val)
         {
             // GetField takes the member name from ToString, so a value that is not a defined
-            // member (a cast int) gives a null field and this throws.
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])val.GetType().GetField(val.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
-            return attributes.Length > 0 ? attributes[0].Description : string.Empty;
+            // member (a cast int) gives a null field and an empty string.
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])val.GetType().GetField(val.ToString())?.GetCustomAttributes(typeof(DescriptionAttribute), false);
+            return attributes?.Length > 0 ? attributes[0].Description : string.Empty;
         }
     }
 }
