@@ -51,6 +51,23 @@ namespace Lantedor.Tests.Geo
         }
 
         [Fact]
+        public void DistanceAcrossTheDateLineTakesTheShortWay()
+        {
+            // 20 degrees of longitude along the equator are about 2224 km.
+            Assert.InRange(GeoTools.GetDistance(0, 170, 0, -170).Value, 2_200_000, 2_250_000);
+        }
+
+        [Fact]
+        public void BoundsAroundAPointReachTheRadiusAndDoNotMeetBoundsFarAway()
+        {
+            var bounds = new GeoBounds(new GeoCoordinate(0, 100), 1000);
+
+            // 800 m east of the center at the equator is about 0.0072 degrees.
+            Assert.True(GeoMath.Contains(bounds, new GeoCoordinate(0, 100.0072)));
+            Assert.False(GeoMath.Intersects(bounds, new GeoBounds(new GeoCoordinate(0, -100), 10, 10)));
+        }
+
+        [Fact]
         public void MultipliedBoundsGrowAroundTheCenterAndKeepTheirKind()
         {
             var grown = GeoMath.Multiply(new ImageBounds(10, 0, 0, 20), 2);
