@@ -78,6 +78,11 @@ namespace Lantedor.Tests.MediaGateway
             await SendAsync(await _socket.Task, "JPEG", streamId.ToString(), Encoding.UTF8.GetBytes(header), image);
         }
 
+        public async Task CloseAsync()
+        {
+            await (await _socket.Task).CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);
+        }
+
         /// <summary>
         /// A version byte, then each field as a big-endian length and its bytes.
         /// </summary>

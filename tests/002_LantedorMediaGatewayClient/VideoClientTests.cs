@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Media.Gateway.Client;
 using Lantedor.Media.Gateway.Client.Common;
@@ -69,6 +70,29 @@ namespace Lantedor.Tests.MediaGateway
                     await Task.Delay(100);
                 }
                 Assert.Equal(8000, client.Info.BitRate);
+            }
+        }
+
+        [Fact]
+        public async Task TheTransportIsClosedOnceTheGatewayClosesTheSocketAndTheLastFrameIsNotShownAgain()
+        {
+            using (var peer = new GatewayPeer())
+            using (var client = new VideoClient(new WebSocketTransportClient(peer.Address, null)))
+            {
+                var transport = (WebSocketTransportClient)client.TransportClient;
+                int frames = 0;
+                client.FrameReceived += (sender, e) => Interlocked.Increment(ref frames);
+                await client.SetupAsync(Guid.NewGuid());
+                await peer.SendJpegAsync(peer.StreamId, DateTime.UtcNow, new byte[100]);
+                for (int i = 0; i < 50 && frames == 0; i++)
+                    await Task.Delay(100);
+
+                await peer.CloseAsync();
+                for (int i = 0; i < 50 && transport.Connected; i++)
+                    await Task.Delay(100);
+
+                Assert.False(transport.Connected);
+                Assert.Equal(1, frames);
             }
         }
     }
