@@ -72,9 +72,9 @@ namespace Lantedor.Tests.MediaGateway
             }
         }
 
-        public async Task SendJpegAsync(Guid streamId, DateTime timestamp, byte[] image)
+        public async Task SendJpegAsync(Guid streamId, DateTime timestamp, byte[] image, int generation = 1)
         {
-            string header = "{\"Timestamp\":\"" + timestamp.ToString("o") + "\",\"Generation\":1}";
+            string header = "{\"Timestamp\":\"" + timestamp.ToString("o") + "\",\"Generation\":" + generation + "}";
             await SendAsync(await _socket.Task, "JPEG", streamId.ToString(), Encoding.UTF8.GetBytes(header), image);
         }
 

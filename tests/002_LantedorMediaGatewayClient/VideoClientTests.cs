@@ -74,6 +74,26 @@ namespace Lantedor.Tests.MediaGateway
         }
 
         [Fact]
+        public async Task ALateFrameOfASeekIsNotShownOnceTheVideoGoesLive()
+        {
+            using (var peer = new GatewayPeer())
+            using (var client = new VideoClient(new WebSocketTransportClient(peer.Address, null)))
+            {
+                var received = new TaskCompletionSource<FrameEventArgs>();
+                client.FrameReceived += (sender, e) => received.TrySetResult(e);
+                await client.SetupAsync(Guid.NewGuid());
+                await client.SeekAsync(DateTime.UtcNow.AddHours(-1));
+                int seekGeneration = client.CurrentGeneration.Number;
+                await client.PlayLiveAsync();
+
+                await peer.SendJpegAsync(peer.StreamId, DateTime.UtcNow.AddHours(-1), new byte[10], seekGeneration);
+                await peer.SendJpegAsync(peer.StreamId, DateTime.UtcNow, new byte[20], client.CurrentGeneration.Number);
+
+                Assert.Equal(20, (await received.Task.WaitAsync(TimeSpan.FromSeconds(5))).Data.Length);
+            }
+        }
+
+        [Fact]
         public async Task TheTransportIsClosedOnceTheGatewayClosesTheSocketAndTheLastFrameIsNotShownAgain()
         {
             using (var peer = new GatewayPeer())
