@@ -116,6 +116,25 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ChangingASettingKeepsTheLocationSharingAnAdministratorEnforced()
+        {
+            FormsPlatform.Init();
+            var settings = new Mock<IPersistentSettingsService>();
+            settings.Setup(s => s.ShareLocationToSecurityCenterEnabledEnforced).Returns(true);
+            settings.Setup(s => s.ShareLocationToSecurityCenterEnabled).Returns(true);
+            var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
+                Mock.Of<IValueSelectionService>(), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
+                Mock.Of<INotificationService>(), Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>()),
+                Mock.Of<IPageDialogService>(), settings.Object, Mock.Of<IBrowserService>());
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            viewModel.DistanceUnit = viewModel.DistanceUnit == DistanceUnits.Metric ? DistanceUnits.Imperial : DistanceUnits.Metric;
+
+            settings.VerifySet(s => s.DistanceUnit = viewModel.DistanceUnit);
+            settings.VerifySet(s => s.ShareLocationToSecurityCenterEnabled = It.IsAny<bool>(), Times.Never());
+        }
+
+        [Fact]
         public async Task TheThirdPartyPageListsTheLibrariesWithTheirLicences()
         {
             FormsPlatform.Init();
