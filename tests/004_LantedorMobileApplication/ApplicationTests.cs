@@ -135,6 +135,16 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public void BiometricsSwitchedOnCannotBeChangedWhileSignedOff()
+        {
+            FormsPlatform.Init();
+            var viewModel = new SecuritySettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IBiometricsService>(),
+                Mock.Of<IPersistentSettingsService>(s => s.UseBiometrics == true), Mock.Of<IToastMessageService>());
+
+            Assert.False(viewModel.EnableUseBiometricsButton);
+        }
+
+        [Fact]
         public async Task TheThirdPartyPageListsTheLibrariesWithTheirLicences()
         {
             FormsPlatform.Init();
