@@ -308,6 +308,20 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ASignOnIsRecordedAfterAnEntryKeptWithoutUserName()
+        {
+            FormsPlatform.Init();
+            var history = new LoginHistory(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IToastMessageService>(), new EventAggregator());
+            var keptWithoutUserName = new LoginInfo { Directory = "first.example:4590", Token = "token" };
+            await WaitUntilAsync(() => history.IsLoaded);
+            history.SetLatest(keptWithoutUserName);
+
+            history.SetLatest(new LoginInfo("first.example:4590", new List<string>(), "admin", null, DateTime.MinValue));
+
+            Assert.Same(history.Latest, history.Find("first.example:4590", "admin"));
+        }
+
+        [Fact]
         public async Task DiagnosticsAreFilteredBySeverityAndExportedInTheChosenFormat()
         {
             FormsPlatform.Init();
