@@ -322,6 +322,20 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ProceedingOnAnUntrustedServerAndThenCancellingKeepsTheFirstAnswer()
+        {
+            FormsPlatform.Init();
+            var viewModel = new UntrustedServerPageViewModel(Mock.Of<INavigationService>());
+            var parameters = new UntrustedServerPageParameters();
+            await viewModel.InitializeAsync(parameters);
+
+            viewModel.ProceedCommand.Execute();
+            viewModel.CancelCommand.Execute();
+
+            Assert.True(await parameters.TaskCompletion.Task);
+        }
+
+        [Fact]
         public async Task DiagnosticsAreFilteredBySeverityAndExportedInTheChosenFormat()
         {
             FormsPlatform.Init();
