@@ -421,6 +421,28 @@ namespace Lantedor.Tests.MobileApplication
             await server.DisposeAsync();
         }
 
+        [Fact]
+        public async Task AnotherSendWhileThePasswordIsBeingChangedLeavesThePageBusy()
+        {
+            FormsPlatform.Init();
+            using var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            var viewModel = new ChangePasswordPageViewModel(Mock.Of<INavigationService>(), client);
+            await using var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var parameters = new ChangePassword.Parameters { Username = "guard", Directory = server.Urls.First() };
+            await viewModel.OnNavigatedTo(parameters);
+            viewModel.OldPassword = "guard";
+            viewModel.NewPassword = viewModel.ConfirmedNewPassword = "Guard2026";
+
+            viewModel.SendCommand.Execute();
+            viewModel.SendCommand.Execute();
+            var busy = viewModel.IsBusy;
+
+            Assert.Equal("Guard2026", await parameters.TaskCompletion.Task);
+            Assert.True(busy);
+            await server.StopAsync();
+        }
+
         private static async Task WaitUntilAsync(Func<bool> condition)
         {
             for (var i = 0; i < 200 && !condition(); i++)
