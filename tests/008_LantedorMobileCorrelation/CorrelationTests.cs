@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
@@ -96,6 +97,21 @@ namespace Lantedor.Tests.Correlation
             for (int i = 0; i < 100 && viewer.Values[4].IsLoading; i++)
                 await Task.Delay(50);
             Assert.IsType<StreamImageSource>(viewer.Values[4].Value);
+        }
+
+        [Fact]
+        public async Task AStateIgnoredAloneLeavesItsDataOutOfTheActiveOnes()
+        {
+            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
+            var types = store.Get(Role)["DataTypes"].DeepClone().AsArray();
+            types[0]["StateManagement"]["StateBehaviors"] = new JsonArray("None", "Ignore", "None");
+            store.Change(Role, new JsonObject { ["DataTypes"] = types });
+
+            using var correlation = new CorrelationService(_client, Mock.Of<IEventService>(), Mock.Of<IMapService>(), Mock.Of<IToastMessageService>(), Mock.Of<IQrScanningService>());
+            for (int i = 0; i < 100 && !correlation.IsReady; i++)
+                await Task.Delay(100);
+
+            Assert.Equal("shot-1", Assert.Single(correlation.ActiveDatums).InitialDatum.SourceId);
         }
 
         /// <summary>
