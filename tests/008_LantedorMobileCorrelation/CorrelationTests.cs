@@ -280,6 +280,20 @@ namespace Lantedor.Tests.Correlation
             Assert.Equal(Guid.Empty, await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "", "", DateTime.UtcNow, null, false));
         }
 
+        [Fact]
+        public async Task IncidentsTheServerDidNotGiveAreAskedForAgainOnTheNextQuery()
+        {
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            var provider = new IncidentMapObjectProvider(_app.Workspace, client.Object, Mock.Of<IAllowedEntityTypeService>());
+            var context = new MapObjectProviderContext(Guid.Empty, Guid.Empty, null);
+
+            await provider.QueryAsync(context);
+            await provider.QueryAsync(context);
+
+            client.Verify(c => c.QueryAsync<Lantedor.Sdk.Rest.Client.Client.Reports.IncidentReportResult>(
+                It.IsAny<Lantedor.Sdk.Rest.Client.Client.Reports.BaseReport>(), It.IsAny<CancellationToken?>()), Times.Exactly(2));
+        }
+
         private async Task<List<IncidentMapObject>> IncidentsOnTheMapAsync()
         {
             var provider = _app.Workspace.Components.Get<IMapObjectProvider>().OfType<IncidentMapObjectProvider>().Single();
