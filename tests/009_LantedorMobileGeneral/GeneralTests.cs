@@ -335,6 +335,37 @@ namespace Lantedor.Tests.General
         }
 
         [Fact]
+        public async Task AnAlarmInstanceShownAfterAGroupOffersNoOtherInstances()
+        {
+            var instances = Enumerable.Range(1, 3).Select(i => (IAlarmInstance)new AlarmInstance(i, AlarmId, "Door forced", 1, Guid.Empty, "Main entrance", "Active", DateTime.UtcNow, "Door forced open",
+                Guid.Empty, DateTime.MinValue, string.Empty, Guid.Empty, DateTime.MinValue, string.Empty, new List<Guid>(), "#FF0000")).ToList();
+            var viewModel = new AlarmInstanceActionsWidgetViewModel(_client, Mock.Of<INavigationService>(), null, Mock.Of<IPageDialogService>(), null);
+            await viewModel.SetManagedItem(instances, null);
+            Assert.True(viewModel.HaveOtherInstances);
+
+            await viewModel.SetManagedItem(instances[0], null);
+
+            Assert.False(viewModel.HaveOtherInstances);
+            Assert.Equal(0, viewModel.OtherInstancesCount);
+        }
+
+        [Fact]
+        public async Task TheAlarmReportOpenedBeforeSignOnCanBeRefreshed()
+        {
+            var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-2", "Test phone", "14", "1.0", "Model", "Maker"));
+            var viewModel = new AlarmReportPageViewModel(Mock.Of<INavigationService>(), client, Mock.Of<IToastMessageService>(), Mock.Of<IAlarmService>(), Mock.Of<IPageDialogService>(),
+                Mock.Of<ISessionData>(), Mock.Of<IPersistentSettingsService>());
+
+            await viewModel.InitializeAsync(null);
+            for (int i = 0; i < 20 && viewModel.IsBusy; i++)
+                await Task.Delay(50);
+
+            Assert.False(viewModel.IsBusy);
+            Assert.True(viewModel.RefreshCommand.CanExecute());
+            client.Dispose();
+        }
+
+        [Fact]
         public async Task RunningAMacroSendsItsRun()
         {
             var viewModel = new MacroWidgetViewModel(_client, Mock.Of<IToastMessageService>(), Mock.Of<IPageDialogService>(), null);
