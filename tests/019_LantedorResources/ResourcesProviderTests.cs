@@ -1,5 +1,9 @@
 using System;
 using Lantedor.Resources;
+using Lantedor.Tests.MobileCore;
+using Moq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Xunit;
 
 namespace Lantedor.Tests.Resources
@@ -19,6 +23,22 @@ namespace Lantedor.Tests.Resources
         {
             Assert.Equal("Sign in", ResourcesProvider.GetString("STR_SIGN_IN", useDefaultValue: false));
             Assert.Equal("Settings", ResourcesProvider.GetString("Str_Settings", useDefaultValue: false));
+        }
+
+        [Fact]
+        public void EachImageBindingShowsTheImageOfItsOwnKey()
+        {
+            FormsPlatform.Init();
+            var target = new Mock<IProvideValueTarget>();
+            target.Setup(x => x.TargetProperty).Returns(Image.SourceProperty);
+            var services = Mock.Of<IServiceProvider>(x => x.GetService(typeof(IProvideValueTarget)) == target.Object);
+            var first = (BindingBase)new ResourceExtension("logo.png") { UseNativeFiles = true }.ProvideValue(services);
+            var second = (BindingBase)new ResourceExtension("banner.png") { UseNativeFiles = true }.ProvideValue(services);
+            var image = new Image();
+
+            image.SetBinding(Image.SourceProperty, first);
+
+            Assert.Equal("logo.png", Assert.IsType<FileImageSource>(image.Source).File);
         }
 
         [Fact]
