@@ -39,11 +39,12 @@ namespace Lantedor.Mobile.Video
         }
 
         /// <summary>
-        /// Returns whatever the container resolves; callers null-check the result before use.
+        /// Returns null for a service the container does not hold; callers null-check the result
+        /// before use.
         /// </summary>
         private static TService GetService<TService>()
         {
-            return _container.Resolve<TService>();
+            return _container.Resolve<TService>(IfUnresolved.ReturnDefault);
         }
 
         /// <summary>
