@@ -145,7 +145,7 @@ namespace Lantedor.Mobile.MissionControl.Maps
                 foreach (var mcIncident in _currentMapObjects.Values.OfType<IMcIncidentMapObject>()
                     .Where(i => i.Incident.Name.IndexOf(context.Text, StringComparison.OrdinalIgnoreCase) >= 0 || i.Incident.DisplayId.IndexOf(context.Text, StringComparison.OrdinalIgnoreCase) != -1))
                 {
-                    var distance = GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mcIncident.Latitude, mcIncident.Longitude));
+                    Distance? distance = context.CurrentLocation == null ? null : GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mcIncident.Latitude, mcIncident.Longitude));
                     // The label is the name followed by the display ID in parentheses with no
                     // space, for example "Fire(INC-12)".
                     results.Add(new MapObjectMapSearcherResult(_mapService, mcIncident, mcIncident.Incident.Name + "(" + mcIncident.Incident.DisplayId + ")", distance, Icons.McIncident));

@@ -116,7 +116,7 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
                             // text matches every named object.
                             if (entityName.Contains(context.Text))
                             {
-                                Distance distance = GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mapObject.Latitude, mapObject.Longitude));
+                                Distance? distance = context.CurrentLocation == null ? null : GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mapObject.Latitude, mapObject.Longitude));
                                 searcherResults.Add(new MapObjectMapSearcherResult(_mapService, mapObject, entityName, distance));
                             }
                         }

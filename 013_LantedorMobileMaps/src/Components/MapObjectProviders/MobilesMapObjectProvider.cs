@@ -157,7 +157,7 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
 				// search text is already lowercase.
 				if (text.Contains(context.Text))
 				{
-					var distance = GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mo.Latitude, mo.Longitude));
+					Distance? distance = context.CurrentLocation == null ? null : GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(mo.Latitude, mo.Longitude));
 
 					result.Add(new MapObjectMapSearcherResult(_mapService, mo, mo.Name, distance, Lantedor.Enums.Icons.Application));
 				}
