@@ -208,6 +208,21 @@ namespace Lantedor.Tests.MobileMaps
         }
 
         [Fact]
+        public async Task WithoutThePhonesLocationASearchByNameStillFindsTheObjects()
+        {
+            var search = new SearchPageViewModel(Mock.Of<INavigationService>(), _app.Workspace, _mapService,
+                                                 Mock.Of<IDeviceLocation>(d => d.GetGeoCoordinateAsync() == Task.FromResult<GeoCoordinate>(null)), _client);
+            await search.InitializeAsync(new Lantedor.Mobile.Maps.Pages.Pages.MapSearch.Parameters());
+
+            search.SearchString = "camera";
+            for (int i = 0; i < 100 && (search.IsBusy || search.SearchResults.Count < 2); i++)
+                await Task.Delay(100);
+
+            Assert.Contains(search.SearchResults, x => (x.InnerResult as MapObjectMapSearcherResult)?.Link == LobbyCameraId);
+            Assert.All(search.SearchResults, x => Assert.Null(x.Distance));
+        }
+
+        [Fact]
         public async Task TheLocationSearchListsThePlacesHoldingTheTextNearestFirst()
         {
             Xamarin.Forms.DependencyService.Register<IPlatformGeocoder, global::AndroidHost.PlatformGeocoder>();
