@@ -9,6 +9,7 @@ using Lantedor.Mobile.Core.Geolocation;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Interfaces.Maps;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.MissionControl.Data;
 using Lantedor.Mobile.MissionControl.Enums;
@@ -231,6 +232,43 @@ namespace Lantedor.Tests.MissionControl
             viewModel.DoneChoiceCommand.Execute();
             await Task.Delay(500);
             Assert.Equal(new Guid("b0000000-0000-4000-8000-000000000016"), (await _api.GetIncident(FireIncident)).CurrentStepId);
+        }
+
+        [Fact]
+        public async Task NoAnswersNoWhenTheStepListsNoBeforeYes()
+        {
+            await _api.SendIncidentCommand(new AnswerProcedureStepCommand(FireIncident, ProcedureStepActionType.Complete, new Guid("b0000000-0000-4000-8000-000000000013"), ""));
+            // The same procedure, its options in the other order.
+            var served = new IncidentProceduresService(_client, _toast);
+            var procedures = new Mock<IIncidentProceduresService>();
+            procedures.Setup(p => p.Get(It.IsAny<Guid>(), It.IsAny<int>())).Returns<Guid, int>(async (id, revision) =>
+            {
+                var procedure = await served.Get(id, revision);
+                return new Procedure(procedure.Id, procedure.Revision, procedure.Steps.Select(s =>
+                    new ProcedureStep(s.Id, s.Name, s.Instructions, s.Options.Reverse().ToList(), s.IsSkippable, s.IsCommentRequired, s.IsFirstStep)));
+            });
+            var viewModel = new ProceduresPageViewModel(_navigation.Object, procedures.Object, _provider, _api,
+                Mock.Of<IPageDialogService>(), _client);
+            await viewModel.OnNavigatedTo(new MissionPages.Procedures.Parameters(FireIncident));
+            Assert.Equal(ProcedureChoiceMode.YesNo, viewModel.ProcedureChoiceMode);
+
+            viewModel.NoChoiceCommand.Execute();
+            // No leads back to the first step.
+            await Until(() => viewModel.Name == "Call the services");
+        }
+
+        [Fact]
+        public async Task AnIncidentTriggeredAtAPlaceOfTheMapShownIsAtTheMapsArea()
+        {
+            var campus = new Guid("80000000-0000-4000-8000-000000000001");
+            var maps = Mock.Of<IMapService>(m => m.CurrentContext == Mock.Of<IMapContext>(c => c.MapId == campus));
+            var service = new IncidentTriggerService(_client, _navigation.Object, maps);
+
+            await service.NavigateToTriggerIncident(new IncidentLocation(45.5, -73.6));
+
+            var parameters = (MissionPages.IncidentTrigger.Parameters)_navigation.Invocations.Single().Arguments[1];
+            Assert.Equal(new Guid("e0000000-0000-4000-8000-000000000003"), parameters.Location.EntityId);
+            Assert.Equal(45.5, parameters.Location.Latitude);
         }
 
         [Fact]
