@@ -10,7 +10,9 @@ using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.IntrusionDetection;
 using Lantedor.Mobile.IntrusionDetection.Components.Widgets.ViewModel;
+using Lantedor.Mobile.IntrusionDetection.Interfaces.Services;
 using Lantedor.Mobile.IntrusionDetection.Maps;
+using Lantedor.Mobile.IntrusionDetection.Services;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Themes;
 using Lantedor.Mobile.Windows.Controls.Widgets.ViewModels;
@@ -219,6 +221,30 @@ namespace Lantedor.Tests.IntrusionDetection
             Assert.True(await Until(() => published != null));
             published.Data.ApplyToAffectedViews(published.FilterViews(views.Cast<IEntityMapObjectView>()));
             Assert.True(view.HaloVisible);
+        }
+
+        /// <summary>
+        /// A map object whose entity could not be downloaded is tried again when it is shown again.
+        /// </summary>
+        [Fact]
+        public async Task AnInputWhoseDownloadFailedIsListenedToWhenShownAgain()
+        {
+            var input = await _client.GetEntityAsync<Entity>(InputId);
+            var downloader = new Mock<IIntrusionEntityDownloader>();
+            var attempts = 0;
+            downloader.Setup(d => d.GetEntitiesAsync(It.IsAny<IEnumerable<Guid>>())).Returns((IEnumerable<Guid> ids) => ++attempts == 1
+                ? Task.FromException<IEnumerable<IEntity>>(new TimeoutException())
+                : Task.FromResult<IEnumerable<IEntity>>(ids.Contains(InputId) ? new IEntity[] { input } : new IEntity[0]));
+            var notifier = new Mock<IIntrusionEntityStateChangeNotifier>();
+            var synchronizer = new IntrusionDetectionMapObjectViewSynchronizer(_client, new EntityMapObjectTracker(), notifier.Object,
+                Mock.Of<IIntrusionEntityStateChangeHandlerAggregator>(), downloader.Object);
+            var mapObjectId = Guid.NewGuid();
+            var mapObject = Mock.Of<IMapObject>(m => m.GuidValue == mapObjectId && m.Link == InputId);
+
+            await synchronizer.KeepTrackOfAsync(mapObject);
+            await synchronizer.KeepTrackOfAsync(mapObject);
+
+            notifier.Verify(n => n.ListenToAsync(It.Is<IEnumerable<IEntity>>(entities => entities.Contains(input))));
         }
     }
 }
