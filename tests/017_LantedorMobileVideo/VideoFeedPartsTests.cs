@@ -192,5 +192,29 @@ namespace Lantedor.Tests.Video
             Assert.IsType<BookmarkEventModel>(Assert.Single(listed));
             Assert.Equal(new[] { "Delivery at the door" }, timeline.GetEventDetailsNear(seekTime));
         }
+
+        [Fact]
+        public async Task AMotionThatEndsInsideASequenceIsCutAtItsOwnEndAndShownByItsLevel()
+        {
+            var timeline = new VideoClientTimelineEventsSourceImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = new VideoClientTaskSynchronizer() };
+            DateTime motionStart = DateTime.UtcNow.AddHours(-1);
+            var client = new Mock<IVideoClient>();
+            client.Setup(c => c.CurrentTime).Returns(motionStart);
+            client.Setup(c => c.GetTimelineEventsFromCache(It.IsAny<IDateTimeRange>())).Returns(new List<ITimelineEvent>
+            {
+                new SequenceEvent(new DateTimeRange(motionStart.AddSeconds(5), motionStart.AddMinutes(2))),
+                new MotionEvent(new DateTimeRange(motionStart, motionStart), 50),
+                new MotionEvent(new DateTimeRange(motionStart.AddSeconds(10), motionStart.AddSeconds(10)), 50)
+            });
+            Hand(client.Object);
+            IList<ITimelineEventModel> listed = null;
+            timeline.TimelineEventsReceived += (sender, events) => listed = events;
+
+            await timeline.SpecifyTimeRange(motionStart.AddMinutes(-5), TimeSpan.FromMinutes(10));
+
+            var cut = listed.OfType<MotionEventModel>().OrderBy(motion => motion.StartTime).First();
+            Assert.Equal((motionStart.AddSeconds(5), TimeSpan.FromSeconds(5)), (cut.StartTime, cut.Duration));
+            Assert.Equal(0.5, cut.Color.A, 3);
+        }
     }
 }
