@@ -7,6 +7,7 @@ using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Lantedor.Media.Gateway.Client.Transport;
 using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.UI.Core.Video;
@@ -22,10 +23,13 @@ using Lantedor.Mobile.Video.Models;
 using Lantedor.Mobile.Video.Services;
 using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Args;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Tests.MediaGateway;
 using Lantedor.Tests.MobileCore;
 using Moq;
 using Prism.DryIoc;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -215,6 +219,28 @@ namespace Lantedor.Tests.Video
             var cut = listed.OfType<MotionEventModel>().OrderBy(motion => motion.StartTime).First();
             Assert.Equal((motionStart.AddSeconds(5), TimeSpan.FromSeconds(5)), (cut.StartTime, cut.Duration));
             Assert.Equal(0.5, cut.Color.A, 3);
+        }
+
+        [Fact]
+        public void StreamingResumesWhenWiFiReturnsAndStaysOffAfterALogoffMeanwhile()
+        {
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            client.Setup(c => c.CurrentLogonState).Returns(LogonState.LoggedOn);
+            var network = new Mock<IConnectivityService>();
+            network.Setup(n => n.IsCellular).Returns(true);
+            var service = new VideoStreamAvailabilityService(client.Object, network.Object, Mock.Of<IPersistentSettingsService>());
+            var reported = new List<bool>();
+            service.StreamAvailabilityChanged += (sender, e) => reported.Add(e.CanStream);
+            void Connect(params ConnectionProfile[] profiles) => network.Raise(n => n.ConnectivityModified += null, network.Object,
+                new ConnectivityModifiedEventArgs(new ConnectivityChangedEventArgs(NetworkAccess.Internet, profiles)));
+
+            Connect(ConnectionProfile.WiFi);
+            Connect(ConnectionProfile.Cellular);
+            client.Raise(c => c.LogonStateChanged += null, client.Object, new LogonStateChangedArgs(LogonState.LoggedOff));
+            Connect(ConnectionProfile.WiFi);
+
+            Assert.Equal(new[] { true, false }, reported);
+            Assert.False(service.CanStream);
         }
     }
 }
