@@ -20,6 +20,7 @@ using Lantedor.Mobile.Video.Data.TimelineEvents;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
 using Lantedor.Mobile.Video.Models;
+using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Video.Services;
 using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Mobile.Windows.Controls.Services;
@@ -241,6 +242,17 @@ namespace Lantedor.Tests.Video
 
             Assert.Equal(new[] { true, false }, reported);
             Assert.False(service.CanStream);
+        }
+
+        [Fact]
+        public async Task TheBackButtonOnTheTimeSelectorAnswersItsCallerWithNoTime()
+        {
+            var page = new TimeSelectorPageViewModel(Mock.Of<INavigationService>(), Mock.Of<ITimeFormatService>());
+            var parameters = new Lantedor.Mobile.Video.Pages.Pages.TimeSelector.Parameters();
+            await page.OnNavigatedTo(parameters);
+
+            Assert.True(page.OnAndroidBackButtonPressed());
+            Assert.Null(await parameters.TaskCompletion.Task.WaitAsync(TimeSpan.FromSeconds(5)));
         }
     }
 }
