@@ -268,8 +268,8 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                             async () =>
                             {
                                 bool isPrivilegeGranted = false;
-                                // Results are queued on the transaction and are set only when
-                                // ExecuteAsync runs; a value read before that is still false.
+                                // QueueAsync awaits the call and hands its result to the callback
+                                // before it returns, so the value read below is the answer.
                                 await transaction.QueueAsync(task, granted =>
                                 {
                                     isPrivilegeGranted = granted;
