@@ -20,6 +20,7 @@ using Lantedor.Mobile.Video.Data.TimelineEvents;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
 using Lantedor.Mobile.Video.Models;
+using Lantedor.Mobile.Video.MultiVideoFeedBehaviors;
 using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Video.Services;
 using Lantedor.Mobile.Video.VideoClientImplementations;
@@ -253,6 +254,20 @@ namespace Lantedor.Tests.Video
 
             Assert.True(page.OnAndroidBackButtonPressed());
             Assert.Null(await parameters.TaskCompletion.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void TheSeveralCamerasPlayerMovesToItsLastPageWhenItsPagesShrinkBelowTheOneShown()
+        {
+            var feeds = Enumerable.Range(0, 3).Select(i => Mock.Of<IVideoFeed>(feed => feed.IsLoading)).ToList();
+            var player = new MultiVideoFeedTimeControlBehavior();
+            player.SetVideoFeedPages(feeds.Select(feed => (IList<IVideoFeed>)new List<IVideoFeed> { feed }).ToList());
+            player.CurrentPage = 2;
+
+            player.SetVideoFeedPages(new List<IList<IVideoFeed>> { new List<IVideoFeed> { feeds[0] } });
+
+            Assert.Equal(0, player.CurrentPage);
+            Assert.True(player.IsLoading);
         }
     }
 }
