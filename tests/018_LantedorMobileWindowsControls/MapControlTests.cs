@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Core.Events;
@@ -45,6 +46,38 @@ namespace Lantedor.Tests.WindowsControls
             var options = Assert.IsType<ImageMapProviderOptions>(await loaded.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal("https://maps.local/map1", options.Url);
             Assert.Equal("session-token", options.Token);
+        }
+
+        /// <summary>
+        /// The map's script writes and reads numbers with a decimal point, whatever the phone's
+        /// language.
+        /// </summary>
+        [Fact]
+        public async Task TheMapIsCentredAndReadBackWithDecimalPointsUnderACommaLocale()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-CA");
+            try
+            {
+                var scripts = new List<string>();
+                var js = new Mock<IJSHandler>();
+                js.Setup(j => j.ExecuteJavascript(It.IsAny<string>(), It.IsAny<IEnumerable<object>>(), null, null))
+                    .Callback<string, IEnumerable<object>, Action<string>, string>((name, parameters, callback, after) => scripts.Add($"{name}({string.Join(",", parameters.Where(x => x != null))})"));
+                js.Setup(j => j.ExecuteRawJavascript(It.IsAny<string>(), It.IsAny<Action<string>>(), null))
+                    .Callback<string, Action<string>, string>((script, callback, after) => callback?.Invoke("LatLng(45.5017, -73.5673)"));
+                var map = new LeafletMapJSHandler();
+                map.SetJSHandler(js.Object);
+
+                map.SetView(45.5017, -73.5673);
+                var centre = await map.GetCenter();
+
+                Assert.Equal("GenMap.setView([45.5017, -73.5673])", Assert.Single(scripts));
+                Assert.Equal((45.5017, -73.5673), (centre.Latitude, centre.Longitude));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Lantedor.Mobile.Core.Services;
@@ -9,8 +10,11 @@ using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Windows.Controls.Builders;
 using Lantedor.Mobile.Windows.Controls.Cells;
 using Lantedor.Mobile.Windows.Controls.Controls;
+using Lantedor.Mobile.Windows.Controls.Data;
 using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
+using Lantedor.Mobile.Windows.Controls.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Mobile.Windows.Controls.Timers;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
@@ -104,6 +108,64 @@ namespace Lantedor.Tests.WindowsControls
 
             var picked = await parameters.TaskCompletion.Task;
             Assert.Equal(new[] { "Lobby", "Roof" }, picked.Select(x => x.Entity.Name));
+        }
+
+        [Fact]
+        public async Task AChoiceOfSeveralValuesWithNoneChosenYetTakesTheFirstOneTapped()
+        {
+            var values = new List<IValueSelection> { new ValueSelectionItem("Low", false), new ValueSelectionItem("High", false) };
+            var parameters = new ValueSelection.Parameters(values);
+            var page = new ValueSelectionPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
+            await page.InitializeAsync(parameters);
+
+            ((ValueSelectionItem)values[1]).SelectValueCommand.Execute();
+            page.DoneCommand.Execute();
+
+            var chosen = await parameters.TaskCompletion.Task;
+            Assert.Equal(new[] { "High" }, chosen.Where(x => x.IsSelected).Select(x => x.DisplayName));
+        }
+
+        [Fact]
+        public void ThePanelsShownGoWhenTheirSourceGoes()
+        {
+            var panels = new ItemsControlStackLayout { ItemTemplate = new Xamarin.Forms.DataTemplate(() => new Xamarin.Forms.Label()) };
+            panels.ItemsSource = new List<string> { "Lobby", "Dock" };
+            var shown = panels.Items.Count;
+
+            panels.ItemsSource = null;
+
+            Assert.Equal(2, shown);
+            Assert.Empty(panels.Items);
+        }
+
+        [Fact]
+        public void AnItemStackerShowsTheItemsOfItsSourceOnceItHasATemplateAndNoneOfAReplacedSource()
+        {
+            var stacker = new ItemStacker { ItemsSource = new ObservableCollection<string> { "Site", "Floor 2" } };
+            var stack = (Xamarin.Forms.Layout<Xamarin.Forms.View>)((Xamarin.Forms.ScrollView)stacker.Content).Content;
+
+            stacker.ItemTemplate = new Xamarin.Forms.DataTemplate(() => new Xamarin.Forms.Label());
+            var shown = stack.Children.Count;
+            stacker.ItemsSource = new List<string>();
+
+            Assert.Equal(2, shown);
+            Assert.Empty(stack.Children);
+        }
+
+        [Fact]
+        public async Task ACallbackThatThrowsOnATimerTickLeavesTheOthersRunning()
+        {
+            var ticks = 0;
+            Action counting = () => ticks++;
+            Action throwing = () => throw new InvalidOperationException("refresh failed");
+            GlobalTimer.Register(throwing, 1);
+            GlobalTimer.Register(counting, 1);
+
+            await Task.Delay(TimeSpan.FromSeconds(2.5));
+            GlobalTimer.Unregister(throwing);
+            GlobalTimer.Unregister(counting);
+
+            Assert.True(ticks > 0);
         }
 
         [Fact]
