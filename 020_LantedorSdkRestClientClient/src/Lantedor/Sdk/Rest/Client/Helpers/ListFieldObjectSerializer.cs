@@ -53,9 +53,10 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                             if (allowedFields == null || allowedFields.Count == 0 || allowedFields.Contains(f.Key))
                                 {
                                     br.Write(f.Key);
+                                    var rawData = f.Value.GetRaw() ?? ListFieldObjectSerializerForTypescript.FindRawValue(data, f.Key);
                                     // The type comes from the already-extracted raw object, which
                                     // is why every item was expanded above.
-                                    if (f.Value.GetRaw() is Int64)
+                                    if (rawData is Int64)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "long"));
                                         br.Write("long");
@@ -63,31 +64,31 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                                         // variable-length column written with a length prefix.
                                         br.Write(8);
                                     }
-                                    else if (f.Value.GetRaw() is Byte)
+                                    else if (rawData is Byte)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "byte"));
                                         br.Write("byte");
                                         br.Write(1);
                                     }
-                                    else if (f.Value.GetRaw() is Int32)
+                                    else if (rawData is Int32)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "int"));
                                         br.Write("int");
                                         br.Write(4);
                                     }
-                                    else if (f.Value.GetRaw() is String)
+                                    else if (rawData is String)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "string"));
                                         br.Write("string");
                                         br.Write(-1);
                                     }
-                                    else if (f.Value.GetRaw() is Guid)
+                                    else if (rawData is Guid)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "Guid"));
                                         br.Write("Guid");                                
                                         br.Write(16);
                                     }
-                                    else if (f.Value.GetRaw() is Guid?)
+                                    else if (rawData is Guid?)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "Guid?"));
                                         // A null Guid? has no raw type match here, so only a
@@ -95,13 +96,13 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                                         br.Write("Guid?");      // handles nullable, but still serializes as a guid (null writes "000-000-0....")         
                                         br.Write(16);
                                     }
-                                    else if (f.Value.GetRaw() is Double)
+                                    else if (rawData is Double)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "double"));
                                         br.Write("double");
                                         br.Write(8);
                                     }
-                                    else if (f.Value.GetRaw() is FieldObject.IFieldCollection)
+                                    else if (rawData is FieldObject.IFieldCollection)
                                     {
                                         columns.Add(new Tuple<string, string>(f.Key, "IFieldCollection"));
                                         br.Write("IFieldCollection");
@@ -109,8 +110,8 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                                     }
                                     else
                                     {
-                                        // A raw value of any other type, including null, makes the
-                                        // whole serialization fail.
+                                        // A raw value of any other type, or null in every item, makes
+                                        // the whole serialization fail.
                                         throw new Exception("Unknown type!");
                                     }
                                 }
