@@ -258,7 +258,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
         {
             /// <inheritdoc />
             [Field("Guid")]
-            public Guid GuidValue { get => GetField<Guid>(); set => SetField(value); }
+            public Guid GuidValue { get => GetField<Guid>("Guid"); set => SetField(value, "Guid"); }
 
             /// <inheritdoc />
             [Field("Data")]

@@ -38,8 +38,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
             [Field("Guid")]
             public Guid GuidValue
             {
-                get { return GetField<Guid>(); }
-                set { SetField(value); }
+                get { return GetField<Guid>("Guid"); }
+                set { SetField(value, "Guid"); }
             }
 
             /// <summary>
