@@ -56,6 +56,13 @@ namespace Lantedor.Sdk.Rest.Client.Connection.ServerAdminStreamers
         /// </summary>
         private char[] _buffer = new char[8192];
 
+        /// <summary>
+        /// The read loop of the current stream and the response it reads, closed and awaited
+        /// before another stream starts reading.
+        /// </summary>
+        private Task _readTask = null;
+        private WebResponse _readResponse = null;
+
         public ServerAdminSSEStreamer(IRestConnection parent)
             : base(parent)
         {
@@ -70,6 +77,13 @@ namespace Lantedor.Sdk.Rest.Client.Connection.ServerAdminStreamers
                 _startStreamerToken.Cancel();
                 _startStreamerToken.Dispose();
                 _startStreamerToken = null;
+            }
+
+            if (_readTask != null)
+            {
+                _readResponse.Close();
+                await _readTask.ConfigureAwait(false);
+                _readTask = null;
             }
 
             _startStreamerToken = CancellationTokenSource.CreateLinkedTokenSource(cancelToken);
@@ -100,7 +114,9 @@ namespace Lantedor.Sdk.Rest.Client.Connection.ServerAdminStreamers
             await OnStateChangedAsync(StreamerBase.ConnectionState.Connected);
             // The reader runs detached; from here on its failures surface only as a Disconnected
             // state, never through this method's result.
-            Task.Run(() => ReadStreamAsync(response)).FireAndForget();
+            _readResponse = response;
+            _readTask = Task.Run(() => ReadStreamAsync(response));
+            _readTask.FireAndForget();
 
             // The stream may already be reading at this point; the true flag marks the result as a
             // user abort.
