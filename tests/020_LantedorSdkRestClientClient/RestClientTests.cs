@@ -9,6 +9,7 @@ using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Sdk.Rest.Client.Client.Operations;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
@@ -128,6 +129,25 @@ namespace Lantedor.Tests.SdkRestClient
                 var @event = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
                 Assert.IsType<AlarmTriggeredEvent>(@event);
                 Assert.Equal(DoorId, @event.SourceEntity);
+                await client.LogoffAsync();
+            }
+        }
+
+        [Fact]
+        public async Task AnEventHandlerCanReadTheCacheThatCallsIt()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var client = new SecurityCenterClient();
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+                var cache = new EntityCacheTask(client, 10, 100);
+                var read = new TaskCompletionSource<DoorEntity>();
+                await cache.DetectEntityEventAsync(DoorId, "AlarmTriggered", async e => read.TrySetResult(await cache.GetEntityAsync<DoorEntity>(DoorId)));
+
+                server.SendEvent(new JObject { ["EventType"] = "AlarmTriggered", ["SourceEntity"] = DoorId });
+
+                Assert.Equal("Main door", (await read.Task.WaitAsync(TimeSpan.FromSeconds(10))).Name);
+                cache.Dispose();
                 await client.LogoffAsync();
             }
         }
