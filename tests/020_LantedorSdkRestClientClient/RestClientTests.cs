@@ -152,6 +152,22 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
+        [Fact]
+        public async Task APrefetchFailsWhenTheServerCannotBeReached()
+        {
+            var server = new LoopbackServer();
+            var client = new SecurityCenterClient { ConnectStreamer = false };
+            await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+            server.Dispose();
+
+            using (var prefetcher = client.BuildPrefetcher(10, 100))
+            {
+                var failure = await Record.ExceptionAsync(() => prefetcher.GetEntityAsync<DoorEntity>(DoorId).WaitAsync(TimeSpan.FromSeconds(10)));
+                Assert.NotNull(failure);
+                Assert.IsNotType<TimeoutException>(failure);
+            }
+        }
+
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>
         private sealed class LoopbackServer : IDisposable
         {
