@@ -168,6 +168,26 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
+        [Fact]
+        public async Task AStreamStartedAgainNoLongerReadsTheEarlierOne()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var client = new SecurityCenterClient();
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+
+                Assert.Equal(HttpStatusCode.OK, (await client.Rest.StartStreamerAsync(CancellationToken.None)).StatusCode);
+
+                // The client closed the earlier stream, so the server can no longer write to it.
+                Assert.Throws<HttpListenerException>(() =>
+                {
+                    for (int i = 0; i < 10; i++, Thread.Sleep(100))
+                        server.SendEvent(new JObject { ["EventType"] = "AlarmTriggered", ["SourceEntity"] = DoorId });
+                });
+                await client.LogoffAsync();
+            }
+        }
+
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>
         private sealed class LoopbackServer : IDisposable
         {
