@@ -188,6 +188,21 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
+        [Fact]
+        public async Task AResourceIsAskedAgainAfterItsRequestFailed()
+        {
+            var client = new SecurityCenterClient { ConnectStreamer = false };
+            using (var gone = new LoopbackServer())
+                await client.LogonAsync(new BasicLogonInfo(gone.Url, "admin", "secret"), CancellationToken.None);
+            Assert.Equal("Cameras", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
+
+            using (var server = new LoopbackServer())
+            {
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+                Assert.Equal("Text 1234", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
+            }
+        }
+
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>
         private sealed class LoopbackServer : IDisposable
         {
@@ -261,6 +276,10 @@ namespace Lantedor.Tests.SdkRestClient
                         ["Results"] = new JArray(new JObject { ["Rows"] = new JArray { row } }),
                     };
                     Reply(response, HttpStatusCode.OK, body.ToString());
+                }
+                else if (path == "/v2/help/enumerations/Resources")
+                {
+                    Reply(response, HttpStatusCode.OK, new JObject { ["Value"] = "Text " + request.QueryString["id"] }.ToString());
                 }
                 else if (path == "/v2/EntitiesStream")
                 {
