@@ -142,7 +142,7 @@ namespace Lantedor.Mobile.AutoVu.Components.MapObjectProviders
                 {
                     if (lowerInvariantName.Contains(context.Text))
                     {
-                        var distance = GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(patroller.Latitude, patroller.Longitude));
+                        Distance? distance = context.CurrentLocation == null ? null : GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(patroller.Latitude, patroller.Longitude));
                         result.Add(new MapObjectMapSearcherResult(_mapService, patroller, patroller.Name, distance, Enums.Icons.Patroller));
                     }
                 }
