@@ -72,10 +72,15 @@ namespace Lantedor.Tests.MediaGateway
             }
         }
 
-        public async Task SendJpegAsync(Guid streamId, DateTime timestamp, byte[] image)
+        public async Task SendJpegAsync(Guid streamId, DateTime timestamp, byte[] image, int generation = 1)
         {
-            string header = "{\"Timestamp\":\"" + timestamp.ToString("o") + "\",\"Generation\":1}";
+            string header = "{\"Timestamp\":\"" + timestamp.ToString("o") + "\",\"Generation\":" + generation + "}";
             await SendAsync(await _socket.Task, "JPEG", streamId.ToString(), Encoding.UTF8.GetBytes(header), image);
+        }
+
+        public async Task CloseAsync()
+        {
+            await (await _socket.Task).CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);
         }
 
         /// <summary>

@@ -116,6 +116,35 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ChangingASettingKeepsTheLocationSharingAnAdministratorEnforced()
+        {
+            FormsPlatform.Init();
+            var settings = new Mock<IPersistentSettingsService>();
+            settings.Setup(s => s.ShareLocationToSecurityCenterEnabledEnforced).Returns(true);
+            settings.Setup(s => s.ShareLocationToSecurityCenterEnabled).Returns(true);
+            var viewModel = new GeneralSettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(),
+                Mock.Of<IValueSelectionService>(), Mock.Of<IShareLocationService>(s => s.AreRequirementsMetAsync() == Task.FromResult(false)),
+                Mock.Of<INotificationService>(), Mock.Of<IWorkspace>(w => w.Pages == new List<Lantedor.Workspace.Pages.IPage>()),
+                Mock.Of<IPageDialogService>(), settings.Object, Mock.Of<IBrowserService>());
+            await viewModel.OnNavigatedTo(Mock.Of<NavigationParameters>());
+
+            viewModel.DistanceUnit = viewModel.DistanceUnit == DistanceUnits.Metric ? DistanceUnits.Imperial : DistanceUnits.Metric;
+
+            settings.VerifySet(s => s.DistanceUnit = viewModel.DistanceUnit);
+            settings.VerifySet(s => s.ShareLocationToSecurityCenterEnabled = It.IsAny<bool>(), Times.Never());
+        }
+
+        [Fact]
+        public void BiometricsSwitchedOnCannotBeChangedWhileSignedOff()
+        {
+            FormsPlatform.Init();
+            var viewModel = new SecuritySettingsPageViewModel(Mock.Of<INavigationService>(), Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IBiometricsService>(),
+                Mock.Of<IPersistentSettingsService>(s => s.UseBiometrics == true), Mock.Of<IToastMessageService>());
+
+            Assert.False(viewModel.EnableUseBiometricsButton);
+        }
+
+        [Fact]
         public async Task TheThirdPartyPageListsTheLibrariesWithTheirLicences()
         {
             FormsPlatform.Init();
@@ -279,6 +308,34 @@ namespace Lantedor.Tests.MobileApplication
         }
 
         [Fact]
+        public async Task ASignOnIsRecordedAfterAnEntryKeptWithoutUserName()
+        {
+            FormsPlatform.Init();
+            var history = new LoginHistory(Mock.Of<IWorkspaceSecurityCenterClient>(), Mock.Of<IToastMessageService>(), new EventAggregator());
+            var keptWithoutUserName = new LoginInfo { Directory = "first.example:4590", Token = "token" };
+            await WaitUntilAsync(() => history.IsLoaded);
+            history.SetLatest(keptWithoutUserName);
+
+            history.SetLatest(new LoginInfo("first.example:4590", new List<string>(), "admin", null, DateTime.MinValue));
+
+            Assert.Same(history.Latest, history.Find("first.example:4590", "admin"));
+        }
+
+        [Fact]
+        public async Task ProceedingOnAnUntrustedServerAndThenCancellingKeepsTheFirstAnswer()
+        {
+            FormsPlatform.Init();
+            var viewModel = new UntrustedServerPageViewModel(Mock.Of<INavigationService>());
+            var parameters = new UntrustedServerPageParameters();
+            await viewModel.InitializeAsync(parameters);
+
+            viewModel.ProceedCommand.Execute();
+            viewModel.CancelCommand.Execute();
+
+            Assert.True(await parameters.TaskCompletion.Task);
+        }
+
+        [Fact]
         public async Task DiagnosticsAreFilteredBySeverityAndExportedInTheChosenFormat()
         {
             FormsPlatform.Init();
@@ -362,6 +419,28 @@ namespace Lantedor.Tests.MobileApplication
             client.Dispose();
             await server.StopAsync();
             await server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task AnotherSendWhileThePasswordIsBeingChangedLeavesThePageBusy()
+        {
+            FormsPlatform.Init();
+            using var client = new WorkspaceSecurityCenterClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+            var viewModel = new ChangePasswordPageViewModel(Mock.Of<INavigationService>(), client);
+            await using var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var parameters = new ChangePassword.Parameters { Username = "guard", Directory = server.Urls.First() };
+            await viewModel.OnNavigatedTo(parameters);
+            viewModel.OldPassword = "guard";
+            viewModel.NewPassword = viewModel.ConfirmedNewPassword = "Guard2026";
+
+            viewModel.SendCommand.Execute();
+            viewModel.SendCommand.Execute();
+            var busy = viewModel.IsBusy;
+
+            Assert.Equal("Guard2026", await parameters.TaskCompletion.Task);
+            Assert.True(busy);
+            await server.StopAsync();
         }
 
         private static async Task WaitUntilAsync(Func<bool> condition)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
@@ -96,6 +97,21 @@ namespace Lantedor.Tests.Correlation
             for (int i = 0; i < 100 && viewer.Values[4].IsLoading; i++)
                 await Task.Delay(50);
             Assert.IsType<StreamImageSource>(viewer.Values[4].Value);
+        }
+
+        [Fact]
+        public async Task AStateIgnoredAloneLeavesItsDataOutOfTheActiveOnes()
+        {
+            var store = _server.Services.GetRequiredService<global::Server.EntityStore>();
+            var types = store.Get(Role)["DataTypes"].DeepClone().AsArray();
+            types[0]["StateManagement"]["StateBehaviors"] = new JsonArray("None", "Ignore", "None");
+            store.Change(Role, new JsonObject { ["DataTypes"] = types });
+
+            using var correlation = new CorrelationService(_client, Mock.Of<IEventService>(), Mock.Of<IMapService>(), Mock.Of<IToastMessageService>(), Mock.Of<IQrScanningService>());
+            for (int i = 0; i < 100 && !correlation.IsReady; i++)
+                await Task.Delay(100);
+
+            Assert.Equal("shot-1", Assert.Single(correlation.ActiveDatums).InitialDatum.SourceId);
         }
 
         /// <summary>
@@ -262,6 +278,20 @@ namespace Lantedor.Tests.Correlation
             var incident = Assert.Single(await IncidentsOnTheMapAsync(), x => x.GuidValue == id);
             Assert.Equal(("Shots fired", "Two shots heard", 45.502, -73.5675), (incident.Incident.Title, incident.Incident.Note, incident.Latitude, incident.Longitude));
             Assert.Equal(Guid.Empty, await service.CreateIncident(new GeoCoordinate(45.5, -73.6), "", "", DateTime.UtcNow, null, false));
+        }
+
+        [Fact]
+        public async Task IncidentsTheServerDidNotGiveAreAskedForAgainOnTheNextQuery()
+        {
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            var provider = new IncidentMapObjectProvider(_app.Workspace, client.Object, Mock.Of<IAllowedEntityTypeService>());
+            var context = new MapObjectProviderContext(Guid.Empty, Guid.Empty, null);
+
+            await provider.QueryAsync(context);
+            await provider.QueryAsync(context);
+
+            client.Verify(c => c.QueryAsync<Lantedor.Sdk.Rest.Client.Client.Reports.IncidentReportResult>(
+                It.IsAny<Lantedor.Sdk.Rest.Client.Client.Reports.BaseReport>(), It.IsAny<CancellationToken?>()), Times.Exactly(2));
         }
 
         private async Task<List<IncidentMapObject>> IncidentsOnTheMapAsync()

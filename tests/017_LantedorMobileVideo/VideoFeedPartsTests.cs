@@ -7,6 +7,7 @@ using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Lantedor.Media.Gateway.Client.Transport;
 using Lantedor.Mobile.Core.Events;
+using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.UI.Core.Video;
@@ -19,13 +20,18 @@ using Lantedor.Mobile.Video.Data.TimelineEvents;
 using Lantedor.Mobile.Video.Interfaces;
 using Lantedor.Mobile.Video.Interfaces.Models;
 using Lantedor.Mobile.Video.Models;
+using Lantedor.Mobile.Video.MultiVideoFeedBehaviors;
+using Lantedor.Mobile.Video.Pages.ViewModels;
 using Lantedor.Mobile.Video.Services;
 using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Mobile.Windows.Controls.Services;
+using Lantedor.Sdk.Rest.Client.Client.Args;
+using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Tests.MediaGateway;
 using Lantedor.Tests.MobileCore;
 using Moq;
 using Prism.DryIoc;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -191,6 +197,77 @@ namespace Lantedor.Tests.Video
             client.Verify(c => c.SeekAsync(seekTime, null, null));
             Assert.IsType<BookmarkEventModel>(Assert.Single(listed));
             Assert.Equal(new[] { "Delivery at the door" }, timeline.GetEventDetailsNear(seekTime));
+        }
+
+        [Fact]
+        public async Task AMotionThatEndsInsideASequenceIsCutAtItsOwnEndAndShownByItsLevel()
+        {
+            var timeline = new VideoClientTimelineEventsSourceImp(_events) { VideoFeedContextId = _context, VideoClientTaskSynchronizer = new VideoClientTaskSynchronizer() };
+            DateTime motionStart = DateTime.UtcNow.AddHours(-1);
+            var client = new Mock<IVideoClient>();
+            client.Setup(c => c.CurrentTime).Returns(motionStart);
+            client.Setup(c => c.GetTimelineEventsFromCache(It.IsAny<IDateTimeRange>())).Returns(new List<ITimelineEvent>
+            {
+                new SequenceEvent(new DateTimeRange(motionStart.AddSeconds(5), motionStart.AddMinutes(2))),
+                new MotionEvent(new DateTimeRange(motionStart, motionStart), 50),
+                new MotionEvent(new DateTimeRange(motionStart.AddSeconds(10), motionStart.AddSeconds(10)), 50)
+            });
+            Hand(client.Object);
+            IList<ITimelineEventModel> listed = null;
+            timeline.TimelineEventsReceived += (sender, events) => listed = events;
+
+            await timeline.SpecifyTimeRange(motionStart.AddMinutes(-5), TimeSpan.FromMinutes(10));
+
+            var cut = listed.OfType<MotionEventModel>().OrderBy(motion => motion.StartTime).First();
+            Assert.Equal((motionStart.AddSeconds(5), TimeSpan.FromSeconds(5)), (cut.StartTime, cut.Duration));
+            Assert.Equal(0.5, cut.Color.A, 3);
+        }
+
+        [Fact]
+        public void StreamingResumesWhenWiFiReturnsAndStaysOffAfterALogoffMeanwhile()
+        {
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            client.Setup(c => c.CurrentLogonState).Returns(LogonState.LoggedOn);
+            var network = new Mock<IConnectivityService>();
+            network.Setup(n => n.IsCellular).Returns(true);
+            var service = new VideoStreamAvailabilityService(client.Object, network.Object, Mock.Of<IPersistentSettingsService>());
+            var reported = new List<bool>();
+            service.StreamAvailabilityChanged += (sender, e) => reported.Add(e.CanStream);
+            void Connect(params ConnectionProfile[] profiles) => network.Raise(n => n.ConnectivityModified += null, network.Object,
+                new ConnectivityModifiedEventArgs(new ConnectivityChangedEventArgs(NetworkAccess.Internet, profiles)));
+
+            Connect(ConnectionProfile.WiFi);
+            Connect(ConnectionProfile.Cellular);
+            client.Raise(c => c.LogonStateChanged += null, client.Object, new LogonStateChangedArgs(LogonState.LoggedOff));
+            Connect(ConnectionProfile.WiFi);
+
+            Assert.Equal(new[] { true, false }, reported);
+            Assert.False(service.CanStream);
+        }
+
+        [Fact]
+        public async Task TheBackButtonOnTheTimeSelectorAnswersItsCallerWithNoTime()
+        {
+            var page = new TimeSelectorPageViewModel(Mock.Of<INavigationService>(), Mock.Of<ITimeFormatService>());
+            var parameters = new Lantedor.Mobile.Video.Pages.Pages.TimeSelector.Parameters();
+            await page.OnNavigatedTo(parameters);
+
+            Assert.True(page.OnAndroidBackButtonPressed());
+            Assert.Null(await parameters.TaskCompletion.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void TheSeveralCamerasPlayerMovesToItsLastPageWhenItsPagesShrinkBelowTheOneShown()
+        {
+            var feeds = Enumerable.Range(0, 3).Select(i => Mock.Of<IVideoFeed>(feed => feed.IsLoading)).ToList();
+            var player = new MultiVideoFeedTimeControlBehavior();
+            player.SetVideoFeedPages(feeds.Select(feed => (IList<IVideoFeed>)new List<IVideoFeed> { feed }).ToList());
+            player.CurrentPage = 2;
+
+            player.SetVideoFeedPages(new List<IList<IVideoFeed>> { new List<IVideoFeed> { feeds[0] } });
+
+            Assert.Equal(0, player.CurrentPage);
+            Assert.True(player.IsLoading);
         }
     }
 }

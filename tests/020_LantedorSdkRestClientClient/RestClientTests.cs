@@ -9,6 +9,7 @@ using Lantedor.Sdk.Rest.Client.Client;
 using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Sdk.Rest.Client.Client.Operations;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
@@ -132,6 +133,76 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
+        [Fact]
+        public async Task AnEventHandlerCanReadTheCacheThatCallsIt()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var client = new SecurityCenterClient();
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+                var cache = new EntityCacheTask(client, 10, 100);
+                var read = new TaskCompletionSource<DoorEntity>();
+                await cache.DetectEntityEventAsync(DoorId, "AlarmTriggered", async e => read.TrySetResult(await cache.GetEntityAsync<DoorEntity>(DoorId)));
+
+                server.SendEvent(new JObject { ["EventType"] = "AlarmTriggered", ["SourceEntity"] = DoorId });
+
+                Assert.Equal("Main door", (await read.Task.WaitAsync(TimeSpan.FromSeconds(10))).Name);
+                cache.Dispose();
+                await client.LogoffAsync();
+            }
+        }
+
+        [Fact]
+        public async Task APrefetchFailsWhenTheServerCannotBeReached()
+        {
+            var server = new LoopbackServer();
+            var client = new SecurityCenterClient { ConnectStreamer = false };
+            await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+            server.Dispose();
+
+            using (var prefetcher = client.BuildPrefetcher(10, 100))
+            {
+                var failure = await Record.ExceptionAsync(() => prefetcher.GetEntityAsync<DoorEntity>(DoorId).WaitAsync(TimeSpan.FromSeconds(10)));
+                Assert.NotNull(failure);
+                Assert.IsNotType<TimeoutException>(failure);
+            }
+        }
+
+        [Fact]
+        public async Task AStreamStartedAgainNoLongerReadsTheEarlierOne()
+        {
+            using (var server = new LoopbackServer())
+            {
+                var client = new SecurityCenterClient();
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+
+                Assert.Equal(HttpStatusCode.OK, (await client.Rest.StartStreamerAsync(CancellationToken.None)).StatusCode);
+
+                // The client closed the earlier stream, so the server can no longer write to it.
+                Assert.Throws<HttpListenerException>(() =>
+                {
+                    for (int i = 0; i < 10; i++, Thread.Sleep(100))
+                        server.SendEvent(new JObject { ["EventType"] = "AlarmTriggered", ["SourceEntity"] = DoorId });
+                });
+                await client.LogoffAsync();
+            }
+        }
+
+        [Fact]
+        public async Task AResourceIsAskedAgainAfterItsRequestFailed()
+        {
+            var client = new SecurityCenterClient { ConnectStreamer = false };
+            using (var gone = new LoopbackServer())
+                await client.LogonAsync(new BasicLogonInfo(gone.Url, "admin", "secret"), CancellationToken.None);
+            Assert.Equal("Cameras", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
+
+            using (var server = new LoopbackServer())
+            {
+                await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
+                Assert.Equal("Text 1234", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
+            }
+        }
+
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>
         private sealed class LoopbackServer : IDisposable
         {
@@ -205,6 +276,10 @@ namespace Lantedor.Tests.SdkRestClient
                         ["Results"] = new JArray(new JObject { ["Rows"] = new JArray { row } }),
                     };
                     Reply(response, HttpStatusCode.OK, body.ToString());
+                }
+                else if (path == "/v2/help/enumerations/Resources")
+                {
+                    Reply(response, HttpStatusCode.OK, new JObject { ["Value"] = "Text " + request.QueryString["id"] }.ToString());
                 }
                 else if (path == "/v2/EntitiesStream")
                 {

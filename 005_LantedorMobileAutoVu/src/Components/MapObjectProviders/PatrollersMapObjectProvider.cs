@@ -129,9 +129,9 @@ namespace Lantedor.Mobile.AutoVu.Components.MapObjectProviders
             IEnumerable<PatrollerMapObject> patrollerMapObjects;
             lock (_buffer)
             {
-                // Only the reference to the live value collection is taken under the lock; the
-                // loop below runs outside it.
-                patrollerMapObjects = _buffer.Values;
+                // A copy of the value collection is taken under the lock; the loop below runs
+                // outside it.
+                patrollerMapObjects = new List<PatrollerMapObject>(_buffer.Values);
             }
 
             foreach (var patroller in patrollerMapObjects)
@@ -142,7 +142,7 @@ namespace Lantedor.Mobile.AutoVu.Components.MapObjectProviders
                 {
                     if (lowerInvariantName.Contains(context.Text))
                     {
-                        var distance = GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(patroller.Latitude, patroller.Longitude));
+                        Distance? distance = context.CurrentLocation == null ? null : GeoTools.GetDistance(context.CurrentLocation, new GeoCoordinate(patroller.Latitude, patroller.Longitude));
                         result.Add(new MapObjectMapSearcherResult(_mapService, patroller, patroller.Name, distance, Enums.Icons.Patroller));
                     }
                 }
