@@ -1,9 +1,0 @@
-using Lantedor.Mobile.UI.Core.Components;
-using Xamarin.Forms;
-
-namespace Lantedor.Mobile.Application.Pages.Menu.Views
-{
-    public partial class SideMenuPage : ExtendedContentPage
-    {
-    }
-}
