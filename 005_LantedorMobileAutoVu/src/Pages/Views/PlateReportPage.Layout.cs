@@ -177,7 +177,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
             flowListView.SetBinding(ListView.RefreshCommandProperty, new Binding(nameof(PlateReportPageViewModel.RefreshCommand)));
             flowListView.SeparatorVisibility = SeparatorVisibility.None;
             flowListView.GroupHeaderTemplate = CreateGroupHeaderTemplate();
-            var flowColumnTemplateLoader = new ax();
+            var flowColumnTemplateLoader = new PlateTileTemplateLoader();
             var flowColumnTemplate = new DataTemplate(flowColumnTemplateLoader.LoadDataTemplate);
             flowColumnTemplateLoader.parentValues = new object[] { flowColumnTemplate, flowListView, this };
             flowListView.SetValue(FlowListView.FlowColumnTemplateProperty, flowColumnTemplate);

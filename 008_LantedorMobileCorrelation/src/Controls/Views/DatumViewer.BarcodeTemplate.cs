@@ -10,7 +10,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
 {
     public partial class DatumViewer : Lantedor.Mobile.UI.Core.Components.ExtendedContentView
     {
-        private sealed partial class ay
+        private sealed partial class BarcodeTemplateLoader
         {
             internal object[] parentValues;
 

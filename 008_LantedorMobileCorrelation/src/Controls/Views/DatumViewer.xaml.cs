@@ -23,7 +23,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
             selector.ClipboardTemplate = new DataTemplate(new FieldValueCellTemplate { parentValues = parentValues, root = this }.LoadDataTemplate);
             selector.EntityTemplate = CreateFieldValueTemplate();
             selector.SoundPlayerTemplate = new DataTemplate(CreateFieldValueCell);
-            selector.BarcodeTemplate = new DataTemplate(new ay { parentValues = parentValues }.LoadDataTemplate);
+            selector.BarcodeTemplate = new DataTemplate(new BarcodeTemplateLoader { parentValues = parentValues }.LoadDataTemplate);
         }
     }
 }

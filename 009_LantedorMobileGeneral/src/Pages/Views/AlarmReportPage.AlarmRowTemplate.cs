@@ -12,7 +12,7 @@ namespace Lantedor.Mobile.General.Pages.Views
     [XamlFilePath("Pages/AlarmReportPage.xaml")]
     public partial class AlarmReportPage : ExtendedContentPage
     {
-        private sealed partial class cb
+        private sealed partial class AlarmRowTemplateLoader
         {
             /// <summary>
             /// Builds one alarm row: checkbox, colour marker, name, source event, trigger time and

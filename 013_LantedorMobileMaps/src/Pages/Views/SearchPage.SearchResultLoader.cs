@@ -16,7 +16,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
 {
     public partial class SearchPage : ModalContentPage
     {
-        private sealed partial class df
+        private sealed partial class SearchResultTemplateLoader
         {
             internal object LoadDataTemplate()
             {

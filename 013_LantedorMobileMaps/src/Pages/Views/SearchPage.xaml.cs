@@ -85,7 +85,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             resources.Add("NotConverter", notConverter);
             resources.Add("MultiBooleanAndConverter", multiBooleanAndConverter);
             resources.Add("LocationTemplate", locationTemplate);
-            ((IDataTemplate)entityTemplate).LoadTemplate = new df
+            ((IDataTemplate)entityTemplate).LoadTemplate = new SearchResultTemplateLoader
             {
                 parentValues = new object[] { entityTemplate, resources, this },
                 root = this
@@ -227,7 +227,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
         /// <summary>
         /// The elements whose resources the row templates read, nearest first.
         /// </summary>
-        private sealed partial class df
+        private sealed partial class SearchResultTemplateLoader
         {
             internal object[] parentValues;
             internal SearchPage root;

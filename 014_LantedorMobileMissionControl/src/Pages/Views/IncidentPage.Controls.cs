@@ -11,7 +11,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.Views
         private Drawer _drawer;
         private ExtendedListView _listView;
 
-        private sealed partial class bl
+        private sealed partial class IncidentRowTemplateLoader
         {
             internal object[] parentValues;
             internal IncidentPage root;

@@ -8,7 +8,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.Views
 {
     public partial class IncidentPage : ExtendedContentPage
     {
-        private sealed partial class bl
+        private sealed partial class IncidentRowTemplateLoader
         {
             /// <summary>
             /// Builds one row cell for an incident list; each call returns a new cell tree, so

@@ -148,7 +148,7 @@ namespace Lantedor.Mobile.MissionControl.Pages.Views
             _listView.Behaviors.Add(itemTappedBehavior);
 
             var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new bl();
+            var itemTemplateLoader = new IncidentRowTemplateLoader();
             itemTemplateLoader.parentValues = new object[] { itemTemplate, _listView, mainGrid, _drawer, rootLayout, this };
             itemTemplateLoader.root = this;
             ((IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;

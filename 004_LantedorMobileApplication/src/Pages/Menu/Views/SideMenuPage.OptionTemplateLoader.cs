@@ -5,7 +5,7 @@ namespace Lantedor.Mobile.Application.Pages.Menu.Views
 {
     public partial class SideMenuPage : ExtendedContentPage
     {
-        private sealed partial class eo
+        private sealed partial class SideMenuOptionTemplateLoader
         {
             internal object[] parentValues;
 

@@ -7,7 +7,7 @@ namespace Lantedor.Mobile.AutoVu.Pages.Views
 
     public partial class PlateReportPage : Lantedor.Mobile.UI.Core.Components.ExtendedContentPage
     {
-        private sealed partial class ax
+        private sealed partial class PlateTileTemplateLoader
         {
             internal object[] parentValues;
 
