@@ -9,7 +9,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
 {
     public partial class SearchPage : ModalContentPage
     {
-        private sealed partial class dg
+        private sealed partial class SearchErrorTemplateLoader
         {
             internal object LoadDataTemplate()
             {

@@ -131,7 +131,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             errorsList.HorizontalOptions = LayoutOptions.Center;
             errorsList.SetBinding(ItemsControlViewBase.ItemsSourceProperty, new Binding("Errors"));
             errorsList.VerticalOptions = LayoutOptions.Center;
-            ((IDataTemplate)errorTemplate).LoadTemplate = new dg
+            ((IDataTemplate)errorTemplate).LoadTemplate = new SearchErrorTemplateLoader
             {
                 parentValues = new object[] { errorTemplate, errorsList, grid, this },
                 root = this
@@ -233,7 +233,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             internal SearchPage root;
         }
 
-        private sealed partial class dg
+        private sealed partial class SearchErrorTemplateLoader
         {
             internal object[] parentValues;
             internal SearchPage root;
