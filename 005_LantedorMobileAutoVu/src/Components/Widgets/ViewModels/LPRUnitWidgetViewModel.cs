@@ -449,9 +449,8 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
                 rule = await base.WorkspaceSecurityCenterClient.GetEntityAsync<Entity>(ruleId, "Color");
                 RuleName = rule.Name;
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                Exception ex = exception;
                 Xamarin.Forms.Application.Current.Trace("Debug", $"Error while retrieving hotlist {ruleId}", ex, this);
             }
             if (rule != null)
@@ -473,10 +472,9 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
                         RuleColor = Color.FromHex(permitRule.Color);
                     }
                 }
-                catch (Exception exception2)
+                catch (Exception ex)
                 {
-                    Exception ex2 = exception2;
-                    Xamarin.Forms.Application.Current.Trace("Unable to parse color", ex2);
+                    Xamarin.Forms.Application.Current.Trace("Unable to parse color", ex);
                 }
             }
         }
@@ -603,9 +601,8 @@ namespace Lantedor.Mobile.AutoVu.Components.Widgets.ViewModels
                         }
                     }
                 }
-                catch (Exception exception)
+                catch (Exception ex)
                 {
-                    Exception ex = exception;
                     Xamarin.Forms.Application.Current.Trace($"Unable to retrieve devices for LPR unit {lprUnit.Name} ({lprUnit.Id})", ex);
                     _toastService.DisplayShortToast(ResourcesProvider.GetString("STR_ERROR_REFRESH_PAGE"));
                 }
