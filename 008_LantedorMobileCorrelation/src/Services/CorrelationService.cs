@@ -29,7 +29,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using IGeoCoordiante = Lantedor.GeoCoordinate;
 using GeoCoordinate = Lantedor.GeoCoordinate;
 
 namespace Lantedor.Mobile.Correlation.Services
@@ -275,7 +274,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// <param name="textSearch">Text search</param>
         /// <param name="maxResults">Maximum results</param>
         /// <returns>List of CorrelatedDatum</returns>
-        public Task<IList<CorrelatedDatum>> QueryAsync(IGeoCoordiante location, string textSearch, int? maxResults = null)
+        public Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, string textSearch, int? maxResults = null)
         {
             // The radius and time range are read again on every call, so a change to the advanced
             // settings applies to the next query without restarting the service.
@@ -291,7 +290,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// <param name="textSearch">Text search</param>
         /// <param name="maxResults">Maximum results</param>
         /// <returns>List of CorrelatedDatum</returns>
-        public async Task<IList<CorrelatedDatum>> QueryAsync(IGeoCoordiante location, Distance radius, TimeSpan timeRange,
+        public async Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, Distance radius, TimeSpan timeRange,
             string textSearch, int? maxResults = null)
         {
             var result = new List<CorrelatedDatum>();
@@ -856,7 +855,7 @@ namespace Lantedor.Mobile.Correlation.Services
                     var mapObject = new DatumMapObject(datum, false, isClusterable);
                     // The view is framed on the datum's location with a size of 150, in whatever
                     // unit GeoBounds uses.
-                    var bounds = new GeoBounds(new IGeoCoordiante(datum.Location.Latitude, datum.Location.Longitude), 150);
+                    var bounds = new GeoBounds(new GeoCoordinate(datum.Location.Latitude, datum.Location.Longitude), 150);
 
                     if (_mapService != null)
                     {
