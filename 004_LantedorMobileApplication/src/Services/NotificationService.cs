@@ -305,7 +305,7 @@ namespace Lantedor.Mobile.Application.Services
         {
             var notificationOptions = envelope.GetNotificationOptions();
 
-            // SUS-1710: [Android] Vibration and badge notification updates missing on new notification
+            // On Android a new notification vibrates and updates the badge.
             if (_deviceService.RuntimePlatform == Prism.AppModel.RuntimePlatform.Android)
             {
                 notificationOptions.AndroidOptions = new AndroidOptions
@@ -385,7 +385,6 @@ namespace Lantedor.Mobile.Application.Services
         /// <summary>
         /// Called to request that the <see cref="NotificationService"/> either enables or disables push notifications.
         /// </summary>
-        /// Jira: SUS-125
         /// <param name="enable">A boolean value to either enable or disable push notifications.</param>
         public async Task<bool> EnableNotificationsAsync(bool enable)
         {

@@ -429,7 +429,7 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets.Views
                         yTarget = ( _lastContentHeight > ContentHeight) ? _lastContentHeight : ContentHeight;
                         _lastContentHeight = 0;
 
-                        // Reset widgetsItemsControl height request - GD-322802-01
+                        // Reset widgetsItemsControl height request
                         _widgetsItemsControl.HeightRequest = -1;
 
                         break;
