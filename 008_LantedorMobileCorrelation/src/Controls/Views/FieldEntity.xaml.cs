@@ -153,7 +153,7 @@ namespace Lantedor.Mobile.Correlation.Controls.Views
                     {
                         entityId = guid;
                     }
-                    else if (Value?.Value is string text2 && Guid.TryParse(text2, out var id))
+                    else if (Value?.Value is string idText && Guid.TryParse(idText, out var id))
                     {
                         entityId = id;
                     }
