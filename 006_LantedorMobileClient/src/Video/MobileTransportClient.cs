@@ -500,7 +500,7 @@ namespace Lantedor.Mobile.Client.Video
 
             // H.264 payloads carry their own length and a JSON info string after the header, so
             // the header size is only checked, not used for reading.
-            if (generation == (int)Generation.GenerationH264)
+            if (generation == Generation.GenerationH264)
             {
                 var h264DataSize = await streamReader.ReadIntAsync().ConfigureAwait(false);
                 if (h264DataSize.Value < 0 || h264DataSize.Value > 2 * 1024 * 1024)
@@ -525,7 +525,7 @@ namespace Lantedor.Mobile.Client.Video
 
                 VideoReceiveSegmentH264?.Invoke(this, segmentArgs);
             }
-            else if (generation == (int)Generation.GenerationH264RawFrame)
+            else if (generation == Generation.GenerationH264RawFrame)
             {
                 var h264DataSize = await streamReader.ReadIntAsync().ConfigureAwait(false);
                 if (h264DataSize.Value < 0 || h264DataSize.Value > 2 * 1024 * 1024)
