@@ -106,7 +106,7 @@ namespace Lantedor.Extensions
             // Only assemblies already loaded into the current domain are searched; nothing is
             // loaded here.
             Assembly[] currentAssemblies = AppDomain.CurrentDomain.GetAssemblies();
-            return GetParentAssembly(assembly, (IEnumerable<Assembly>)currentAssemblies);
+            return GetParentAssembly(assembly, currentAssemblies);
         }
 
         /// <summary>
