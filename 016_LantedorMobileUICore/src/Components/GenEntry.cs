@@ -112,10 +112,10 @@ namespace Lantedor.Mobile.UI.Core.Components
             if (view == null)
                 return null;
 
-            if (((View)view).TranslationY != 0)
+            if (view.TranslationY != 0)
                 return view;
             else
-                return GetParentWithTranslationY(((View)view).Parent as View);
+                return GetParentWithTranslationY(view.Parent as View);
         }
 
         //Function that iterate parents until it finds a ScrollView
@@ -124,13 +124,13 @@ namespace Lantedor.Mobile.UI.Core.Components
             if (view == null)
                 return null;
 
-            ScrollView s = (ScrollView)(view as ScrollView);
+            ScrollView s = view as ScrollView;
             if (s != null)
             {
                 return s;
             }
             else
-                return GetParentScrollView(((View)view).Parent as View);
+                return GetParentScrollView(view.Parent as View);
         }
 
     }
