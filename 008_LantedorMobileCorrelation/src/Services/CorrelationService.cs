@@ -316,7 +316,7 @@ namespace Lantedor.Mobile.Correlation.Services
                 report.CustomReportId = QueryIds.GetAllCorrelatedDataQueryGuid;
 
                 var parameters = new GeospatialAndTemporalQueryParameters(DateTime.UtcNow, geoLocation);
-                parameters.TimeWindow = (TimeSpan)timeRange;
+                parameters.TimeWindow = timeRange;
                 // The server filter takes the radius in feet, so the default 0.5 miles is sent as
                 // 2640.
                 parameters.RadiusFeet = radius.ToFeet().Value;
@@ -540,7 +540,7 @@ namespace Lantedor.Mobile.Correlation.Services
             // A location of Unknown asks for records of the listed types within the time window,
             // with no spatial restriction.
             var parameters = new GeospatialAndTemporalQueryParameters(DateTime.UtcNow, GeoCoordinate.Unknown);
-            parameters.TimeWindow = (TimeSpan)CorrelationTimeRange;
+            parameters.TimeWindow = CorrelationTimeRange;
 
             HashSet<Guid> types = new HashSet<Guid>();
             List<ExtendedAttributeSearchTerm> additionalParameters = new List<ExtendedAttributeSearchTerm>();
