@@ -68,7 +68,7 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
             {
                 var names = new List<string>();
                 var _searchModes = Enum.GetValues(typeof(SearchMode)).Cast<SearchMode>().ToList();
-                _searchModes.ForEach(v => names.Add(((SearchMode)v).ToDescription()));
+                _searchModes.ForEach(v => names.Add(v.ToDescription()));
                 return names;
             }
         }
