@@ -156,8 +156,7 @@ namespace Lantedor.Mobile.MissionControl.Maps
                 _mapObjectsSemaphoreSlim.Release();
             }
 
-            Task<List<MapSearcherResult>> r = Task.FromResult(results);
-            return r;
+            return Task.FromResult(results);
         }
 
         public Task ClearAsync()
