@@ -667,16 +667,14 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 				return (response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK) ?
 				Task.FromResult(response.Body) : Task.FromResult((string)null);
 			};
-			string text = await ExecuteRequestTransactionAsync("SendRequest", "POST", value.ToJson(), func, token).ConfigureAwait(continueOnCapturedContext: false);
-			return text;
+			return await ExecuteRequestTransactionAsync("SendRequest", "POST", value.ToJson(), func, token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<string> SendRequestAsync(JObject value, CancellationToken? token = default(CancellationToken?))
 		{
 			FieldObject request = new FieldObject();
 			request.LoadFields(value);
-			string response = await SendRequestAsync(request, token).ConfigureAwait(continueOnCapturedContext: false);
-			return response;
+			return await SendRequestAsync(request, token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		/// <summary>
