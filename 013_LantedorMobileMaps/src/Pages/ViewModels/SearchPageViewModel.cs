@@ -67,8 +67,8 @@ namespace Lantedor.Mobile.Maps.Pages.ViewModels
             get
             {
                 var names = new List<string>();
-                var _searchModes = Enum.GetValues(typeof(SearchMode)).Cast<SearchMode>().ToList();
-                _searchModes.ForEach(v => names.Add(v.ToDescription()));
+                var searchModes = Enum.GetValues(typeof(SearchMode)).Cast<SearchMode>().ToList();
+                searchModes.ForEach(v => names.Add(v.ToDescription()));
                 return names;
             }
         }
