@@ -292,20 +292,20 @@ namespace Lantedor.Mobile.Video.Services
         private async void OnVideoClientBuildRequest(VideoClientBuildRequestPayload buildRequestPayload)
         {
             IVideoClient videoClient = null;
-            Exception _ex = null;
+            Exception buildException = null;
             try
             {
                 videoClient = await GetClientAsync(buildRequestPayload.BuildParameters, buildRequestPayload.SupportedFormats);
             }
             catch (Exception e)
             {
-                _ex = e;
+                buildException = e;
             }
             _eventAggregator.GetEvent<VideoClientBuiltResponseEvent>().Publish(new VideoClientBuiltResponsePayload
             {
                 VideoClient = videoClient,
                 ContextId =  buildRequestPayload.ContextId,
-                BuildException = _ex
+                BuildException = buildException
             });
         }
 
