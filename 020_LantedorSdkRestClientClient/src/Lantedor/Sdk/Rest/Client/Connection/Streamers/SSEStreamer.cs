@@ -120,11 +120,11 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
             try
             {
                 var logonResult = await VerifyConnectionAsync().ConfigureAwait(false);
-                int? statusCode2 = logonResult.SelectIntToken("LoginResult");
+                int? logonStatusCode = logonResult.SelectIntToken("LoginResult");
                 JObject reason = logonResult.SelectJObjectToken("FailedReason");
 
                 // A missing LoginResult gives null, which is treated as a failed logon.
-                if (statusCode2 != 200)
+                if (logonStatusCode != 200)
                     return new RestResponse(System.Net.HttpStatusCode.Unauthorized, false, reason.ToString());
             }
             catch (Exception)
