@@ -248,28 +248,28 @@ namespace Lantedor.Mobile.Client
                     OnReceiveErrorDetails(streamId, errorDetails);
                     break;
                 case "timelinecontentmediaconnection":
-                    var streamId2 = e.Payload.SelectGuidToken("StreamId").Value;
+                    var timelineStreamId = e.Payload.SelectGuidToken("StreamId").Value;
                     var timelineContentUpdateJObject = e.Payload.SelectJObjectToken("TimelineContentUpdate");
                     var timelineContentUpdate = timelineContentUpdateJObject.ToObject<TimelineContentUpdate>();
-                    OnReceiveTimelineContent(streamId2, timelineContentUpdate);
+                    OnReceiveTimelineContent(timelineStreamId, timelineContentUpdate);
                     break;
                 case "playspeedchangemediaconnection":
-                    var streamId3 = e.Payload.SelectGuidToken("StreamId").Value;
+                    var playSpeedStreamId = e.Payload.SelectGuidToken("StreamId").Value;
                     var playSpeedChangeJObject = e.Payload.SelectJObjectToken("PlaySpeedChange");
                     var playSpeedChange = playSpeedChangeJObject.ToObject<PlaySpeedChange>();
-                    OnReceivePlaySpeedChange(streamId3, playSpeedChange);
+                    OnReceivePlaySpeedChange(playSpeedStreamId, playSpeedChange);
                     break;
                 case "streamingstatusmediaconnection":
-                    var streamId4 = e.Payload.SelectGuidToken("StreamId").Value;
+                    var statusStreamId = e.Payload.SelectGuidToken("StreamId").Value;
                     var streamingStatusJObject = e.Payload.SelectJObjectToken("StreamingStatus");
                     var streamingStatus = streamingStatusJObject.ToObject<StreamingStatus>();
-                    OnReceiveStreamingConnectionStatus(streamId4, streamingStatus);
+                    OnReceiveStreamingConnectionStatus(statusStreamId, streamingStatus);
                     break;
                 case "statemediaconnection":
-                    var streamId6 = e.Payload.SelectGuidToken("StreamId").Value;
+                    var playerStateStreamId = e.Payload.SelectGuidToken("StreamId").Value;
                     var playerStateJObject = e.Payload.SelectJObjectToken("PlayerState");
                     var playerState = playerStateJObject.ToObject<PlayerState>();
-                    OnReceivePlayerState(streamId6, playerState);
+                    OnReceivePlayerState(playerStateStreamId, playerState);
                     break;
                 case "disconnectrequest":
                     var tryReconnect = e.Payload.SelectBoolToken("TryReconnect").Value;
@@ -279,9 +279,9 @@ namespace Lantedor.Mobile.Client
                     OnMobileRegistered(e.Payload);
                     break;
                 case "teardownmediaconnection":
-                    var streamId7 = e.Payload.SelectGuidToken("StreamId").Value;
+                    var teardownStreamId = e.Payload.SelectGuidToken("StreamId").Value;
                     var reason = e.Payload.SelectStringToken("Reason");
-                    OnStreamTeardown(streamId7, reason);
+                    OnStreamTeardown(teardownStreamId, reason);
                     break;
                 case "fetchevent":
                     // Runs in the background for the same reason as the SignalR fetchEvent
