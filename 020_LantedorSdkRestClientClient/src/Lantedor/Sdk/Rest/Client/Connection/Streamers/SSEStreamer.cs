@@ -272,17 +272,17 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
                         break;
 
                     case "entityremoved":
-                        Guid id3 = innerPayload.SelectGuidToken("Id").Value;
-                        string entityType3 = innerPayload.SelectStringToken("EntityType");
+                        Guid removedId = innerPayload.SelectGuidToken("Id").Value;
+                        string removedEntityType = innerPayload.SelectStringToken("EntityType");
 
-                        Entity_Removed(id3, entityType3);
+                        Entity_Removed(removedId, removedEntityType);
                         break;
 
                     case "entityadded":
-                        Guid id4 = innerPayload.SelectGuidToken("Id").Value;
-                        string entityType4 = innerPayload.SelectStringToken("EntityType");
+                        Guid addedId = innerPayload.SelectGuidToken("Id").Value;
+                        string addedEntityType = innerPayload.SelectStringToken("EntityType");
 
-                        Entity_Added(id4, entityType4);
+                        Entity_Added(addedId, addedEntityType);
                         break;
 
                     case "eventreceived":
@@ -294,23 +294,23 @@ namespace Lantedor.Sdk.Rest.Client.Connection.Streamers
                         break;
 
                     case "requestreceived":
-                        Guid id5 = innerPayload.SelectGuidToken("Id").Value;
+                        Guid requestId = innerPayload.SelectGuidToken("Id").Value;
                         string request = innerPayload.SelectStringToken("Request");
                         Guid sourceUser = innerPayload.SelectGuidToken("SourceUser").Value;
                         Guid sourceApplication = innerPayload.SelectGuidToken("SourceApplication").Value;
                         // Request is a JSON string nested inside the payload, so it is parsed a
                         // second time.
-                        Request_Received(id5, JObject.Parse(request), sourceUser, sourceApplication);
+                        Request_Received(requestId, JObject.Parse(request), sourceUser, sourceApplication);
                         break;
 
                     case "consolecommandrequestreceived":
-                        Guid id6 = innerPayload.SelectGuidToken("Id").Value;
+                        Guid commandId = innerPayload.SelectGuidToken("Id").Value;
                         string group = innerPayload.SelectStringToken("GroupName");
                         string methodName = innerPayload.SelectStringToken("MethodName");
                         string param1 = innerPayload.SelectStringToken("Param1");
                         string param2 = innerPayload.SelectStringToken("Param2");
                         string param3 = innerPayload.SelectStringToken("Param3");
-                        Request_ConsoleCommandReceived(id6, group, methodName, param1, param2, param3);
+                        Request_ConsoleCommandReceived(commandId, group, methodName, param1, param2, param3);
                         break;
 
                     // server events that aren't handled in the client
