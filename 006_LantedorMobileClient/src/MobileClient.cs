@@ -1394,15 +1394,15 @@ namespace Lantedor.Mobile.Client
                 sb.Append(dateText + ": " + DateTime.Now + ", ");
                 string queryResultText = await ResourceTask.GetResourceAsync(this, 3845, "Number of query result", "").ConfigureAwait(false);
                 sb.Append($"{queryResultText}: {rowCount}, ");
-                List<Guid> results1 = new List<Guid>();
-                results1.AddRange(bookmarkReport.Areas);
-                results1.AddRange(bookmarkReport.Cameras);
-                if (results1.Count > 0)
+                List<Guid> entityIds = new List<Guid>();
+                entityIds.AddRange(bookmarkReport.Areas);
+                entityIds.AddRange(bookmarkReport.Cameras);
+                if (entityIds.Count > 0)
                 {
                     int count = 0;
-                    StringBuilder sb2 = new StringBuilder();
+                    StringBuilder entityNames = new StringBuilder();
                     List<Lantedor.Sdk.Rest.Client.Client.Model.Entity> entities =
-                        await GetEntitiesAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(results1, new[]
+                        await GetEntitiesAsync<Lantedor.Sdk.Rest.Client.Client.Model.Entity>(entityIds, new[]
                         {
                             "Name"
                         }).ConfigureAwait(false);
@@ -1413,16 +1413,16 @@ namespace Lantedor.Mobile.Client
                         // written instead and the loop stops.
                         if (count > 5)
                         {
-                            sb2.Append("..., ");
+                            entityNames.Append("..., ");
                             break;
                         }
 
-                        sb2.Append(entity.Name + ", ");
+                        entityNames.Append(entity.Name + ", ");
                     }
 
                     string cameraText =
                         await ResourceTask.GetResourceAsync(this, 8268, "Cameras", "").ConfigureAwait(false);
-                    sb.Append(cameraText + ": " + sb2 + " ");
+                    sb.Append(cameraText + ": " + entityNames + " ");
                 }
 
                 string rangeText = await ResourceTask.GetResourceAsync(this, 685, "Time range", "").ConfigureAwait(false);
