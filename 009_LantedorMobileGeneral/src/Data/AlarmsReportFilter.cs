@@ -92,13 +92,13 @@ namespace Lantedor.Mobile.General.Data
             if (ShowActiveOnly != other.ShowActiveOnly)
                 return false;
 
-            var property1 = other.Alarms;
-            if (Alarms != null || property1 != null)
+            var otherAlarms = other.Alarms;
+            if (Alarms != null || otherAlarms != null)
             {
-                if (Alarms == null || property1 == null)
+                if (Alarms == null || otherAlarms == null)
                     return false;
 
-                if (!Alarms.SequenceEqual(property1))
+                if (!Alarms.SequenceEqual(otherAlarms))
                     return false;
             }
 
