@@ -143,11 +143,11 @@ namespace Lantedor.Mobile.Video.Services
             // Let the "canvas" render the image
             canvas.Flush();
 
-            var image1 = SKImage.FromBitmap(bitmap);
+            var watermarkedImage = SKImage.FromBitmap(bitmap);
             // Encode() with no arguments uses SkiaSharp's default format. The returned bytes are a
             // re-encoded image, not the input format.
-            var toReturn = image1.Encode().ToArray();
-            image1.Dispose();
+            var toReturn = watermarkedImage.Encode().ToArray();
+            watermarkedImage.Dispose();
             canvas.Dispose();
             surfaceCanvas.Dispose();
             surface.Dispose();
