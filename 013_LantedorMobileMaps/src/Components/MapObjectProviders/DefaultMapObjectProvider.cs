@@ -319,11 +319,11 @@ namespace Lantedor.Mobile.Maps.Components.MapObjectProviders
 
                     if (toQuery.Count > 0)
                     {
-                        var filter1 = toQuery.Select(x => x.GuidValue).ToList();
+                        var idsToQuery = toQuery.Select(x => x.GuidValue).ToList();
                         // The false flag and the id filter fetch the full shape data for just the
                         // moved polygons. The lighter list fetched with true is used everywhere
                         // else.
-                        var polyObjects = await map.GetMapObjectsAsync(false, filter1);
+                        var polyObjects = await map.GetMapObjectsAsync(false, idsToQuery);
                         var polyObjectsDictionnary = new Dictionary<Guid, IMapObject>();
                         foreach (IMobileMapObject mapObject in polyObjects)
                         {
