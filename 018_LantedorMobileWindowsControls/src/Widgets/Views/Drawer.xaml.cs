@@ -366,9 +366,9 @@ namespace Lantedor.Mobile.Windows.Controls.Widgets.Views
                         // or details container.
                         widgetTopHeight = widget.QuickTaskHeight + (widget.DetailsContent != null ? widget.DetailsContent.Height : 0) + widget.Items.Sum(view =>
                         {
-                            if (view is Widget widget2)
-                                if (widget2.IsQuickTaskContainerVisible || widget2.IsDetailsContainerVisible)
-                                    return widget2.QuickTaskHeight;
+                            if (view is Widget nestedWidget)
+                                if (nestedWidget.IsQuickTaskContainerVisible || nestedWidget.IsDetailsContainerVisible)
+                                    return nestedWidget.QuickTaskHeight;
                             return 0;
                         });
                         drawerContentHeight = ContentHeight - widgetTopHeight;
