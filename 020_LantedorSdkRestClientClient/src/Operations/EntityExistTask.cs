@@ -210,8 +210,8 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
             List<PrefetchRequest> queries = new List<PrefetchRequest>();
             try
             {
-                var lookup = new Dictionary<Guid, PrefetchRequest>();
-                var lookup2 = new Dictionary<string, PrefetchRequest>();
+                var lookupById = new Dictionary<Guid, PrefetchRequest>();
+                var lookupByQuery = new Dictionary<string, PrefetchRequest>();
 
                 // Drains everything queued so far. Requests queued during the flush wait for the
                 // next trigger.
@@ -220,9 +220,9 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                     // Guid.Empty marks a query request rather than a single-entity request.
                     if (request.EntityId != Guid.Empty)
                     {
-                        if (lookup.ContainsKey(request.EntityId))
+                        if (lookupById.ContainsKey(request.EntityId))
                         {
-                            var existing = lookup[request.EntityId];
+                            var existing = lookupById[request.EntityId];
                             // Later requests for the same id add their fields to the first
                             // request's list and are completed with its result.
                             existing.FieldList.AddField(request.FieldList.ToArray());
@@ -230,7 +230,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                         }
                         else
                         {
-                            lookup.Add(request.EntityId, request);
+                            lookupById.Add(request.EntityId, request);
                             queries.Add(request);
                         }
                     }
@@ -240,14 +240,14 @@ namespace Lantedor.Sdk.Rest.Client.Client.Operations
                         // string. Their field lists are not merged.
                         string queryString = request.Query.BuildQueryString(request.FieldList);
 
-                        if (lookup2.ContainsKey(queryString))
+                        if (lookupByQuery.ContainsKey(queryString))
                         {
-                            var existing = lookup2[queryString];
+                            var existing = lookupByQuery[queryString];
                             existing.Childs.Add(request);
                         }
                         else
                         {
-                            lookup2.Add(queryString, request);
+                            lookupByQuery.Add(queryString, request);
                             queries.Add(request);
                         }
                     }
