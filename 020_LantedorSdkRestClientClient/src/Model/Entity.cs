@@ -452,7 +452,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 			fieldObject.SetField("Reason", (JToken)reason);
 			// The identity callback hands the raw response back to the caller without checking the
 			// status code.
-			return await ExecuteRequestTransactionAsync<IRestResponse>("EnableMaintenance", "PUT", fieldObject.ToJson(), (Func<IRestResponse, Task<IRestResponse>>)((IRestResponse response) => Task.FromResult(response)), token).ConfigureAwait(continueOnCapturedContext: false);
+			return await ExecuteRequestTransactionAsync<IRestResponse>("EnableMaintenance", "PUT", fieldObject.ToJson(), (IRestResponse response) => Task.FromResult(response), token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<List<Guid>> GetEntityPrivilegesAsync()
@@ -464,7 +464,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 		{
 			// The whole list is serialized as one JSON array in a single POST; a null list makes
 			// JArray.FromObject throw before any request is made.
-			return await ExecuteRequestTransactionAsync<IRestResponse>("SendHealthEvents", "POST", JArray.FromObject(value), (Func<IRestResponse, Task<IRestResponse>>)((IRestResponse response) => Task.FromResult(response)), token).ConfigureAwait(continueOnCapturedContext: false);
+			return await ExecuteRequestTransactionAsync<IRestResponse>("SendHealthEvents", "POST", JArray.FromObject(value), (IRestResponse response) => Task.FromResult(response), token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public class FileCacheItem : FieldObject, IFileCacheItem
