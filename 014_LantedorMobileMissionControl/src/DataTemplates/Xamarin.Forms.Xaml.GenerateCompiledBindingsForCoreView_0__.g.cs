@@ -46,7 +46,7 @@ namespace Lantedor.Mobile.MissionControl.DataTemplates
             root.Add("EnumToBoolConverter", enumToBoolConverter);
             {
                 var templateToLoad = answeredTemplate;
-                var templateLoader = new gt() {parentValues = new object[2] { answeredTemplate, root }, root = root,};
+                var templateLoader = new AnsweredTemplateLoader() {parentValues = new object[2] { answeredTemplate, root }, root = root,};
                 ((global::Xamarin.Forms.Internals.IDataTemplate)templateToLoad).LoadTemplate = new global::System.Func<object>(templateLoader.LoadDataTemplate);
             }
             root.Add("ProcedureStepAnsweredTemplate", answeredTemplate);
@@ -56,11 +56,11 @@ namespace Lantedor.Mobile.MissionControl.DataTemplates
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ProcedureStepAnsweredTemplate));
         }
         
-        private sealed partial class gt {
+        private sealed partial class AnsweredTemplateLoader {
             internal object[] parentValues;
             internal ProcedureStepAnsweredTemplate root;
             
-            public gt() {
+            public AnsweredTemplateLoader() {
             }
         }
     }
