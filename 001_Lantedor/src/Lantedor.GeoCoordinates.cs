@@ -552,9 +552,9 @@ namespace Lantedor
             double scaleOffsetX = HalfPI;
             double scaleOffsetY = -scaleOffsetX;
 
-            logicalX = longitude * ConversionFactor * scaleOffsetX + 0.5;
+            logicalX = longitude * ConversionFactor * scaleOffsetX + OffsetX;
             // 0.5·ln((1+sin)/(1−sin)) is the Mercator y in radians. Latitude 0 gives y = 0.5.
-            logicalY = 0.5 * Math.Log((1 + sin) / (1 - sin)) * scaleOffsetY + 0.5;
+            logicalY = 0.5 * Math.Log((1 + sin) / (1 - sin)) * scaleOffsetY + OffsetY;
             // Toward latitude -90, y grows past 1, and at -90 it is infinite. This caps it at 1.
             if (logicalY > 1)
             {
