@@ -1,6 +1,6 @@
 using Lantedor.Enums;
 using Lantedor.Sdk.Rest.Client.Client.Model;
-using Permit = Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
+using EntityTypes = Lantedor.Sdk.Rest.Client.Client.Enumerations.EntityTypes;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Xamarin.Forms.Maps;
 using System;
@@ -125,13 +125,13 @@ namespace Lantedor.Mobile.Windows.Controls
                     // instead.
                     switch (entity.EntityType)
                     {
-                        case nameof(Permit.Permits):
+                        case nameof(EntityTypes.Permits):
                             returnValue = Icons.Permit;
                             break;
-                        case nameof(Permit.PermitRules):
+                        case nameof(EntityTypes.PermitRules):
                             returnValue = Icons.PermitRule;
                             break;
-                        case nameof(Permit.OvertimeRules):
+                        case nameof(EntityTypes.OvertimeRules):
                             returnValue = Icons.OvertimeRule;
                             break;
                         case "Devices":
