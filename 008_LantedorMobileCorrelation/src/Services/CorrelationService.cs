@@ -29,7 +29,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using IGeoCoordiante = Lantedor.GeoCoordinate;
 using GeoCoordinate = Lantedor.GeoCoordinate;
 
 namespace Lantedor.Mobile.Correlation.Services
@@ -275,7 +274,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// <param name="textSearch">Text search</param>
         /// <param name="maxResults">Maximum results</param>
         /// <returns>List of CorrelatedDatum</returns>
-        public Task<IList<CorrelatedDatum>> QueryAsync(IGeoCoordiante location, string textSearch, int? maxResults = null)
+        public Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, string textSearch, int? maxResults = null)
         {
             // The radius and time range are read again on every call, so a change to the advanced
             // settings applies to the next query without restarting the service.
@@ -291,7 +290,7 @@ namespace Lantedor.Mobile.Correlation.Services
         /// <param name="textSearch">Text search</param>
         /// <param name="maxResults">Maximum results</param>
         /// <returns>List of CorrelatedDatum</returns>
-        public async Task<IList<CorrelatedDatum>> QueryAsync(IGeoCoordiante location, Distance radius, TimeSpan timeRange,
+        public async Task<IList<CorrelatedDatum>> QueryAsync(GeoCoordinate location, Distance radius, TimeSpan timeRange,
             string textSearch, int? maxResults = null)
         {
             var result = new List<CorrelatedDatum>();
@@ -317,7 +316,7 @@ namespace Lantedor.Mobile.Correlation.Services
                 report.CustomReportId = QueryIds.GetAllCorrelatedDataQueryGuid;
 
                 var parameters = new GeospatialAndTemporalQueryParameters(DateTime.UtcNow, geoLocation);
-                parameters.TimeWindow = (TimeSpan)timeRange;
+                parameters.TimeWindow = timeRange;
                 // The server filter takes the radius in feet, so the default 0.5 miles is sent as
                 // 2640.
                 parameters.RadiusFeet = radius.ToFeet().Value;
@@ -541,7 +540,7 @@ namespace Lantedor.Mobile.Correlation.Services
             // A location of Unknown asks for records of the listed types within the time window,
             // with no spatial restriction.
             var parameters = new GeospatialAndTemporalQueryParameters(DateTime.UtcNow, GeoCoordinate.Unknown);
-            parameters.TimeWindow = (TimeSpan)CorrelationTimeRange;
+            parameters.TimeWindow = CorrelationTimeRange;
 
             HashSet<Guid> types = new HashSet<Guid>();
             List<ExtendedAttributeSearchTerm> additionalParameters = new List<ExtendedAttributeSearchTerm>();
@@ -856,7 +855,7 @@ namespace Lantedor.Mobile.Correlation.Services
                     var mapObject = new DatumMapObject(datum, false, isClusterable);
                     // The view is framed on the datum's location with a size of 150, in whatever
                     // unit GeoBounds uses.
-                    var bounds = new GeoBounds(new IGeoCoordiante(datum.Location.Latitude, datum.Location.Longitude), 150);
+                    var bounds = new GeoBounds(new GeoCoordinate(datum.Location.Latitude, datum.Location.Longitude), 150);
 
                     if (_mapService != null)
                     {

@@ -452,7 +452,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 			fieldObject.SetField("Reason", (JToken)reason);
 			// The identity callback hands the raw response back to the caller without checking the
 			// status code.
-			return await ExecuteRequestTransactionAsync<IRestResponse>("EnableMaintenance", "PUT", fieldObject.ToJson(), (Func<IRestResponse, Task<IRestResponse>>)((IRestResponse response) => Task.FromResult(response)), token).ConfigureAwait(continueOnCapturedContext: false);
+			return await ExecuteRequestTransactionAsync<IRestResponse>("EnableMaintenance", "PUT", fieldObject.ToJson(), (IRestResponse response) => Task.FromResult(response), token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<List<Guid>> GetEntityPrivilegesAsync()
@@ -464,7 +464,7 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 		{
 			// The whole list is serialized as one JSON array in a single POST; a null list makes
 			// JArray.FromObject throw before any request is made.
-			return await ExecuteRequestTransactionAsync<IRestResponse>("SendHealthEvents", "POST", JArray.FromObject(value), (Func<IRestResponse, Task<IRestResponse>>)((IRestResponse response) => Task.FromResult(response)), token).ConfigureAwait(continueOnCapturedContext: false);
+			return await ExecuteRequestTransactionAsync<IRestResponse>("SendHealthEvents", "POST", JArray.FromObject(value), (IRestResponse response) => Task.FromResult(response), token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public class FileCacheItem : FieldObject, IFileCacheItem
@@ -667,16 +667,14 @@ namespace Lantedor.Sdk.Rest.Client.Client.Model
 				return (response.StatusCode == HttpStatusCode.Created || response.StatusCode == HttpStatusCode.OK) ?
 				Task.FromResult(response.Body) : Task.FromResult((string)null);
 			};
-			string text = await ExecuteRequestTransactionAsync("SendRequest", "POST", value.ToJson(), func, token).ConfigureAwait(continueOnCapturedContext: false);
-			return text;
+			return await ExecuteRequestTransactionAsync("SendRequest", "POST", value.ToJson(), func, token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		public async Task<string> SendRequestAsync(JObject value, CancellationToken? token = default(CancellationToken?))
 		{
 			FieldObject request = new FieldObject();
 			request.LoadFields(value);
-			string response = await SendRequestAsync(request, token).ConfigureAwait(continueOnCapturedContext: false);
-			return response;
+			return await SendRequestAsync(request, token).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		/// <summary>

@@ -85,7 +85,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             resources.Add("NotConverter", notConverter);
             resources.Add("MultiBooleanAndConverter", multiBooleanAndConverter);
             resources.Add("LocationTemplate", locationTemplate);
-            ((IDataTemplate)entityTemplate).LoadTemplate = new df
+            ((IDataTemplate)entityTemplate).LoadTemplate = new SearchResultTemplateLoader
             {
                 parentValues = new object[] { entityTemplate, resources, this },
                 root = this
@@ -131,7 +131,7 @@ namespace Lantedor.Mobile.Maps.Pages.Views
             errorsList.HorizontalOptions = LayoutOptions.Center;
             errorsList.SetBinding(ItemsControlViewBase.ItemsSourceProperty, new Binding("Errors"));
             errorsList.VerticalOptions = LayoutOptions.Center;
-            ((IDataTemplate)errorTemplate).LoadTemplate = new dg
+            ((IDataTemplate)errorTemplate).LoadTemplate = new SearchErrorTemplateLoader
             {
                 parentValues = new object[] { errorTemplate, errorsList, grid, this },
                 root = this
@@ -227,13 +227,13 @@ namespace Lantedor.Mobile.Maps.Pages.Views
         /// <summary>
         /// The elements whose resources the row templates read, nearest first.
         /// </summary>
-        private sealed partial class df
+        private sealed partial class SearchResultTemplateLoader
         {
             internal object[] parentValues;
             internal SearchPage root;
         }
 
-        private sealed partial class dg
+        private sealed partial class SearchErrorTemplateLoader
         {
             internal object[] parentValues;
             internal SearchPage root;
