@@ -76,6 +76,25 @@ namespace Lantedor.Tests.AccessControl
         }
 
         [Fact]
+        public async Task AWidgetGivenAnotherDoorNoLongerFollowsTheDoorItShowedBefore()
+        {
+            var builder = Assert.IsType<DoorWidgetBuilder>(Assert.Single(_app.Workspace.Components.Get<IWidgetBuilder>()));
+            var cache = _client.BuildEntityMonitor();
+            cache.AddEntityTypeMask("Doors", builder.EntityCacheFields["Doors"]);
+            var viewModel = (DoorWidgetViewModel)builder.CreateViewModel(new WidgetViewContext(_door, cache));
+            await viewModel.SetManagedItem(_door, null);
+            await viewModel.SetManagedItem(await _client.GetEntityAsync<DoorEntity>(new Guid("d0000000-0000-4000-8000-000000000002")), null);
+
+            // The cache tells the widget's watchers of a change before this one.
+            var unlocked = new TaskCompletionSource<bool>();
+            await cache.DetectFieldChangeAsync(() => _door.IsLocked, (entity, newValue, oldValue) => { unlocked.TrySetResult(newValue); return Task.CompletedTask; });
+            await _door.UnlockAsync();
+            Assert.False(await unlocked.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+
+            Assert.True(viewModel.IsLocked);
+        }
+
+        [Fact]
         public async Task TheWidgetsActionsOpenTheDoorsActivities()
         {
             var opened = new TaskCompletionSource<NavigationParameters>();

@@ -613,6 +613,10 @@ namespace Lantedor.Mobile.AccessControl.Components.Widgets.ViewModels
         {
             if (_workspaceSecurityCenterClient is not null)
             {
+                // CurrentEntity is still the door whose changes are watched, as the base sets it
+                // only after a new door's watchers are added.
+                if (CurrentEntity is not null)
+                    await EntityCache.ClearAllDetectionAsync(CurrentEntity.Id);
                 await UnsubscribeDoorEventsAsync();
                 _workspaceSecurityCenterClient.EventReceived -= OnEventReceived;
             }
