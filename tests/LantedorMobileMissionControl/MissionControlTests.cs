@@ -307,6 +307,18 @@ namespace Lantedor.Tests.MissionControl
         }
 
         [Fact]
+        public void TheProceduresPageLetsGoOfTheKeyboardOnceClosed()
+        {
+            var keyboard = new Mock<IKeyboardService>();
+            Xamarin.Forms.DependencyService.RegisterSingleton(keyboard.Object);
+
+            Prism.Common.PageUtilities.DestroyPage(new ProceduresPage());
+
+            keyboard.VerifyRemove(k => k.KeyboardShowed -= It.IsAny<EventHandler>(), Times.Once());
+            keyboard.VerifyRemove(k => k.KeyboardWillShow -= It.IsAny<EventHandler>(), Times.Once());
+        }
+
+        [Fact]
         public async Task AnIncidentIsPlacedOnHoldForTheChosenTime()
         {
             var wentBack = new TaskCompletionSource<bool>();

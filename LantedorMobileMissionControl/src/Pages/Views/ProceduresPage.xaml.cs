@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 namespace Lantedor.Mobile.MissionControl.Pages.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ProceduresPage : ExtendedContentPage
+    public partial class ProceduresPage : ExtendedContentPage, Prism.Navigation.IDestructible
     {
         private IKeyboardService _keyboardService;
         private bool _adjustScrollViewer;
@@ -62,6 +62,16 @@ namespace Lantedor.Mobile.MissionControl.Pages.Views
                 await scrollViewer.ScrollToAsync(_commentStackLayout, ScrollToPosition.Center, false);
                 await Windows.Controls.Helpers.AnimationHelper.Blink(requiredCommentLabel, 2, 250u, 250);
             }
+        }
+
+        /// <summary>
+        /// The keyboard service outlives the page, so its handlers are removed once the page is
+        /// closed.
+        /// </summary>
+        public void Destroy()
+        {
+            _keyboardService.KeyboardShowed -= OnKeyboardShowed;
+            _keyboardService.KeyboardWillShow -= OnKeyboardWillShow;
         }
 
         protected override bool OnBackButtonPressed()
