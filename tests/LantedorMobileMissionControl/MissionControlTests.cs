@@ -319,6 +319,14 @@ namespace Lantedor.Tests.MissionControl
         }
 
         [Fact]
+        public void AnIncidentReadKeepsItsRecipientsMode()
+        {
+            var incident = Newtonsoft.Json.JsonConvert.DeserializeObject<Incident>(@"{ ""Id"": ""b0000000-0000-4000-8000-000000000030"", ""Name"": ""Fire"", ""RecipientsMode"": ""Specific"" }");
+
+            Assert.Equal(RecipientsMode.Specific, new IncidentItem(incident).RecipientMode);
+        }
+
+        [Fact]
         public async Task AnIncidentIsPlacedOnHoldForTheChosenTime()
         {
             var wentBack = new TaskCompletionSource<bool>();

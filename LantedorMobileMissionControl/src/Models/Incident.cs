@@ -18,6 +18,7 @@ namespace Lantedor.Mobile.MissionControl.Models
         /// <param name="typeId">The incident's type id.</param>
         /// <param name="description">The incident description.</param>
         /// <param name="displayId">The incident displayId.</param>
+        /// <param name="recipientsMode">The incident's recipients mode.</param>
         /// <param name="stateId">The incident's state id.</param>
         /// <param name="priorityId">The incident's priority id.</param>
         /// <param name="ownerId">The incident's owner id (null if none).</param>
@@ -35,6 +36,7 @@ namespace Lantedor.Mobile.MissionControl.Models
             Guid typeId,
             string description,
             string displayId,
+            RecipientsMode recipientsMode,
             Guid stateId,
             Guid priorityId,
             Guid? ownerId,
@@ -56,6 +58,7 @@ namespace Lantedor.Mobile.MissionControl.Models
             // DisplayId is the text shown to users, while Id is the key used in commands and
             // events.
             DisplayId = displayId;
+            RecipientsMode = recipientsMode;
             // StateId can be compared with the ids in StateGuids, and the State with this id lists
             // the allowed next states.
             StateId = stateId;
