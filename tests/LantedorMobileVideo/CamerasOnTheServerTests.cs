@@ -7,6 +7,7 @@ using DryIoc;
 using Lantedor.Mobile.Client;
 using Lantedor.Mobile.Core.Navigation;
 using Lantedor.Mobile.Interfaces.Data;
+using Lantedor.Mobile.Core.Cache;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Services;
 using Lantedor.Mobile.Video;
@@ -18,12 +19,14 @@ using Lantedor.Mobile.Video.Interfaces.Models;
 using Lantedor.Mobile.Video.Interfaces.ViewModels;
 using Lantedor.Mobile.Video.Pages;
 using Lantedor.Mobile.Video.Pages.ViewModels;
+using Lantedor.Mobile.Video.VideoFeedBehaviors;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
 using Lantedor.Workspace.Components.Tiles;
 using Lantedor.Workspace.SecurityCenterClient;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Caching.Memory;
 using Moq;
 using Prism.DryIoc;
 using Xunit;
@@ -190,6 +193,28 @@ namespace Lantedor.Tests.Video
 
             live.Raise(f => f.IsLiveChanged += null, live.Object, false);
             Assert.False(page.IsPictureInPicture);
+        }
+
+        [Fact]
+        public async Task EachCameraShownThroughFeedsSharingACacheGetsItsOwnPlaybackCapability()
+        {
+            var cache = new InMemoryCache(new MemoryCache(new MemoryCacheOptions()));
+            async Task<bool> CanPlaybackFromCapabilitiesAsync(Guid cameraId)
+            {
+                var pushed = new TaskCompletionSource<bool>();
+                var feed = new Mock<IVideoFeed>();
+                feed.Setup(f => f.Cache).Returns(cache);
+                feed.Setup(f => f.VideoSourceId).Returns(cameraId);
+                feed.Setup(f => f.HasValidStreamFormat).Returns(true);
+                feed.Setup(f => f.SetPlayingCapabilities(true, It.IsAny<bool>())).Callback((bool live, bool playback) => pushed.TrySetResult(playback));
+                var streaming = Mock.Of<IVideoStreamAvailabilityService>(s => s.CanStream);
+                new VideoFeedPlaybackControllerBehavior(_client, streaming, new Lantedor.Mobile.Core.Events.EventAggregator()).AttachTo(feed.Object);
+                return await pushed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            }
+
+            // Only the lobby camera reports the Playback feature.
+            Assert.False(await CanPlaybackFromCapabilitiesAsync(ParkingCameraId));
+            Assert.True(await CanPlaybackFromCapabilitiesAsync(LobbyCameraId));
         }
     }
 }

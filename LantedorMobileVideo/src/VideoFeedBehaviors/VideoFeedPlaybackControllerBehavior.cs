@@ -251,9 +251,8 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                     await transaction.ExecuteAsync();
                 }
 
-                // The key is the fixed string "Playback" with no camera id, so every camera
-                // sharing this cache gets the first camera's result.
-                playbackCapability = await AssociatedObject?.Cache?.GetOrCreate(key: "Playback", 
+                // The key holds the camera id, so each camera sharing this cache gets its own result.
+                playbackCapability = await AssociatedObject?.Cache?.GetOrCreate(key: cameraId.GenerateUniqueInt("Playback"), 
                     createItem: async () =>
                     {
                         var cameraCapabilities = await cameraEntity.GetFeatureCapabilitiesAsync();
