@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
 using Lantedor.Media.Gateway.Client.Common;
@@ -27,9 +30,13 @@ using Lantedor.Mobile.Video.VideoClientImplementations;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Sdk.Rest.Client.Client.Args;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
+using Lantedor.Sdk.Rest.Client.Client.Model;
+using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Tests.MediaGateway;
 using Lantedor.Tests.MobileCore;
 using Moq;
+using Newtonsoft.Json.Linq;
 using Prism.DryIoc;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -268,6 +275,47 @@ namespace Lantedor.Tests.Video
 
             Assert.Equal(0, player.CurrentPage);
             Assert.True(player.IsLoading);
+        }
+
+        /// <summary>
+        /// A stream selector on a phone that plays the formats given, over cameras that each send
+        /// one H264 stream of the usage and width given.
+        /// </summary>
+        private VideoClientStreamSelectorImp NewStreamSelector(VideoCompression[] formats, params (Guid Id, string Usage, int Width)[] cameras)
+        {
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            var rest = new Mock<IRestConnection>();
+            client.Setup(c => c.Rest).Returns(rest.Object);
+            foreach (var (id, usage, width) in cameras)
+            {
+                var camera = new CameraEntity();
+                camera.Load(client.Object, new JObject { ["Id"] = id });
+                client.Setup(c => c.GetEntityAsync<CameraEntity>(id, It.IsAny<string[]>())).ReturnsAsync(camera);
+                var stream = Mock.Of<IStreamEntity>(s => s.Id == Guid.NewGuid());
+                rest.Setup(r => r.ExecuteRequestAsync($"v2/Entities/{id}/Streams", "GET", null, It.IsAny<CancellationToken?>()))
+                    .ReturnsAsync(new RestResponse(HttpStatusCode.OK, false, new JArray(new JObject { ["Id"] = stream.Id, ["StreamUsage"] = usage }).ToString()));
+                Mock.Get(stream).Setup(s => s.GetCompressionsAsync()).ReturnsAsync(new ObservableCollection<ICompression> { Mock.Of<ICompression>(c => c.VideoCompressionAlgorithm == "H264" && c.ResolutionX == width) });
+                client.Setup(c => c.GetEntitiesAsync<IStreamEntity>(It.Is<IEnumerable<Guid>>(ids => ids.Contains(stream.Id)), It.IsAny<FieldList>(), It.IsAny<CancellationToken?>()))
+                    .ReturnsAsync(new List<IStreamEntity> { stream });
+            }
+            var phone = new Mock<ISupportedVideoStreamService>();
+            phone.Setup(p => p.SupportedVideoFormats).Returns(formats);
+            phone.Setup(p => p.IsFormatSupported(It.IsAny<VideoCompression>())).Returns((VideoCompression format) => formats.Contains(format));
+            return new VideoClientStreamSelectorImp(client.Object, Mock.Of<IConnectivityService>(n => n.IsWifi), _events, phone.Object) { VideoFeedContextId = _context };
+        }
+
+        [Fact]
+        public async Task AStreamSelectorSetOnAnotherCameraChoosesAmongThatCamerasStreams()
+        {
+            Guid lobby = Guid.NewGuid(), parking = Guid.NewGuid();
+            var selector = NewStreamSelector(new[] { VideoCompression.H264, VideoCompression.MJPEG }, (lobby, "Live", 1280), (parking, "Remote", 640));
+
+            selector.SetVideoSource(lobby);
+            await selector.LoadVideoSourceAsync();
+            selector.SetVideoSource(parking);
+            await selector.LoadVideoSourceAsync();
+
+            Assert.Equal(640, selector.CurrentStreamMetadata?.ResolutionWidth);
         }
     }
 }

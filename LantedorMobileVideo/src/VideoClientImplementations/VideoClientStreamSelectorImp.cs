@@ -159,13 +159,15 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
         if (_cameraEntity?.Id != _playerId.Camera)
         {
             _cameraEntity = await _scClient.GetEntityAsync<CameraEntity>(_playerId.Camera);
+            _availableH264Streams.Clear();
+            _availableMJPEGStreams.Clear();
         }
 
         if (isTokenCancelled())
             return;
 
-        // Stream lists are fetched only when both are empty. They are not refreshed when
-        // SetVideoSource switches to another camera.
+        // Stream lists are fetched only when both are empty. They are emptied when SetVideoSource
+        // switches to another camera, so the new camera's streams are fetched.
         if (_availableH264Streams.Count == 0 && _availableMJPEGStreams.Count == 0)
         {
             await GetAvailableCameraStreamUsagesAsync(_cameraEntity);
