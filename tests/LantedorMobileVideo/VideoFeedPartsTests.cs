@@ -317,5 +317,19 @@ namespace Lantedor.Tests.Video
 
             Assert.Equal(640, selector.CurrentStreamMetadata?.ResolutionWidth);
         }
+
+        [Fact]
+        public async Task APhoneWithoutMjpegKeepsAValidFormatOnACameraWhoseUsageIsTheSameAsThePreviousOnes()
+        {
+            Guid lobby = Guid.NewGuid(), parking = Guid.NewGuid();
+            var selector = NewStreamSelector(new[] { VideoCompression.H264 }, (lobby, "Live", 1280), (parking, "Live", 640));
+
+            selector.SetVideoSource(lobby);
+            await selector.LoadVideoSourceAsync();
+            selector.SetVideoSource(parking);
+            await selector.LoadVideoSourceAsync();
+
+            Assert.True(selector.HasValidStreamFormat);
+        }
     }
 }

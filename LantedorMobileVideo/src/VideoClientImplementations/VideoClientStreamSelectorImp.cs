@@ -178,9 +178,11 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
 
         _shouldLoadVideo = false;
 
-        // A valid format exists if a stream was changed, or if MJPEG is supported. With MJPEG, a
-        // build is still possible by forcing that format.
-        HasValidStreamFormat = UpdateStreamToUse() ||
+        // A valid format exists if a stream the device plays was chosen (a federated camera gives
+        // its own usage), or if MJPEG is supported. With MJPEG, a build is still possible by
+        // forcing that format.
+        UpdateStreamToUse();
+        HasValidStreamFormat = CurrentStreamMetadata != null || _cameraEntity.IsFederated ||
                                 _supportedVideoStreamService.IsFormatSupported(VideoCompression.MJPEG);
         if (HasValidStreamFormat)
         {
