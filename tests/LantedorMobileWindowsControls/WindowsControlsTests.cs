@@ -169,6 +169,21 @@ namespace Lantedor.Tests.WindowsControls
         }
 
         [Fact]
+        public async Task ADisposedAlertManagerIsNoLongerRefreshedByTheTimer()
+        {
+            var lookups = 0;
+            var location = new Mock<IDeviceLocation>();
+            location.Setup(l => l.GetGeoCoordinateAsync()).Callback(() => lookups++).ReturnsAsync((GeoCoordinate)null);
+            var manager = new AlertManager(null, new Lantedor.Mobile.Core.Events.EventAggregator(), null, null, location.Object);
+
+            manager.Dispose();
+            await Task.Delay(TimeSpan.FromSeconds(6));
+            GC.KeepAlive(manager);
+
+            Assert.Equal(0, lookups);
+        }
+
+        [Fact]
         public async Task TileDashboardBuildsTheTileOfAnEntityThroughTheRegisteredBuilder()
         {
             var tile = Mock.Of<ITileViewModel>();

@@ -360,6 +360,7 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
             UnsubscribeAlarmService();
             UnsubscribeAlertService();
             _eventReceivedEvent?.Unsubscribe(OnSecurityCenterEventReceived);
+            Timers.GlobalTimer.Unregister(OnRefresh);
         }
 
         /// <summary>
