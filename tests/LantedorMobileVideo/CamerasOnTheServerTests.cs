@@ -191,5 +191,37 @@ namespace Lantedor.Tests.Video
             live.Raise(f => f.IsLiveChanged += null, live.Object, false);
             Assert.False(page.IsPictureInPicture);
         }
+
+        [Fact]
+        public async Task ClosingPictureInPictureAfterASwapGivesTheMainPlayerTheRecordingBack()
+        {
+            var recording = new Mock<IVideoFeed>();
+            recording.Setup(f => f.CanPlayback).Returns(true);
+            recording.Setup(f => f.CanPlayLive).Returns(true);
+            recording.Setup(f => f.IsPlaying).Returns(true);
+            var live = new Mock<IVideoFeed>();
+            live.Setup(f => f.IsPlaying).Returns(true);
+            var feeds = new Mock<IVideoFeedFactory>();
+            feeds.Setup(f => f.Create(LobbyCameraId, VideoMonitoringContext.Single)).Returns(recording.Object);
+            feeds.Setup(f => f.Create(LobbyCameraId, VideoMonitoringContext.PictureInPicture)).Returns(live.Object);
+            IVideoFeed shown = null;
+            var mainPlayer = new Mock<IVideoPlayerViewModel>();
+            mainPlayer.Setup(p => p.RenderVideoFeed(It.IsAny<IVideoFeed>())).Callback((IVideoFeed feed) => shown = feed);
+            var page = new VideoPlayerPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IToastMessageService>(), feeds.Object,
+                Mock.Of<ITimeFormatService>(), new Lantedor.Mobile.Core.Events.EventAggregator())
+            {
+                Player = mainPlayer.Object,
+                PictureInPicturePlayer = Mock.Of<IVideoPlayerViewModel>(),
+            };
+            await page.InitializeAsync(new VideoPages.VideoPlayer.Parameters { CameraId = LobbyCameraId });
+
+            page.IsPictureInPicture = true;
+            page.PictureInPicturePlayerTappedCommand.Execute(null);
+            Assert.Same(live.Object, shown);
+            page.IsPictureInPicture = false;
+
+            Assert.Same(recording.Object, shown);
+            Assert.True(page.IsPictureInPictureLiveFeed);
+        }
     }
 }

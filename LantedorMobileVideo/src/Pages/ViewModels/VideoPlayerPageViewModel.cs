@@ -463,6 +463,16 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                 }
                 else
                 {
+                    // Closing after a swap first gives each player its own feed back, so the main
+                    // player and its controls show the main feed again.
+                    if (!this.IsPictureInPictureLiveFeed)
+                    {
+                        this.SetPlayerControlsVideoFeed(this._videoFeed);
+                        this.Player.RenderVideoFeed(this._videoFeed);
+                        this.PictureInPicturePlayer.RenderVideoFeed(this._pictureInPictureVideoFeed);
+                        this.IsPictureInPictureLiveFeed = true;
+                    }
+
                     await this._pictureInPictureVideoFeed?.Pause();
                 }
             }
