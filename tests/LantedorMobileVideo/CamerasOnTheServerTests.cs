@@ -193,6 +193,22 @@ namespace Lantedor.Tests.Video
         }
 
         [Fact]
+        public async Task APlayerSetAfterTheCamerasPrivilegesLoadedIsZoomable()
+        {
+            var feeds = new Mock<IVideoFeedFactory>();
+            feeds.Setup(f => f.Create(LobbyCameraId, VideoMonitoringContext.Single)).Returns(Mock.Of<IVideoFeed>());
+            var page = new VideoPlayerPageViewModel(Mock.Of<INavigationService>(), _client, Mock.Of<IToastMessageService>(), feeds.Object,
+                Mock.Of<ITimeFormatService>(), new Lantedor.Mobile.Core.Events.EventAggregator());
+            await page.InitializeAsync(new VideoPages.VideoPlayer.Parameters { CameraId = LobbyCameraId });
+
+            var player = new Mock<IVideoPlayerViewModel>();
+            player.SetupProperty(p => p.IsZoomable);
+            page.Player = player.Object;
+
+            Assert.True(player.Object.IsZoomable);
+        }
+
+        [Fact]
         public async Task ClosingPictureInPictureAfterASwapGivesTheMainPlayerTheRecordingBack()
         {
             var recording = new Mock<IVideoFeed>();

@@ -136,6 +136,13 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
                     // A newly set player at once renders the current feed. This covers the view
                     // setting the player after InitializeAsync has already created the feed.
                     this._playerViewModel?.RenderVideoFeed(this._videoFeed);
+
+                    // It also takes the zoom privilege, in case the camera's privileges were
+                    // loaded before the view set the player.
+                    if (this._playerViewModel != null && this._privileges != null)
+                    {
+                        this._playerViewModel.IsZoomable = this._privileges.HasGrantedPrivilege("{b93970a3-18d1-4888-8daf-a812ccb3fe06}");
+                    }
                 });
         }
 
@@ -422,8 +429,12 @@ namespace Lantedor.Mobile.Video.Pages.ViewModels
             }
 
             // Zoom and steering are set up only after the transaction, because they read
-            // GrantedPrivileges, which is filled only then.
-            this.Player.IsZoomable = this._privileges.HasGrantedPrivilege("{b93970a3-18d1-4888-8daf-a812ccb3fe06}");
+            // GrantedPrivileges, which is filled only then. A player not set yet takes the zoom
+            // privilege when the view sets it.
+            if (this.Player != null)
+            {
+                this.Player.IsZoomable = this._privileges.HasGrantedPrivilege("{b93970a3-18d1-4888-8daf-a812ccb3fe06}");
+            }
 
             this._cameraPTZSupport.Initialize(this._camera, this._privileges, this._workspaceSecurityCenterClient.RestVersion);
 
