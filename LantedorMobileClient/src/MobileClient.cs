@@ -911,15 +911,14 @@ namespace Lantedor.Mobile.Client
                                         semaphore.Release();
                                     }
                                 }
-                            }, loadBalancedToken.Token));
+                            }, loadBalancedToken.Token).Unwrap());
                         }
                     }
 
                     try
                     {
-                        // The list holds the outer continuation tasks, which finish once their
-                        // async lambda starts its first await. So WhenAll can return before a
-                        // scoring lambda has finished writing its result.
+                        // The list holds the unwrapped scoring tasks, so WhenAll returns only
+                        // after every scoring lambda has finished writing its result.
                         await Task.WhenAll(getLoadTasks).ConfigureAwait(false);
                     }
                     catch (TaskCanceledException)
