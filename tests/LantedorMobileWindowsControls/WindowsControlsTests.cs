@@ -15,6 +15,7 @@ using Lantedor.Mobile.Windows.Controls.EntityBrowser.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Pages.ViewModels;
 using Lantedor.Mobile.Windows.Controls.Services;
 using Lantedor.Mobile.Windows.Controls.Timers;
+using Lantedor.Mobile.Windows.Controls.TreeView;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Tests.MobileCore;
@@ -184,6 +185,23 @@ namespace Lantedor.Tests.WindowsControls
 
             Assert.Same(tile, await tiles.BuildTile(area));
             Assert.Null(await tiles.BuildTile(Entity("Doors", "Main door", "Running")));
+        }
+
+        [Fact]
+        public void AGroupsTickFollowsItsChildrenTickedAndUnticked()
+        {
+            var group = new TreeViewItem { Name = "Doors" };
+            var front = new TreeViewItem { Name = "Front", Parent = group };
+            var back = new TreeViewItem { Name = "Back", Parent = group };
+            group.SubItems.AddRange(new[] { front, back });
+            var tree = new TreeViewCtlViewModel { Items = new ObservableCollection<ITreeViewItem> { group } };
+
+            tree.SelectItemCommand.Execute(front);
+            Assert.True(group.IsPartialSelected);
+
+            tree.SelectItemCommand.Execute(front);
+            Assert.False(group.IsPartialSelected);
+            Assert.False(group.IsSelected);
         }
 
         [Fact]

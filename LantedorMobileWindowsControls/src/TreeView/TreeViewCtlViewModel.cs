@@ -162,7 +162,8 @@ namespace Lantedor.Mobile.Windows.Controls.TreeView
 
     /// <summary>
     /// Rebuilds a group's state from its direct children only. All ticked makes it ticked; a mix
-    /// makes it partly ticked. With no children, or none ticked, it is left unchanged.
+    /// makes it partly ticked; none ticked or partly ticked makes it unticked. With no children, or
+    /// with partly ticked children and none ticked, it is left unchanged.
     /// </summary>
     private static void RefreshIsSelected(ITreeViewItem treeViewItem)
     {
@@ -182,6 +183,12 @@ namespace Lantedor.Mobile.Windows.Controls.TreeView
       {
         treeViewItem.IsSelected = false;
         treeViewItem.IsPartialSelected = true;
+      }
+      //If no child is selected or partly selected
+      else if (treeViewItem.SubItems?.Any() == true && !treeViewItem.SubItems.Any(x => x.IsPartialSelected))
+      {
+        treeViewItem.IsSelected = false;
+        treeViewItem.IsPartialSelected = false;
       }
     }
 
