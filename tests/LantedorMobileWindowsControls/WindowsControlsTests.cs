@@ -188,13 +188,15 @@ namespace Lantedor.Tests.WindowsControls
         }
 
         [Fact]
-        public void AGroupsTickFollowsItsChildrenTickedAndUnticked()
+        public void ATreeLeavesItemsUntickedUntilTappedAndAGroupFollowsItsChildren()
         {
             var group = new TreeViewItem { Name = "Doors" };
             var front = new TreeViewItem { Name = "Front", Parent = group };
             var back = new TreeViewItem { Name = "Back", Parent = group };
             group.SubItems.AddRange(new[] { front, back });
-            var tree = new TreeViewCtlViewModel { Items = new ObservableCollection<ITreeViewItem> { group } };
+            var gate = new TreeViewItem { Name = "Gate" };
+            var tree = new TreeViewCtlViewModel { Items = new ObservableCollection<ITreeViewItem> { group, gate } };
+            Assert.False(gate.IsSelected);
 
             tree.SelectItemCommand.Execute(front);
             Assert.True(group.IsPartialSelected);

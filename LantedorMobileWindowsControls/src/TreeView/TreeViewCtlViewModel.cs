@@ -173,7 +173,7 @@ namespace Lantedor.Mobile.Windows.Controls.TreeView
       }
 
       //If all children are selected, the node is in a normal state
-      if (treeViewItem.SubItems?.TrueForAll(x => x.IsSelected) == true)
+      if (treeViewItem.SubItems?.Any() == true && treeViewItem.SubItems.TrueForAll(x => x.IsSelected))
       {
         treeViewItem.IsPartialSelected = false;
         treeViewItem.IsSelected = true;
