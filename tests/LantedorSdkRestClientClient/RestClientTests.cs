@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -12,6 +13,8 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Sdk.Rest.Client.Role;
+using Lantedor.Sdk.Rest.Client.Role.Config;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Moq;
 using Newtonsoft.Json.Linq;
@@ -201,6 +204,35 @@ namespace Lantedor.Tests.SdkRestClient
                 await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
                 Assert.Equal("Text 1234", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
             }
+        }
+
+        [Fact]
+        public async Task AFeatureRegistrationThatCannotReadTheConfigFailsWithItsOwnError()
+        {
+            var unreadable = new InvalidOperationException("The role cannot be read");
+            var cache = new Mock<IEntityCacheTask>();
+            cache.SetupSequence(c => c.GetEntityAsync<PluginRoleEntity>(It.IsAny<Guid>(), true, false))
+                .ReturnsAsync(new PluginRoleEntity())
+                .ThrowsAsync(unreadable);
+            var trust = ServicePointManager.ServerCertificateValidationCallback;
+            using (var role = new TestRole(cache.Object))
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trust;
+                Assert.Same(unreadable, await Record.ExceptionAsync(() => role.RegisterFeaturesAsync(new List<FeatureDescriptor>())));
+            }
+        }
+
+        /// <summary>A role reading its entities from the cache given.</summary>
+        private sealed class TestRole : RestRoleBase<RestRoleConfigToolData>
+        {
+            public TestRole(IEntityCacheTask cache) : base(Guid.NewGuid())
+            {
+                _cacheTask = cache;
+            }
+
+            public override Task StartPluginAsync(Guid roleInstanceId, Guid serverId, string restUrl, string token, string certThumbprint) => Task.CompletedTask;
+
+            public override Task<string> ExecuteRequestAsync(JObject request, Guid sourceUserId, Guid sourceApplicationId) => Task.FromResult("");
         }
 
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>

@@ -397,13 +397,12 @@ namespace Lantedor.Sdk.Rest.Client.Role
             // update the shared config.
             if (await IsMainAsync().ConfigureAwait(false))
             {
+                // The config is read before taking the semaphore because
+                // GetCurrentRoleConfigAsync takes the same non-reentrant semaphore itself.
+                U config = await GetCurrentRoleConfigAsync().ConfigureAwait(false);
+                await _cacheConfigSemaphore.WaitAsync().ConfigureAwait(false);
                 try
                 {
-                    // The config is read before taking the semaphore because
-                    // GetCurrentRoleConfigAsync takes the same non-reentrant semaphore itself.
-                    U config = await GetCurrentRoleConfigAsync().ConfigureAwait(false);
-                    await _cacheConfigSemaphore.WaitAsync().ConfigureAwait(false);
-
                     // Update list of features
                     foreach (var featureDescriptor in featureDescriptors)
                     {
