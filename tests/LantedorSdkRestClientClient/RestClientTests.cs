@@ -206,8 +206,10 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
-        [Fact]
-        public async Task AFeatureRegistrationThatCannotReadTheConfigFailsWithItsOwnError()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task AFeatureRegistrationThatCannotReadTheConfigFailsWithItsOwnError(bool register)
         {
             var unreadable = new InvalidOperationException("The role cannot be read");
             var cache = new Mock<IEntityCacheTask>();
@@ -218,7 +220,9 @@ namespace Lantedor.Tests.SdkRestClient
             using (var role = new TestRole(cache.Object))
             {
                 ServicePointManager.ServerCertificateValidationCallback = trust;
-                Assert.Same(unreadable, await Record.ExceptionAsync(() => role.RegisterFeaturesAsync(new List<FeatureDescriptor>())));
+                Assert.Same(unreadable, await Record.ExceptionAsync(() => register
+                    ? role.RegisterFeaturesAsync(new List<FeatureDescriptor>())
+                    : role.UnregisterFeaturesAsync(new List<Guid>())));
             }
         }
 

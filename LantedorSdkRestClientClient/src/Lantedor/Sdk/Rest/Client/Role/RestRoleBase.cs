@@ -452,13 +452,12 @@ namespace Lantedor.Sdk.Rest.Client.Role
         {
             if (await IsMainAsync().ConfigureAwait(false))
             {
+                // Read before taking the semaphore for the same reentrancy reason as in
+                // RegisterFeaturesAsync.
+                U config = await GetCurrentRoleConfigAsync().ConfigureAwait(false);
+                await _cacheConfigSemaphore.WaitAsync().ConfigureAwait(false);
                 try
                 {
-                    // Read before taking the semaphore for the same reentrancy reason as in
-                    // RegisterFeaturesAsync.
-                    U config = await GetCurrentRoleConfigAsync().ConfigureAwait(false);
-                    await _cacheConfigSemaphore.WaitAsync().ConfigureAwait(false);
-
                     // Remove feature subscriptions in config
                     config.Features.RemoveAll(feature => featureIds.Contains(feature.Descriptor.Id));
 
