@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -13,6 +14,7 @@ using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Sdk.Rest.Client.Helpers;
 using Lantedor.Sdk.Rest.Client.Role;
 using Lantedor.Sdk.Rest.Client.Role.Config;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
@@ -204,6 +206,17 @@ namespace Lantedor.Tests.SdkRestClient
                 await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
                 Assert.Equal("Text 1234", await ResourceTask.GetResourceAsync(client, 1234, "Cameras"));
             }
+        }
+
+        [Fact]
+        public void AnObservableDictionaryReportsEachChangeWhereItStands()
+        {
+            var doors = new ObservableDictionary<Guid, string>();
+            var changes = new List<(NotifyCollectionChangedEventArgs Change, int Count)>();
+            doors.CollectionChanged += (sender, e) => changes.Add((e, doors.Count));
+
+            doors.Add(DoorId, "Main door");
+            Assert.Equal(0, changes[0].Change.NewStartingIndex);
         }
 
         [Theory]

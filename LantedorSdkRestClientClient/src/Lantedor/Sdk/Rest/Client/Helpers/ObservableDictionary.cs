@@ -36,7 +36,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             // base.Add throws on a duplicate key, so no event is raised in that case.
             if (!this.TryGetValue(key, out addedValue)) return;
             //set index
-            var index = this.Keys.Count;
+            var index = IndexOf(Keys, key);
             //fire notification
             OnPropertyChanged("Count");
             OnPropertyChanged("Values");
@@ -134,7 +134,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
         /// <returns>An index between 0 and <see cref="KeyCollection"/> - 1 which indicates the queried key index.</returns>
         private int IndexOf(KeyCollection keys, TKey key)
         {
-            // Linear scan in enumeration order, costing O(n) per removal. Returns -1 when the key
+            // Linear scan in enumeration order, costing O(n) per change. Returns -1 when the key
             // is absent.
             var index = 0;
             foreach (TKey value in keys)
