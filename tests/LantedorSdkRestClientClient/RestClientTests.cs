@@ -217,6 +217,8 @@ namespace Lantedor.Tests.SdkRestClient
 
             doors.Add(DoorId, "Main door");
             Assert.Equal(0, changes[0].Change.NewStartingIndex);
+            doors.Remove(DoorId);
+            Assert.Equal((0, 0), (changes[1].Change.OldStartingIndex, changes[1].Count));
         }
 
         [Theory]

@@ -55,11 +55,11 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
             if(!TryGetValue(key, out removedValue)) return;
             //index start point
             var index = IndexOf(Keys, key);
+            base.Remove(key);
             //fire notification
             OnPropertyChanged("Count");
             OnPropertyChanged("Values");
             OnCollectionChanged(NotifyCollectionChangedAction.Remove, removedValue, index);
-            base.Remove(key);
         }
 
         /// <summary>
