@@ -12,6 +12,7 @@ using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
+using Lantedor.Sdk.Rest.Client.Client.Queries;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
 using Lantedor.Sdk.Rest.Client.Helpers;
@@ -114,6 +115,10 @@ namespace Lantedor.Tests.SdkRestClient
                 var door = await client.GetEntityAsync<DoorEntity>(DoorId);
                 Assert.Equal("Main door", door.Name);
                 Assert.StartsWith($"/v2/Entities?Guids={DoorId}&Fields=Id,Name", server.LastEntityRequest);
+
+                // A filter without fields asks for the client's default ones.
+                Assert.Empty(await door.GetMembersAsync(new QueryFilter { Fields = null }));
+                Assert.Equal($"/v2/Entities/{DoorId}/Members?Fields=Id,Name,EntityType,Description,RunningState", server.LastEntityRequest);
             }
         }
 
@@ -314,6 +319,11 @@ namespace Lantedor.Tests.SdkRestClient
                 {
                     LastEntityRequest = request.RawUrl;
                     Reply(response, HttpStatusCode.OK, new JObject { ["Results"] = new JArray(DoorJson()) }.ToString());
+                }
+                else if (path == $"/v2/Entities/{DoorId}/Members")
+                {
+                    LastEntityRequest = request.RawUrl;
+                    Reply(response, HttpStatusCode.OK, "{\"Results\":[]}");
                 }
                 else if (path == "/v2/reports/Alarms")
                 {

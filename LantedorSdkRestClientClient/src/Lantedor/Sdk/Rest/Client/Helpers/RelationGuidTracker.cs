@@ -51,6 +51,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                 {
                     _query = new QueryFilter();
                 }
+                _query.Fields ??= new List<string>();
 
                 if (client != null)
                 {
