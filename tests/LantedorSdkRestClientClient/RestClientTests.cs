@@ -83,12 +83,12 @@ namespace Lantedor.Tests.SdkRestClient
                 var client = new SecurityCenterClient { ConnectStreamer = false };
                 await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
 
-                var report = new AlarmReport { EntityLookup = true, MaxResultsCount = 10 };
+                var report = new AlarmReport { EntityLookup = true, MaxResultsCount = 10, DynamicContext = "Dock & yard #2" };
                 report.Alarms.Add(AlarmId);
                 report.States.Add("Active");
                 var result = await client.QueryAsync<AlarmReportResult>(report);
 
-                Assert.Equal($"/v2/reports/Alarms?MaxResultsCount=10&EntityLookup=True&Alarms={AlarmId}&States=Active", server.LastReportRequest);
+                Assert.Equal($"/v2/reports/Alarms?MaxResultsCount=10&EntityLookup=True&Alarms={AlarmId}&States=Active&DynamicContext=Dock%20%26%20yard%20%232", server.LastReportRequest);
                 var instance = Assert.Single(result.AlarmInstances);
                 Assert.Equal(AlarmId, instance.Guid);
                 Assert.Equal("Active", instance.State);

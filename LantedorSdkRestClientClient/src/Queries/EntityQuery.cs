@@ -42,7 +42,7 @@ namespace Lantedor.Sdk.Rest.Client.Queries
             QueryHelper.BuildElemList(ref sb, "Guids", Guids);
             QueryHelper.BuildElemList(ref sb, "EntityTypes", EntityTypes);
             QueryHelper.BuildElemList(ref sb, "Fields", Fields);
-            QueryHelper.BuildElem(ref sb, "Name", Uri.EscapeDataString(Name ?? ""));
+            QueryHelper.BuildElem(ref sb, "Name", Name);
             QueryHelper.BuildNullableElem(ref sb, "Page", Page);
             QueryHelper.BuildNullableElem(ref sb, "PageSize", PageSize);
             if (!string.IsNullOrEmpty(FederatedState))

@@ -8,8 +8,8 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
 {
     /// <summary>
     /// Appends query parameters to sb. sb must not be empty, since its last character is read, and
-    /// it should end with '?' or a previous parameter. Values are appended as given, without URL
-    /// encoding.
+    /// it should end with '?' or a previous parameter. Values are URL encoded, each list item on
+    /// its own, so the separators between them stay as they are.
     /// </summary>
     public static class QueryHelper
     {
@@ -32,11 +32,11 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                     {
                         // List items are joined with commas: ids [1,2,3] give "ids=1,2,3". An
                         // empty list adds nothing.
-                        sb.Append($",{ item }");
+                        sb.Append("," + Uri.EscapeDataString($"{ item }"));
                     }
                     else
                     {
-                        sb.Append($"{ item }");
+                        sb.Append(Uri.EscapeDataString($"{ item }"));
                     }
 
                     cpt++;
@@ -56,7 +56,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
 
                 string jsonString = JObject.FromObject(dic).ToString(Formatting.None);
 
-                sb.Append(fieldName + "=" + jsonString);
+                sb.Append(fieldName + "=" + Uri.EscapeDataString(jsonString));
             }
         }
 
@@ -69,7 +69,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                     sb.Append("&");
                 }
 
-                sb.Append(fieldName + "=" + value);
+                sb.Append(fieldName + "=" + Uri.EscapeDataString(value));
             }
         }
 
@@ -89,11 +89,11 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                 if (value.Value.GetType() == typeof(DateTime))
                 {
                     var date = (DateTime)(object)value.Value;
-                    sb.Append(fieldName + "=" + date.ToString("o"));
+                    sb.Append(fieldName + "=" + Uri.EscapeDataString(date.ToString("o")));
                 }
                 else
                 {
-                    sb.Append($"{fieldName}={ value.Value }");
+                    sb.Append($"{fieldName}=" + Uri.EscapeDataString($"{ value.Value }"));
                 }
             }
 
@@ -109,7 +109,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                 }
 
                 string jsonString = value.ToJson().ToString(Formatting.None);
-                sb.Append(fieldName + "=" + jsonString);
+                sb.Append(fieldName + "=" + Uri.EscapeDataString(jsonString));
             }
         }
 
@@ -132,7 +132,7 @@ namespace Lantedor.Sdk.Rest.Client.Helpers
                         sb.Append(",");
                     first = false;
                     var jsonString = item.ToJson().ToString(Formatting.None);
-                    sb.Append(jsonString);
+                    sb.Append(Uri.EscapeDataString(jsonString));
                 }
                 sb.Append("]");
             }
