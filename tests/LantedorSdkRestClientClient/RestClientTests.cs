@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -10,8 +12,12 @@ using Lantedor.Sdk.Rest.Client.Client.Event;
 using Lantedor.Sdk.Rest.Client.Client.Interfaces;
 using Lantedor.Sdk.Rest.Client.Client.Model;
 using Lantedor.Sdk.Rest.Client.Client.Operations;
+using Lantedor.Sdk.Rest.Client.Client.Queries;
 using Lantedor.Sdk.Rest.Client.Client.Reports;
 using Lantedor.Sdk.Rest.Client.Connection;
+using Lantedor.Sdk.Rest.Client.Helpers;
+using Lantedor.Sdk.Rest.Client.Role;
+using Lantedor.Sdk.Rest.Client.Role.Config;
 using Lantedor.Sdk.Rest.Client.Standard.Connection;
 using Moq;
 using Newtonsoft.Json.Linq;
@@ -77,12 +83,12 @@ namespace Lantedor.Tests.SdkRestClient
                 var client = new SecurityCenterClient { ConnectStreamer = false };
                 await client.LogonAsync(new BasicLogonInfo(server.Url, "admin", "secret"), CancellationToken.None);
 
-                var report = new AlarmReport { EntityLookup = true, MaxResultsCount = 10 };
+                var report = new AlarmReport { EntityLookup = true, MaxResultsCount = 10, DynamicContext = "Dock & yard #2" };
                 report.Alarms.Add(AlarmId);
                 report.States.Add("Active");
                 var result = await client.QueryAsync<AlarmReportResult>(report);
 
-                Assert.Equal($"/v2/reports/Alarms?MaxResultsCount=10&EntityLookup=True&Alarms={AlarmId}&States=Active", server.LastReportRequest);
+                Assert.Equal($"/v2/reports/Alarms?MaxResultsCount=10&EntityLookup=True&Alarms={AlarmId}&States=Active&DynamicContext=Dock%20%26%20yard%20%232", server.LastReportRequest);
                 var instance = Assert.Single(result.AlarmInstances);
                 Assert.Equal(AlarmId, instance.Guid);
                 Assert.Equal("Active", instance.State);
@@ -109,6 +115,10 @@ namespace Lantedor.Tests.SdkRestClient
                 var door = await client.GetEntityAsync<DoorEntity>(DoorId);
                 Assert.Equal("Main door", door.Name);
                 Assert.StartsWith($"/v2/Entities?Guids={DoorId}&Fields=Id,Name", server.LastEntityRequest);
+
+                // A filter without fields asks for the client's default ones.
+                Assert.Empty(await door.GetMembersAsync(new QueryFilter { Fields = null }));
+                Assert.Equal($"/v2/Entities/{DoorId}/Members?Fields=Id,Name,EntityType,Description,RunningState", server.LastEntityRequest);
             }
         }
 
@@ -203,6 +213,52 @@ namespace Lantedor.Tests.SdkRestClient
             }
         }
 
+        [Fact]
+        public void AnObservableDictionaryReportsEachChangeWhereItStands()
+        {
+            var doors = new ObservableDictionary<Guid, string>();
+            var changes = new List<(NotifyCollectionChangedEventArgs Change, int Count)>();
+            doors.CollectionChanged += (sender, e) => changes.Add((e, doors.Count));
+
+            doors.Add(DoorId, "Main door");
+            Assert.Equal(0, changes[0].Change.NewStartingIndex);
+            doors.Remove(DoorId);
+            Assert.Equal((0, 0), (changes[1].Change.OldStartingIndex, changes[1].Count));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task AFeatureRegistrationThatCannotReadTheConfigFailsWithItsOwnError(bool register)
+        {
+            var unreadable = new InvalidOperationException("The role cannot be read");
+            var cache = new Mock<IEntityCacheTask>();
+            cache.SetupSequence(c => c.GetEntityAsync<PluginRoleEntity>(It.IsAny<Guid>(), true, false))
+                .ReturnsAsync(new PluginRoleEntity())
+                .ThrowsAsync(unreadable);
+            var trust = ServicePointManager.ServerCertificateValidationCallback;
+            using (var role = new TestRole(cache.Object))
+            {
+                ServicePointManager.ServerCertificateValidationCallback = trust;
+                Assert.Same(unreadable, await Record.ExceptionAsync(() => register
+                    ? role.RegisterFeaturesAsync(new List<FeatureDescriptor>())
+                    : role.UnregisterFeaturesAsync(new List<Guid>())));
+            }
+        }
+
+        /// <summary>A role reading its entities from the cache given.</summary>
+        private sealed class TestRole : RestRoleBase<RestRoleConfigToolData>
+        {
+            public TestRole(IEntityCacheTask cache) : base(Guid.NewGuid())
+            {
+                _cacheTask = cache;
+            }
+
+            public override Task StartPluginAsync(Guid roleInstanceId, Guid serverId, string restUrl, string token, string certThumbprint) => Task.CompletedTask;
+
+            public override Task<string> ExecuteRequestAsync(JObject request, Guid sourceUserId, Guid sourceApplicationId) => Task.FromResult("");
+        }
+
         /// <summary>A small server on 127.0.0.1 answering the calls the client makes.</summary>
         private sealed class LoopbackServer : IDisposable
         {
@@ -263,6 +319,11 @@ namespace Lantedor.Tests.SdkRestClient
                 {
                     LastEntityRequest = request.RawUrl;
                     Reply(response, HttpStatusCode.OK, new JObject { ["Results"] = new JArray(DoorJson()) }.ToString());
+                }
+                else if (path == $"/v2/Entities/{DoorId}/Members")
+                {
+                    LastEntityRequest = request.RawUrl;
+                    Reply(response, HttpStatusCode.OK, "{\"Results\":[]}");
                 }
                 else if (path == "/v2/reports/Alarms")
                 {
