@@ -12,12 +12,14 @@ using Xamarin.Forms.Internals;
 namespace Lantedor.Tests.MobileCore
 {
     /// <summary>
-    /// Lets Xamarin.Forms run in tests: the main thread is the calling thread, timers are
-    /// threadpool timers and the platform answers Android.
+    /// Lets Xamarin.Forms run in tests: the main thread is whichever thread holds the main lock,
+    /// so work sent to it, bindings from other threads included, and timer callbacks run one at a
+    /// time, as on a phone. Timers are threadpool timers and the platform answers Android.
     /// </summary>
     public sealed class FormsPlatform : IPlatformServices, ISystemResourcesProvider
     {
         private static readonly object s_lock = new object();
+        private static readonly object s_mainThread = new object();
         private static bool s_initialized;
 
         public static void Init()
@@ -33,13 +35,17 @@ namespace Lantedor.Tests.MobileCore
             }
         }
 
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !Monitor.IsEntered(s_mainThread);
 
         public string RuntimePlatform => Device.Android;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            lock (s_mainThread)
+                action();
+        }
 
         public Ticker CreateTicker() => new ThreadTicker();
 
@@ -78,7 +84,10 @@ namespace Lantedor.Tests.MobileCore
             Timer timer = null;
             timer = new Timer(_ =>
             {
-                if (!callback())
+                bool again;
+                lock (s_mainThread)
+                    again = callback();
+                if (!again)
                     timer.Dispose();
             }, null, interval, interval);
         }

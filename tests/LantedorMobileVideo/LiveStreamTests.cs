@@ -87,10 +87,11 @@ namespace Lantedor.Tests.Video
             var view = new LiveStreamPage { BindingContext = NewPage() };
             var pickers = ((Grid)view.Content).Children.OfType<StackLayout>().SelectMany(panel => panel.Children).OfType<Picker>().ToList();
 
+            var current = new object[] { new Resolution(320, 240), "4:3", 8 };
             capture.SetResult(true);
-            await Until(() => pickers.All(picker => picker.SelectedItem != null));
+            await Until(() => current.SequenceEqual(pickers.Select(picker => picker.SelectedItem)));
 
-            Assert.Equal(new object[] { new Resolution(320, 240), "4:3", 8 }, pickers.Select(picker => picker.SelectedItem));
+            Assert.Equal(current, pickers.Select(picker => picker.SelectedItem));
         }
 
         [Fact]
