@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -9,6 +10,8 @@ using DryIoc;
 using Lantedor.Media.Gateway.Client.Common;
 using Lantedor.Media.Gateway.Client.Interfaces;
 using Lantedor.Media.Gateway.Client.Transport;
+using Lantedor.Mobile.Client;
+using Lantedor.Mobile.Client.Video;
 using Lantedor.Mobile.Core.Events;
 using Lantedor.Mobile.Core.Services;
 using Lantedor.Mobile.Interfaces.Data;
@@ -54,6 +57,7 @@ namespace Lantedor.Tests.Video
         private readonly Guid _context = Guid.NewGuid();
         private readonly CoreTestApp _app = CoreTestApp.Start();
         private readonly IEventAggregator _events;
+        private readonly Mock<IWorkspaceSecurityCenterClient> _scClient = new Mock<IWorkspaceSecurityCenterClient>();
 
         public VideoFeedPartsTests()
         {
@@ -283,7 +287,7 @@ namespace Lantedor.Tests.Video
         /// </summary>
         private VideoClientStreamSelectorImp NewStreamSelector(VideoCompression[] formats, params (Guid Id, string Usage, int Width)[] cameras)
         {
-            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            var client = _scClient;
             var rest = new Mock<IRestConnection>();
             client.Setup(c => c.Rest).Returns(rest.Object);
             foreach (var (id, usage, width) in cameras)
@@ -330,6 +334,51 @@ namespace Lantedor.Tests.Video
             await selector.LoadVideoSourceAsync();
 
             Assert.True(selector.HasValidStreamFormat);
+        }
+
+        /// <summary>
+        /// A phone's pull of a stream's frames, handed raw H264 frames produced at the times given.
+        /// </summary>
+        private sealed class PulledStream : MobileTransportClient
+        {
+            public PulledStream(MobileClient client) : base(client)
+            {
+            }
+
+            public Task ReceiveRawH264FrameAsync(DateTime produced)
+            {
+                var frame = new[] { BitConverter.GetBytes(1), BitConverter.GetBytes(produced.Ticks), BitConverter.GetBytes(Generation.GenerationH264RawFrame),
+                    BitConverter.GetBytes(1), new byte[1], BitConverter.GetBytes(2), "{}"u8.ToArray() }.SelectMany(part => part).ToArray();
+                return ParseVideoStream(new AsyncStreamReader(new MemoryStream(frame)), CancellationToken.None);
+            }
+        }
+
+        [Fact]
+        public async Task AStreamSelectorLowersTheBitRateAgainAfterANetworkErrorWhileRefetchingTheStreams()
+        {
+            var lobby = new Guid("c0000000-0000-4000-8000-000000000001");
+            var selector = NewStreamSelector(new[] { VideoCompression.H264, VideoCompression.MJPEG }, (lobby, "Live", 1280));
+            selector.SetVideoSource(lobby);
+            await selector.LoadVideoSourceAsync();
+            var refetches = new SemaphoreSlim(0);
+            _scClient.Setup(c => c.GetEntitiesAsync<IStreamEntity>(It.IsAny<IEnumerable<Guid>>(), It.IsAny<FieldList>(), It.IsAny<CancellationToken?>()))
+                .Callback(() => refetches.Release()).ThrowsAsync(new WebException("Network is unreachable", WebExceptionStatus.ConnectFailure).ToRestResponseException());
+            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            var phone = new MobileClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker")) { ConnectStreamer = false };
+            await phone.LogonAsync(new MobileBasicLogonInfo(server.Urls.First(), "admin", "admin"), CancellationToken.None);
+            var stream = new PulledStream(phone);
+            using var client = new Lantedor.Media.Gateway.Client.VideoClient(stream);
+            await client.SetupAsync(lobby);
+            Hand(client);
+
+            await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow);
+            await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow.AddSeconds(-6));
+            Assert.True(await refetches.WaitAsync(TimeSpan.FromSeconds(5)));
+            await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow.AddSeconds(-6));
+
+            Assert.True(await refetches.WaitAsync(TimeSpan.FromSeconds(5)));
+            await server.StopAsync();
         }
     }
 }

@@ -700,10 +700,23 @@ internal class VideoClientStreamSelectorImp : VideoClientImpBase, IVideoClientSt
             {
                 // Unsubscribing before the await means a burst of late frames starts only one
                 // downgrade. Every frame that arrives while the stream list is refetched would
-                // otherwise start another one. The handler is not re-added here. The rebuilt
-                // client gets it again through SubscribeToVideoClient.
-                VideoClient.RawH264Received -= OnH264DataReceived;
-                await GetLowerBitrateStream();
+                // otherwise start another one. The rebuilt client gets the handler again through
+                // SubscribeToVideoClient. A failed refetch rebuilds nothing, so the handler goes
+                // back on the client that is still playing.
+                var videoClient = VideoClient;
+                videoClient.RawH264Received -= OnH264DataReceived;
+                try
+                {
+                    await GetLowerBitrateStream();
+                }
+                catch (Exception exc)
+                {
+                    Xamarin.Forms.Application.Current.Trace("Warning", "Exception while looking for a lower bit rate stream", exc);
+                    if (ReferenceEquals(videoClient, VideoClient))
+                    {
+                        videoClient.RawH264Received += OnH264DataReceived;
+                    }
+                }
             }
         }
     }   
