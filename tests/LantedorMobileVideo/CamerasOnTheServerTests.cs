@@ -218,6 +218,38 @@ namespace Lantedor.Tests.Video
         }
 
         [Fact]
+        public async Task TheLobbyCamerasPrivilegesLoadedAfterTheFeedTurnedToTheParkingCameraAreNotItsOwn()
+        {
+            // The lobby camera's lookup ends only once the feed shows the parking camera.
+            var lobbyLookedUp = new TaskCompletionSource<bool>();
+            var client = new Mock<IWorkspaceSecurityCenterClient>();
+            client.Setup(c => c.GetEntityAsync<CameraEntity>(It.IsAny<Guid>(), It.IsAny<string[]>()))
+                .Returns(async (Guid id, string[] fields) =>
+                {
+                    if (id == LobbyCameraId)
+                        await lobbyLookedUp.Task;
+                    return await _client.GetEntityAsync<CameraEntity>(id, fields);
+                });
+            client.Setup(c => c.CreateTransaction()).Returns(() => _client.CreateTransaction());
+            var pushed = new TaskCompletionSource<bool>();
+            var feed = new Mock<IVideoFeed>();
+            feed.Setup(f => f.Cache).Returns(new InMemoryCache(new MemoryCache(new MemoryCacheOptions())));
+            feed.Setup(f => f.VideoSourceId).Returns(LobbyCameraId);
+            feed.Setup(f => f.HasValidStreamFormat).Returns(true);
+            feed.Setup(f => f.SetPlayingCapabilities(true, It.IsAny<bool>())).Callback((bool live, bool playback) => pushed.TrySetResult(playback));
+            var streaming = Mock.Of<IVideoStreamAvailabilityService>(s => s.CanStream);
+            new VideoFeedPlaybackControllerBehavior(client.Object, streaming, new Lantedor.Mobile.Core.Events.EventAggregator()).AttachTo(feed.Object);
+
+            feed.Raise(f => f.VideoSourceLoaded += null, feed.Object, ParkingCameraId);
+            Assert.False(await pushed.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            pushed = new TaskCompletionSource<bool>();
+            lobbyLookedUp.SetResult(true);
+
+            // The parking camera reports no Playback feature.
+            Assert.False(await pushed.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
         public async Task APlayerSetAfterTheCamerasPrivilegesLoadedIsZoomable()
         {
             var feeds = new Mock<IVideoFeedFactory>();

@@ -202,8 +202,10 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                                                     id: cameraId,
                                                     fields: new[] { nameof(CameraEntity.CameraSubType) }),
                     entryOptions: VideoFeed.CacheEntryOptions);
-                // The result is not tied to _cameraId, so a late load for a previous camera can
-                // overwrite the state of the current one.
+                // A load that ends after the camera changed is dropped, here and after each await
+                // below, so it cannot overwrite the state of the current camera.
+                if (cameraId != _cameraId)
+                    return;
                 _isGhostCamera = cameraEntity.CameraSubType == "GhostCamera";
 
                 // To prevent allocations, create an EntityPrivilegeData object with preset privileges of interest
@@ -240,7 +242,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
 
                         // Only granted privileges are added, so a denied or failed check leaves
                         // the privilege absent and playback off.
-                        if (privilegeGranted)
+                        if (privilegeGranted && cameraId == _cameraId)
                         {
                             _privileges.GrantedPrivileges.Add(privilege);
                         }
@@ -260,7 +262,7 @@ namespace Lantedor.Mobile.Video.VideoFeedBehaviors
                     },
                     entryOptions: VideoFeed.CacheEntryOptions);
 
-                if (playbackCapability != null && playbackCapability.Supported)
+                if (playbackCapability != null && playbackCapability.Supported && cameraId == _cameraId)
                 {
                     _cameraHasPlaybackCapability = true;
                 }
