@@ -185,6 +185,21 @@ namespace Lantedor.Tests.WindowsControls
         }
 
         [Fact]
+        public async Task AnAlertManagerKeepsOnlyTheLatestFiveHundredEventAlerts()
+        {
+            var aggregator = new Lantedor.Mobile.Core.Events.EventAggregator();
+            var manager = new AlertManager(null, aggregator, null, null, Mock.Of<IDeviceLocation>());
+            var events = Enumerable.Range(0, 501).Select(i => new Lantedor.Sdk.Rest.Client.Client.Event.EventBase { EventType = "DoorOpened" }).ToList();
+
+            aggregator.GetEvent<EventReceivedEvent>().Publish(new EventReceivedEventData(events));
+            await Task.Delay(TimeSpan.FromSeconds(1));
+            manager.Dispose();
+
+            Assert.Equal(500, manager.Alerts.Count);
+            Assert.Same(events[1], manager.Alerts[0].Source);
+        }
+
+        [Fact]
         public async Task TileDashboardBuildsTheTileOfAnEntityThroughTheRegisteredBuilder()
         {
             var tile = Mock.Of<ITileViewModel>();

@@ -30,8 +30,8 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
         #region Fields
 
         /// <summary>
-        /// Caps Events. Once the 501st event is inserted at the front, the oldest one at the end is
-        /// dropped.
+        /// Caps Events, and the event items in Alerts. Once a 501st event comes in, the oldest one is
+        /// dropped from each.
         /// </summary>
         private const int MaximumQueueSize = 500;
 
@@ -341,6 +341,14 @@ namespace Lantedor.Mobile.Windows.Controls.Controls
                             // Add throws if this event is already a key. The exception ends the
                             // batch through the catch below.
                             _dicAlerts.Add(eventSingle, item);
+                            // Event items are kept like Events: past MaximumQueueSize the oldest one
+                            // is dropped.
+                            var eventItems = Alerts.Where(a => a.Source is EventBase).ToList();
+                            if (eventItems.Count > MaximumQueueSize)
+                            {
+                                Alerts.Remove(eventItems[0]);
+                                _dicAlerts.Remove(eventItems[0].Source);
+                            }
                         }
                     }
                 }
