@@ -790,8 +790,8 @@ namespace Lantedor.Mobile.Client
             ServerInformation = await GetAsync<MobileServiceInfo>().ConfigureAwait(false);
             SecurityCenterVersion = ServerInformation.SecurityCenterVersion;
 
-            // LoadRoleConfigAsync swallows its own errors, so RoleConfig can still be null here.
-            // In that case the next line throws.
+            // LoadRoleConfigAsync throws, failing the logon, while no role configuration could be
+            // read.
             await LoadRoleConfigAsync().ConfigureAwait(false);
             FeatureManager.LoadFeatures(RoleConfig.Features);
             // Push registration is fire-and-forget and logs its own failures, so a push error
@@ -1189,10 +1189,18 @@ namespace Lantedor.Mobile.Client
 
                     LoadSessionTimeoutSettings();
                 }
+                else
+                {
+                    throw new RestResponseException(response);
+                }
             }
             catch (Exception e)
             {
                 await DiagnosticManager.SendTraceAsync("Error", "Mobile", DebugAppName + " - Unable to load advanced settings", e.ToString()).ConfigureAwait(false);
+                if (RoleConfig == null)
+                {
+                    throw;
+                }
             }
         }
 

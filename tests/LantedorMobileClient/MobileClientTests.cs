@@ -87,6 +87,25 @@ namespace Lantedor.Tests.MobileConnection
         }
 
         [Fact]
+        public async Task ARoleConfigurationThatCannotBeReadFailsTheLogonWithItsOwnError()
+        {
+            // The mobile role's advanced settings are one setting instead of a list of them.
+            var entities = JArray.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "entities.json")));
+            entities.First(e => (string)e["Id"] == "5e1d0000-0000-4000-8000-000000000003")["AdvancedSettings"] = new JObject { ["Key"] = "SessionTimeout", ["Value"] = "30" };
+            var path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, entities.ToString());
+            var server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--entities", path });
+            await server.StartAsync();
+            var client = new MobileClient(new MobileClient.MobileRegistrationInfo("device-1", "Test phone", "14", "1.0", "Model", "Maker"));
+
+            var failure = await Record.ExceptionAsync(() => client.LogonAsync(new MobileBasicLogonInfo(server.Urls.First(), "admin", "admin"), CancellationToken.None));
+
+            Assert.IsType<Newtonsoft.Json.JsonSerializationException>(failure);
+            await server.StopAsync();
+            System.IO.File.Delete(path);
+        }
+
+        [Fact]
         public async Task EntityMonitorsBuiltFromManyThreadsAtOnceLeaveTheClientAbleToBuildMore()
         {
             using (var server = new MobileServer())
