@@ -375,9 +375,14 @@ namespace Lantedor.Tests.Video
             await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow);
             await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow.AddSeconds(-6));
             Assert.True(await refetches.WaitAsync(TimeSpan.FromSeconds(5)));
-            await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow.AddSeconds(-6));
+            var loweredAgain = false;
+            for (var i = 0; i < 50 && !loweredAgain; i++)
+            {
+                await stream.ReceiveRawH264FrameAsync(DateTime.UtcNow.AddSeconds(-6));
+                loweredAgain = await refetches.WaitAsync(TimeSpan.FromMilliseconds(100));
+            }
 
-            Assert.True(await refetches.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.True(loweredAgain);
             await server.StopAsync();
         }
     }

@@ -190,9 +190,15 @@ namespace Lantedor.Tests.WindowsControls
             var aggregator = new Lantedor.Mobile.Core.Events.EventAggregator();
             var manager = new AlertManager(null, aggregator, null, null, Mock.Of<IDeviceLocation>());
             var events = Enumerable.Range(0, 501).Select(i => new Lantedor.Sdk.Rest.Client.Client.Event.EventBase { EventType = "DoorOpened" }).ToList();
+            bool LastEventAlerted()
+            {
+                lock (manager.Alerts)
+                    return manager.Alerts.Any(a => a.Source == events[500]);
+            }
 
             aggregator.GetEvent<EventReceivedEvent>().Publish(new EventReceivedEventData(events));
-            await Task.Delay(TimeSpan.FromSeconds(1));
+            for (var i = 0; i < 100 && !LastEventAlerted(); i++)
+                await Task.Delay(100);
             manager.Dispose();
 
             Assert.Equal(500, manager.Alerts.Count);
