@@ -163,6 +163,9 @@ namespace Lantedor.Tests.Correlation
         /// </summary>
         private async Task<DatumViewerViewModel> DetailsAsync(ICorrelationService correlation)
         {
+            // The datum's fields come from its type's registration, which loads with the service.
+            for (int i = 0; i < 100 && !correlation.IsReady; i++)
+                await Task.Delay(100);
             var datum = Assert.Single(await correlation.QueryAsync(new List<DatumKey> { new DatumKey(Role, Gunshot, "shot-1") }));
             var page = new DatumDetailsPageViewModel(_app.Services, correlation, _app.Services.Resolve<IDatumFormattingService>(),
                 Mock.Of<INavigationService>(), Mock.Of<IToastMessageService>());
