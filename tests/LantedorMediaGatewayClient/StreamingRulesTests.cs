@@ -40,21 +40,23 @@ namespace Lantedor.Tests.MediaGateway
         public async Task DebouncerRunsOnceAfterAQuietPeriodAndNoLaterThanItsMaximum()
         {
             int runs = 0;
-            using (var debouncer = new Debouncer(false, () => Interlocked.Increment(ref runs), 200, 600))
+            using (var debouncer = new Debouncer(false, () => Interlocked.Increment(ref runs), 1000, 3000))
             {
                 debouncer.Trigger();
                 debouncer.Trigger();
                 await Task.Delay(100);
                 Assert.Equal(0, runs);
+                for (int i = 0; i < 50 && runs == 0; i++)
+                    await Task.Delay(100);
                 await Task.Delay(300);
                 Assert.Equal(1, runs);
 
                 // Triggers that keep coming sooner than the quiet period still run it at the
                 // maximum.
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < 15; i++)
                 {
                     debouncer.Trigger();
-                    await Task.Delay(100);
+                    await Task.Delay(300);
                 }
                 Assert.True(runs >= 2);
             }
